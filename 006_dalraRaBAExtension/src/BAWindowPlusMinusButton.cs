@@ -1,0 +1,164 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace dalraRa.BAExtension
+{
+    /// <summary>
+    /// 16x16 toggle. Unchecked shows the minus bitmap, and checked shows the plus bitmap.
+    /// </summary>
+    public class BAWindowPlusMinusButton : UserControl
+    {
+        private const int c_buttonSizeX = 16;
+        private const int c_buttonSizeY = 16;
+
+        /// <summary>
+        /// None is idle, Selected is hover, and Pushed means a mouse button is held.
+        /// </summary>
+        internal enum BAWindowPlusMinusButtonState
+        {
+            None = 1,
+            Selected,
+            Pushed
+        }
+
+        public delegate void BAWindowPlusMinusButtonChecked(bool buttonChecked);
+
+        public event BAWindowPlusMinusButtonChecked OnChecked;
+
+        private BAWindowPlusMinusButtonState m_buttonState = BAWindowPlusMinusButtonState.None;
+
+        private Bitmap[] m_bitmaps;
+        private bool m_checked;
+
+        public BAWindowPlusMinusButton()
+        {
+            this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
+            this.SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
+            this.SetStyle(ControlStyles.UserPaint, true);
+
+            this.m_bitmaps = new Bitmap[2];
+            // These names must match the embedded resource names exactly, or construction fails.
+            this.m_bitmaps[0] = new Bitmap(this.GetType().Assembly.GetManifestResourceStream("dalraRa.BAExtension.res.expandButton_minus.bmp"));
+            this.m_bitmaps[1] = new Bitmap(this.GetType().Assembly.GetManifestResourceStream("dalraRa.BAExtension.res.expandButton_plus.bmp"));
+
+            this.Height = 16;
+            this.Width = 16;
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+
+            Bitmap bmp = null;
+
+            // Index 1 (plus) is shown when checked, index 0 (minus) when unchecked.
+            if (m_checked == true)
+            {
+                bmp = this.m_bitmaps[1];
+            }
+            else
+            {
+                bmp = this.m_bitmaps[0];
+            }
+
+            switch (m_buttonState)
+            {
+                case BAWindowPlusMinusButtonState.None:
+                    e.Graphics.DrawImage(bmp, 3, 4);
+                    break;
+                case BAWindowPlusMinusButtonState.Pushed:
+                    this.DrawBorder(e.Graphics);
+                    // Shifting the image 1px right and down makes the button look pressed.
+                    e.Graphics.DrawImage(bmp, 4, 5);
+                    break;
+                case BAWindowPlusMinusButtonState.Selected:
+                    this.DrawBorder(e.Graphics);
+                    e.Graphics.DrawImage(bmp, 3, 4);
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+
+            this.m_buttonState = BAWindowPlusMinusButtonState.Selected;
+            this.Invalidate();
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+
+            this.m_buttonState = BAWindowPlusMinusButtonState.Pushed;
+            this.Invalidate();
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+
+            // The state toggles only if the button is released inside its bounds, so dragging off
+            // before release leaves m_checked unchanged.
+            if (this.ClientRectangle.Contains(e.Location))
+            {
+                this.m_checked = !this.m_checked;
+            }
+
+            // The pointer is assumed to still be over the button, so it returns to the hover look.
+            this.m_buttonState = BAWindowPlusMinusButtonState.Selected;
+
+            this.Invalidate();
+
+            if (this.OnChecked != null)
+            {
+                this.OnChecked(this.m_checked);
+            }
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+
+            // Clears both hover and pushed looks once the pointer leaves.
+            m_buttonState = BAWindowPlusMinusButtonState.None;
+            this.Invalidate();
+        }
+
+        private void DrawBorder(Graphics g)
+        {
+            int width = this.Width - 1;
+            int height = this.Width - 1;
+
+            // A light top-left edge and a dark bottom-right edge give a raised border.
+            Pen linesP = new Pen(Color.FromArgb(49, 106, 197));
+            g.DrawLine(linesP, 0, 0, width - 1, 0);
+            g.DrawLine(linesP, 0, 0, 0, height - 1);
+
+            Pen linesP2 = new Pen(SystemColors.ControlDark);
+            g.DrawLine(linesP2, width, 0, width, height);
+            g.DrawLine(linesP2, 0, height, width - 1, height);
+        }
+        #region Code auto-generated by WindowsFormsDesigner
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            // 
+            // BAWindowPlusMinusButton
+            // 
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
+            this.Name = "BAWindowPlusMinusButton";
+            this.ResumeLayout(false);
+
+        }
+        #endregion
+    }
+}
