@@ -12,8 +12,8 @@ namespace dalraRa.BAExtension
       {
          m_name = "BAABLMenu";
          m_caption = res.localization.IDS_ADD_BUSINESS;
-         AddItem(typeof(BAExtension.AddBusinessListingsCommand).FullName, false);
-         AddItem(typeof(BAExtension.ABLCustomDataCommand).FullName, false);
+         AddItem(typeof(dalraRa.BAExtension.AddBusinessListingsCommand).FullName, false);
+         AddItem(typeof(dalraRa.BAExtension.ABLCustomDataCommand).FullName, false);
       }
       #endregion
    }

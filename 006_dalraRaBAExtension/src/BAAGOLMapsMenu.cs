@@ -23,7 +23,7 @@ namespace dalraRa.BAExtension
 
     [System.Runtime.InteropServices.Guid("1DFF246B-691D-41fe-8842-77E3A9B0F52B")]
     [System.Runtime.InteropServices.ComVisible(true)]
-    public class BAAFOLMapsMenuForToolbar : BAExtension.BAAGOLMapsMenu
+    public class BAAFOLMapsMenuForToolbar : dalraRa.BAExtension.BAAGOLMapsMenu
     {
         #region DalraRaMenu
         /// <summary>

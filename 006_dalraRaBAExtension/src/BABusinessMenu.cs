@@ -17,7 +17,7 @@ namespace dalraRa.BAExtension
             AddItem("dalraRa.BAExtension.BAStoreSetupCommand", true);
             AddItem("dalraRa.BAExtension.BACustomerSetupCommand", false);
             AddItem("dalraRa.BAExtension.AnalysisLayerSetupCommand", false);
-            AddItem(typeof(BAExtension.BAABLMenu).FullName, false);
+            AddItem(typeof(dalraRa.BAExtension.BAABLMenu).FullName, false);
             AddItem("dalraRa.BAExtension.BATradeAreaCommand", true);
             AddItem("dalraRa.BAExtension.AnalysisCommand", false);
             AddItem(typeof(BAReportsMenu).FullName, false); 
@@ -32,7 +32,7 @@ namespace dalraRa.BAExtension
             // constructed. Changing the setting later does not affect an existing menu.
             if(Common.GlobalProperties.EnableScenarios)
             {
-                AddItem(typeof(BAExtension.ScenarioPlayer.ShowPlayerCommand).FullName, true);
+                AddItem(typeof(dalraRa.BAExtension.ScenarioPlayer.ShowPlayerCommand).FullName, true);
             }
 
 

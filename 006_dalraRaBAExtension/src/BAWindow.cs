@@ -8,7 +8,7 @@ using BAInterfaces;
 using System.Windows.Forms;
 using System.Diagnostics;
 using ESRI.ArcGIS.ArcMapUI;
-using dalraRa.Common.Utilities;
+using static dalraRa.Common.Utilities;
 using dalraRa.Batching;
 using dalraRa.Common.BASharedControls;
 using dalraRa.BAExtension.ProjectExplorer;
@@ -31,7 +31,7 @@ namespace dalraRa.BAExtension
         static IApplication m_application;
         IDockableWindow m_dockableWindow;
 
-        BAExtension.SmartMapSearch.SmartMapSearchControl m_SMSearchControl;
+        dalraRa.BAExtension.SmartMapSearch.SmartMapSearchControl m_SMSearchControl;
 
         private System.ComponentModel.IContainer components;
         private BAWindowSplitContainer splitContainer1;
@@ -162,7 +162,7 @@ namespace dalraRa.BAExtension
                 // do first-time init
                 if (m_SMSearchControl == null)
                 {
-                    m_SMSearchControl = new BAExtension.SmartMapSearch.SmartMapSearchControl();
+                    m_SMSearchControl = new dalraRa.BAExtension.SmartMapSearch.SmartMapSearchControl();
                     m_SMSearchControl.Dock = DockStyle.Fill;
                     m_SMSearchControl.Init(Common.UtilitiesDesktop.GetApplication());
                     tabPage3.Controls.Add(m_SMSearchControl);

@@ -30,7 +30,7 @@ namespace dalraRa.BAExtension.SmartMapSearch
         #region Fields
         private IEnvelope __extent;
         private Variable[] __selectedFields;
-        private ObservableCollection<SmartMapSearchControl.SmartMapSummarizationManager> __summarizations = new ObservableCollection<SmartMapSearchControl.SmartMapSummarizationManager>();
+        private ObservableCollection<global::SmartMapSearchControl.SmartMapSummarizationManager> __summarizations = new ObservableCollection<global::SmartMapSearchControl.SmartMapSummarizationManager>();
         private ILayer __selectedLayer;
         private int __featuresNumber;
         private int[] __selectedFeatures;
@@ -124,7 +124,7 @@ namespace dalraRa.BAExtension.SmartMapSearch
             for (int i = 0; i < SelectedFields.Length; i++)
             {
                 Variable item = SelectedFields[i];
-                var manager = new SmartMapSearchControl.SmartMapSummarizationManager(item.Name, item.Alias, item.Percentage);
+                var manager = new global::SmartMapSearchControl.SmartMapSummarizationManager(item.Name, item.Alias, item.Percentage);
                 // A filter change in any one manager recomputes the matches across all managers.
                 manager.PropertyChanged += (sender, e) =>
                 {
@@ -271,7 +271,7 @@ namespace dalraRa.BAExtension.SmartMapSearch
                         ProgressorUtilities.DoStep(trackCancel);
                     }
                 }
-                foreach (SmartMapSearchControl.SmartMapSummarizationManager manager in SummarizationsManagers)
+                foreach (global::SmartMapSearchControl.SmartMapSummarizationManager manager in SummarizationsManagers)
                 {
                     // OIDs were collected as doubles and are cast back to int here. Their order
                     // matches every value list, so index i in all three arrays refers to the same
@@ -474,7 +474,7 @@ namespace dalraRa.BAExtension.SmartMapSearch
             }
         }
 
-        public ObservableCollection<SmartMapSearchControl.SmartMapSummarizationManager> SummarizationsManagers
+        public ObservableCollection<global::SmartMapSearchControl.SmartMapSummarizationManager> SummarizationsManagers
         {
             get { return __summarizations; }
         }        
@@ -503,7 +503,7 @@ namespace dalraRa.BAExtension.SmartMapSearch
         /// {2,3,4} give {2,3}. If any manager has a null filter the result is empty. If the
         /// triggering manager's filter is null, MatchedFeatures is left unchanged.
         /// </summary>
-        private void RecalculateSelectedFeatures(SmartMapSearchControl.SmartMapSummarizationManager manager)
+        private void RecalculateSelectedFeatures(global::SmartMapSearchControl.SmartMapSummarizationManager manager)
         {
             if ( manager.FilteredValues != null )
             {

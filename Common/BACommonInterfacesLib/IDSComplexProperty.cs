@@ -1,0 +1,17 @@
+namespace BACommonInterfacesLib
+{
+    /// <summary>
+    /// A named group of simple properties of a task (e.g. one layer's fields).
+    /// </summary>
+    public interface IDSComplexProperty
+    {
+        string Name { get; }
+        IDSSimpleProperties SimpleProperties { get; }
+    }
+
+    public interface IDSComplexProperties
+    {
+        int Count { get; }
+        IDSComplexProperty GetProperty(int index);
+    }
+}

@@ -1,0 +1,15 @@
+namespace dalraRa.BAInterfaces
+{
+    /// <summary>
+    /// The wizard window as its pages see it: the pages switch its buttons on and off.
+    /// </summary>
+    public interface IBA9Wizard
+    {
+        IBA9WizardPage CurrentPage { get; }
+        void EnableNext(bool enable);
+        void EnableFinish(bool enable);
+
+        /// <summary>true makes Next the default button (Enter), false makes Finish the default.</summary>
+        void SetNextDefault(bool nextIsDefault);
+    }
+}

@@ -1,0 +1,9 @@
+namespace dalraRa.BAInterfaces
+{
+    /// <summary>
+    /// The project's folder of segmentation profiles.
+    /// </summary>
+    public interface IBASegmentationProfilesFolder : IBAFolder
+    {
+    }
+}

@@ -1,0 +1,40 @@
+using System.Windows.Forms;
+using ESRI.ArcGIS.Framework;
+
+namespace dalraRa.Common
+{
+    /// <summary>
+    /// The running host application, its document and its main window.
+    /// </summary>
+    public static class ArcGIS
+    {
+        /// <summary>Product key of the host's settings in the registry (Software\ESRI\&lt;Product&gt;).</summary>
+        public const string Product = "Desktop10.8";
+
+        public static IApplication Application
+        {
+            get { return AppRef.Running; }
+        }
+
+        public static IDocument Document
+        {
+            get
+            {
+                IApplication application = Application;
+                return application == null ? null : application.Document;
+            }
+        }
+
+        /// <summary>
+        /// The main window, as the owner of dialogs; null when there is no application.
+        /// </summary>
+        public static IWin32Window Window
+        {
+            get
+            {
+                IApplication application = Application;
+                return application == null ? null : new WindowObject(new System.IntPtr(application.hWnd));
+            }
+        }
+    }
+}

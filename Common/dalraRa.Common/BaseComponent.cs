@@ -1,0 +1,251 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Runtime.InteropServices;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Framework;
+using dalraRa.BAInterfaces;
+
+namespace dalraRa.Common
+{
+    /// <summary>
+    /// Base of the components: a job with a wizard. Init builds the page tree (AddPage), the
+    /// wizard shows it and collects the result properties and wizard parameters, and Execute does
+    /// the job with them. The descriptive members (Name, Caption, Category, bitmaps ...) place the
+    /// component in the category lists.
+    /// </summary>
+    [ComVisible(true)]
+    public class BaseComponent : IBA9Component, IBA9ComponentInfo2, IDisposable
+    {
+        protected IApplication m_application;
+        protected IPropertySet m_propertySet;
+        protected IBA9WizardPage m_firstWizardPage;
+        protected IBA9ComponentCollection m_components = new IBA9ComponentCollection();
+        private IPropertySet m_resultProperties;
+        private bool m_fromWizard = true;
+
+        public BaseComponent()
+        {
+        }
+
+        #region IBA9Component
+
+        /// <summary>
+        /// Keeps the application and the component's properties (shared with the sub-components it
+        /// initialises with them) and forgets any pages of an earlier Init. Derived components add
+        /// their pages after calling it.
+        /// </summary>
+        public virtual int Init(object Application, IPropertySet propertySet)
+        {
+            m_application = Application as IApplication;
+            m_propertySet = propertySet ?? new PropertySetClass();
+            m_firstWizardPage = null;
+            m_components.Clear();
+            return 0;
+        }
+
+        public virtual void Execute(IPropertySet resultProperties, IPropertySet wizardParams)
+        {
+        }
+
+        public virtual IBA9WizardPage FirstWizardPage
+        {
+            get { return m_firstWizardPage; }
+        }
+
+        public virtual bool Enabled
+        {
+            get { return true; }
+        }
+
+        #endregion
+
+        #region IBA9ComponentInfo2
+
+        /// <summary>Identifies the component in its category; the class's full name unless overridden.</summary>
+        public virtual string Name
+        {
+            get { return GetType().FullName; }
+        }
+
+        public virtual string Caption
+        {
+            get { return Name; }
+        }
+
+        public virtual string Category
+        {
+            get { return ""; }
+        }
+
+        public virtual string Subcategory
+        {
+            get { return ""; }
+        }
+
+        public virtual string Hint
+        {
+            get { return ""; }
+        }
+
+        /// <summary>GUID of the category object (BaseCategoryObject) the component is listed under.</summary>
+        public virtual string ParentGUID
+        {
+            get { return ""; }
+        }
+
+        /// <summary>Position among the components of the same category.</summary>
+        public virtual uint Index
+        {
+            get { return 0; }
+        }
+
+        /// <summary>Small (16x16) icon as a GDI bitmap handle; 0 for none.</summary>
+        public virtual int Bitmap
+        {
+            get { return 0; }
+        }
+
+        /// <summary>Large (32x32) icon as a GDI bitmap handle; 0 for none.</summary>
+        public virtual int LargeBitmap
+        {
+            get { return 0; }
+        }
+
+        /// <summary>The wizard's picture as a GDI bitmap handle; 0 for none.</summary>
+        public virtual int LoadBitmap
+        {
+            get { return 0; }
+        }
+
+        public int WizardBitmap
+        {
+            get { return LoadBitmap; }
+        }
+
+        /// <summary>Name the name page proposes for the component's output item.</summary>
+        public virtual string DefaultItemName
+        {
+            get { return null; }
+        }
+
+        #endregion
+
+        /// <summary>False when a command runs the component directly rather than from a wizard list.</summary>
+        public bool FromWizard
+        {
+            get { return m_fromWizard; }
+            set { m_fromWizard = value; }
+        }
+
+        /// <summary>Sub-components that this component runs.</summary>
+        public IBA9ComponentCollection Components
+        {
+            get { return m_components; }
+        }
+
+        /// <summary>The result properties of the wizard that runs the component.</summary>
+        public IPropertySet ResultProperties
+        {
+            get { return m_resultProperties; }
+            set { m_resultProperties = value; }
+        }
+
+        #region Pages
+
+        /// <summary>Adds a page that always follows parentPage (the first page when parentPage is null).</summary>
+        protected IBA9WizardPage AddPage(IBA9WizardPage page, IBA9WizardPage parentPage, string caption)
+        {
+            return AddPage(page, parentPage, caption, null, null);
+        }
+
+        /// <summary>
+        /// Adds a page after parentPage, shown when the wizard parameter propertyName equals
+        /// propertyValue (always when propertyName is empty). With no parent the page becomes the
+        /// wizard's first page.
+        /// </summary>
+        protected IBA9WizardPage AddPage(IBA9WizardPage page, IBA9WizardPage parentPage, string caption, string propertyName, object propertyValue)
+        {
+            if (page == null)
+                return null;
+            if (page.Owner == null)
+                page.Owner = this;
+            if (!string.IsNullOrEmpty(caption))
+                page.Caption = caption;
+
+            if (parentPage == null)
+            {
+                if (m_firstWizardPage == null)
+                    m_firstWizardPage = page;
+                else
+                    m_firstWizardPage.AddPage(page, propertyName, propertyValue);
+            }
+            else
+                parentPage.AddPage(page, propertyName, propertyValue);
+            return page;
+        }
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Reads a property from the given set; when it isn't there, from the component's own
+        /// properties and then from the wizard's result properties. Null when absent.
+        /// </summary>
+        public object GetProperty(string name, IPropertySet propertySet)
+        {
+            object value = null;
+            if (propertySet != null)
+                value = propertySet.GetProperty(name);
+            if (value == null && !object.ReferenceEquals(propertySet, m_propertySet))
+                value = GetProperty(name);
+            return value;
+        }
+
+        /// <summary>Reads a property from the component's own properties, then from the result properties.</summary>
+        public object GetProperty(string name)
+        {
+            object value = null;
+            if (m_propertySet != null)
+                value = m_propertySet.GetProperty(name);
+            if (value == null && m_resultProperties != null)
+                value = m_resultProperties.GetProperty(name);
+            return value;
+        }
+
+        /// <summary>Sets a property of the component's own properties.</summary>
+        public void SetProperty(string name, object value)
+        {
+            if (m_propertySet == null)
+                m_propertySet = new PropertySetClass();
+            m_propertySet.SetProperty(name, value);
+        }
+
+        /// <summary>The output item's name and comments that the name page wrote.</summary>
+        protected void GetBaseParams(IPropertySet resultProperties, out string itemName, out string comments)
+        {
+            itemName = GetProperty("ItemName", resultProperties) as string;
+            comments = GetProperty("ItemComments", resultProperties) as string;
+            if (itemName == null)
+                throw new BAException("The item name is not set");
+            if (comments == null)
+                comments = "";
+        }
+
+        #endregion
+
+        /// <summary>Loads an image embedded in the component's assembly.</summary>
+        protected Bitmap LoadImage(string resourceName)
+        {
+            Stream stream = GetType().Assembly.GetManifestResourceStream(resourceName);
+            if (stream == null)
+                throw new BAException("Resource not found: " + resourceName);
+            return new Bitmap(stream);
+        }
+
+        public virtual void Dispose()
+        {
+        }
+    }
+}

@@ -1,0 +1,228 @@
+using System;
+using System.IO;
+using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+
+namespace dalraRa.Common
+{
+    /// <summary>
+    /// Opening and creating workspaces, datasets and layer files.
+    /// </summary>
+    public static class DBUtilities
+    {
+        /// <summary>
+        /// Kinds of workspaces. Shape (a folder of shapefiles), PersonalGdb (.mdb) and FileGdb
+        /// (.gdb) have several names; None, File and Directory mean "tell by the path".
+        /// </summary>
+        public enum WorkspaceType
+        {
+            None = 0,
+            File = 1,
+            Directory = 2,
+            Shape = 3,
+            SHP = Shape,
+            shp = Shape,
+            esriFileSystemWorkspace = Shape,
+            PersonalGdb = 4,
+            MDB = PersonalGdb,
+            mdb = PersonalGdb,
+            Access = PersonalGdb,
+            esriLocalDatabaseWorkspace = PersonalGdb,
+            FileGdb = 5,
+            FileGDB = FileGdb,
+            GDB = FileGdb,
+            gdb = FileGdb
+        }
+
+        /// <summary>
+        /// The kind of workspace at the path: .gdb a file geodatabase, .mdb a personal
+        /// geodatabase, a file (e.g. .shp) or folder otherwise a folder of shapefiles.
+        /// </summary>
+        public static WorkspaceType GetWorkspaceTypeFromPath(string path)
+        {
+            string trimmed = path.TrimEnd('\\', '/');
+            if (trimmed.EndsWith(".gdb", StringComparison.OrdinalIgnoreCase))
+                return WorkspaceType.FileGdb;
+            if (trimmed.EndsWith(".mdb", StringComparison.OrdinalIgnoreCase))
+                return WorkspaceType.PersonalGdb;
+            return WorkspaceType.Shape;
+        }
+
+        public static IWorkspaceFactory GetWorkspaceFactory(WorkspaceType type)
+        {
+            switch (type)
+            {
+                case WorkspaceType.FileGdb:
+                    return new ESRI.ArcGIS.DataSourcesGDB.FileGDBWorkspaceFactoryClass();
+                case WorkspaceType.PersonalGdb:
+                    return new ESRI.ArcGIS.DataSourcesGDB.AccessWorkspaceFactoryClass();
+                default:
+                    return new ESRI.ArcGIS.DataSourcesFile.ShapefileWorkspaceFactoryClass();
+            }
+        }
+
+        /// <summary>
+        /// Opens the workspace at the path. For a shapefile workspace a file path opens the
+        /// folder it lies in.
+        /// </summary>
+        public static IWorkspace OpenWorkspace(string path, WorkspaceType type)
+        {
+            if (type == WorkspaceType.None || type == WorkspaceType.File || type == WorkspaceType.Directory)
+                type = GetWorkspaceTypeFromPath(path);
+            if (type == WorkspaceType.Shape && System.IO.File.Exists(path))
+                path = Path.GetDirectoryName(path);
+            return GetWorkspaceFactory(type).OpenFromFile(path, 0);
+        }
+
+        /// <summary>
+        /// Creates the workspace (a folder for shapefiles, the .gdb/.mdb for geodatabases) and
+        /// opens it.
+        /// </summary>
+        public static IWorkspace CreateWorkspace(string path, WorkspaceType type)
+        {
+            if (type == WorkspaceType.None || type == WorkspaceType.File || type == WorkspaceType.Directory)
+                type = GetWorkspaceTypeFromPath(path);
+            if (type == WorkspaceType.Shape)
+                System.IO.Directory.CreateDirectory(path);
+            else if (!System.IO.Directory.Exists(path) && !System.IO.File.Exists(path))
+                GetWorkspaceFactory(type).Create(Path.GetDirectoryName(path), Path.GetFileName(path), null, 0);
+            return OpenWorkspace(path, type);
+        }
+
+        /// <summary>
+        /// Opens the feature class or table at "&lt;workspace path&gt;\&lt;name&gt;" (a shapefile may
+        /// be given with its .shp/.dbf extension); null when there is none.
+        /// </summary>
+        public static IDataset OpenDataset(string path)
+        {
+            string workspacePath = Path.GetDirectoryName(path);
+            string name = Path.GetFileName(path);
+            WorkspaceType type = GetWorkspaceTypeFromPath(workspacePath);
+            if (type == WorkspaceType.Shape)
+            {
+                string extension = Path.GetExtension(name);
+                if (extension.Equals(".shp", StringComparison.OrdinalIgnoreCase) || extension.Equals(".dbf", StringComparison.OrdinalIgnoreCase))
+                    name = Path.GetFileNameWithoutExtension(name);
+            }
+            IFeatureWorkspace workspace = OpenWorkspace(workspacePath, type) as IFeatureWorkspace;
+            if (workspace == null || !DatasetExists((IWorkspace)workspace, name))
+                return null;
+            try
+            {
+                return workspace.OpenFeatureClass(name) as IDataset;
+            }
+            catch (Exception)
+            {
+                return workspace.OpenTable(name) as IDataset;
+            }
+        }
+
+        /// <summary>Whether the workspace holds a dataset of that name (ignoring case).</summary>
+        public static bool DatasetExists(IWorkspace workspace, string name)
+        {
+            IEnumDatasetName names = workspace.get_DatasetNames(esriDatasetType.esriDTAny);
+            names.Reset();
+            for (IDatasetName datasetName = names.Next(); datasetName != null; datasetName = names.Next())
+                if (string.Equals(datasetName.Name, name, StringComparison.OrdinalIgnoreCase))
+                    return true;
+            return false;
+        }
+
+        /// <summary>The path of a feature class: its workspace path and name.</summary>
+        public static string GetFeatureClassPath(IFeatureClass featureClass)
+        {
+            IDataset dataset = (IDataset)featureClass;
+            return Path.Combine(dataset.Workspace.PathName, dataset.Name);
+        }
+
+        /// <summary>Whether both datasets are the same data: same workspace path and name.</summary>
+        public static bool IsSameDataset(IDataset first, IDataset second)
+        {
+            if (first == null || second == null)
+                return false;
+            return string.Equals(first.Name, second.Name, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(Path.GetFullPath(first.Workspace.PathName), Path.GetFullPath(second.Workspace.PathName), StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>The layer of a layer file, or null when it can't be read.</summary>
+        public static ILayer OpenLayerFile(string path, bool throwOnError)
+        {
+            try
+            {
+                ILayerFile layerFile = new LayerFileClass();
+                layerFile.Open(path);
+                ILayer layer = layerFile.Layer;
+                layerFile.Close();
+                return layer;
+            }
+            catch (Exception)
+            {
+                if (throwOnError)
+                    throw;
+                return null;
+            }
+        }
+
+        public static ILayer OpenLayerFile(string path)
+        {
+            return OpenLayerFile(path, false);
+        }
+
+        /// <summary>Writes the layer to a layer file, replacing the file.</summary>
+        public static void SaveLayerFile(ILayer layer, string path)
+        {
+            if (System.IO.File.Exists(path))
+                System.IO.File.Delete(path);
+            ILayerFile layerFile = new LayerFileClass();
+            layerFile.New(path);
+            layerFile.ReplaceContents(layer);
+            layerFile.Save();
+            layerFile.Close();
+        }
+
+        /// <summary>Makes every feature layer in the group (and its subgroups) selectable.</summary>
+        public static void MakeSelectable(IGroupLayer group)
+        {
+            ICompositeLayer composite = group as ICompositeLayer;
+            for (int i = 0; composite != null && i < composite.Count; i++)
+            {
+                ILayer layer = composite.get_Layer(i);
+                if (layer is IFeatureLayer)
+                    ((IFeatureLayer)layer).Selectable = true;
+                else if (layer is IGroupLayer)
+                    MakeSelectable((IGroupLayer)layer);
+            }
+        }
+
+        /// <summary>
+        /// Adds the geometry field "Shape" of the geometry type and spatial reference.
+        /// </summary>
+        public static void AddGeometryField(IFields fields, ISpatialReference spatialReference, esriGeometryType geometryType)
+        {
+            IGeometryDefEdit geometryDef = new GeometryDefClass();
+            geometryDef.GeometryType_2 = geometryType;
+            geometryDef.SpatialReference_2 = spatialReference;
+            IFieldEdit field = new FieldClass();
+            field.Name_2 = "Shape";
+            field.Type_2 = esriFieldType.esriFieldTypeGeometry;
+            field.GeometryDef_2 = geometryDef;
+            ((IFieldsEdit)fields).AddField(field);
+        }
+
+        /// <summary>
+        /// Creates a simple feature class with the fields given (they must include the geometry
+        /// field); fields gets the fields the feature class has.
+        /// </summary>
+        public static IFeatureClass CreateFeatureClass(IFeatureWorkspace workspace, string name, IFields inputFields, out IFields fields)
+        {
+            string shapeFieldName = "Shape";
+            for (int i = 0; i < inputFields.FieldCount; i++)
+                if (inputFields.get_Field(i).Type == esriFieldType.esriFieldTypeGeometry)
+                    shapeFieldName = inputFields.get_Field(i).Name;
+            IFeatureClass featureClass = workspace.CreateFeatureClass(name, inputFields, null, null, esriFeatureType.esriFTSimple, shapeFieldName, "");
+            fields = featureClass.Fields;
+            return featureClass;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace dalraRa.Common
+{
+    /// <summary>
+    /// The project explorer's selection as paths, and removing a data source's layers from the
+    /// map.
+    /// </summary>
+    public interface IProjectExplorer2
+    {
+        string[] GetSelectesItemsPaths();
+        void RemoveLayerFromMapByDataSourcePath(string dsPath);
+    }
+}

@@ -1,0 +1,9 @@
+namespace dalraRa.Common
+{
+    /// <summary>
+    /// One recorded step of a scenario.
+    /// </summary>
+    public abstract class ScenarioAction
+    {
+    }
+}

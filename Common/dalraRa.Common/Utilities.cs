@@ -1,0 +1,436 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
+using System.Windows.Forms;
+using dalraRa.BAInterfaces;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.ArcMapUI;
+using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.Framework;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+
+namespace dalraRa.Common
+{
+    /// <summary>
+    /// General helpers of the product: the extension and its licence, the active project, the
+    /// repository, messages and small conversions.
+    /// </summary>
+    public static class Utilities
+    {
+        /// <summary>Name of the persistent property holding the document's active project.</summary>
+        public const string ProjectPropertyName = "ProjectName";
+
+        /// <summary>ProgID of the extension (its class name).</summary>
+        public const string BAExtensionProgID = "dalraRa.BAExtension.BAExtension";
+
+        /// <summary>Licence code of the extension in the host's licence manager.</summary>
+        public const string BAExtensionLicenseCode = "BusinessAnalyst";
+
+        public const string SegmentationExtensionLicenseCode = "Segmentation";
+
+        /// <summary>Name of the toolbox of the product's supporting geoprocessing tools.</summary>
+        public const string BASupportingToolboxName = "Business Analyst Supporting Tools";
+
+        /// <summary>Folder of the supporting toolbox: "Toolboxes" beside the product's assemblies.</summary>
+        public static string BASupportingToolboxFolderPath
+        {
+            get { return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Utilities).Assembly.Location), "Toolboxes"); }
+        }
+
+        /// <summary>
+        /// The extension loaded in the application, or null.
+        /// </summary>
+        public static IExtension GetBAExtension(IApplication application)
+        {
+            if (application == null)
+                return null;
+            UID uid = new UIDClass();
+            uid.Value = BAExtensionProgID;
+            return application.FindExtensionByCLSID(uid);
+        }
+
+        public static IExtension GetBAExtension()
+        {
+            return GetBAExtension(UtilitiesDesktop.GetApplication());
+        }
+
+        public static bool IsBAExtensionLicenseCheckedOut()
+        {
+            return new AoInitializeClass().IsExtensionCheckedOut(BAExtensionLicenseCode);
+        }
+
+        public static bool IsSegmentationExtensionLicenseCheckedOut()
+        {
+            return new AoInitializeClass().IsExtensionCheckedOut(SegmentationExtensionLicenseCode);
+        }
+
+        /// <summary>
+        /// The name of the active project of the application's document; the default project
+        /// when none is set or the project no longer exists.
+        /// </summary>
+        public static string GetProjectProperty(object application)
+        {
+            IBA9Properties properties = GetBAExtension(application as IApplication) as IBA9Properties;
+            string name = null;
+            if (properties != null && properties.PersistentProperties != null)
+                name = properties.PersistentProperties.GetProperty(ProjectPropertyName) as string;
+            if (string.IsNullOrEmpty(name) || !Repository.BARepository.Default.ProjectExists(name))
+                name = Repository.BARepository.DefaultProjectName;
+            return name;
+        }
+
+        public static string GetProjectProperty()
+        {
+            return GetProjectProperty(UtilitiesDesktop.GetApplication());
+        }
+
+        public static IBAProject GetActiveProject(object application)
+        {
+            return GetRepository().GetProject(GetProjectProperty(application));
+        }
+
+        public static IBAProject GetActiveProject()
+        {
+            return GetActiveProject(UtilitiesDesktop.GetApplication());
+        }
+
+        public static IBARepository GetRepository()
+        {
+            return Repository.BARepository.Default;
+        }
+
+        /// <summary>
+        /// Makes the thread's UI culture the one the user chose for the product (global property
+        /// "UICulture"); without a choice the thread keeps its culture.
+        /// </summary>
+        public static void InitUICulture()
+        {
+            string culture = BARegistryUtilities.GetGlobalProperty("UICulture") as string;
+            if (string.IsNullOrEmpty(culture))
+                return;
+            try
+            {
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo(culture);
+            }
+            catch (CultureNotFoundException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Whether the user wants to be asked to give a new document the product's spatial
+        /// reference (global property "UpdateSpatialReference", on unless switched off).
+        /// </summary>
+        public static bool IsBA9UpdateSR()
+        {
+            object value = BARegistryUtilities.GetGlobalProperty("UpdateSpatialReference");
+            bool result;
+            return value == null || !bool.TryParse(value.ToString(), out result) || result;
+        }
+
+        /// <summary>Whether the host's 64-bit background geoprocessing is installed; not here.</summary>
+        public static bool IsArcGISBG64Installed()
+        {
+            return false;
+        }
+
+        /// <summary>Whether the product's 64-bit background geoprocessing support is installed; not here.</summary>
+        public static bool IsBABG64Installed()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Prepares the product's settings for a new document: the UI culture.
+        /// </summary>
+        public static void ExecuteAtBAStarting()
+        {
+            InitUICulture();
+        }
+
+        public static int GetApplicationHWHD()
+        {
+            IApplication application = UtilitiesDesktop.GetApplication();
+            return application == null ? 0 : application.hWnd;
+        }
+
+        /// <summary>
+        /// Whether the path lies in one of the project's folders (a data source the product
+        /// made, not the user's own data).
+        /// </summary>
+        public static bool IsSimpleFolder(string path, IBAProject project)
+        {
+            if (string.IsNullOrEmpty(path) || project == null)
+                return false;
+            string projectPath = ((Repository.BA9GxObject)project).FullPath;
+            string full = System.IO.Path.GetFullPath(path);
+            return full.StartsWith(System.IO.Path.GetFullPath(projectPath), StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>The items of an indexed collection as a sequence.</summary>
+        public static IEnumerable<T> MakeSequence<T>(Func<int, T> item, int count)
+        {
+            for (int i = 0; i < count; i++)
+                yield return item(i);
+        }
+
+        public static void ShowMessage(string text)
+        {
+            MsgUtilities.ShowMessage(text);
+        }
+
+        public static void ShowMessage(IntPtr hWnd, string text)
+        {
+            MsgUtilities.ShowMessage(hWnd, text, MsgUtilities.Caption, (int)MessageBoxIcon.Information);
+        }
+
+        public static int ShowMessage(IntPtr hWnd, string text, int flags)
+        {
+            return MsgUtilities.ShowMessage(hWnd, text, MsgUtilities.Caption, flags);
+        }
+
+        public static int ShowMessage(object application, string text, int flags)
+        {
+            return MsgUtilities.ShowMessage(application as IApplication, text, flags);
+        }
+
+        public static void ShowErrorMessage(string text)
+        {
+            MsgUtilities.ShowMessage(IntPtr.Zero, text, MsgUtilities.Caption, (int)MessageBoxIcon.Error);
+        }
+    
+        /// <summary>Description that marks the group layer of the active project's items in the map.</summary>
+        public const string ProjectGroupLayerDescription = "Business Analyst project";
+
+        public static IMap GetDocumentFocusMap()
+        {
+            IMxDocument document = ArcGIS.Document as IMxDocument;
+            return document == null ? null : document.FocusMap;
+        }
+
+        /// <summary>
+        /// Adds the layer to the focus map of the application's document; with
+        /// addToProjectGroup into the group layer of the active project (made when missing).
+        /// </summary>
+        public static void AddLayerToDocument(ILayer layer, bool addToProjectGroup)
+        {
+            AddLayerToDocument2(layer, ArcGIS.Document as IMxDocument, addToProjectGroup);
+        }
+
+        public static void AddLayerToDocument(ILayer layer)
+        {
+            AddLayerToDocument(layer, false);
+        }
+
+        public static void AddLayerToDocument2(ILayer layer, IMxDocument document, bool addToProjectGroup)
+        {
+            if (layer == null || document == null)
+                return;
+            IMap map = document.FocusMap;
+            if (addToProjectGroup)
+            {
+                IGroupLayer group = FindProjectGroupLayer(map);
+                if (group == null)
+                {
+                    group = new GroupLayerClass();
+                    group.Name = GetProjectProperty(UtilitiesDesktop.GetApplication());
+                    ((ILayerGeneralProperties)group).LayerDescription = ProjectGroupLayerDescription;
+                    map.AddLayer(group);
+                }
+                group.Add(layer);
+                PlaceLastLayerInPlaceInGroupLayer(group);
+            }
+            else
+            {
+                map.AddLayer(layer);
+            }
+            document.UpdateContents();
+            document.ActiveView.Refresh();
+        }
+
+        /// <summary>The group layer of the active project's items, or null.</summary>
+        public static IGroupLayer FindProjectGroupLayer(IMap map)
+        {
+            for (int i = 0; map != null && i < map.LayerCount; i++)
+            {
+                ILayer layer = map.get_Layer(i);
+                ILayerGeneralProperties properties = layer as ILayerGeneralProperties;
+                if (layer is IGroupLayer && properties != null && properties.LayerDescription == ProjectGroupLayerDescription)
+                    return (IGroupLayer)layer;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Names the project group layer of every map of the document after the project.
+        /// </summary>
+        public static void RenameProjectGroupLayer(IApplication application, string projectName)
+        {
+            IMxDocument document = application == null ? null : application.Document as IMxDocument;
+            if (document == null)
+                return;
+            for (int i = 0; i < document.Maps.Count; i++)
+            {
+                IGroupLayer group = FindProjectGroupLayer(document.Maps.get_Item(i));
+                if (group != null)
+                    group.Name = projectName;
+            }
+            document.UpdateContents();
+        }
+
+        /// <summary>
+        /// Removes the layer from the focus map, also from inside group layers.
+        /// </summary>
+        public static void RemoveLayerFromMap(ILayer layer, IMxDocument document)
+        {
+            if (layer == null || document == null)
+                return;
+            IMap map = document.FocusMap;
+            for (int i = 0; i < map.LayerCount; i++)
+            {
+                ILayer mapLayer = map.get_Layer(i);
+                if (mapLayer == layer)
+                {
+                    map.DeleteLayer(layer);
+                    break;
+                }
+                if (RemoveFromGroup(mapLayer as IGroupLayer, layer))
+                    break;
+            }
+            document.UpdateContents();
+            document.ActiveView.Refresh();
+        }
+
+        private static bool RemoveFromGroup(IGroupLayer group, ILayer layer)
+        {
+            ICompositeLayer composite = group as ICompositeLayer;
+            if (composite == null)
+                return false;
+            for (int i = 0; i < composite.Count; i++)
+            {
+                ILayer child = composite.get_Layer(i);
+                if (child == layer)
+                {
+                    group.Delete(layer);
+                    return true;
+                }
+                if (RemoveFromGroup(child as IGroupLayer, layer))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Moves the layer added last to a group layer to its place in the drawing order: points
+        /// above lines above polygons above everything else; layers of the same kind keep their
+        /// order.
+        /// </summary>
+        public static void PlaceLastLayerInPlaceInGroupLayer(IGroupLayer group)
+        {
+            ICompositeLayer composite = group as ICompositeLayer;
+            if (composite == null || composite.Count < 2)
+                return;
+            List<ILayer> layers = new List<ILayer>();
+            for (int i = 0; i < composite.Count; i++)
+                layers.Add(composite.get_Layer(i));
+            ILayer last = layers[layers.Count - 1];
+            layers.RemoveAt(layers.Count - 1);
+            int rank = DrawingRank(last);
+            int position = layers.FindIndex(l => DrawingRank(l) > rank);
+            if (position < 0)
+                return;
+            layers.Insert(position, last);
+            group.Clear();
+            foreach (ILayer layer in layers)
+                group.Add(layer);
+        }
+
+        private static int DrawingRank(ILayer layer)
+        {
+            IFeatureLayer featureLayer = layer as IFeatureLayer;
+            if (featureLayer == null || featureLayer.FeatureClass == null)
+                return 3;
+            switch (featureLayer.FeatureClass.ShapeType)
+            {
+                case esriGeometryType.esriGeometryPoint:
+                case esriGeometryType.esriGeometryMultipoint:
+                    return 0;
+                case esriGeometryType.esriGeometryPolyline:
+                    return 1;
+                case esriGeometryType.esriGeometryPolygon:
+                    return 2;
+                default:
+                    return 3;
+            }
+        }
+
+        /// <summary>
+        /// The path of the BDS description of a feature class: "&lt;workspace&gt;\&lt;name&gt;.bds".
+        /// </summary>
+        public static string GetBDSPath(IFeatureClass featureClass)
+        {
+            IDataset dataset = featureClass as IDataset;
+            if (dataset == null || dataset.Workspace == null)
+                return null;
+            return BDSLib.BDSReaderClass.GetFileName(System.IO.Path.Combine(dataset.Workspace.PathName, dataset.Name));
+        }
+
+        /// <summary>Whether the feature class has a BDS description.</summary>
+        public static bool IsFeatureClassBDS(IFeatureClass featureClass)
+        {
+            string path = featureClass == null ? null : GetBDSPath(featureClass);
+            return path != null && System.IO.File.Exists(path);
+        }
+
+        public static bool IsLayerBDS(ILayer layer)
+        {
+            IFeatureLayer featureLayer = layer as IFeatureLayer;
+            return featureLayer != null && IsFeatureClassBDS(featureLayer.FeatureClass);
+        }
+
+        /// <summary>
+        /// The BDS description of a feature layer or feature class, or null.
+        /// </summary>
+        public static BDSLib.IBDSReader GetBDSReader(object layerOrFeatureClass)
+        {
+            IFeatureClass featureClass = layerOrFeatureClass as IFeatureClass;
+            if (featureClass == null && layerOrFeatureClass is IFeatureLayer)
+                featureClass = ((IFeatureLayer)layerOrFeatureClass).FeatureClass;
+            string path = featureClass == null ? null : GetBDSPath(featureClass);
+            return path == null ? null : new BDSLib.BDSReaderProvider().GetBDSReader(path);
+        }
+
+        /// <summary>
+        /// Whether the layer shows territories of a Territory Design solution (its data lie in
+        /// the Territories folder of the active project).
+        /// </summary>
+        public static bool isTerritoryDesignLayer(ILayer layer)
+        {
+            string solutionPath = null;
+            return isTerritoryDesignLayer(layer, ref solutionPath);
+        }
+
+        /// <summary>
+        /// As isTerritoryDesignLayer(layer); solutionPath gets the folder of the solution.
+        /// </summary>
+        public static bool isTerritoryDesignLayer(ILayer layer, ref string solutionPath)
+        {
+            IFeatureLayer featureLayer = layer as IFeatureLayer;
+            IDataset dataset = featureLayer == null ? null : featureLayer.FeatureClass as IDataset;
+            IBAProject project = GetActiveProject();
+            if (dataset == null || dataset.Workspace == null || project == null)
+                return false;
+            IBAProject2 project2 = project as IBAProject2;
+            if (project2 == null)
+                return false;
+            string territories = System.IO.Path.GetFullPath(project2.TerritoriesFolder.Path);
+            string workspacePath = System.IO.Path.GetFullPath(dataset.Workspace.PathName);
+            if (!workspacePath.StartsWith(territories, StringComparison.OrdinalIgnoreCase))
+                return false;
+            solutionPath = workspacePath;
+            return true;
+        }
+    }
+}

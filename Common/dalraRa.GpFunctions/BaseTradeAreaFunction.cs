@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+
+using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+using ESRI.ArcGIS.Geoprocessing;
+
+using dalraRa.Common;
+
+namespace dalraRa.GpFunctions
+{
+	/// <summary>
+	/// Body of the functions that build trade areas around stores: the store parameters (layer, ID
+	/// field, sites filter), the output feature class, and the run itself: read the chosen stores,
+	/// let the function build each store's areas (innermost first), then write them, cut to the
+	/// nearest store and into donuts when asked.
+	/// </summary>
+	public abstract class BaseTradeAreaFunction : BaseGPFunction
+	{
+		public const string INPUT_FEATURE_LAYER = "InputFeatureLayer";
+		public const string ID_FIELD = "IDField";
+		public const string SITES_FILTER = "All_Or_Single_Or_Selected";
+		public const string SITE_ID = "SiteID";
+		public const string MEASURE_UNITS = "MeasureUnits";
+		public const string REMOVE_OVERLAP = "RemoveOverlap";
+		public const string DONUT = "Donut";
+		public const string OUTPUT_FEATURE_CLASS = "OutputFeatureClass";
+
+		protected IFeatureClass m_storesClass;
+		protected string m_storeIdFieldName;
+		protected List<TradeAreaFunctionUtilities.Site> m_sites;
+		protected string m_outputPath;
+
+		/// <summary>
+		/// Name of the store layer parameter (the Thiessen functions call it StoreLayer).
+		/// </summary>
+		protected virtual string StoreLayerParameterName
+		{
+			get { return INPUT_FEATURE_LAYER; }
+		}
+
+		protected virtual string StoreIDFieldParameterName
+		{
+			get { return ID_FIELD; }
+		}
+
+		/// <summary>
+		/// Declares the store layer, its ID field and the sites filter.
+		/// </summary>
+		protected void AddStoreParameters()
+		{
+			m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(StoreLayerParameterName,
+				"Store Layer", new GPFeatureLayerTypeClass(), null));
+			m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(StoreIDFieldParameterName,
+				"Store ID Field", new GPStringTypeClass(), null));
+			m_paramsSupport.AddParameter(m_paramsSupport.CreateInputStringParam(SITES_FILTER,
+				"Stores To Use", TradeAreaFunctionUtilities.SITES_ALL));
+			m_paramsSupport.AddParameter(m_paramsSupport.CreateInputStringParam(SITE_ID,
+				"Store ID", ""));
+		}
+
+		protected void AddOutputParameter()
+		{
+			m_paramsSupport.AddParameter(m_paramsSupport.CreateOutputParam(OUTPUT_FEATURE_CLASS,
+				"Output Feature Class", new GPStringTypeClass()));
+		}
+
+		public override IGPMessages Validate(IArray paramvalues, bool updateValues, IGPEnvironmentManager envMgr)
+		{
+			base.Validate(paramvalues, updateValues, envMgr);
+			try
+			{
+				ValidateValues();
+			}
+			catch (BAException e)
+			{
+				m_paramsSupport.ParamMessages.AddError(1, e.Message);
+			}
+			return m_paramsSupport.ParamMessages;
+		}
+
+		/// <summary>
+		/// Checks the function's own values (radii, thresholds ...); throws BAException with the
+		/// message to show.
+		/// </summary>
+		protected virtual void ValidateValues()
+		{
+		}
+
+		protected override bool InitFunction(IGPMessages messages)
+		{
+			if (!base.InitFunction(messages))
+				return false;
+
+			ValidateValues();
+
+			IFeatureLayer storeLayer = m_paramsSupport.GetFeatureLayer(StoreLayerParameterName);
+			m_storesClass = storeLayer != null
+				? storeLayer.FeatureClass
+				: m_paramsSupport.GetFeatureClass(StoreLayerParameterName);
+			if (m_storesClass == null)
+			{
+				throw new BAException("The store layer is not set.");
+			}
+			m_storeIdFieldName = m_paramsSupport.GetFieldValue(StoreIDFieldParameterName);
+
+			string way;
+			string siteId;
+			m_paramsSupport.GetSitesFilterValue(out way, out siteId);
+			ISelectionSet selection = null;
+			IFeatureSelection featureSelection = storeLayer as IFeatureSelection;
+			if (featureSelection != null)
+			{
+				selection = featureSelection.SelectionSet;
+			}
+			m_sites = TradeAreaFunctionUtilities.ReadSites(m_storesClass, selection, m_storeIdFieldName, way, siteId);
+
+			m_outputPath = m_paramsSupport.GetGPValueAsText(OUTPUT_FEATURE_CLASS);
+			if (string.IsNullOrEmpty(m_outputPath))
+			{
+				throw new BAException("The output feature class is not set.");
+			}
+			return true;
+		}
+
+		protected override void ExecuteFunction(IGPMessages messages)
+		{
+			base.ExecuteFunction(messages);
+
+			IList<IList<IGeometry>> areas = CreateAreas(messages);
+
+			IField storeIdField = m_storesClass.Fields.get_Field(m_storesClass.FindField(m_storeIdFieldName));
+			ISpatialReference spatialReference = ((IGeoDataset)m_storesClass).SpatialReference;
+			IFeatureClass output = TradeAreaFunctionUtilities.CreateOutputFeatureClass(m_outputPath, storeIdField, spatialReference);
+			TradeAreaFunctionUtilities.WriteAreas(m_sites, areas, RemoveOverlap, Donut,
+				output, m_storeIdFieldName, m_trackCancel);
+
+			messages.AddMessage(string.Format("{0}: {1} areas written to {2}.",
+				m_displayName, output.FeatureCount(null), m_outputPath));
+		}
+
+		/// <summary>
+		/// The areas of each store of m_sites, innermost first.
+		/// </summary>
+		protected abstract IList<IList<IGeometry>> CreateAreas(IGPMessages messages);
+
+		/// <summary>
+		/// Whether each point of overlapping areas goes to its nearest store.
+		/// </summary>
+		protected virtual bool RemoveOverlap
+		{
+			get { return m_paramsSupport.GetBoolValue(REMOVE_OVERLAP); }
+		}
+
+		/// <summary>
+		/// Whether each ring leaves out the rings inside it.
+		/// </summary>
+		protected virtual bool Donut
+		{
+			get { return m_paramsSupport.GetBoolValue(DONUT); }
+		}
+
+		/// <summary>
+		/// Converts a distance in the given units to the map units of the store layer.
+		/// </summary>
+		protected double ToMapUnits(double distance, esriUnits units)
+		{
+			return TradeAreaFunctionUtilities.ToMapUnits(distance, units, ((IGeoDataset)m_storesClass).SpatialReference);
+		}
+	}
+}

@@ -1,0 +1,472 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+using ESRI.ArcGIS.DataSourcesFile;
+using ESRI.ArcGIS.DataSourcesGDB;
+
+using dalraRa.Common;
+
+namespace dalraRa.GpFunctions
+{
+	/// <summary>
+	/// Steps that the trade-area functions share: reading the chosen stores, converting distances
+	/// to map units, cutting an area to the part nearest its store, and writing the output feature
+	/// class that the trade-area reports read (AREA_ID, the store ID field, RING).
+	/// </summary>
+	public static class TradeAreaFunctionUtilities
+	{
+		public const string AREA_ID_FIELD = "AREA_ID";
+		public const string RING_FIELD = "RING";
+
+		/// <summary>
+		/// Values of the sites filter parameter "All_Or_Single_Or_Selected".
+		/// </summary>
+		public const string SITES_ALL = "ALL";
+		public const string SITES_SELECTED = "SELECTED";
+		public const string SITES_SINGLE = "SINGLE";
+
+		/// <summary>
+		/// Meters per degree along a great circle; used when the data are in geographic coordinates.
+		/// </summary>
+		private const double METERS_PER_DEGREE = 111319.49;
+
+		/// <summary>
+		/// One store (or any point feature) taking part in a trade-area function.
+		/// </summary>
+		public class Site
+		{
+			public int OID;
+			public string ID;
+			public IPoint Location;
+			public IFeature Feature;
+		}
+
+		/// <summary>
+		/// Reads the stores that the sites filter chooses: all of them, the selected ones (selection
+		/// given), or the single one whose ID field equals siteId. Stores without a shape are skipped.
+		/// </summary>
+		public static List<Site> ReadSites(IFeatureClass featureClass, ISelectionSet selection,
+			string idFieldName, string sitesFilter, string siteId)
+		{
+			int idIndex = featureClass.FindField(idFieldName);
+			if (idIndex < 0)
+			{
+				throw new BAException(string.Format("Field '{0}' is not found in the store layer.", idFieldName));
+			}
+
+			HashSet<int> selectedOIDs = null;
+			if (string.Equals(sitesFilter, SITES_SELECTED, StringComparison.OrdinalIgnoreCase))
+			{
+				selectedOIDs = new HashSet<int>();
+				if (selection != null)
+				{
+					IEnumIDs ids = selection.IDs;
+					ids.Reset();
+					for (int oid = ids.Next(); oid >= 0; oid = ids.Next())
+					{
+						selectedOIDs.Add(oid);
+					}
+				}
+			}
+			bool single = string.Equals(sitesFilter, SITES_SINGLE, StringComparison.OrdinalIgnoreCase);
+
+			List<Site> sites = new List<Site>();
+			IFeatureCursor cursor = featureClass.Search(null, false);
+			try
+			{
+				for (IFeature feature = cursor.NextFeature(); feature != null; feature = cursor.NextFeature())
+				{
+					if (selectedOIDs != null && !selectedOIDs.Contains(feature.OID))
+						continue;
+
+					string id = Convert.ToString(feature.get_Value(idIndex), CultureInfo.InvariantCulture);
+					// The single store is compared in code, so no SQL is built from the typed ID.
+					if (single && !string.Equals(id, siteId, StringComparison.Ordinal))
+						continue;
+
+					IGeometry shape = feature.ShapeCopy;
+					if (shape == null || shape.IsEmpty)
+						continue;
+
+					IPoint location = shape as IPoint;
+					if (location == null)
+					{
+						location = ((IArea)shape).Centroid;
+					}
+
+					Site site = new Site();
+					site.OID = feature.OID;
+					site.ID = id;
+					site.Location = location;
+					site.Feature = feature;
+					sites.Add(site);
+				}
+			}
+			finally
+			{
+				Marshal.ReleaseComObject(cursor);
+			}
+
+			if (sites.Count == 0)
+			{
+				throw new BAException(single
+					? string.Format("Store '{0}' is not found in the store layer.", siteId)
+					: "There are no stores to build trade areas for.");
+			}
+			return sites;
+		}
+
+		/// <summary>
+		/// Meters in one unit; esriUnknownUnits counts as meters (map units).
+		/// </summary>
+		public static double MetersPerUnit(esriUnits units)
+		{
+			switch (units)
+			{
+				case esriUnits.esriInches: return 0.0254;
+				case esriUnits.esriPoints: return 0.0254 / 72.0;
+				case esriUnits.esriFeet: return 0.3048;
+				case esriUnits.esriYards: return 0.9144;
+				case esriUnits.esriMiles: return 1609.344;
+				case esriUnits.esriNauticalMiles: return 1852.0;
+				case esriUnits.esriMillimeters: return 0.001;
+				case esriUnits.esriCentimeters: return 0.01;
+				case esriUnits.esriDecimeters: return 0.1;
+				case esriUnits.esriKilometers: return 1000.0;
+				case esriUnits.esriDecimalDegrees: return METERS_PER_DEGREE;
+				default: return 1.0;
+			}
+		}
+
+		/// <summary>
+		/// Converts a distance in the given units to the units of the spatial reference: degrees for
+		/// a geographic coordinate system, meters otherwise.
+		/// </summary>
+		public static double ToMapUnits(double distance, esriUnits units, ISpatialReference spatialReference)
+		{
+			double meters = distance * MetersPerUnit(units);
+			if (spatialReference is IGeographicCoordinateSystem)
+			{
+				return meters / METERS_PER_DEGREE;
+			}
+			return meters;
+		}
+
+		/// <summary>
+		/// Parses the radii as the pages store them (strings or numbers); the result is sorted,
+		/// innermost first. An empty list, a value that isn't a number, zero or a negative value is
+		/// an error.
+		/// </summary>
+		public static List<double> ParseRadii(IEnumerable<object> values)
+		{
+			List<double> radii = new List<double>();
+			foreach (object value in values)
+			{
+				if (value == null)
+					continue;
+				string text = Convert.ToString(value, CultureInfo.CurrentCulture).Trim();
+				if (text.Length == 0)
+					continue;
+				double radius;
+				if (!double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out radius) &&
+					!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out radius))
+				{
+					throw new BAException(string.Format("Ring radius '{0}' is not a number.", text));
+				}
+				if (radius <= 0)
+				{
+					throw new BAException(string.Format("Ring radius {0} must be greater than zero.", text));
+				}
+				radii.Add(radius);
+			}
+			if (radii.Count == 0)
+			{
+				throw new BAException("No ring radius is given.");
+			}
+			radii.Sort();
+			return radii;
+		}
+
+		/// <summary>
+		/// The circle of the given radius (map units) around a point.
+		/// </summary>
+		public static IGeometry Circle(IPoint center, double radius)
+		{
+			return ((ITopologicalOperator)center).Buffer(radius);
+		}
+
+		/// <summary>
+		/// The part of the plane (within a square of half side 'reach' around the store) that is
+		/// nearer to the store than to any other of the sites: each point of overlapping areas
+		/// goes to its nearest store.
+		/// </summary>
+		public static IGeometry NearestSiteCell(Site site, IList<Site> sites, double reach)
+		{
+			double sx = site.Location.X;
+			double sy = site.Location.Y;
+			IGeometry cell = Rectangle(sx - reach, sy - reach, sx + reach, sy + reach, site.Location.SpatialReference);
+
+			foreach (Site other in sites)
+			{
+				if (ReferenceEquals(other, site))
+					continue;
+				double dx = other.Location.X - sx;
+				double dy = other.Location.Y - sy;
+				double length = Math.Sqrt(dx * dx + dy * dy);
+				// Stores at one place share the area.
+				if (length == 0)
+					continue;
+				dx /= length;
+				dy /= length;
+
+				// The half plane on the store's side of the bisector, as a large rectangle.
+				double mx = (sx + other.Location.X) / 2;
+				double my = (sy + other.Location.Y) / 2;
+				double far = reach * 4 + length;
+				double nx = -dy;
+				double ny = dx;
+				IPolygon halfPlane = Polygon(new double[]
+				{
+					mx + nx * far, my + ny * far,
+					mx + nx * far - dx * far, my + ny * far - dy * far,
+					mx - nx * far - dx * far, my - ny * far - dy * far,
+					mx - nx * far, my - ny * far
+				}, site.Location.SpatialReference);
+
+				cell = ((ITopologicalOperator)cell).Intersect(halfPlane, esriGeometryDimension.esriGeometry2Dimension);
+				if (cell.IsEmpty)
+					break;
+			}
+			return cell;
+		}
+
+		/// <summary>
+		/// Writes the areas of each site (innermost first) into the output feature class. With
+		/// removeOverlap each area keeps only its part nearest to its own site; with donut each
+		/// area loses the area inside it, so the rings of a site don't overlap either.
+		/// </summary>
+		public static void WriteAreas(IList<Site> sites, IList<IList<IGeometry>> areasOfSites,
+			bool removeOverlap, bool donut, IFeatureClass output, string storeIdFieldName, ITrackCancel trackCancel)
+		{
+			double reach = 0;
+			if (removeOverlap)
+			{
+				double minX = double.MaxValue, minY = double.MaxValue, maxX = double.MinValue, maxY = double.MinValue;
+				foreach (IList<IGeometry> areas in areasOfSites)
+				{
+					foreach (IGeometry area in areas)
+					{
+						if (area == null || area.IsEmpty)
+							continue;
+						IEnvelope envelope = area.Envelope;
+						minX = Math.Min(minX, envelope.XMin);
+						minY = Math.Min(minY, envelope.YMin);
+						maxX = Math.Max(maxX, envelope.XMax);
+						maxY = Math.Max(maxY, envelope.YMax);
+					}
+				}
+				reach = (maxX - minX) + (maxY - minY) + 1;
+			}
+
+			int storeIdIndex = -1;
+			IFeatureCursor insertCursor = output.Insert(true);
+			try
+			{
+				for (int i = 0; i < sites.Count; i++)
+				{
+					Site site = sites[i];
+					if (storeIdIndex < 0 && storeIdFieldName != null)
+					{
+						storeIdIndex = site.Feature.Fields.FindField(storeIdFieldName);
+					}
+					object storeId = storeIdIndex >= 0 ? site.Feature.get_Value(storeIdIndex) : site.ID;
+
+					IGeometry cell = removeOverlap ? NearestSiteCell(site, sites, reach) : null;
+					IGeometry inner = null;
+					IList<IGeometry> areas = areasOfSites[i];
+					for (int ring = 0; ring < areas.Count; ring++)
+					{
+						CheckCancel(trackCancel);
+						IGeometry area = areas[ring];
+						if (area == null)
+							continue;
+						if (cell != null)
+						{
+							area = ((ITopologicalOperator)area).Intersect(cell, esriGeometryDimension.esriGeometry2Dimension);
+						}
+						IGeometry shape = area;
+						if (donut && inner != null && !inner.IsEmpty)
+						{
+							shape = ((ITopologicalOperator)area).Difference(inner);
+						}
+						inner = inner == null ? area : ((ITopologicalOperator)inner).Union(area);
+						InsertArea(insertCursor, output, shape, storeIdFieldName, storeId, ring + 1);
+					}
+				}
+				insertCursor.Flush();
+			}
+			finally
+			{
+				Marshal.ReleaseComObject(insertCursor);
+			}
+		}
+
+		/// <summary>
+		/// Stops the function when the user cancels it.
+		/// </summary>
+		public static void CheckCancel(ITrackCancel trackCancel)
+		{
+			if (trackCancel != null && !trackCancel.Continue())
+			{
+				throw new CancelException();
+			}
+		}
+
+		public static IPolygon Rectangle(double xMin, double yMin, double xMax, double yMax, ISpatialReference spatialReference)
+		{
+			return Polygon(new double[] { xMin, yMin, xMin, yMax, xMax, yMax, xMax, yMin }, spatialReference);
+		}
+
+		/// <summary>
+		/// A closed polygon through the given x,y pairs.
+		/// </summary>
+		public static IPolygon Polygon(double[] coordinates, ISpatialReference spatialReference)
+		{
+			object missing = Type.Missing;
+			IPointCollection ring = new RingClass();
+			for (int i = 0; i + 1 < coordinates.Length; i += 2)
+			{
+				IPoint point = new PointClass();
+				point.PutCoords(coordinates[i], coordinates[i + 1]);
+				ring.AddPoint(point, ref missing, ref missing);
+			}
+			IPoint first = new PointClass();
+			first.PutCoords(coordinates[0], coordinates[1]);
+			ring.AddPoint(first, ref missing, ref missing);
+
+			IGeometryCollection polygon = new PolygonClass();
+			polygon.AddGeometry((IGeometry)ring, ref missing, ref missing);
+			((IGeometry)polygon).SpatialReference = spatialReference;
+			return (IPolygon)polygon;
+		}
+
+		/// <summary>
+		/// Creates (or replaces) the polygon feature class at the output path: a shapefile in a
+		/// folder, or a feature class in a file (.gdb) or personal (.mdb) geodatabase. Its fields are
+		/// AREA_ID, a copy of the store ID field and RING.
+		/// </summary>
+		public static IFeatureClass CreateOutputFeatureClass(string path, IField storeIdField, ISpatialReference spatialReference)
+		{
+			IFieldsEdit fields = new FieldsClass();
+
+			IFieldEdit oidField = new FieldClass();
+			oidField.Name_2 = "OBJECTID";
+			oidField.Type_2 = esriFieldType.esriFieldTypeOID;
+			fields.AddField(oidField);
+
+			IGeometryDefEdit geometryDef = new GeometryDefClass();
+			geometryDef.GeometryType_2 = esriGeometryType.esriGeometryPolygon;
+			geometryDef.SpatialReference_2 = spatialReference;
+			IFieldEdit shapeField = new FieldClass();
+			shapeField.Name_2 = "Shape";
+			shapeField.Type_2 = esriFieldType.esriFieldTypeGeometry;
+			shapeField.GeometryDef_2 = geometryDef;
+			fields.AddField(shapeField);
+
+			IFieldEdit areaIdField = new FieldClass();
+			areaIdField.Name_2 = AREA_ID_FIELD;
+			areaIdField.Type_2 = esriFieldType.esriFieldTypeString;
+			areaIdField.Length_2 = 64;
+			fields.AddField(areaIdField);
+
+			if (storeIdField != null)
+			{
+				IFieldEdit idField = (IFieldEdit)((IClone)storeIdField).Clone();
+				// An OID field of the store layer becomes a plain integer here.
+				if (storeIdField.Type == esriFieldType.esriFieldTypeOID)
+				{
+					idField.Type_2 = esriFieldType.esriFieldTypeInteger;
+				}
+				idField.Editable_2 = true;
+				idField.Required_2 = false;
+				fields.AddField(idField);
+			}
+
+			IFieldEdit ringField = new FieldClass();
+			ringField.Name_2 = RING_FIELD;
+			ringField.Type_2 = esriFieldType.esriFieldTypeInteger;
+			fields.AddField(ringField);
+
+			string name;
+			IFeatureWorkspace workspace = OpenOutputWorkspace(path, out name);
+			if (((IWorkspace2)workspace).get_NameExists(esriDatasetType.esriDTFeatureClass, name))
+			{
+				((IDataset)workspace.OpenFeatureClass(name)).Delete();
+			}
+			return workspace.CreateFeatureClass(name, (IFields)fields, null, null,
+				esriFeatureType.esriFTSimple, "Shape", "");
+		}
+
+		/// <summary>
+		/// Opens the workspace that holds the feature class path and returns the class's name in it.
+		/// </summary>
+		public static IFeatureWorkspace OpenOutputWorkspace(string path, out string name)
+		{
+			if (string.IsNullOrEmpty(path))
+			{
+				throw new BAException("The output feature class is not set.");
+			}
+			string folder = Path.GetDirectoryName(path);
+			name = Path.GetFileName(path);
+			string folderExtension = Path.GetExtension(folder).ToLowerInvariant();
+
+			IWorkspaceFactory factory;
+			if (folderExtension == ".gdb")
+			{
+				factory = new FileGDBWorkspaceFactoryClass();
+			}
+			else if (folderExtension == ".mdb")
+			{
+				factory = new AccessWorkspaceFactoryClass();
+			}
+			else
+			{
+				factory = new ShapefileWorkspaceFactoryClass();
+				if (name.EndsWith(".shp", StringComparison.OrdinalIgnoreCase))
+				{
+					name = name.Substring(0, name.Length - ".shp".Length);
+				}
+				Directory.CreateDirectory(folder);
+			}
+
+			if (factory.WorkspaceType != esriWorkspaceType.esriFileSystemWorkspace && !factory.IsWorkspace(folder))
+			{
+				factory.Create(Path.GetDirectoryName(folder), Path.GetFileName(folder), null, 0);
+			}
+			return (IFeatureWorkspace)factory.OpenFromFile(folder, 0);
+		}
+
+		/// <summary>
+		/// Writes one area: AREA_ID is "storeId_ring", RING counts from 1 (the innermost ring).
+		/// </summary>
+		public static void InsertArea(IFeatureCursor insertCursor, IFeatureClass output, IGeometry shape,
+			string storeIdFieldName, object storeId, int ring)
+		{
+			IFeatureBuffer buffer = output.CreateFeatureBuffer();
+			buffer.Shape = shape;
+			buffer.set_Value(output.FindField(AREA_ID_FIELD), Convert.ToString(storeId, CultureInfo.InvariantCulture) + "_" + ring.ToString(CultureInfo.InvariantCulture));
+			int idIndex = storeIdFieldName == null ? -1 : output.FindField(storeIdFieldName);
+			if (idIndex >= 0)
+			{
+				buffer.set_Value(idIndex, storeId);
+			}
+			buffer.set_Value(output.FindField(RING_FIELD), ring);
+			insertCursor.InsertFeature(buffer);
+		}
+	}
+}

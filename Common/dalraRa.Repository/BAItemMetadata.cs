@@ -1,0 +1,19 @@
+using dalraRa.BAInterfaces;
+
+namespace dalraRa.Repository
+{
+    /// <summary>
+    /// What an item keeps about itself in its item.xml: the user's comments and, for a
+    /// multi-layer item, the path and name of its main layer.
+    /// </summary>
+    public class BAItemMetadata : IBAMetadata
+    {
+        public string Comments { get; set; }
+
+        /// <summary>Path of the main layer file of the item (source layer for a study area).</summary>
+        public string MainLayer { get; set; }
+
+        /// <summary>Name of the main layer as shown in the map.</summary>
+        public string MainLayerName { get; set; }
+    }
+}

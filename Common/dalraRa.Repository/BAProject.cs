@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using dalraRa.BAInterfaces;
+
+namespace dalraRa.Repository
+{
+    /// <summary>
+    /// A project: a directory under the repository's Projects directory with one folder per
+    /// kind of item (Stores, Customers, Trade Areas, ...) and its own item.xml for comments.
+    /// </summary>
+    public class BAProject : BAFolderItem, IBAProject7
+    {
+        public BAProject(string fullPath, BA9GxObject parent) : base(fullPath, parent)
+        {
+        }
+
+        public string ProjectName
+        {
+            get { return Name; }
+        }
+
+        public string BaseName
+        {
+            get { return Name; }
+        }
+
+        /// <summary>
+        /// Follows a rename of the project's directory.
+        /// </summary>
+        internal void Moved(string newPath)
+        {
+            SetFullPath(newPath);
+        }
+
+        private BAFolder Folder(string name)
+        {
+            return new BAFolder(System.IO.Path.Combine(FullPath, name), this);
+        }
+
+        public IBAFolder StoresFolder { get { return Folder("Stores"); } }
+        public IBAFolder CustomersFolder { get { return Folder("Customers"); } }
+        public IBAFolder TradeAreasFolder { get { return Folder("Trade Areas"); } }
+        public IBAFolder StudyAreasFolder { get { return Folder("Study Areas"); } }
+        public IBAFolder AnalysesFolder { get { return Folder("Analyses"); } }
+        public IBAFolder ReportsFolder { get { return Folder("Reports"); } }
+        public IBAFolder CustomDataFolder { get { return Folder("Custom Data"); } }
+        public IBAFolder ModelsResultsFolder { get { return Folder("Models Results"); } }
+        public IBAFolder ModelsParametersFolder { get { return Folder("Models Parameters"); } }
+        public IBAFolder SegmentationStudiesFolder { get { return Folder("Segmentation Studies"); } }
+        public IBAFolder TargetGroupsFolder { get { return Folder("Target Groups"); } }
+        public IBAFolder TerritoriesFolder { get { return Folder("Territories"); } }
+
+        public IBASegmentationAnalysesFolder SegmentationAnalysesFolder
+        {
+            get { return new BASegmentationFolder(System.IO.Path.Combine(FullPath, "Segmentation Analyses"), this); }
+        }
+
+        public IBASegmentationProfilesFolder SegmentationProfilesFolder
+        {
+            get { return new BASegmentationFolder(System.IO.Path.Combine(FullPath, "Segmentation Profiles"), this); }
+        }
+
+        public IBABarriersFolder BarriersFolder
+        {
+            get { return new BABarriersFolder(System.IO.Path.Combine(FullPath, "Barriers"), this); }
+        }
+
+        /// <summary>The project's folders.</summary>
+        public override IEnumerable<BA9GxObject> Children
+        {
+            get
+            {
+                return new BA9GxObject[]
+                {
+                    (BA9GxObject)StoresFolder, (BA9GxObject)CustomersFolder, (BA9GxObject)TradeAreasFolder,
+                    (BA9GxObject)StudyAreasFolder, (BA9GxObject)AnalysesFolder, (BA9GxObject)ReportsFolder,
+                    (BA9GxObject)CustomDataFolder, (BA9GxObject)ModelsResultsFolder, (BA9GxObject)ModelsParametersFolder,
+                    (BA9GxObject)SegmentationAnalysesFolder, (BA9GxObject)SegmentationProfilesFolder,
+                    (BA9GxObject)SegmentationStudiesFolder, (BA9GxObject)TargetGroupsFolder,
+                    (BA9GxObject)TerritoriesFolder, (BA9GxObject)BarriersFolder
+                };
+            }
+        }
+    }
+}

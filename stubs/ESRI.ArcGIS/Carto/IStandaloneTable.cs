@@ -1,0 +1,112 @@
+// Stand-in for the host GIS API: a table shown in a map without geometry.
+using System;
+using System.Collections.Generic;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Geodatabase;
+
+namespace ESRI.ArcGIS.Carto
+{
+    public interface IStandaloneTable
+    {
+        string Name { get; set; }
+        ITable Table { get; set; }
+        bool Valid { get; }
+        string DisplayField { get; set; }
+    }
+
+    public interface IStandaloneTableCollection
+    {
+        int StandaloneTableCount { get; }
+        IStandaloneTable get_StandaloneTable(int index);
+        void AddStandaloneTable(IStandaloneTable table);
+        void AddStandaloneTables(IArray tables);
+        void RemoveStandaloneTable(IStandaloneTable table);
+        void RemoveAllStandaloneTables();
+    }
+
+    public class StandaloneTable : IStandaloneTable, IDisplayTable, ITableFields, IDataset
+    {
+        private ITable m_table;
+        private string m_name;
+        private readonly Dictionary<string, FieldInfoClass> m_fieldInfos = new Dictionary<string, FieldInfoClass>(StringComparer.OrdinalIgnoreCase);
+
+        public string Name
+        {
+            get { return m_name ?? (m_table == null ? "" : ((IDataset)m_table).Name); }
+            set { m_name = value; }
+        }
+
+        public ITable Table
+        {
+            get { return m_table; }
+            set { m_table = value; }
+        }
+
+        public bool Valid { get { return m_table != null; } }
+        public string DisplayField { get; set; }
+        public string DefinitionExpression { get; set; }
+
+        private IQueryFilter WithDefinition(IQueryFilter filter)
+        {
+            if (string.IsNullOrWhiteSpace(DefinitionExpression))
+                return filter;
+            string where = filter == null ? null : filter.WhereClause;
+            return new QueryFilterClass
+            {
+                SubFields = filter == null ? "*" : filter.SubFields,
+                WhereClause = string.IsNullOrWhiteSpace(where) ? DefinitionExpression : "(" + DefinitionExpression + ") AND (" + where + ")"
+            };
+        }
+
+        public ITable DisplayTable { get { return m_table; } }
+        public ISelectionSet DisplaySelectionSet { get { return m_table.Select(null, esriSelectionType.esriSelectionTypeIDSet, esriSelectionOption.esriSelectionOptionEmpty, null); } }
+        public ICursor SearchDisplayTable(IQueryFilter queryFilter, bool recycling) { return m_table.Search(WithDefinition(queryFilter), recycling); }
+
+        public ISelectionSet SelectDisplayTable(IQueryFilter queryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selWorkspace)
+        {
+            return m_table.Select(WithDefinition(queryFilter), selType, selOption, selWorkspace);
+        }
+
+        public int FieldCount { get { return m_table == null ? 0 : m_table.Fields.FieldCount; } }
+        public IField get_Field(int index) { return m_table.Fields.get_Field(index); }
+        public int FindField(string fieldName) { return m_table == null ? -1 : m_table.FindField(fieldName); }
+
+        public IndexedProperty<IFieldInfo> FieldInfo { get { return new IndexedProperty<IFieldInfo>(get_FieldInfo, null); } }
+
+        public IFieldInfo get_FieldInfo(int index)
+        {
+            IField f = get_Field(index);
+            FieldInfoClass info;
+            if (!m_fieldInfos.TryGetValue(f.Name, out info))
+            {
+                info = new FieldInfoClass { Alias = f.AliasName, Visible = true };
+                m_fieldInfos[f.Name] = info;
+            }
+            return info;
+        }
+
+        private IDataset Dataset { get { return (IDataset)m_table; } }
+        string IDataset.BrowseName { get { return Name; } set { Name = value; } }
+        string IDataset.Category { get { return Dataset == null ? "" : Dataset.Category; } }
+        esriDatasetType IDataset.Type { get { return esriDatasetType.esriDTTable; } }
+        IWorkspace IDataset.Workspace { get { return Dataset == null ? null : Dataset.Workspace; } }
+        IName IDataset.FullName { get { return Dataset == null ? null : Dataset.FullName; } }
+        IPropertySet IDataset.PropertySet { get { return Dataset == null ? null : Dataset.PropertySet; } }
+        IEnumDataset IDataset.Subsets { get { return new EnumDataset(new IDataset[0]); } }
+        bool IDataset.CanCopy() { return false; }
+        bool IDataset.CanDelete() { return false; }
+        bool IDataset.CanRename() { return false; }
+        IDataset IDataset.Copy(string copyName, IWorkspace copyWorkspace) { return Dataset.Copy(copyName, copyWorkspace); }
+        void IDataset.Delete() { throw new NotSupportedException("A standalone table can't be deleted as a dataset"); }
+        void IDataset.Rename(string name) { Name = name; }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+
+    public class StandaloneTableClass : StandaloneTable
+    {
+    }
+}

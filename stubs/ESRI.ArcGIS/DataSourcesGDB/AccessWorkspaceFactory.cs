@@ -1,0 +1,19 @@
+// Stand-in for the host GIS API: a personal geodatabase (*.mdb) is kept as a folder of that name, like the file geodatabase stand-in.
+using System.Runtime.InteropServices;
+using ESRI.ArcGIS.Geodatabase;
+
+namespace ESRI.ArcGIS.DataSourcesGDB
+{
+    [Guid("5A3B2C1D-7E8F-4A6B-9C0D-1E2F3A4B5C65")]
+    public class AccessWorkspaceFactory : GdbWorkspaceFactory
+    {
+        protected override WorkspaceKind Kind { get { return WorkspaceKind.PersonalGdb; } }
+        protected override string Extension { get { return ".mdb"; } }
+        protected override string Description { get { return "Personal Geodatabase"; } }
+    }
+
+    [Guid("5A3B2C1D-7E8F-4A6B-9C0D-1E2F3A4B5C66")]
+    public class AccessWorkspaceFactoryClass : AccessWorkspaceFactory
+    {
+    }
+}

@@ -1,0 +1,155 @@
+// Stand-in for the host GIS API: a field of a table or feature class.
+using System;
+
+namespace ESRI.ArcGIS.Geodatabase
+{
+    public interface IField
+    {
+        string Name { get; }
+        string AliasName { get; }
+        esriFieldType Type { get; }
+        int Length { get; }
+        int Precision { get; }
+        int Scale { get; }
+        bool IsNullable { get; }
+        bool Editable { get; }
+        bool Required { get; }
+        object DefaultValue { get; }
+        IGeometryDef GeometryDef { get; }
+        bool CheckValue(object value);
+        IField Clone();
+    }
+
+    public interface IFieldEdit : IField
+    {
+        new string Name { get; set; }
+        string Name_2 { set; }
+        string AliasName_2 { set; }
+        esriFieldType Type_2 { set; }
+        int Length_2 { set; }
+        int Precision_2 { set; }
+        int Scale_2 { set; }
+        bool IsNullable_2 { set; }
+        bool Editable_2 { set; }
+        bool Required_2 { set; }
+        object DefaultValue_2 { set; }
+        IGeometryDef GeometryDef_2 { set; }
+    }
+
+    public interface IField2 : IField
+    {
+    }
+
+    public interface IFieldEdit2 : IFieldEdit
+    {
+    }
+
+    public class Field : IFieldEdit2, IField2, ESRI.ArcGIS.esriSystem.IClone
+    {
+        private string m_name = "";
+        private string m_alias;
+
+        public Field()
+        {
+            IsNullable = true;
+            Editable = true;
+        }
+
+        public string Name
+        {
+            get { return m_name; }
+            set { m_name = value ?? ""; }
+        }
+        public string AliasName { get { return string.IsNullOrEmpty(m_alias) ? m_name : m_alias; } }
+        public esriFieldType Type { get; private set; }
+        public int Length { get; private set; }
+        public int Precision { get; private set; }
+        public int Scale { get; private set; }
+        public bool IsNullable { get; private set; }
+        public bool Editable { get; private set; }
+        public bool Required { get; private set; }
+        public object DefaultValue { get; private set; }
+        public IGeometryDef GeometryDef { get; private set; }
+
+        public string Name_2 { set { m_name = value ?? ""; } }
+        public string AliasName_2 { set { m_alias = value; } }
+
+        public esriFieldType Type_2
+        {
+            set
+            {
+                Type = value;
+                if (value == esriFieldType.esriFieldTypeOID || value == esriFieldType.esriFieldTypeGeometry)
+                {
+                    Required = true;
+                    IsNullable = value == esriFieldType.esriFieldTypeGeometry;
+                    Editable = value == esriFieldType.esriFieldTypeGeometry;
+                }
+                if (value == esriFieldType.esriFieldTypeString && Length == 0)
+                    Length = 50;
+            }
+        }
+
+        public int Length_2 { set { Length = value; } }
+        public int Precision_2 { set { Precision = value; } }
+        public int Scale_2 { set { Scale = value; } }
+        public bool IsNullable_2 { set { IsNullable = value; } }
+        public bool Editable_2 { set { Editable = value; } }
+        public bool Required_2 { set { Required = value; } }
+        public object DefaultValue_2 { set { DefaultValue = value; } }
+        public IGeometryDef GeometryDef_2 { set { GeometryDef = value; } }
+
+        public bool CheckValue(object value)
+        {
+            try
+            {
+                GdbFieldValues.Convert(this, value);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        public IField Clone()
+        {
+            return (IField)((ESRI.ArcGIS.esriSystem.IClone)this).Clone();
+        }
+
+        ESRI.ArcGIS.esriSystem.IClone ESRI.ArcGIS.esriSystem.IClone.Clone()
+        {
+            Field f = (Field)MemberwiseClone();
+            if (GeometryDef is ESRI.ArcGIS.esriSystem.IClone)
+                f.GeometryDef = (IGeometryDef)((ESRI.ArcGIS.esriSystem.IClone)GeometryDef).Clone();
+            return f;
+        }
+
+        public void Assign(ESRI.ArcGIS.esriSystem.IClone src)
+        {
+            Field f = (Field)src;
+            m_name = f.m_name; m_alias = f.m_alias; Type = f.Type; Length = f.Length; Precision = f.Precision; Scale = f.Scale;
+            IsNullable = f.IsNullable; Editable = f.Editable; Required = f.Required; DefaultValue = f.DefaultValue; GeometryDef = f.GeometryDef;
+        }
+
+        public bool IsEqual(ESRI.ArcGIS.esriSystem.IClone other)
+        {
+            Field f = other as Field;
+            return f != null && string.Equals(f.m_name, m_name, StringComparison.OrdinalIgnoreCase) && f.Type == Type;
+        }
+
+        public bool IsIdentical(ESRI.ArcGIS.esriSystem.IClone other)
+        {
+            return ReferenceEquals(this, other);
+        }
+
+        public override string ToString()
+        {
+            return m_name;
+        }
+    }
+
+    public class FieldClass : Field
+    {
+    }
+}

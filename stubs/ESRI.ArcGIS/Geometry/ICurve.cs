@@ -1,0 +1,11 @@
+// Stand-in for the host GIS API: a curve (path, ring, polyline, polygon outline).
+namespace ESRI.ArcGIS.Geometry
+{
+    public interface ICurve : IGeometry
+    {
+        double Length { get; }
+        IPoint FromPoint { get; }
+        IPoint ToPoint { get; }
+        bool IsClosed { get; }
+    }
+}

@@ -1,0 +1,266 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+
+using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.DataSourcesFile;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+using ESRI.ArcGIS.Geoprocessing;
+
+using dalraRa.Common;
+using dalraRa.GpFunctions;
+using Xunit;
+
+namespace dalraRa.Tests
+{
+    /// <summary>
+    /// Rules of the trade-area geoprocessing functions, run on store points made here.
+    /// </summary>
+    public class TradeAreaGPTests : IDisposable
+    {
+        private readonly string m_folder;
+
+        public TradeAreaGPTests()
+        {
+            m_folder = Path.Combine(Path.GetTempPath(), "tagp_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_folder);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(m_folder, true); } catch { }
+        }
+
+        [Fact]
+        public void SimpleRingsHaveTheRadiiAskedPerStoreAndRing()
+        {
+            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0, 10000, 0, 0, 10000 }, "STORE_ID", null, null);
+            IFeatureClass output = RunSimpleRings(stores, new ArrayList { "1", "2" }, false, false);
+
+            Assert.Equal(6, output.FeatureCount(null));
+            foreach (IFeature area in Features(output))
+            {
+                int ring = Convert.ToInt32(area.get_Value(output.FindField("RING")));
+                string storeId = Convert.ToString(area.get_Value(output.FindField("STORE_ID")));
+                Assert.Equal(storeId + "_" + ring, area.get_Value(output.FindField("AREA_ID")));
+                IPoint center = StoreLocation(stores, storeId);
+                // 1 and 2 miles, around the ring's own store.
+                Assert.InRange(MaxDistance(area.Shape, center), ring * 1609.344 * 0.999, ring * 1609.344 * 1.001);
+            }
+        }
+
+        [Fact]
+        public void DonutRingsDoNotContainTheInnerRing()
+        {
+            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0 }, "STORE_ID", null, null);
+            IFeatureClass output = RunSimpleRings(stores, new ArrayList { "1", "3" }, false, true);
+
+            IGeometry inner = null, outer = null;
+            foreach (IFeature area in Features(output))
+            {
+                if (Convert.ToInt32(area.get_Value(output.FindField("RING"))) == 1) inner = area.Shape; else outer = area.Shape;
+            }
+            IGeometry common = ((ITopologicalOperator)outer).Intersect(inner, esriGeometryDimension.esriGeometry2Dimension);
+            Assert.True(common.IsEmpty || ((IArea)common).Area < 1e-6 * ((IArea)inner).Area);
+            // The outer ring keeps the band between both radii.
+            double band = Math.PI * (9 - 1) * 1609.344 * 1609.344;
+            Assert.InRange(((IArea)outer).Area, band * 0.97, band * 1.01);
+        }
+
+        [Fact]
+        public void RemoveOverlapGivesNoOverlappingAreasAndEachPointToTheNearestStore()
+        {
+            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0, 2000, 0, 1000, 1500 }, "STORE_ID", null, null);
+            IFeatureClass output = RunSimpleRings(stores, new ArrayList { "1" }, true, false);
+
+            List<IFeature> areas = Features(output);
+            Assert.Equal(3, areas.Count);
+            for (int i = 0; i < areas.Count; i++)
+                for (int j = i + 1; j < areas.Count; j++)
+                {
+                    IGeometry common = ((ITopologicalOperator)areas[i].Shape).Intersect(areas[j].Shape, esriGeometryDimension.esriGeometry2Dimension);
+                    Assert.True(common.IsEmpty || ((IArea)common).Area < 1.0);
+                }
+            // (900, 0) is within a mile of the first two stores and nearer the first.
+            IPoint probe = new PointClass();
+            probe.PutCoords(900, 0);
+            foreach (IFeature area in areas)
+            {
+                bool inside = ((IRelationalOperator)area.Shape).Contains(probe);
+                Assert.Equal(Convert.ToString(area.get_Value(output.FindField("STORE_ID"))) == "1", inside);
+            }
+        }
+
+        [Fact]
+        public void ThresholdRingGrowsUntilThePopulationIsReached()
+        {
+            // 100 people every 1000 m along a line east of the store.
+            List<double> coordinates = new List<double>();
+            List<object> people = new List<object>();
+            for (int i = 1; i <= 10; i++)
+            {
+                coordinates.Add(i * 1000);
+                coordinates.Add(0);
+                people.Add(100.0);
+            }
+            IFeatureLayer population = MakePoints("blocks", coordinates.ToArray(), "BLOCK", "POP", people.ToArray());
+            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0 }, "STORE_ID", null, null);
+
+            GPThresholdRing function = new GPThresholdRing();
+            IArray parameters = function.ParameterInfo;
+            BaseGPFunction.GPParametersSupport support = function.ParamsSupport;
+            support.SetFeatureLayer("InputFeatureLayer", stores);
+            support.SetFieldValue("IDField", "STORE_ID");
+            support.SetSitesFilterValue("All_Sites", "");
+            support.SetBoolValue("UseOnlineData", false);
+            support.SetFeatureLayer("ThresholdFeatureLayer", population);
+            support.SetFieldValue("ThresholdPopulationField", "POP");
+            support.SetMultiValue("RingsCollection", new GPDoubleTypeClass(), new ArrayList { "250", "700" });
+            support.SetBoolValue("Donut", false);
+            support.SetDEFeatureClassValue("OutputFeatureClass", Path.Combine(m_folder, "threshold.shp"));
+            IFeatureClass output = Execute(function, parameters, "threshold");
+
+            IPoint store = StoreLocation(stores, "1");
+            foreach (IFeature area in Features(output))
+            {
+                int ring = Convert.ToInt32(area.get_Value(output.FindField("RING")));
+                // 250 people need the third block (3000 m), 700 the seventh (7000 m).
+                double expected = ring == 1 ? 3000 : 7000;
+                Assert.InRange(MaxDistance(area.Shape, store), expected, expected * 1.01);
+            }
+            Assert.Equal(2, output.FeatureCount(null));
+        }
+
+        [Fact]
+        public void NegativeRadiusIsRefused()
+        {
+            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0 }, "STORE_ID", null, null);
+            GPSimpleRing function = new GPSimpleRing();
+            IArray parameters = function.ParameterInfo;
+            FillSimpleRings(function.ParamsSupport, stores, new ArrayList { "1", "-2" }, false, false);
+
+            IGPMessages messages = function.Validate(parameters, false, null);
+            Assert.Equal(esriGPMessageSeverity.esriGPMessageSeverityError, messages.MaxSeverity);
+            Assert.False(File.Exists(Path.Combine(m_folder, "rings.shp")));
+        }
+
+        private IFeatureClass RunSimpleRings(IFeatureLayer stores, ArrayList radii, bool removeOverlap, bool donut)
+        {
+            GPSimpleRing function = new GPSimpleRing();
+            IArray parameters = function.ParameterInfo;
+            FillSimpleRings(function.ParamsSupport, stores, radii, removeOverlap, donut);
+            return Execute(function, parameters, "rings");
+        }
+
+        private void FillSimpleRings(BaseGPFunction.GPParametersSupport support, IFeatureLayer stores, ArrayList radii, bool removeOverlap, bool donut)
+        {
+            support.SetFeatureLayer("InputFeatureLayer", stores);
+            support.SetFieldValue("IDField", "STORE_ID");
+            support.SetSitesFilterValue("All_Sites", "");
+            support.SetMultiValue("RingsCollection", new GPDoubleTypeClass(), radii);
+            support.SetMeasureUnitValue("MeasureUnits", esriUnits.esriMiles);
+            support.SetBoolValue("RemoveOverlap", removeOverlap);
+            support.SetBoolValue("Donut", donut);
+            support.SetDEFeatureClassValue("OutputFeatureClass", Path.Combine(m_folder, "rings.shp"));
+        }
+
+        private IFeatureClass Execute(IGPFunction function, IArray parameters, string outputName)
+        {
+            IGPMessages validation = function.Validate(parameters, false, null);
+            Assert.NotEqual(esriGPMessageSeverity.esriGPMessageSeverityError, validation.MaxSeverity);
+            IGPMessages messages = new GPMessagesClass();
+            function.Execute(parameters, null, null, messages);
+            Assert.True(messages.MaxSeverity != esriGPMessageSeverity.esriGPMessageSeverityError, Describe(messages));
+            IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(m_folder, 0);
+            return workspace.OpenFeatureClass(outputName);
+        }
+
+        private static string Describe(IGPMessages messages)
+        {
+            string text = "";
+            for (int i = 0; i < messages.Count; i++)
+                text += messages.GetMessage(i).Description + "\n";
+            return text;
+        }
+
+        /// <summary>A point layer (projected, meters) with an ID field numbered from 1 and an optional value field.</summary>
+        private IFeatureLayer MakePoints(string name, double[] xy, string idField, string valueField, object[] values)
+        {
+            IFieldsEdit fields = new FieldsClass();
+            IFieldEdit oid = new FieldClass();
+            oid.Name_2 = "FID";
+            oid.Type_2 = esriFieldType.esriFieldTypeOID;
+            fields.AddField(oid);
+            IGeometryDefEdit geometryDef = new GeometryDefClass();
+            geometryDef.GeometryType_2 = esriGeometryType.esriGeometryPoint;
+            geometryDef.SpatialReference_2 = new SpatialReferenceEnvironmentClass().CreateProjectedCoordinateSystem(3857);
+            IFieldEdit shape = new FieldClass();
+            shape.Name_2 = "Shape";
+            shape.Type_2 = esriFieldType.esriFieldTypeGeometry;
+            shape.GeometryDef_2 = geometryDef;
+            fields.AddField(shape);
+            IFieldEdit id = new FieldClass();
+            id.Name_2 = idField;
+            id.Type_2 = esriFieldType.esriFieldTypeString;
+            id.Length_2 = 20;
+            fields.AddField(id);
+            if (valueField != null)
+            {
+                IFieldEdit value = new FieldClass();
+                value.Name_2 = valueField;
+                value.Type_2 = esriFieldType.esriFieldTypeDouble;
+                fields.AddField(value);
+            }
+
+            IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(m_folder, 0);
+            IFeatureClass featureClass = workspace.CreateFeatureClass(name, (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
+            for (int i = 0; i + 1 < xy.Length; i += 2)
+            {
+                IFeature feature = featureClass.CreateFeature();
+                IPoint point = new PointClass();
+                point.PutCoords(xy[i], xy[i + 1]);
+                feature.Shape = point;
+                feature.set_Value(featureClass.FindField(idField), (i / 2 + 1).ToString());
+                if (valueField != null)
+                    feature.set_Value(featureClass.FindField(valueField), values[i / 2]);
+                feature.Store();
+            }
+            IFeatureLayer layer = new FeatureLayerClass();
+            layer.FeatureClass = featureClass;
+            ((ILayer)layer).Name = name;
+            return layer;
+        }
+
+        private static List<IFeature> Features(IFeatureClass featureClass)
+        {
+            List<IFeature> features = new List<IFeature>();
+            IFeatureCursor cursor = featureClass.Search(null, false);
+            for (IFeature feature = cursor.NextFeature(); feature != null; feature = cursor.NextFeature())
+                features.Add(feature);
+            return features;
+        }
+
+        private static IPoint StoreLocation(IFeatureLayer stores, string id)
+        {
+            foreach (IFeature feature in Features(stores.FeatureClass))
+                if (Convert.ToString(feature.get_Value(stores.FeatureClass.FindField("STORE_ID"))) == id)
+                    return (IPoint)feature.Shape;
+            throw new InvalidOperationException("no store " + id);
+        }
+
+        private static double MaxDistance(IGeometry shape, IPoint center)
+        {
+            IPointCollection points = (IPointCollection)shape;
+            double max = 0;
+            for (int i = 0; i < points.PointCount; i++)
+            {
+                IPoint p = points.get_Point(i);
+                max = Math.Max(max, Math.Sqrt((p.X - center.X) * (p.X - center.X) + (p.Y - center.Y) * (p.Y - center.Y)));
+            }
+            return max;
+        }
+    }
+}
