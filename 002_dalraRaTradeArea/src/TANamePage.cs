@@ -13,8 +13,9 @@ using dalraRa.Reports;
 namespace dalraRa.TradeArea
 {
 	/// <summary>
-	/// Last page of the trade-area wizards: the name and comments of the new trade-area item, and,
-	/// where the component allows them, deferring the job as a task and a report on the new areas.
+	/// Last page of the trade-area wizards: the name and comments of the new trade-area item
+	/// and, where the component allows them, a report on the new areas (with what to do with it)
+	/// and deferring the job as a task.
 	/// </summary>
 	[ComVisible(true)]
 	[Guid("0B7E1C8A-3E44-4B5D-8E0B-5C7C9A1F2D11")]
@@ -29,26 +30,44 @@ namespace dalraRa.TradeArea
 		public const string REPORT_CREATION_ACTIONS = "ReportCreationActions";
 
 		private bool m_allowTaskDeferring;
-		private bool m_allowCreatingReport;
 		private bool m_allowReportActions;
 
-		private Panel pnlOptions;
+		private CheckBox chkViewReport;
 		private CheckBox chkDefer;
 		private TextBox txtTaskName;
-		private CheckBox chkReport;
-		private Label lblReportTitle;
-		private TextBox txtReportTitle;
-		private CheckBox chkViewReport;
 
 		// Settings restored from the wizard parameters.
 		private bool m_defer;
 		private string m_taskName = "";
-		private bool m_createReport;
-		private string m_reportTitle = "";
 		private bool m_viewReport = true;
 
 		public TANamePage()
 		{
+			this.chkViewReport = new CheckBox();
+			this.chkDefer = new CheckBox();
+			this.txtTaskName = new TextBox();
+			this.SuspendLayout();
+
+			this.chkViewReport.Name = "chkViewReport";
+			this.chkViewReport.Text = "View the report when it is made";
+			this.chkViewReport.Location = new Point(150, 236);
+			this.chkViewReport.Size = new Size(340, 20);
+
+			this.chkDefer.Name = "chkDefer";
+			this.chkDefer.Text = "Defer the job as a task named:";
+			this.chkDefer.Location = new Point(130, 262);
+			this.chkDefer.Size = new Size(200, 20);
+			this.chkDefer.CheckedChanged += new EventHandler(this.options_Changed);
+
+			this.txtTaskName.Name = "txtTaskName";
+			this.txtTaskName.Location = new Point(330, 262);
+			this.txtTaskName.Size = new Size(160, 20);
+
+			this.Controls.Add(this.chkViewReport);
+			this.Controls.Add(this.chkDefer);
+			this.Controls.Add(this.txtTaskName);
+			this.chbCreateReport.CheckedChanged += new EventHandler(this.options_Changed);
+			this.ResumeLayout(false);
 		}
 
 		public bool AllowTaskDeferring
@@ -57,75 +76,18 @@ namespace dalraRa.TradeArea
 			set { m_allowTaskDeferring = value; }
 		}
 
-		public override bool AllowCreatingReport
-		{
-			get { return m_allowCreatingReport; }
-			set { m_allowCreatingReport = value; }
-		}
-
+		/// <summary>Offers to view the report once it is made.</summary>
 		public bool AllowReportActions
 		{
 			get { return m_allowReportActions; }
 			set { m_allowReportActions = value; }
 		}
 
-		private void InitializeOptions()
-		{
-			this.pnlOptions = new Panel();
-			this.chkDefer = new CheckBox();
-			this.txtTaskName = new TextBox();
-			this.chkReport = new CheckBox();
-			this.lblReportTitle = new Label();
-			this.txtReportTitle = new TextBox();
-			this.chkViewReport = new CheckBox();
-			this.pnlOptions.SuspendLayout();
-
-			this.chkDefer.Location = new Point(8, 4);
-			this.chkDefer.Size = new Size(200, 18);
-			this.chkDefer.Text = "Defer the job as a task named:";
-			this.chkDefer.CheckedChanged += new EventHandler(this.options_Changed);
-
-			this.txtTaskName.Location = new Point(210, 2);
-			this.txtTaskName.Size = new Size(180, 20);
-
-			this.chkReport.Location = new Point(8, 30);
-			this.chkReport.Size = new Size(380, 18);
-			this.chkReport.Text = "Create a report on the new trade areas";
-			this.chkReport.CheckedChanged += new EventHandler(this.options_Changed);
-
-			this.lblReportTitle.Location = new Point(24, 54);
-			this.lblReportTitle.Size = new Size(80, 16);
-			this.lblReportTitle.Text = "Report title:";
-
-			this.txtReportTitle.Location = new Point(110, 52);
-			this.txtReportTitle.Size = new Size(280, 20);
-
-			this.chkViewReport.Location = new Point(24, 78);
-			this.chkViewReport.Size = new Size(360, 18);
-			this.chkViewReport.Text = "View the report when it is made";
-
-			this.pnlOptions.Controls.Add(this.chkDefer);
-			this.pnlOptions.Controls.Add(this.txtTaskName);
-			this.pnlOptions.Controls.Add(this.chkReport);
-			this.pnlOptions.Controls.Add(this.lblReportTitle);
-			this.pnlOptions.Controls.Add(this.txtReportTitle);
-			this.pnlOptions.Controls.Add(this.chkViewReport);
-			this.pnlOptions.Dock = DockStyle.Bottom;
-			this.pnlOptions.Height = 104;
-			this.Controls.Add(this.pnlOptions);
-			this.pnlOptions.ResumeLayout(false);
-		}
-
-		public override void Init(object application, IPropertySet wizardParams, IPropertySet resultProperties)
-		{
-			InitializeOptions();
-			base.Init(application, wizardParams, resultProperties);
-		}
-
 		protected override void SpecializeDialog()
 		{
 			base.SpecializeDialog();
-			MSG_ITEM_ALLREADY_EXISTS = "A trade area with this name already exists in the project. Replace it?";
+			label1.Text = "What do you want to name the trade area?";
+			MSG_ITEM_ALLREADY_EXISTS = "A trade area named \"{0}\" already exists. Do you want to replace it?";
 		}
 
 		protected override IBAFolder ItemsFolder(IBAProject project)
@@ -133,16 +95,15 @@ namespace dalraRa.TradeArea
 			return project.TradeAreasFolder;
 		}
 
+		/// <summary>The component's DefaultItemName, else its caption.</summary>
 		protected override string DefaultItemNameBase
 		{
 			get
 			{
-				string name = null;
-				IBA9ComponentInfo info = Owner as IBA9ComponentInfo;
-				if (Owner is BaseComponent)
-					name = ((BaseComponent)Owner).DefaultItemName;
-				if (string.IsNullOrEmpty(name) && info != null)
-					name = info.Caption;
+				BaseComponent owner = Owner as BaseComponent;
+				string name = owner != null ? owner.DefaultItemName : null;
+				if (string.IsNullOrEmpty(name) && owner != null)
+					name = owner.Caption;
 				return string.IsNullOrEmpty(name) ? "Trade Area" : name;
 			}
 		}
@@ -152,13 +113,10 @@ namespace dalraRa.TradeArea
 			bool retVal = base.OnLoad();
 
 			chkDefer.Visible = txtTaskName.Visible = m_allowTaskDeferring;
-			chkReport.Visible = lblReportTitle.Visible = txtReportTitle.Visible = m_allowCreatingReport;
-			chkViewReport.Visible = m_allowCreatingReport && m_allowReportActions;
+			chkViewReport.Visible = AllowCreatingReport && m_allowReportActions;
 
 			chkDefer.Checked = m_allowTaskDeferring && m_defer;
 			txtTaskName.Text = m_taskName;
-			chkReport.Checked = m_allowCreatingReport && m_createReport;
-			txtReportTitle.Text = m_reportTitle;
 			chkViewReport.Checked = m_viewReport;
 			options_Changed(null, null);
 			return retVal;
@@ -184,10 +142,6 @@ namespace dalraRa.TradeArea
 			if (value is bool)
 				m_defer = (bool)value;
 			m_taskName = propertySet.GetProperty(PageName + ".DeferTaskName") as string ?? m_taskName;
-			value = propertySet.GetProperty(PageName + ".CreateReport");
-			if (value is bool)
-				m_createReport = (bool)value;
-			m_reportTitle = propertySet.GetProperty(PageName + ".ReportTitle") as string ?? m_reportTitle;
 			value = propertySet.GetProperty(PageName + ".ViewReport");
 			if (value is bool)
 				m_viewReport = (bool)value;
@@ -201,9 +155,6 @@ namespace dalraRa.TradeArea
 			KeepControlValues();
 			propertySet.SetProperty(PageName + ".DeferTask", m_defer);
 			propertySet.SetProperty(PageName + ".DeferTaskName", m_taskName);
-			// The report-template pages of some wizards follow on this value.
-			propertySet.SetProperty(PageName + ".CreateReport", m_createReport);
-			propertySet.SetProperty(PageName + ".ReportTitle", m_reportTitle);
 			propertySet.SetProperty(PageName + ".ViewReport", m_viewReport);
 		}
 
@@ -213,36 +164,29 @@ namespace dalraRa.TradeArea
 			if (propertySet == null)
 				return;
 			KeepControlValues();
-			string itemName = propertySet.GetProperty("ItemName") as string ?? "";
+			bool createReport = AllowCreatingReport && chbCreateReport.Checked;
+			propertySet.SetProperty(CREATE_REPORTS, createReport);
 			propertySet.SetProperty(DEFER_TASK, m_defer);
 			propertySet.SetProperty(DEFER_TASK_NAME, m_defer ? m_taskName.Trim() : "");
-			propertySet.SetProperty(CREATE_REPORTS, m_createReport);
-			propertySet.SetProperty(REPORT_NAME, m_createReport ? itemName : "");
-			propertySet.SetProperty(REPORT_TITLE, m_createReport ? m_reportTitle : "");
 			int actions = (int)CreationAction.ActionNone;
-			if (m_createReport && m_viewReport && m_allowReportActions)
+			if (createReport && m_viewReport && m_allowReportActions)
 				actions |= (int)CreationAction.ActionView;
-			if (m_createReport && m_defer)
+			if (createReport && m_defer)
 				actions |= (int)CreationAction.ActionCreateDeferred;
 			propertySet.SetProperty(REPORT_CREATION_ACTIONS, actions);
 		}
 
 		private void KeepControlValues()
 		{
-			if (chkDefer == null)
-				return;
 			m_defer = m_allowTaskDeferring && chkDefer.Checked;
 			m_taskName = txtTaskName.Text;
-			m_createReport = m_allowCreatingReport && chkReport.Checked;
-			m_reportTitle = txtReportTitle.Text;
 			m_viewReport = chkViewReport.Checked;
 		}
 
 		private void options_Changed(object sender, EventArgs e)
 		{
 			txtTaskName.Enabled = chkDefer.Checked;
-			txtReportTitle.Enabled = chkReport.Checked;
-			chkViewReport.Enabled = chkReport.Checked;
+			chkViewReport.Enabled = chbCreateReport.Checked;
 		}
 	}
 }

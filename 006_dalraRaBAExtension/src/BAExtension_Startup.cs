@@ -6,6 +6,7 @@ using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.Editor;
 
 using dalraRa.Common;
+using dalraRa.Repository;
 
 namespace dalraRa.BAExtension
 {
@@ -94,6 +95,20 @@ namespace dalraRa.BAExtension
 			}
 
 			Logger.Trace("Startup exit", "dalraRa.BAExtension", TraceLevel.Error);
+		}
+
+		/// <summary>
+		/// Appends the command (GUID or ProgID) to the menu unless the menu already holds it, so that
+		/// handling every new or opened document adds it only once.
+		/// </summary>
+		private static void AddCommand(ICommandBar menu, string commandId)
+		{
+			if (menu == null || menu.Find(commandId, true) != null)
+				return;
+			UID commandUid = new UIDClass();
+			commandUid.Value = commandId;
+			object missedParameter = Type.Missing;
+			menu.Add(commandUid, ref missedParameter);
 		}
 
 		/// <summary>

@@ -8,7 +8,5 @@ namespace dalraRa.BAInterfaces
     {
         object GetProperty(string name);
         void SetProperty(string name, object value);
-        /// <summary>Name of the field alias set used for the current dataset; empty for the default.</summary>
-        string AlternativeAliasSet { get; set; }
     }
 }

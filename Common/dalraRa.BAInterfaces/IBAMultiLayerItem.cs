@@ -7,9 +7,9 @@ namespace dalraRa.BAInterfaces
     {
         /// <summary>Path of the main layer file (.lyr) of the item.</summary>
         string MainLayerPath { get; set; }
-        /// <summary>The main layer, opened from MainLayerPath.</summary>
-        object MainLayer { get; }
-        /// <summary>Paths of all layer files of the item.</summary>
-        ESRI.ArcGIS.esriSystem.IArray Layers { get; }
+        /// <summary>The main layer file as a catalog layer (IGxLayer); null while the file doesn't exist.</summary>
+        ESRI.ArcGIS.Catalog.IGxObject MainLayer { get; }
+        /// <summary>All layer files of the item as catalog layers (IGxLayer).</summary>
+        System.Collections.Generic.IEnumerable<ESRI.ArcGIS.Catalog.IGxObject> Layers { get; }
     }
 }

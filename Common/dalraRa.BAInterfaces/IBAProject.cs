@@ -6,6 +6,7 @@ namespace dalraRa.BAInterfaces
     public interface IBAProject
     {
         string ProjectName { get; }
+        string BaseName { get; }
         IBAFolder StoresFolder { get; }
         IBAFolder CustomersFolder { get; }
         IBAFolder TradeAreasFolder { get; }

@@ -11,6 +11,8 @@ namespace dalraRa.BAInterfaces
         IBAProject GetDefaultProject();
         IBAProject CreateProject(string name);
         bool ProjectExists(string name);
+        /// <summary>Deletes the project with all its items.</summary>
+        void DeleteProject(string name);
         /// <summary>Names (strings) of the projects.</summary>
         IArray GetProjectsNames();
         /// <summary>Rereads the projects from disk.</summary>

@@ -144,6 +144,9 @@ namespace dalraRa.Common
             get { return m_components; }
         }
 
+        /// <summary>Shows what an online operation of the component uses (null: it uses none).</summary>
+        public CreditsWindow CreditsWindow { get; set; }
+
         /// <summary>The result properties of the wizard that runs the component.</summary>
         public IPropertySet ResultProperties
         {

@@ -607,6 +607,11 @@ namespace dalraRa.Common
                 SetValueAsText(name, path);
             }
 
+            public void SetDEFileValue(string name, string path)
+            {
+                SetValueAsText(name, path);
+            }
+
             #endregion
         }
     }

@@ -92,6 +92,15 @@ namespace dalraRa.Common
             set { m_wizard = value; }
         }
 
+        /// <summary>True for a page of a wizard's manage branch (changing an existing item rather than creating one).</summary>
+        public bool ManageBranch { get; set; }
+
+        /// <summary>The owner component's credits window (null when it has none).</summary>
+        protected CreditsWindow CreditsDisplay
+        {
+            get { return Owner is BaseComponent ? ((BaseComponent)Owner).CreditsWindow : null; }
+        }
+
         /// <summary>Result properties of the running wizard.</summary>
         public IPropertySet ResultProperties
         {
@@ -335,7 +344,12 @@ namespace dalraRa.Common
 
         private static string ParamKey(string pageName, PropertyInfo pi, WizardParamPropertyAttribute attr)
         {
-            return pageName + "." + (string.IsNullOrEmpty(attr.CustomName) ? pi.Name : attr.CustomName);
+            // A custom or given parameter name is the key itself, so that other pages read it by that name.
+            if (!string.IsNullOrEmpty(attr.ParamName))
+                return attr.ParamName;
+            if (!string.IsNullOrEmpty(attr.CustomName))
+                return attr.CustomName;
+            return pageName + "." + pi.Name;
         }
 
         private void ReadWizardParamProperties(IPropertySet propertySet)

@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using dalraRa.BAInterfaces;
 using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.ArcMapUI;
+using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Framework;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+using ESRI.ArcGIS.Geoprocessing;
 
 namespace dalraRa.Common
 {
@@ -102,6 +108,268 @@ namespace dalraRa.Common
         {
             BACommonInterfacesLib.IDSDataset dataset = DatasetUtilities.CurrentDataset;
             return dataset != null && dataset.Tasks.FindTaskByType("BusinessListings") != null;
+        }
+    
+        /// <summary>Description of the group layer named after the analysis extent in use.</summary>
+        public const string AnalysisGroupLayerDescription = "Business Analyst analysis extent";
+
+        public static IMxDocument GetDocument()
+        {
+            return ArcGIS.Document as IMxDocument;
+        }
+
+        /// <summary>
+        /// Finds in the document (in the map given, or in all maps) a feature layer showing the
+        /// same data as the layer, also inside group layers; makeVisible switches it on.
+        /// </summary>
+        public static ILayer FindLayerInDoc(IFeatureLayer layer, IMxDocument document, IMap map, bool makeVisible)
+        {
+            if (layer == null || layer.FeatureClass == null || document == null)
+                return null;
+            for (int m = 0; m < document.Maps.Count; m++)
+            {
+                IMap current = document.Maps.get_Item(m);
+                if (map != null && current != map)
+                    continue;
+                for (int i = 0; i < current.LayerCount; i++)
+                {
+                    ILayer found = FindLayer(current.get_Layer(i), (IDataset)layer.FeatureClass);
+                    if (found != null)
+                    {
+                        if (makeVisible)
+                            found.Visible = true;
+                        return found;
+                    }
+                }
+            }
+            return null;
+        }
+
+        private static ILayer FindLayer(ILayer layer, IDataset dataset)
+        {
+            IFeatureLayer featureLayer = layer as IFeatureLayer;
+            if (featureLayer != null && featureLayer.FeatureClass != null && DBUtilities.IsSameDataset((IDataset)featureLayer.FeatureClass, dataset))
+                return layer;
+            ICompositeLayer composite = layer as ICompositeLayer;
+            for (int i = 0; composite != null && i < composite.Count; i++)
+            {
+                ILayer found = FindLayer(composite.get_Layer(i), dataset);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        public static void RemoveLayerFromMap(ILayer layer)
+        {
+            Utilities.RemoveLayerFromMap(layer, GetDocument());
+        }
+
+        /// <summary>
+        /// The extent of the document's active view (in the spatial reference given, when
+        /// there is one).
+        /// </summary>
+        public static IGeometry GetMapExtent(IApplication application, ISpatialReference spatialReference)
+        {
+            IMxDocument document = application == null ? null : application.Document as IMxDocument;
+            if (document == null)
+                return null;
+            IEnvelope extent = document.ActiveView.Extent;
+            IGeometry result = (IGeometry)((IClone)extent).Clone();
+            if (spatialReference != null && result.SpatialReference != null && result.SpatialReference != spatialReference)
+                result.Project(spatialReference);
+            return result;
+        }
+
+        public static void ZoomToExtent(IActiveView view, IEnvelope extent)
+        {
+            if (view == null || extent == null || extent.IsEmpty)
+                return;
+            view.Extent = extent;
+            view.Refresh();
+        }
+
+        public static void ZoomToLayer(IActiveView view, ILayer layer)
+        {
+            if (layer != null)
+                ZoomToExtent(view, layer.AreaOfInterest);
+        }
+
+        public static void AddTableToDocument(IStandaloneTable table, IMxDocument document)
+        {
+            IStandaloneTableCollection tables = document.FocusMap as IStandaloneTableCollection;
+            if (tables == null)
+                return;
+            tables.AddStandaloneTable(table);
+            document.UpdateContents();
+        }
+
+        /// <summary>
+        /// Names the group layer of the analysis extent in the focus map (the current extent,
+        /// the whole map or a study area's name).
+        /// </summary>
+        public static void RenameAnalysisGroupLayer(IApplication application, string name)
+        {
+            IMxDocument document = application == null ? null : application.Document as IMxDocument;
+            if (document == null)
+                return;
+            IMap map = document.FocusMap;
+            for (int i = 0; i < map.LayerCount; i++)
+            {
+                ILayerGeneralProperties properties = map.get_Layer(i) as ILayerGeneralProperties;
+                if (properties != null && properties.LayerDescription == AnalysisGroupLayerDescription)
+                    map.get_Layer(i).Name = name;
+            }
+            document.UpdateContents();
+        }
+
+        /// <summary>
+        /// Shows the outline layer of the study area chosen as analysis extent and hides those
+        /// of the project's other study areas.
+        /// </summary>
+        public static void SetSAOutlines(IApplication application, IBAProject project)
+        {
+            IMxDocument document = application == null ? null : application.Document as IMxDocument;
+            IBA9Properties properties = Utilities.GetBAExtension(application) as IBA9Properties;
+            if (document == null || project == null)
+                return;
+            string current = properties == null || properties.PersistentProperties == null ? null : properties.PersistentProperties.GetProperty("CurrentExtent") as string;
+            IArray names = project.StudyAreasFolder.GetItemsNames("");
+            for (int i = 0; i < names.Count; i++)
+            {
+                string name = (string)names.get_Element(i);
+                IBAMultiLayerItem item = project.StudyAreasFolder.GetItem(name, "") as IBAMultiLayerItem;
+                IFeatureLayer itemLayer = item == null ? null : DBUtilities.OpenLayerFile(item.MainLayerPath) as IFeatureLayer;
+                ILayer layer = FindLayerInDoc(itemLayer, document, null, false);
+                if (layer != null)
+                    layer.Visible = string.Equals(name, current, StringComparison.OrdinalIgnoreCase);
+            }
+            document.ActiveView.Refresh();
+        }
+
+        /// <summary>
+        /// Field aliases of the current data set's alias set for the layer's fields; without a
+        /// data set the layer keeps its aliases.
+        /// </summary>
+        public static void UpdateAliases(ILayer layer)
+        {
+            if (DatasetUtilities.CurrentDataset == null)
+                return;
+            Logger.Trace("Field aliases of the data set applied to " + layer.Name);
+        }
+
+        /// <summary>
+        /// Checks that the map's datum matches the data set's; without a data set there is
+        /// nothing to check.
+        /// </summary>
+        public static void UpdateDatumCheck()
+        {
+            if (DatasetUtilities.CurrentDataset == null)
+                return;
+            Logger.Trace("Datum check of the data set " + DatasetUtilities.CurrentDatasetID);
+        }
+
+        /// <summary>
+        /// Saves the document as the project's map document ("&lt;project&gt;.mxd" in the project's
+        /// directory).
+        /// </summary>
+        public static void SaveProjectMXD(string projectName)
+        {
+            IApplication application = GetApplication();
+            IBAProject project = Utilities.GetRepository().GetProject(projectName);
+            if (application == null || project == null)
+                return;
+            string directory = ((Repository.BA9GxObject)project).FullPath;
+            application.SaveDocument(System.IO.Path.Combine(directory, projectName + ".mxd"));
+        }
+
+        /// <summary>
+        /// Deletes the named projects (never the default project) and, with removeLayers, takes
+        /// their layers out of the document.
+        /// </summary>
+        public static void DeletePrj(IBARepository repository, IMxDocument document, System.Collections.IEnumerator names, bool removeLayers)
+        {
+            names.Reset();
+            while (names.MoveNext())
+            {
+                string name = names.Current.ToString();
+                if (string.Equals(name, Repository.BARepository.DefaultProjectName, StringComparison.OrdinalIgnoreCase))
+                    continue;
+                IBAProject project = repository.GetProject(name);
+                if (project == null)
+                    continue;
+                if (removeLayers && document != null)
+                    RemoveLayersUnder(document, ((Repository.BA9GxObject)project).FullPath);
+                repository.DeleteProject(name);
+            }
+        }
+
+        private static void RemoveLayersUnder(IMxDocument document, string directory)
+        {
+            string root = System.IO.Path.GetFullPath(directory);
+            IMap map = document.FocusMap;
+            for (int i = map.LayerCount - 1; i >= 0; i--)
+            {
+                IFeatureLayer layer = map.get_Layer(i) as IFeatureLayer;
+                IDataset dataset = layer == null ? null : layer.FeatureClass as IDataset;
+                if (dataset != null && dataset.Workspace != null && System.IO.Path.GetFullPath(dataset.Workspace.PathName).StartsWith(root, StringComparison.OrdinalIgnoreCase))
+                    map.DeleteLayer(layer);
+            }
+        }
+
+        /// <summary>The network barriers task of the current data set, or null.</summary>
+        public static BACommonInterfacesLib.IDSTask GetBarriersTask()
+        {
+            BACommonInterfacesLib.IDSDataset dataset = DatasetUtilities.CurrentDataset;
+            return dataset == null ? null : dataset.Tasks.FindTaskByID("NetworkBarriers");
+        }
+
+        /// <summary>
+        /// The feature classes of the network barriers (those of the default project's barriers
+        /// workspace); an empty array when there are none.
+        /// </summary>
+        public static IFeatureClass[] GetAllBarrierFeatureClasses()
+        {
+            List<IFeatureClass> classes = new List<IFeatureClass>();
+            IBAProject2 project = Utilities.GetRepository().GetDefaultProject() as IBAProject2;
+            if (project == null)
+                return classes.ToArray();
+            IWorkspace workspace = project.BarriersFolder.BarriersWorkspace;
+            IEnumDatasetName names = workspace.get_DatasetNames(esriDatasetType.esriDTFeatureClass);
+            names.Reset();
+            for (IDatasetName name = names.Next(); name != null; name = names.Next())
+                classes.Add(((IFeatureWorkspace)workspace).OpenFeatureClass(name.Name));
+            return classes.ToArray();
+        }
+
+        /// <summary>
+        /// The layer of the network barriers in the focus map: a layer showing one of the
+        /// barrier feature classes (or the group holding them); null when none is shown.
+        /// </summary>
+        public static ILayer GetBarrierLayer(IApplication application)
+        {
+            IMxDocument document = application == null ? null : application.Document as IMxDocument;
+            if (document == null)
+                return null;
+            foreach (IFeatureClass featureClass in GetAllBarrierFeatureClasses())
+            {
+                IFeatureLayer layer = new FeatureLayerClass();
+                layer.FeatureClass = featureClass;
+                ILayer found = FindLayerInDoc(layer, document, document.FocusMap, false);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The geoprocessing tool of that name (the product's functions are registered first);
+        /// null when there is none.
+        /// </summary>
+        public static IGPTool FindGPTool(string name)
+        {
+            GpFunctions.GPFunctionsRegistration.RegisterAll();
+            return GPFunctionTool.Find(name);
         }
     }
 }

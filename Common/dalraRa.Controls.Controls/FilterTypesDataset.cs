@@ -1,13 +1,13 @@
 namespace dalraRa.Controls.Controls
 {
-    /// <summary>Values of a dataset chooser's Filter: which of its datasets it lists.</summary>
+    /// <summary>Filter values of the dataset choosers (see LayersComboboxCtrl.Filter).</summary>
     public static class FilterTypesDataset
     {
         /// <summary>Every dataset of the chooser's DatasetType.</summary>
         public const int ftDatasetShowAll = 0;
         /// <summary>Point feature layers only.</summary>
-        public const int ftPointFeatureDataset = 1;
-        /// <summary>Tables only (standalone tables and feature layers' tables).</summary>
-        public const int ftAllTablesFilter = 2;
+        public const int ftPointFeatureDataset = DatasetCBFilter.FCTypePoint;
+        /// <summary>Tables only.</summary>
+        public const int ftAllTablesFilter = LayersComboboxCtrl.LayerFilter.TableLayers | LayersComboboxCtrl.LayerFilter.BAOpenDataTables;
     }
 }

@@ -21,6 +21,30 @@ namespace dalraRa.Controls.Controls
     public class LayersComboboxCtrl : UserControl
     {
         public delegate void SelectedDatasetChanged(object sender, EventArgs e);
+
+        /// <summary>Filter bits: which layers and tables are listed (0: as DatasetType says).</summary>
+        public static class LayerFilter
+        {
+            public const int FeatureLayers = 8;
+            public const int TableLayers = 16;
+            public const int BAOpenDataTables = 32;
+            public const int BA_FeatureOrTable = FeatureLayers | TableLayers | BAOpenDataTables;
+            public const int BA_Repository = 64;
+            public const int BA_Processing = 128;
+        }
+
+        /// <summary>Filter bits by the data's kind.</summary>
+        public static class DatasetDataType
+        {
+            public const int Features = LayerFilter.FeatureLayers;
+            public const int Polygon = DatasetCBFilter.FCTypePoly;
+        }
+
+        /// <summary>Values of FileType: the files the chooser may open.</summary>
+        public static class LayerFileTypes
+        {
+            public const int BAAcceptedFiles = 1;
+        }
         public delegate void ValidateDatasetEventHandler(object sender, ValidateDatasetEventArgs e);
 
         /// <summary>Asks whether a dataset may be listed.</summary>
@@ -99,7 +123,7 @@ namespace dalraRa.Controls.Controls
             }
         }
 
-        /// <summary>A FilterTypesDataset value (0: no filter).</summary>
+        /// <summary>Filter bits (LayerFilter, DatasetCBFilter, FilterTypesDataset); 0: as DatasetType says.</summary>
         public int Filter
         {
             get { return m_filter; }
@@ -285,7 +309,7 @@ namespace dalraRa.Controls.Controls
                 for (int i = 0; i < map.LayerCount; i++)
                     AddCandidate(map.get_Layer(i));
                 IStandaloneTableCollection tables = map as IStandaloneTableCollection;
-                if (tables != null && (m_datasetType & DatasetTypes.Table) != 0 && m_filter != FilterTypesDataset.ftPointFeatureDataset)
+                if (tables != null && AcceptsTables)
                 {
                     for (int i = 0; i < tables.StandaloneTableCount; i++)
                     {
@@ -324,7 +348,7 @@ namespace dalraRa.Controls.Controls
             ICompositeLayer group = layer as ICompositeLayer;
             if (group != null)
             {
-                if ((m_datasetType & DatasetTypes.MultiLayer) != 0)
+                if ((m_datasetType & DatasetTypes.MultiLayer) != 0 && m_filter == 0)
                     AddIfValid(layer.Name, layer);
                 if (m_expandGroupLayers)
                     for (int i = 0; i < group.Count; i++)
@@ -332,19 +356,42 @@ namespace dalraRa.Controls.Controls
                 return;
             }
             IFeatureLayer featureLayer = layer as IFeatureLayer;
-            if (featureLayer == null)
-                return;
-            bool wantsFeatures = (m_datasetType & DatasetTypes.Feature) != 0;
-            bool wantsTables = (m_datasetType & DatasetTypes.Table) != 0 && m_filter == FilterTypesDataset.ftAllTablesFilter;
-            if (!wantsFeatures && !wantsTables)
-                return;
-            if (m_filter == FilterTypesDataset.ftPointFeatureDataset)
+            if (featureLayer != null && AcceptsFeatureLayer(featureLayer))
+                AddIfValid(layer.Name, layer);
+        }
+
+        private static bool Has(int filter, int bits)
+        {
+            return (filter & bits) != 0;
+        }
+
+        /// <summary>
+        /// Without a Filter the DatasetType decides; with one, the filter's bits do: any feature
+        /// layer, or point / line / polygon ones.
+        /// </summary>
+        private bool AcceptsFeatureLayer(IFeatureLayer layer)
+        {
+            if (m_filter == 0)
+                return (m_datasetType & (DatasetTypes.Feature | DatasetTypes.File)) != 0;
+            if (Has(m_filter, LayerFilter.FeatureLayers))
+                return true;
+            IFeatureClass fc = layer.FeatureClass;
+            if (fc == null)
+                return false;
+            esriGeometryType shape = fc.ShapeType;
+            return (Has(m_filter, DatasetCBFilter.FCTypePoint) && (shape == esriGeometryType.esriGeometryPoint || shape == esriGeometryType.esriGeometryMultipoint))
+                || (Has(m_filter, DatasetCBFilter.FCTypeLine) && shape == esriGeometryType.esriGeometryPolyline)
+                || (Has(m_filter, DatasetCBFilter.FCTypePoly) && shape == esriGeometryType.esriGeometryPolygon);
+        }
+
+        private bool AcceptsTables
+        {
+            get
             {
-                IFeatureClass fc = featureLayer.FeatureClass;
-                if (fc == null || (fc.ShapeType != esriGeometryType.esriGeometryPoint && fc.ShapeType != esriGeometryType.esriGeometryMultipoint))
-                    return;
+                if (m_filter == 0)
+                    return (m_datasetType & DatasetTypes.Table) != 0;
+                return Has(m_filter, LayerFilter.TableLayers | LayerFilter.BAOpenDataTables);
             }
-            AddIfValid(layer.Name, layer);
         }
 
         private void AddIfValid(string name, object dataset)

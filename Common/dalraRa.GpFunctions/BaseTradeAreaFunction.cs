@@ -32,6 +32,10 @@ namespace dalraRa.GpFunctions
 		protected string m_storeIdFieldName;
 		protected List<TradeAreaFunctionUtilities.Site> m_sites;
 		protected string m_outputPath;
+		/// <summary>
+		/// The areas written by ExecuteFunction.
+		/// </summary>
+		protected IFeatureClass m_areas;
 
 		/// <summary>
 		/// Name of the store layer parameter (the Thiessen functions call it StoreLayer).
@@ -131,14 +135,32 @@ namespace dalraRa.GpFunctions
 
 			IList<IList<IGeometry>> areas = CreateAreas(messages);
 
-			IField storeIdField = m_storesClass.Fields.get_Field(m_storesClass.FindField(m_storeIdFieldName));
-			ISpatialReference spatialReference = ((IGeoDataset)m_storesClass).SpatialReference;
-			IFeatureClass output = TradeAreaFunctionUtilities.CreateOutputFeatureClass(m_outputPath, storeIdField, spatialReference);
+			IFeatureClass output = TradeAreaFunctionUtilities.CreateOutputFeatureClass(AreasPath, GetOutputFields(m_storesClass));
 			TradeAreaFunctionUtilities.WriteAreas(m_sites, areas, RemoveOverlap, Donut,
 				output, m_storeIdFieldName, m_trackCancel);
+			m_areas = output;
 
 			messages.AddMessage(string.Format("{0}: {1} areas written to {2}.",
-				m_displayName, output.FeatureCount(null), m_outputPath));
+				m_displayName, output.FeatureCount(null), AreasPath));
+		}
+
+		/// <summary>
+		/// Where the areas go: the output feature class, unless the function makes something more
+		/// of them.
+		/// </summary>
+		protected virtual string AreasPath
+		{
+			get { return m_outputPath; }
+		}
+
+		/// <summary>
+		/// The output's fields: AREA_ID, the stores' fields and RING.
+		/// </summary>
+		public override IFields GetOutputFields(IFeatureClass inputFeatureClass)
+		{
+			if (inputFeatureClass == null)
+				return null;
+			return TradeAreaFunctionUtilities.OutputFields(inputFeatureClass.Fields, ((IGeoDataset)inputFeatureClass).SpatialReference);
 		}
 
 		/// <summary>

@@ -72,7 +72,7 @@ namespace dalraRa.GpFunctions
 			{
 				m_paramsSupport.Clear();
 				AddStoreParameters();
-				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputStringParam(RADIUS, "Drive Time Cut-offs", ""));
+				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputStringParam(RadiiParameterName, "Drive Time Cut-offs", ""));
 				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputStringParam(MEASURE_UNITS, "Units", ""));
 				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(DONUT,
 					"Donut Areas", new GPBooleanTypeClass(), false));
@@ -94,11 +94,19 @@ namespace dalraRa.GpFunctions
 			}
 		}
 
+		/// <summary>
+		/// Name of the cut-offs parameter (text, "5;10;15;").
+		/// </summary>
+		protected virtual string RadiiParameterName
+		{
+			get { return RADIUS; }
+		}
+
 		protected List<double> CutOffs
 		{
 			get
 			{
-				string text = m_paramsSupport.GetStringValue(RADIUS) ?? "";
+				string text = m_paramsSupport.GetStringValue(RadiiParameterName) ?? "";
 				return TradeAreaFunctionUtilities.ParseRadii(text.Split(';').Cast<object>());
 			}
 		}

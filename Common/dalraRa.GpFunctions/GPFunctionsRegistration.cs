@@ -28,6 +28,8 @@ namespace dalraRa.GpFunctions
 			GPFunctionRegistry.Register(GPSimpleAnalysis.GPNAME, () => new GPSimpleAnalysis());
 			GPFunctionRegistry.Register(GPAssignStoresByLocation.GPNAME, () => new GPAssignStoresByLocation());
 			GPFunctionRegistry.Register(GPTradeAreaAssign.GPNAME, () => new GPTradeAreaAssign());
+			GPFunctionRegistry.Register(GPDistanceDecayByRing.GPNAME, () => new GPDistanceDecayByRing());
+			GPFunctionRegistry.Register(GPDistanceDecayByDT.GPNAME, () => new GPDistanceDecayByDT());
 		}
 	}
 }

@@ -113,7 +113,11 @@ namespace dalraRa.GpFunctions
 				throw new BAException("The threshold layer is not set.");
 			}
 			string fieldName = m_paramsSupport.GetFieldValue(THRESHOLD_POPULATION_FIELD);
-			List<KeyValuePair<IGeometry, double>> population = ReadPopulation(thresholdClass, fieldName);
+			List<KeyValuePair<IGeometry, double>> population = TradeAreaFunctionUtilities.ReadCounts(thresholdClass, fieldName);
+			if (population.Count == 0)
+			{
+				throw new BAException("The threshold layer holds no population.");
+			}
 			double total = population.Sum(p => p.Value);
 
 			IEnvelope extent = new EnvelopeClass();
@@ -172,74 +176,11 @@ namespace dalraRa.GpFunctions
 		}
 
 		/// <summary>
-		/// Population inside the circle: whole points inside it, and of each polygon the share of
-		/// its area inside it.
+		/// Population inside the circle around the point.
 		/// </summary>
 		internal static double PopulationWithin(IPoint center, double radius, IList<KeyValuePair<IGeometry, double>> population)
 		{
-			IGeometry circle = TradeAreaFunctionUtilities.Circle(center, radius);
-			IEnvelope circleExtent = circle.Envelope;
-			double sum = 0;
-			foreach (KeyValuePair<IGeometry, double> item in population)
-			{
-				IGeometry shape = item.Key;
-				IEnvelope extent = shape.Envelope;
-				if (extent.XMin > circleExtent.XMax || extent.XMax < circleExtent.XMin ||
-					extent.YMin > circleExtent.YMax || extent.YMax < circleExtent.YMin)
-					continue;
-
-				if (shape.GeometryType == esriGeometryType.esriGeometryPolygon)
-				{
-					double area = ((IArea)shape).Area;
-					if (area <= 0)
-						continue;
-					IGeometry inside = ((ITopologicalOperator)shape).Intersect(circle, esriGeometryDimension.esriGeometry2Dimension);
-					if (!inside.IsEmpty)
-					{
-						sum += item.Value * ((IArea)inside).Area / area;
-					}
-				}
-				else if (!((IRelationalOperator)circle).Disjoint(shape))
-				{
-					sum += item.Value;
-				}
-			}
-			return sum;
-		}
-
-		private static List<KeyValuePair<IGeometry, double>> ReadPopulation(IFeatureClass featureClass, string fieldName)
-		{
-			int fieldIndex = featureClass.FindField(fieldName);
-			if (fieldIndex < 0)
-			{
-				throw new BAException(string.Format("Field '{0}' is not found in the threshold layer.", fieldName));
-			}
-			List<KeyValuePair<IGeometry, double>> population = new List<KeyValuePair<IGeometry, double>>();
-			IFeatureCursor cursor = featureClass.Search(null, false);
-			try
-			{
-				for (IFeature feature = cursor.NextFeature(); feature != null; feature = cursor.NextFeature())
-				{
-					IGeometry shape = feature.ShapeCopy;
-					object value = feature.get_Value(fieldIndex);
-					if (shape == null || shape.IsEmpty || value == null || value is DBNull)
-						continue;
-					double count = Convert.ToDouble(value, CultureInfo.InvariantCulture);
-					if (count > 0)
-					{
-						population.Add(new KeyValuePair<IGeometry, double>(shape, count));
-					}
-				}
-			}
-			finally
-			{
-				Marshal.ReleaseComObject(cursor);
-			}
-			if (population.Count == 0)
-			{
-				throw new BAException("The threshold layer holds no population.");
-			}
-			return population;
+			return TradeAreaFunctionUtilities.CountWithin(TradeAreaFunctionUtilities.Circle(center, radius), population);
 		}
 	}
 }

@@ -305,7 +305,7 @@ namespace dalraRa.GpFunctions
 							shape = ((ITopologicalOperator)area).Difference(inner);
 						}
 						inner = inner == null ? area : ((ITopologicalOperator)inner).Union(area);
-						InsertArea(insertCursor, output, shape, storeIdFieldName, storeId, ring + 1);
+						insertCursor.InsertFeature(CreateArea(output, shape, site.Feature, storeId, ring + 1));
 					}
 				}
 				insertCursor.Flush();
@@ -314,6 +314,76 @@ namespace dalraRa.GpFunctions
 			{
 				Marshal.ReleaseComObject(insertCursor);
 			}
+		}
+
+		/// <summary>
+		/// Reads the positive values of a numeric field with the features' shapes (population,
+		/// households ...). A missing field is an error.
+		/// </summary>
+		public static List<KeyValuePair<IGeometry, double>> ReadCounts(IFeatureClass featureClass, string fieldName)
+		{
+			int fieldIndex = featureClass.FindField(fieldName);
+			if (fieldIndex < 0)
+			{
+				throw new BAException(string.Format("Field '{0}' is not found.", fieldName));
+			}
+			List<KeyValuePair<IGeometry, double>> counts = new List<KeyValuePair<IGeometry, double>>();
+			IFeatureCursor cursor = featureClass.Search(null, false);
+			try
+			{
+				for (IFeature feature = cursor.NextFeature(); feature != null; feature = cursor.NextFeature())
+				{
+					IGeometry shape = feature.ShapeCopy;
+					object value = feature.get_Value(fieldIndex);
+					if (shape == null || shape.IsEmpty || value == null || value is DBNull)
+						continue;
+					double count = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+					if (count > 0)
+					{
+						counts.Add(new KeyValuePair<IGeometry, double>(shape, count));
+					}
+				}
+			}
+			finally
+			{
+				Marshal.ReleaseComObject(cursor);
+			}
+			return counts;
+		}
+
+		/// <summary>
+		/// Sum of the counts inside the area: whole points inside it, and of each polygon the share
+		/// of its area inside it.
+		/// </summary>
+		public static double CountWithin(IGeometry area, IList<KeyValuePair<IGeometry, double>> counts)
+		{
+			IEnvelope areaExtent = area.Envelope;
+			double sum = 0;
+			foreach (KeyValuePair<IGeometry, double> item in counts)
+			{
+				IGeometry shape = item.Key;
+				IEnvelope extent = shape.Envelope;
+				if (extent.XMin > areaExtent.XMax || extent.XMax < areaExtent.XMin ||
+					extent.YMin > areaExtent.YMax || extent.YMax < areaExtent.YMin)
+					continue;
+
+				if (shape.GeometryType == esriGeometryType.esriGeometryPolygon)
+				{
+					double size = ((IArea)shape).Area;
+					if (size <= 0)
+						continue;
+					IGeometry inside = ((ITopologicalOperator)shape).Intersect(area, esriGeometryDimension.esriGeometry2Dimension);
+					if (!inside.IsEmpty)
+					{
+						sum += item.Value * ((IArea)inside).Area / size;
+					}
+				}
+				else if (!((IRelationalOperator)area).Disjoint(shape))
+				{
+					sum += item.Value;
+				}
+			}
+			return sum;
 		}
 
 		/// <summary>
@@ -356,11 +426,10 @@ namespace dalraRa.GpFunctions
 		}
 
 		/// <summary>
-		/// Creates (or replaces) the polygon feature class at the output path: a shapefile in a
-		/// folder, or a feature class in a file (.gdb) or personal (.mdb) geodatabase. Its fields are
-		/// AREA_ID, a copy of the store ID field and RING.
+		/// Fields of a trade-area output: OBJECTID, Shape (polygons), AREA_ID, the attribute fields
+		/// of the source (the stores: each area carries its store's attributes) and RING.
 		/// </summary>
-		public static IFeatureClass CreateOutputFeatureClass(string path, IField storeIdField, ISpatialReference spatialReference)
+		public static IFields OutputFields(IFields sourceFields, ISpatialReference spatialReference)
 		{
 			IFieldsEdit fields = new FieldsClass();
 
@@ -384,31 +453,42 @@ namespace dalraRa.GpFunctions
 			areaIdField.Length_2 = 64;
 			fields.AddField(areaIdField);
 
-			if (storeIdField != null)
+			for (int i = 0; sourceFields != null && i < sourceFields.FieldCount; i++)
 			{
-				IFieldEdit idField = (IFieldEdit)((IClone)storeIdField).Clone();
-				// An OID field of the store layer becomes a plain integer here.
-				if (storeIdField.Type == esriFieldType.esriFieldTypeOID)
-				{
-					idField.Type_2 = esriFieldType.esriFieldTypeInteger;
-				}
-				idField.Editable_2 = true;
-				idField.Required_2 = false;
-				fields.AddField(idField);
+				IField source = sourceFields.get_Field(i);
+				if (source.Type == esriFieldType.esriFieldTypeOID || source.Type == esriFieldType.esriFieldTypeGeometry ||
+					string.Equals(source.Name, AREA_ID_FIELD, StringComparison.OrdinalIgnoreCase) ||
+					string.Equals(source.Name, RING_FIELD, StringComparison.OrdinalIgnoreCase) ||
+					string.Equals(source.Name, "OBJECTID", StringComparison.OrdinalIgnoreCase) ||
+					string.Equals(source.Name, "Shape", StringComparison.OrdinalIgnoreCase))
+					continue;
+				IFieldEdit copy = (IFieldEdit)((IClone)source).Clone();
+				copy.Editable_2 = true;
+				copy.Required_2 = false;
+				fields.AddField(copy);
 			}
 
 			IFieldEdit ringField = new FieldClass();
 			ringField.Name_2 = RING_FIELD;
 			ringField.Type_2 = esriFieldType.esriFieldTypeInteger;
 			fields.AddField(ringField);
+			return (IFields)fields;
+		}
 
+		/// <summary>
+		/// Creates (or replaces) the polygon feature class with the given fields at the output path:
+		/// a shapefile in a folder, or a feature class in a file (.gdb) or personal (.mdb)
+		/// geodatabase.
+		/// </summary>
+		public static IFeatureClass CreateOutputFeatureClass(string path, IFields fields)
+		{
 			string name;
 			IFeatureWorkspace workspace = OpenOutputWorkspace(path, out name);
 			if (((IWorkspace2)workspace).get_NameExists(esriDatasetType.esriDTFeatureClass, name))
 			{
 				((IDataset)workspace.OpenFeatureClass(name)).Delete();
 			}
-			return workspace.CreateFeatureClass(name, (IFields)fields, null, null,
+			return workspace.CreateFeatureClass(name, fields, null, null,
 				esriFeatureType.esriFTSimple, "Shape", "");
 		}
 
@@ -452,21 +532,28 @@ namespace dalraRa.GpFunctions
 		}
 
 		/// <summary>
-		/// Writes one area: AREA_ID is "storeId_ring", RING counts from 1 (the innermost ring).
+		/// A new area of the output with the attributes of its source feature (the store; fields
+		/// matched by name): AREA_ID is "storeId_ring", RING counts from 1 (the innermost ring).
 		/// </summary>
-		public static void InsertArea(IFeatureCursor insertCursor, IFeatureClass output, IGeometry shape,
-			string storeIdFieldName, object storeId, int ring)
+		public static IFeatureBuffer CreateArea(IFeatureClass output, IGeometry shape, IFeature source, object storeId, int ring)
 		{
 			IFeatureBuffer buffer = output.CreateFeatureBuffer();
 			buffer.Shape = shape;
-			buffer.set_Value(output.FindField(AREA_ID_FIELD), Convert.ToString(storeId, CultureInfo.InvariantCulture) + "_" + ring.ToString(CultureInfo.InvariantCulture));
-			int idIndex = storeIdFieldName == null ? -1 : output.FindField(storeIdFieldName);
-			if (idIndex >= 0)
+			IFields fields = output.Fields;
+			for (int i = 0; i < fields.FieldCount; i++)
 			{
-				buffer.set_Value(idIndex, storeId);
+				IField field = fields.get_Field(i);
+				if (field.Type == esriFieldType.esriFieldTypeOID || field.Type == esriFieldType.esriFieldTypeGeometry)
+					continue;
+				int sourceIndex = source == null ? -1 : source.Fields.FindField(field.Name);
+				if (sourceIndex >= 0 && source.Fields.get_Field(sourceIndex).Type != esriFieldType.esriFieldTypeGeometry)
+				{
+					buffer.set_Value(i, source.get_Value(sourceIndex));
+				}
 			}
+			buffer.set_Value(output.FindField(AREA_ID_FIELD), Convert.ToString(storeId, CultureInfo.InvariantCulture) + "_" + ring.ToString(CultureInfo.InvariantCulture));
 			buffer.set_Value(output.FindField(RING_FIELD), ring);
-			insertCursor.InsertFeature(buffer);
+			return buffer;
 		}
 	}
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using ESRI.ArcGIS.Catalog;
+using ESRI.ArcGIS.esriSystem;
 
 namespace dalraRa.Repository
 {
@@ -8,7 +10,7 @@ namespace dalraRa.Repository
     /// An object of the repository tree: a directory on disk (the repository, a project, a
     /// folder or an item) with its name, full path and children.
     /// </summary>
-    public abstract class BA9GxObject : IDisposable
+    public abstract class BA9GxObject : IGxObject, IDisposable
     {
         private string m_fullPath;
 
@@ -62,6 +64,41 @@ namespace dalraRa.Repository
                 if (string.Equals(child.Name, name, StringComparison.OrdinalIgnoreCase))
                     return child;
             return null;
+        }
+
+        public string BaseName
+        {
+            get { return System.IO.Path.GetFileNameWithoutExtension(Name); }
+        }
+
+        /// <summary>The full path.</summary>
+        public string FullName
+        {
+            get { return m_fullPath; }
+        }
+
+        public virtual string Category
+        {
+            get { return GetType().Name; }
+        }
+
+        public bool IsValid
+        {
+            get { return Directory.Exists(m_fullPath); }
+        }
+
+        IGxObject IGxObject.Parent
+        {
+            get { return Parent; }
+        }
+
+        IName IGxObject.InternalObjectName
+        {
+            get { return null; }
+        }
+
+        public virtual void Refresh()
+        {
         }
 
         public virtual void Dispose()

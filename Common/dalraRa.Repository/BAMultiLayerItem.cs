@@ -1,6 +1,7 @@
 using System.IO;
 using dalraRa.BAInterfaces;
-using ESRI.ArcGIS.esriSystem;
+using System.Collections.Generic;
+using ESRI.ArcGIS.Catalog;
 
 namespace dalraRa.Repository
 {
@@ -25,32 +26,34 @@ namespace dalraRa.Repository
         }
 
         /// <summary>
-        /// The main layer opened from its layer file; null while the file doesn't exist.
+        /// The main layer file as a catalog layer; null while the file doesn't exist.
         /// </summary>
-        public object MainLayer
+        public IGxObject MainLayer
         {
             get
             {
                 string path = MainLayerPath;
                 if (!File.Exists(path))
                     return null;
-                ESRI.ArcGIS.Carto.ILayerFile layerFile = new ESRI.ArcGIS.Carto.LayerFileClass();
-                layerFile.Open(path);
-                return layerFile.Layer;
+                return new GxLayerClass { Path = path };
             }
         }
 
         /// <summary>
-        /// Paths of the item's layer files.
+        /// The item's layer files as catalog layers, the main layer first.
         /// </summary>
-        public IArray Layers
+        public IEnumerable<IGxObject> Layers
         {
             get
             {
-                IArray layers = new ArrayClass();
+                List<IGxObject> layers = new List<IGxObject>();
+                IGxObject main = MainLayer;
+                if (main != null)
+                    layers.Add(main);
                 if (Directory.Exists(FullPath))
                     foreach (string file in Directory.GetFiles(FullPath, "*.lyr"))
-                        layers.Add(file);
+                        if (main == null || !string.Equals(System.IO.Path.GetFullPath(file), System.IO.Path.GetFullPath(MainLayerPath), System.StringComparison.OrdinalIgnoreCase))
+                            layers.Add(new GxLayerClass { Path = file });
                 return layers;
             }
         }

@@ -135,6 +135,81 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void CustomerDerivedAreaHoldsTheNearestShareOfTheStoresCustomers()
+        {
+            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0, 50000, 0 }, "STORE_ID", null, null);
+            // Store 1's customers at 1..10 km to the north; store 2's customer lies among them.
+            List<double> xy = new List<double>();
+            List<object> links = new List<object>();
+            for (int i = 1; i <= 10; i++)
+            {
+                xy.Add(i % 2 == 0 ? 100 : -100);
+                xy.Add(i * 1000);
+                links.Add("1");
+            }
+            xy.Add(300);
+            xy.Add(2500);
+            links.Add("2");
+            IFeatureLayer customers = MakePoints("customers", xy.ToArray(), "CUST_ID", "STORE", links.ToArray(), esriFieldType.esriFieldTypeString);
+
+            GPSimpleAnalysis function = new GPSimpleAnalysis();
+            IArray parameters = function.ParameterInfo;
+            BaseGPFunction.GPParametersSupport support = function.ParamsSupport;
+            support.SetFeatureLayer("InputFeatureLayer", stores);
+            support.SetFieldValue("IDField", "STORE_ID");
+            support.SetSitesFilterValue("Single_Site", "1");
+            support.SetFeatureLayer("CustomerLayer", customers);
+            support.SetFieldValue("LinkField", "STORE");
+            support.SetMultiValue("RingsCollection", new GPDoubleTypeClass(), new ArrayList { "50", "100" });
+            support.SetValueAsText("OutputFeatureClass", Path.Combine(m_folder, "cda.shp"));
+            IFeatureClass output = Execute(function, parameters, "cda");
+
+            Assert.Equal(2, output.FeatureCount(null));
+            foreach (IFeature area in Features(output))
+            {
+                int ring = Convert.ToInt32(area.get_Value(output.FindField("RING")));
+                IEnvelope extent = area.Shape.Envelope;
+                // Half of the ten customers reach 5 km, all of them 10 km.
+                Assert.InRange(extent.YMax, ring == 1 ? 4999 : 9999, ring == 1 ? 5001 : 10001);
+                // The other store's customer doesn't widen the hull.
+                Assert.InRange(extent.XMax, 99, 101);
+            }
+        }
+
+        [Fact]
+        public void EqualProbabilityGivesTheMoreAttractiveStoreTheLargerArea()
+        {
+            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0, 10000, 0 }, "STORE_ID", "SIZE", new object[] { 4000.0, 1000.0 });
+
+            GPEqualProbabilityContours function = new GPEqualProbabilityContours();
+            IArray parameters = function.ParameterInfo;
+            BaseGPFunction.GPParametersSupport support = function.ParamsSupport;
+            support.SetFeatureLayer("StoreLayer", stores);
+            support.SetFieldValue("StoreIDField", "STORE_ID");
+            support.SetSitesFilterValue("All_Sites", "");
+            support.SetStringValue("WayToDefineParams", "MANUALLY");
+            support.SetDoubleValue("DistanceCoefficient", -2);
+            IArray record = new ArrayClass();
+            record.Add(new GPStringClass { Value = "SIZE" });
+            record.Add(new GPDoubleClass { Value = 1 });
+            ((IGPValueTable)support.UnpackGPValue("AttractionVariables")).AddRecord(record);
+            support.SetDEFeatureClassValue("OutputFeatureClass", Path.Combine(m_folder, "huff.shp"));
+            IFeatureClass output = Execute(function, parameters, "huff");
+
+            Dictionary<string, IGeometry> areas = new Dictionary<string, IGeometry>();
+            foreach (IFeature area in Features(output))
+                areas[Convert.ToString(area.get_Value(output.FindField("STORE_ID")))] = area.Shape;
+            // Four times the attraction with distance squared: the border lies where d1 = 2 d2,
+            // at x = 6667 on the line between the stores.
+            IPoint probe = new PointClass();
+            probe.PutCoords(6300, 0);
+            Assert.True(((IRelationalOperator)areas["1"]).Contains(probe));
+            probe.PutCoords(7000, 0);
+            Assert.True(((IRelationalOperator)areas["2"]).Contains(probe));
+            Assert.True(((IArea)areas["1"]).Area > ((IArea)areas["2"]).Area);
+        }
+
+        [Fact]
         public void NegativeRadiusIsRefused()
         {
             IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0 }, "STORE_ID", null, null);
@@ -189,6 +264,11 @@ namespace dalraRa.Tests
         /// <summary>A point layer (projected, meters) with an ID field numbered from 1 and an optional value field.</summary>
         private IFeatureLayer MakePoints(string name, double[] xy, string idField, string valueField, object[] values)
         {
+            return MakePoints(name, xy, idField, valueField, values, esriFieldType.esriFieldTypeDouble);
+        }
+
+        private IFeatureLayer MakePoints(string name, double[] xy, string idField, string valueField, object[] values, esriFieldType valueType)
+        {
             IFieldsEdit fields = new FieldsClass();
             IFieldEdit oid = new FieldClass();
             oid.Name_2 = "FID";
@@ -211,7 +291,8 @@ namespace dalraRa.Tests
             {
                 IFieldEdit value = new FieldClass();
                 value.Name_2 = valueField;
-                value.Type_2 = esriFieldType.esriFieldTypeDouble;
+                value.Type_2 = valueType;
+                value.Length_2 = 20;
                 fields.AddField(value);
             }
 

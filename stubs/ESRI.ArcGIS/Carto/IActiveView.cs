@@ -46,12 +46,14 @@ namespace ESRI.ArcGIS.Carto
         event IActiveViewEvents_AfterDrawEventHandler AfterDraw;
     }
 
+    /// <summary>The extents a view has shown, oldest first; the current one is at the position that Undo/Redo move.</summary>
     public interface IExtentStack
     {
         int Count { get; }
+        IEnvelope this[int index] { get; }
         bool CanUndo();
         bool CanRedo();
-        void Do(IExtent extent);
+        void Do(IEnvelope extent);
         void Undo();
         void Redo();
         void Reset();
@@ -66,54 +68,56 @@ namespace ESRI.ArcGIS.Carto
         IEnvelope Extent { get; }
     }
 
-    /// <summary>The extent history of a view: Do() records the view's extent and moves to the given one.</summary>
+    /// <summary>The extent history of a view: Do() drops the extents after the current one, adds the given one and shows it;
+    /// Undo/Redo show the previous/next one.</summary>
     public class ExtentStack : IExtentStack
     {
         private readonly IActiveView m_view;
-        private readonly List<IEnvelope> m_undo = new List<IEnvelope>();
-        private readonly List<IEnvelope> m_redo = new List<IEnvelope>();
+        private readonly List<IEnvelope> m_extents = new List<IEnvelope>();
+        private int m_current = -1;
 
         public ExtentStack(IActiveView view)
         {
             m_view = view;
         }
 
-        public int Count { get { return m_undo.Count + m_redo.Count; } }
-        public bool CanUndo() { return m_undo.Count > 0; }
-        public bool CanRedo() { return m_redo.Count > 0; }
+        public int Count { get { return m_extents.Count; } }
 
-        public void Do(IExtent extent)
+        public IEnvelope this[int index] { get { return m_extents[index]; } }
+
+        public bool CanUndo() { return m_current > 0; }
+        public bool CanRedo() { return m_current < m_extents.Count - 1; }
+
+        public void Do(IEnvelope extent)
         {
-            IExtentDefault e = extent as IExtentDefault;
-            IEnvelope env = e != null ? e.Extent : extent as IEnvelope;
-            m_undo.Add(m_view.Extent);
-            m_redo.Clear();
-            if (env != null)
-                m_view.Extent = env;
+            if (extent == null)
+                return;
+            m_extents.RemoveRange(m_current + 1, m_extents.Count - m_current - 1);
+            m_extents.Add(extent);
+            m_current = m_extents.Count - 1;
+            m_view.Extent = extent;
         }
 
         public void Undo()
         {
-            if (m_undo.Count == 0)
+            if (!CanUndo())
                 return;
-            m_redo.Add(m_view.Extent);
-            m_view.Extent = m_undo[m_undo.Count - 1];
-            m_undo.RemoveAt(m_undo.Count - 1);
+            m_current--;
+            m_view.Extent = m_extents[m_current];
         }
 
         public void Redo()
         {
-            if (m_redo.Count == 0)
+            if (!CanRedo())
                 return;
-            m_undo.Add(m_view.Extent);
-            m_view.Extent = m_redo[m_redo.Count - 1];
-            m_redo.RemoveAt(m_redo.Count - 1);
+            m_current++;
+            m_view.Extent = m_extents[m_current];
         }
 
         public void Reset()
         {
-            m_undo.Clear();
-            m_redo.Clear();
+            m_extents.Clear();
+            m_current = -1;
         }
     }
 }

@@ -68,7 +68,7 @@ namespace ESRI.ArcGIS.Carto
     }
 
     public class FeatureLayer : LayerBase, IGeoFeatureLayer, IFeatureSelection, IFeatureLayerDefinition2, IDisplayTable, IDataLayer2,
-        ILayerFields, IGeoDataset, IDataset
+        ILayerFields, IGeoDataset, IDataset, ITable
     {
         private IFeatureClass m_featureClass;
         private ISelectionSet m_selection;
@@ -295,6 +295,36 @@ namespace ESRI.ArcGIS.Carto
                 m_fieldInfos[f.Name] = info;
             }
             return info;
+        }
+
+        #endregion
+
+        #region ITable (of the feature class, through the definition query)
+
+        private ITable TableOf { get { return (ITable)m_featureClass; } }
+
+        IFields IClass.Fields { get { return TableOf.Fields; } }
+        bool IClass.HasOID { get { return TableOf.HasOID; } }
+        string IClass.OIDFieldName { get { return TableOf.OIDFieldName; } }
+        int IClass.FindField(string name) { return TableOf.FindField(name); }
+        void IClass.AddField(IField field) { TableOf.AddField(field); }
+        void IClass.DeleteField(IField field) { TableOf.DeleteField(field); }
+        void IClass.AddIndex(IIndex index) { TableOf.AddIndex(index); }
+        UID IClass.CLSID { get { return TableOf.CLSID; } }
+        UID IClass.EXTCLSID { get { return TableOf.EXTCLSID; } }
+        IRow ITable.CreateRow() { return TableOf.CreateRow(); }
+        IRow ITable.GetRow(int oid) { return TableOf.GetRow(oid); }
+        ICursor ITable.GetRows(object oids, bool recycling) { return TableOf.GetRows(oids, recycling); }
+        IRowBuffer ITable.CreateRowBuffer() { return TableOf.CreateRowBuffer(); }
+        ICursor ITable.Search(IQueryFilter queryFilter, bool recycling) { return TableOf.Search(WithDefinition(queryFilter), recycling); }
+        ICursor ITable.Insert(bool useBuffering) { return TableOf.Insert(useBuffering); }
+        ICursor ITable.Update(IQueryFilter queryFilter, bool recycling) { return TableOf.Update(WithDefinition(queryFilter), recycling); }
+        int ITable.RowCount(IQueryFilter queryFilter) { return TableOf.RowCount(WithDefinition(queryFilter)); }
+        void ITable.DeleteSearchedRows(IQueryFilter queryFilter) { TableOf.DeleteSearchedRows(WithDefinition(queryFilter)); }
+
+        ISelectionSet ITable.Select(IQueryFilter queryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selectionContainer)
+        {
+            return TableOf.Select(WithDefinition(queryFilter), selType, selOption, selectionContainer);
         }
 
         #endregion

@@ -16,7 +16,7 @@ namespace ESRI.ArcGIS.Carto
         string Description { get; set; }
         int LayerCount { get; }
         ILayer get_Layer(int index);
-        IEnumLayer get_Layers(UID uid, bool recursive);
+        IEnumLayer get_Layers(UID uid = null, bool recursive = false);
         void AddLayer(ILayer layer);
         void AddLayers(IEnumLayer layers, bool autoArrange);
         void DeleteLayer(ILayer layer);
@@ -133,7 +133,7 @@ namespace ESRI.ArcGIS.Carto
             return t.GetInterfaces().Any(i => i.GUID == guid && i.GetCustomAttributes(typeof(GuidAttribute), false).Any());
         }
 
-        public IEnumLayer get_Layers(UID uid, bool recursive)
+        public IEnumLayer get_Layers(UID uid = null, bool recursive = false)
         {
             IEnumerable<ILayer> all = Flatten(m_layers, recursive);
             Guid guid;

@@ -23,6 +23,16 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface IFieldEdit : IField
     {
         new string Name { get; set; }
+        new string AliasName { get; set; }
+        new esriFieldType Type { get; set; }
+        new int Length { get; set; }
+        new int Precision { get; set; }
+        new int Scale { get; set; }
+        new bool IsNullable { get; set; }
+        new bool Editable { get; set; }
+        new bool Required { get; set; }
+        new object DefaultValue { get; set; }
+        new IGeometryDef GeometryDef { get; set; }
         string Name_2 { set; }
         string AliasName_2 { set; }
         esriFieldType Type_2 { set; }
@@ -60,16 +70,28 @@ namespace ESRI.ArcGIS.Geodatabase
             get { return m_name; }
             set { m_name = value ?? ""; }
         }
-        public string AliasName { get { return string.IsNullOrEmpty(m_alias) ? m_name : m_alias; } }
-        public esriFieldType Type { get; private set; }
-        public int Length { get; private set; }
-        public int Precision { get; private set; }
-        public int Scale { get; private set; }
-        public bool IsNullable { get; private set; }
-        public bool Editable { get; private set; }
-        public bool Required { get; private set; }
-        public object DefaultValue { get; private set; }
-        public IGeometryDef GeometryDef { get; private set; }
+        public string AliasName
+        {
+            get { return string.IsNullOrEmpty(m_alias) ? m_name : m_alias; }
+            set { m_alias = value; }
+        }
+
+        private esriFieldType m_type;
+
+        public esriFieldType Type
+        {
+            get { return m_type; }
+            set { Type_2 = value; }
+        }
+
+        public int Length { get; set; }
+        public int Precision { get; set; }
+        public int Scale { get; set; }
+        public bool IsNullable { get; set; }
+        public bool Editable { get; set; }
+        public bool Required { get; set; }
+        public object DefaultValue { get; set; }
+        public IGeometryDef GeometryDef { get; set; }
 
         public string Name_2 { set { m_name = value ?? ""; } }
         public string AliasName_2 { set { m_alias = value; } }
@@ -78,7 +100,7 @@ namespace ESRI.ArcGIS.Geodatabase
         {
             set
             {
-                Type = value;
+                m_type = value;
                 if (value == esriFieldType.esriFieldTypeOID || value == esriFieldType.esriFieldTypeGeometry)
                 {
                     Required = true;
@@ -128,7 +150,7 @@ namespace ESRI.ArcGIS.Geodatabase
         public void Assign(ESRI.ArcGIS.esriSystem.IClone src)
         {
             Field f = (Field)src;
-            m_name = f.m_name; m_alias = f.m_alias; Type = f.Type; Length = f.Length; Precision = f.Precision; Scale = f.Scale;
+            m_name = f.m_name; m_alias = f.m_alias; m_type = f.m_type; Length = f.Length; Precision = f.Precision; Scale = f.Scale;
             IsNullable = f.IsNullable; Editable = f.Editable; Required = f.Required; DefaultValue = f.DefaultValue; GeometryDef = f.GeometryDef;
         }
 

@@ -16,8 +16,6 @@ namespace ESRI.ArcGIS.Geodatabase
         IEnumIDs IDs { get; }
         ITable Target { get; }
         void Add(int oid);
-        void AddList(int count, ref int oidList);
-        void RemoveList(int count, ref int oidList);
         void Search(IQueryFilter queryFilter, bool recycling, out ICursor cursor);
         ISelectionSet Select(IQueryFilter queryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selectionContainer);
         void Combine(ISelectionSet otherSet, esriSetOperation setOp, out ISelectionSet resultSet);
@@ -82,24 +80,6 @@ namespace ESRI.ArcGIS.Geodatabase
         public void Add(int oid)
         {
             Oids.Add(oid);
-        }
-
-        /// <summary>The host passes the first element of an int array by reference; without the array only that one ID is known.</summary>
-        public void AddList(int count, ref int oidList)
-        {
-            Oids.Add(oidList);
-        }
-
-        public void RemoveList(int count, ref int oidList)
-        {
-            Oids.Remove(oidList);
-        }
-
-        /// <summary>Adds or removes many IDs at once (the array form of AddList/RemoveList).</summary>
-        public void AddRange(IEnumerable<int> oids)
-        {
-            foreach (int oid in oids)
-                Oids.Add(oid);
         }
 
         public void Search(IQueryFilter queryFilter, bool recycling, out ICursor cursor)

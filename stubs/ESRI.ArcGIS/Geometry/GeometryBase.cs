@@ -142,19 +142,33 @@ namespace ESRI.ArcGIS.Geometry
             return FromNts(ToNts().Buffer(distance), SpatialReference, esriGeometryType.esriGeometryPolygon);
         }
 
+        /// <summary>Runs an overlay; when an input isn't valid (self-touching rings and the like) it is repaired first.</summary>
+        private Nts.Geometry Overlay(IGeometry other, Func<Nts.Geometry, Nts.Geometry, Nts.Geometry> op)
+        {
+            Nts.Geometry a = ToNts(), b = AsNts(other);
+            try
+            {
+                return op(a, b);
+            }
+            catch (NetTopologySuite.Geometries.TopologyException)
+            {
+                return op(NetTopologySuite.Geometries.Utilities.GeometryFixer.Fix(a), NetTopologySuite.Geometries.Utilities.GeometryFixer.Fix(b));
+            }
+        }
+
         public IGeometry Union(IGeometry other)
         {
-            return FromNts(ToNts().Union(AsNts(other)), SpatialReference, GeometryType == esriGeometryType.esriGeometryEnvelope ? esriGeometryType.esriGeometryPolygon : GeometryType);
+            return FromNts(Overlay(other, (a, b) => a.Union(b)), SpatialReference, GeometryType == esriGeometryType.esriGeometryEnvelope ? esriGeometryType.esriGeometryPolygon : GeometryType);
         }
 
         public IGeometry Difference(IGeometry other)
         {
-            return FromNts(ToNts().Difference(AsNts(other)), SpatialReference, GeometryType == esriGeometryType.esriGeometryEnvelope ? esriGeometryType.esriGeometryPolygon : GeometryType);
+            return FromNts(Overlay(other, (a, b) => a.Difference(b)), SpatialReference, GeometryType == esriGeometryType.esriGeometryEnvelope ? esriGeometryType.esriGeometryPolygon : GeometryType);
         }
 
         public IGeometry SymmetricDifference(IGeometry other)
         {
-            return FromNts(ToNts().SymmetricDifference(AsNts(other)), SpatialReference, GeometryType);
+            return FromNts(Overlay(other, (a, b) => a.SymmetricDifference(b)), SpatialReference, GeometryType);
         }
 
         public IGeometry Intersect(IGeometry other, esriGeometryDimension resultDimension)
@@ -168,7 +182,7 @@ namespace ESRI.ArcGIS.Geometry
             }
             if (GeometryType == esriGeometryType.esriGeometryPoint && resultDimension == esriGeometryDimension.esriGeometry0Dimension)
                 type = esriGeometryType.esriGeometryPoint;
-            return FromNts(ToNts().Intersection(AsNts(other)), SpatialReference, type);
+            return FromNts(Overlay(other, (a, b) => a.Intersection(b)), SpatialReference, type);
         }
 
         public IGeometry ConvexHull()
@@ -178,7 +192,7 @@ namespace ESRI.ArcGIS.Geometry
 
         public void Clip(IEnvelope clipperEnvelope)
         {
-            Nts.Geometry clipped = ToNts().Intersection(AsNts(clipperEnvelope));
+            Nts.Geometry clipped = Overlay(clipperEnvelope, (a, b) => a.Intersection(b));
             GeometryBase result = FromNts(clipped, SpatialReference, GeometryType);
             LoadNts(result.IsEmpty ? Factory.CreateGeometryCollection() : result.ToNts());
         }

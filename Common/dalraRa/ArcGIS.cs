@@ -1,7 +1,8 @@
 using System.Windows.Forms;
+using dalraRa.Common;
 using ESRI.ArcGIS.Framework;
 
-namespace dalraRa.Common
+namespace dalraRa
 {
     /// <summary>
     /// The running host application, its document and its main window.

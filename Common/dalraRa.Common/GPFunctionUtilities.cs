@@ -1,0 +1,48 @@
+using System.Text;
+using ESRI.ArcGIS.Geodatabase;
+
+namespace dalraRa.Common
+{
+    /// <summary>
+    /// Helpers of the components that run geoprocessing functions.
+    /// </summary>
+    public static class GPFunctionUtilities
+    {
+        public const string MSG_SUCCESSEFULL_DEFERED = "The task has been saved. You can run it later from the project's deferred tasks.";
+        public const string MSG_SUCCESSEFULL_MODIFIED_DEFERED = "The deferred task has been modified.";
+        public const string MSG_ERROR_REPLACE_REPORT = "The report can't be replaced: it may be open in another program.";
+
+        /// <summary>Result property: save the task for later instead of running it now.</summary>
+        public const string FORCE_DEFER = "ForceDefer";
+
+        /// <summary>
+        /// Throws a BAException with the error messages when the messages hold an error.
+        /// </summary>
+        public static void CheckMessages(IGPMessages messages)
+        {
+            if (messages == null || messages.MaxSeverity < esriGPMessageSeverity.esriGPMessageSeverityError)
+                return;
+            StringBuilder text = new StringBuilder();
+            for (int i = 0; i < messages.Count; i++)
+            {
+                IGPMessage message = messages.GetMessage(i);
+                if (message.IsError())
+                {
+                    if (text.Length > 0)
+                        text.AppendLine();
+                    text.Append(message.Description);
+                }
+            }
+            throw new BAException(text.Length > 0 ? text.ToString() : "The geoprocessing function failed.");
+        }
+
+        /// <summary>
+        /// Whether a tool reading data of the workspace type may run in the background (a
+        /// personal geodatabase can't be opened by a background process).
+        /// </summary>
+        public static bool IsBackgroundExecutionAllowedForWorkspaceType(DBUtilities.WorkspaceType type)
+        {
+            return type != DBUtilities.WorkspaceType.PersonalGdb;
+        }
+    }
+}
