@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 
 using BAInterfaces;
 using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Geoprocessing;
 
 using dalraRa.Common;
 using dalraRa.TradeArea;
@@ -51,6 +52,24 @@ namespace dalraRa.Analysis
 
 			value = GetProperty(TANamePage.CREATE_REPORTS, resultProperties);
 			createReports = value is bool && (bool)value;
+		}
+
+		/// <summary>
+		/// The analysis function's parameters with the report values of the name page filled in
+		/// (the report title, when a report is asked for); the component fills the rest.
+		/// </summary>
+		protected IArray FillCommonReportsParameters(IPropertySet resultProperties, IGPFunction function)
+		{
+			IArray parameters = function.ParameterInfo;
+			BaseGPFunction.GPParametersSupport support = ((BaseGPFunction)function).ParamsSupport;
+
+			object createReports = GetProperty(TANamePage.CREATE_REPORTS, resultProperties);
+			if (createReports is bool && (bool)createReports && support.Name2Parameter(Constants.c_GPrmReportTitle) != null)
+			{
+				string title = GetProperty(TANamePage.REPORT_TITLE, resultProperties) as string ?? "";
+				support.SetStringValue(Constants.c_GPrmReportTitle, title);
+			}
+			return parameters;
 		}
 	}
 }

@@ -53,6 +53,7 @@ namespace dalraRa.TradeArea
 			this.lblLayer.Size = new Size(380, 16);
 			this.lblLayer.Text = "Cover the extent of the layer:";
 
+			this.cmbLayer.Name = "cmbLayer";
 			this.cmbLayer.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.cmbLayer.Location = new System.Drawing.Point(8, 26);
 			this.cmbLayer.Size = new Size(380, 21);
@@ -62,10 +63,12 @@ namespace dalraRa.TradeArea
 			this.lblSize.Size = new Size(380, 16);
 			this.lblSize.Text = "Size of a grid cell:";
 
+			this.txtSize.Name = "txtSize";
 			this.txtSize.Location = new System.Drawing.Point(8, 78);
 			this.txtSize.Size = new Size(100, 20);
 			this.txtSize.TextChanged += new EventHandler(this.values_Changed);
 
+			this.cmbUnits.Name = "cmbUnits";
 			this.cmbUnits.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.cmbUnits.Location = new System.Drawing.Point(116, 78);
 			this.cmbUnits.Size = new Size(160, 21);
@@ -105,22 +108,34 @@ namespace dalraRa.TradeArea
 			cmbLayer.Items.Clear();
 			IMxDocument doc = m_application != null ? m_application.Document as IMxDocument : null;
 			IMap map = doc != null ? doc.FocusMap : null;
-			int selected = -1;
 			for (int i = 0; map != null && i < map.LayerCount; i++)
+				CollectFeatureLayers(map.get_Layer(i));
+			int selected = -1;
+			for (int i = 0; i < m_layers.Count; i++)
 			{
-				ILayer layer = map.get_Layer(i);
-				if (!(layer is IFeatureLayer))
-					continue;
-				m_layers.Add(layer);
-				cmbLayer.Items.Add(layer.Name);
-				if (layer.Name == m_layerName || selected < 0)
-					selected = m_layers.Count - 1;
+				cmbLayer.Items.Add(m_layers[i].Name);
+				if (m_layers[i].Name == m_layerName || selected < 0)
+					selected = i;
 			}
 			cmbLayer.SelectedIndex = selected;
 			txtSize.Text = m_cellSize;
 			cmbUnits.SelectedValue = (int)m_units;
 			values_Changed(null, null);
 			return retVal;
+		}
+
+		/// <summary>The feature layers, those of group layers too.</summary>
+		private void CollectFeatureLayers(ILayer layer)
+		{
+			ICompositeLayer group = layer as ICompositeLayer;
+			if (group != null)
+			{
+				for (int i = 0; i < group.Count; i++)
+					CollectFeatureLayers(group.get_Layer(i));
+				return;
+			}
+			if (layer is IFeatureLayer)
+				m_layers.Add(layer);
 		}
 
 		protected override void ReadFromPropertySet(IPropertySet propertySet)

@@ -126,7 +126,8 @@ namespace dalraRa.TradeArea
 			if ((long)columns * rows > GridParametersPage.MAX_CELLS)
 				throw new BAException("The grid would have more than " + GridParametersPage.MAX_CELLS + " cells");
 
-			IFeatureClass output = TradeAreaFunctionUtilities.CreateOutputFeatureClass(path, null, spatialReference);
+			IFeatureClass output = TradeAreaFunctionUtilities.CreateOutputFeatureClass(path,
+				TradeAreaFunctionUtilities.OutputFields(null, spatialReference));
 			int areaIdIndex = output.FindField(TradeAreaFunctionUtilities.AREA_ID_FIELD);
 			int ringIndex = output.FindField(TradeAreaFunctionUtilities.RING_FIELD);
 			IFeatureCursor insertCursor = output.Insert(true);

@@ -95,9 +95,8 @@ namespace dalraRa.TradeArea
 				string fcPath = DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(((IBAMultiLayerItem)item).MainLayerPath);
 
 				IFeatureClass storeClass = storeLayer.FeatureClass;
-				IField idField = storeClass.Fields.get_Field(storeClass.FindField(storeIdField));
-				IFeatureClass output = TradeAreaFunctionUtilities.CreateOutputFeatureClass(fcPath, idField,
-					((IGeoDataset)areaLayer.FeatureClass).SpatialReference);
+				IFeatureClass output = TradeAreaFunctionUtilities.CreateOutputFeatureClass(fcPath,
+					TradeAreaFunctionUtilities.OutputFields(storeClass.Fields, ((IGeoDataset)areaLayer.FeatureClass).SpatialReference));
 				TradeAreaFunctionUtilities.WriteAreas(sites, areasOfSites, true, false, output, storeIdField, null);
 
 				try

@@ -39,7 +39,7 @@ namespace dalraRa.CustomerStoreSetup
 
         public override bool OnLoad()
         {
-            IBAComponent solapCSSComponent = CSSOLAPUtilities.CreateSOLAPCustomerSetupComponent();
+            IBAComponent solapCSSComponent = CSSOLAPUtilities.CreateSOLAPCustomerSetupComponent() as IBAComponent;
 
             // A null component means the OLAP customer setup is unavailable, which limits
             // AllowModify.

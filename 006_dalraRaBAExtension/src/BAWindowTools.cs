@@ -503,7 +503,7 @@ namespace dalraRa.BAExtension
                 if (m_copyCmdItem != null)
                 {
                     // Command.Bitmap is a GDI bitmap handle, so it is wrapped with FromHbitmap.
-                    Image img = Image.FromHbitmap((IntPtr)m_copyCmdItem.Command.Bitmap);
+                    var img = Image.FromHbitmap((IntPtr)m_copyCmdItem.Command.Bitmap);
                     // For this particular image, the background pixel is 0,15 instead of the typical 0,0
                     img.MakeTransparent(img.GetPixel(0, 15));
                     copyMapBtn.Image = img;
@@ -527,7 +527,7 @@ namespace dalraRa.BAExtension
                 swipeTool.OnChecked += m_swipeToolChecked;
                 swipeToolBtn.Checked = swipeTool.Checked;
                 swipeToolBtn.Enabled = swipeTool.Enabled;
-                Image img = Image.FromHbitmap((IntPtr)swipeTool.Bitmap);
+                var img = Image.FromHbitmap((IntPtr)swipeTool.Bitmap);
                 img.MakeTransparent(img.GetPixel(0, 0));
                 swipeToolBtn.Image = img;
             }
@@ -544,7 +544,7 @@ namespace dalraRa.BAExtension
                 m_colorCodedCommand.OnCheckedChanged += m_colorCodedCommandChecked;
                 colorCodedBtn.Checked = m_colorCodedCommand.Checked;
                 colorCodedBtn.Enabled = m_colorCodedCommand.Enabled;
-                Image img = Image.FromHbitmap((IntPtr)m_colorCodedCommand.LargeBitmap);
+                var img = Image.FromHbitmap((IntPtr)m_colorCodedCommand.LargeBitmap);
                 img.MakeTransparent(img.GetPixel(0, 0));
                 colorCodedBtn.Image = img;
             }
@@ -560,7 +560,7 @@ namespace dalraRa.BAExtension
                 m_territoryDesignCommand.OnCheckedChanged += m_territoryDesignCommandChecked;
                 terDesignBtn.Checked = m_territoryDesignCommand.Checked;
                 terDesignBtn.Enabled = m_territoryDesignCommand.Enabled;
-                Image img = Image.FromHbitmap((IntPtr)m_territoryDesignCommand.LargeBitmap);
+                var img = Image.FromHbitmap((IntPtr)m_territoryDesignCommand.LargeBitmap);
                 img.MakeTransparent(img.GetPixel(0, 0));
                 terDesignBtn.Image = img;
             }

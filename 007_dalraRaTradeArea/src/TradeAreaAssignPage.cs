@@ -82,22 +82,35 @@ namespace dalraRa.TradeArea
 			cmbLayer.Items.Clear();
 			IMxDocument doc = m_application != null ? m_application.Document as IMxDocument : null;
 			IMap map = doc != null ? doc.FocusMap : null;
-			int selected = -1;
 			for (int i = 0; map != null && i < map.LayerCount; i++)
+				CollectPolygonLayers(map.get_Layer(i));
+			int selected = -1;
+			for (int i = 0; i < m_layers.Count; i++)
 			{
-				IFeatureLayer layer = map.get_Layer(i) as IFeatureLayer;
-				if (layer == null || layer.FeatureClass == null
-					|| layer.FeatureClass.ShapeType != esriGeometryType.esriGeometryPolygon)
-					continue;
-				m_layers.Add(layer);
-				cmbLayer.Items.Add(layer.Name);
-				if (layer.Name == m_layerName || selected < 0)
-					selected = m_layers.Count - 1;
+				cmbLayer.Items.Add(m_layers[i].Name);
+				if (m_layers[i].Name == m_layerName || selected < 0)
+					selected = i;
 			}
 			cmbLayer.SelectedIndex = selected;
 			if (Wizard != null)
 				Wizard.EnableNext(selected >= 0);
 			return retVal;
+		}
+
+		/// <summary>The polygon layers, those of group layers (the project's trade areas) too.</summary>
+		private void CollectPolygonLayers(ILayer layer)
+		{
+			ICompositeLayer group = layer as ICompositeLayer;
+			if (group != null)
+			{
+				for (int i = 0; i < group.Count; i++)
+					CollectPolygonLayers(group.get_Layer(i));
+				return;
+			}
+			IFeatureLayer featureLayer = layer as IFeatureLayer;
+			if (featureLayer != null && featureLayer.FeatureClass != null
+				&& featureLayer.FeatureClass.ShapeType == esriGeometryType.esriGeometryPolygon)
+				m_layers.Add(featureLayer);
 		}
 
 		public override bool OnNext()

@@ -8,6 +8,8 @@ namespace BACommonInterfacesLib
         string Name { get; }
         int Count { get; }
         IDSComplexProperty GetProperty(int index);
+        /// <summary>The element of that name, or null.</summary>
+        IDSComplexProperty GetPropertyByName(string name);
     }
 
     public interface IDSArrayProperties

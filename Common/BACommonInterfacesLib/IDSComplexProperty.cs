@@ -13,5 +13,7 @@ namespace BACommonInterfacesLib
     {
         int Count { get; }
         IDSComplexProperty GetProperty(int index);
+        /// <summary>The property of that name, or null.</summary>
+        IDSComplexProperty GetPropertyByName(string name);
     }
 }

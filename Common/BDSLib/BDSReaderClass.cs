@@ -8,7 +8,7 @@ namespace BDSLib
     /// A BDS description kept as XML:
     /// &lt;BDS Alias=".." DatasetID=".." ScriptLanguage=".." Detailed=".." Generalized=".."&gt;
     ///   &lt;MainTable Path=".." IDField=".." NameField=".."/&gt;
-    ///   &lt;Summarization Name=".." Alias=".." Category=".." PercentageOf=".."/&gt; ...
+    ///   &lt;Summarization Name=".." Alias=".." Category=".." PercentageOf=".." SummaryType=".." Ascend="true"/&gt; ...
     /// &lt;/BDS&gt;
     /// </summary>
     public class BDSReaderClass : IBDSReader4, IBDSSummarizations
@@ -63,7 +63,9 @@ namespace BDSLib
                     Name = (string)element.Attribute("Name"),
                     Alias = (string)element.Attribute("Alias"),
                     Category = (string)element.Attribute("Category"),
-                    DefaultPercentageSummName = (string)element.Attribute("PercentageOf")
+                    DefaultPercentageSummName = (string)element.Attribute("PercentageOf"),
+                    SummaryType = (string)element.Attribute("SummaryType"),
+                    AscendFlag = (string)element.Attribute("Ascend") == "true"
                 });
             }
         }
@@ -88,6 +90,9 @@ namespace BDSLib
                 AddAttribute(element, "Alias", sum.Alias);
                 AddAttribute(element, "Category", sum.Category);
                 AddAttribute(element, "PercentageOf", sum.DefaultPercentageSummName);
+                AddAttribute(element, "SummaryType", sum.SummaryType);
+                if (sum.AscendFlag)
+                    element.Add(new XAttribute("Ascend", "true"));
                 root.Add(element);
             }
             new XDocument(root).Save(GetFileName(fileName));
@@ -137,11 +142,13 @@ namespace BDSLib
     /// <summary>
     /// A summarization of a BDS layer.
     /// </summary>
-    public class BDSSummarizationClass : IBDSSummarization, IBDSSummarizationDefaults
+    public class BDSSummarizationClass : IBDSSummarization4, IBDSSummarizationDefaults
     {
         public string Name { get; set; }
         public string Alias { get; set; }
         public string Category { get; set; }
         public string DefaultPercentageSummName { get; set; }
+        public string SummaryType { get; set; }
+        public bool AscendFlag { get; set; }
     }
 }

@@ -9,6 +9,16 @@ namespace BDSLib
         string Name { get; set; }
         string Alias { get; set; }
         string Category { get; set; }
+        /// <summary>How the variable sums up over areas: "SUM", "AVE", "MAX", ... or "NONE".</summary>
+        string SummaryType { get; set; }
+    }
+
+    /// <summary>
+    /// Adds whether the variable is taken up from the level above when missing (AscendFlag).
+    /// </summary>
+    public interface IBDSSummarization4 : IBDSSummarization
+    {
+        bool AscendFlag { get; set; }
     }
 
     /// <summary>

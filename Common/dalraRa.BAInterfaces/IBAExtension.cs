@@ -3,7 +3,7 @@ namespace dalraRa.BAInterfaces
     /// <summary>
     /// The Business Analyst extension as its components see it.
     /// </summary>
-    public interface IBAExtension
+    public interface IBAExtension : IBA9ApplicationExt
     {
         /// <summary>The project that new items go to.</summary>
         IBAProject ActiveProject { get; }

@@ -11,10 +11,10 @@ namespace dalraRa.BAInterfaces
     {
         /// <summary>Full path of the folder on disk.</summary>
         string Path { get; }
-        IBAFolderItem GetItem(string name, string ext);
+        IBAFolderItem GetItem(string name, string ext = "");
         IBAFolderItem CreateItem(string name, string ext);
         void DeleteItem(string name, string ext);
-        bool ItemExists(string name, string ext);
+        bool ItemExists(string name, string ext = "");
         /// <summary>Names (strings) of the items in the folder.</summary>
         IArray GetItemsNames(string ext);
     }

@@ -16,5 +16,7 @@ namespace dalraRa.BAInterfaces
         IPropertySet Parameters { get; set; }
         /// <summary>Whether the item is shown in lists (a hidden item is a work in progress).</summary>
         bool Visible { get; set; }
+        /// <summary>Writes the item's properties (comments, parameters, ...) to its store.</summary>
+        void Save();
     }
 }

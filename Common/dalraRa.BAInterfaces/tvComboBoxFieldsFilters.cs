@@ -1,9 +1,10 @@
 namespace dalraRa.BAInterfaces
 {
     /// <summary>
-    /// Which fields a field chooser (TVCombobox) lists. The parts name the filters in several
+    /// Which fields a field chooser (TVCombobox) lists; filters combine (Numeric | Text lists both kinds). The parts name the filters in several
     /// ways, so each has its aliases.
     /// </summary>
+    [System.Flags]
     public enum tvComboBoxFieldsFilters
     {
         /// <summary>Every field but the geometry.</summary>
@@ -37,26 +38,26 @@ namespace dalraRa.BAInterfaces
         tvfString = Text,
 
         /// <summary>Integer fields.</summary>
-        Integer = 3,
+        Integer = 4,
         GPTableViewFieldsFilterIntegerField = Integer,
         ftInteger = Integer,
         tvcbLongFields = Integer,
         tvcbff_Integers = Integer,
 
         /// <summary>Real-number fields.</summary>
-        Double = 4,
+        Double = 8,
         ftDouble = Double,
 
         /// <summary>The object ID field.</summary>
-        ObjectID = 5,
+        ObjectID = 16,
         tvComboBoxFieldsFilter_OIDFields = ObjectID,
 
         /// <summary>Date fields.</summary>
-        Date = 6,
+        Date = 32,
         tvfDate = Date,
 
         /// <summary>Fields that can identify a feature: object ID, integers and texts.</summary>
-        IDs = 7,
+        IDs = ObjectID | Integer | Text,
         fieldsfilterIdis = IDs
     }
 }

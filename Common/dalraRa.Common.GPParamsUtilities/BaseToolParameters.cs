@@ -62,21 +62,14 @@ namespace dalraRa.Common.GPParamsUtilities
 		}
 
 		/// <summary>
-		/// The function's parameter of this name, or null when there is no function or it has no
-		/// such parameter.
+		/// The function's parameter of this name in its current parameter array (the one its
+		/// ParameterInfo gave last), or null when there is no function or it has no such parameter.
 		/// </summary>
 		public IGPParameter FindFunctionParameter(string name)
 		{
 			if (m_function == null || string.IsNullOrEmpty(name))
 				return null;
-			IArray parameters = ((IGPFunction)m_function).ParameterInfo;
-			for (int i = 0; i < parameters.Count; i++)
-			{
-				IGPParameter parameter = (IGPParameter)parameters.get_Element(i);
-				if (parameter.Name == name)
-					return parameter;
-			}
-			return null;
+			return m_function.ParamsSupport.Name2Parameter(name);
 		}
 
 		/// <summary>Sets the function's parameter of this name (if any) from its text.</summary>

@@ -12,14 +12,29 @@ namespace dalraRa.Common
         protected string m_caption;
         protected string m_name;
 
-        private readonly List<KeyValuePair<string, bool>> m_items = new List<KeyValuePair<string, bool>>();
+        private readonly List<Item> m_items = new List<Item>();
+
+        private struct Item
+        {
+            public string ID;
+            public int SubType;
+            public bool BeginGroup;
+        }
 
         /// <summary>
         /// Adds an item at the end; beginGroup puts a separator before it.
         /// </summary>
         protected void AddItem(string id, bool beginGroup)
         {
-            m_items.Add(new KeyValuePair<string, bool>(id, beginGroup));
+            AddItem(id, 0, beginGroup);
+        }
+
+        /// <summary>
+        /// Adds one subtype of a command with subtypes (ICommandSubType).
+        /// </summary>
+        protected void AddItem(string id, int subType, bool beginGroup)
+        {
+            m_items.Add(new Item { ID = id, SubType = subType, BeginGroup = beginGroup });
         }
 
         public virtual string Caption
@@ -39,8 +54,9 @@ namespace dalraRa.Common
 
         public virtual void GetItemInfo(int pos, IItemDef itemDef)
         {
-            itemDef.ID = m_items[pos].Key;
-            itemDef.Group = m_items[pos].Value;
+            itemDef.ID = m_items[pos].ID;
+            itemDef.SubType = m_items[pos].SubType;
+            itemDef.Group = m_items[pos].BeginGroup;
         }
     }
 }

@@ -382,7 +382,7 @@ namespace dalraRa.Common
                 page.Wizard = this;
                 if (page.Owner == null)
                     page.Owner = m_component;
-                if (!page.IsInitialized)
+                if (!m_shownPages.Contains(page))
                 {
                     BaseComponent owner = page.Owner as BaseComponent;
                     if (owner != null && owner.ResultProperties == null)
@@ -492,6 +492,16 @@ namespace dalraRa.Common
         {
             if (page.HasChildPages() && !page.m_deferredLoaded)
                 return true;
+            bool anyConditional = false;
+            bool anyChild = false;
+            foreach (BaseWizardPage.PageLink link in page.AllChildPages)
+            {
+                anyChild = true;
+                if (!string.IsNullOrEmpty(link.PropertyName))
+                    anyConditional = true;
+            }
+            if (!anyConditional)
+                return anyChild;
             PropertySetClass current = new PropertySetClass();
             object names, values;
             m_wizardParams.GetAllProperties(out names, out values);

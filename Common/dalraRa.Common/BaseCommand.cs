@@ -11,7 +11,7 @@ namespace dalraRa.Common
     /// a click runs that component through its wizard. The command is enabled while the
     /// extension is enabled (its licence is checked out).
     /// </summary>
-    public abstract class BaseCommand : ESRI.ArcGIS.ADF.BaseClasses.BaseCommand
+    public abstract class BaseCommand : ESRI.ArcGIS.ADF.BaseClasses.BaseCommand, IBAComandInfo
     {
         protected IApplication m_App;
 
@@ -39,6 +39,8 @@ namespace dalraRa.Common
         /// Values kept between the runs of this command (the scenario player sets them to replay
         /// a recorded run).
         /// </summary>
+        public CommandSource Source { get; set; }
+
         public IPropertySet SessionProperties
         {
             get

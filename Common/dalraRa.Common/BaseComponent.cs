@@ -4,6 +4,8 @@ using System.IO;
 using System.Runtime.InteropServices;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Framework;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geoprocessing;
 using dalraRa.BAInterfaces;
 
 namespace dalraRa.Common
@@ -46,6 +48,12 @@ namespace dalraRa.Common
 
         public virtual void Execute(IPropertySet resultProperties, IPropertySet wizardParams)
         {
+        }
+
+        /// <summary>Runs the job in the background; the stand-in has no background geoprocessing, so it runs Execute.</summary>
+        public virtual void ExecuteInBackground(IPropertySet resultProperties, IPropertySet wizardParams)
+        {
+            Execute(resultProperties, wizardParams);
         }
 
         public virtual IBA9WizardPage FirstWizardPage
@@ -234,6 +242,36 @@ namespace dalraRa.Common
                 throw new BAException("The item name is not set");
             if (comments == null)
                 comments = "";
+        }
+
+        #endregion
+
+        #region Geoprocessing
+
+        /// <summary>Runs the function on the parameters; throws BAException with its error messages, CancelException when cancelled.</summary>
+        protected void ExecuteGPFunction(IGPFunction function, IArray parameters)
+        {
+            ExecuteGPFunction(null, function, parameters);
+        }
+
+        protected void ExecuteGPFunction(ITrackCancel trackCancel, IGPFunction function, IArray parameters)
+        {
+            IGPMessages messages = new GPMessagesClass();
+            function.Execute(parameters, trackCancel, new GPEnvironmentManagerClass(), messages);
+            BaseGPFunction baseFunction = function as BaseGPFunction;
+            if (baseFunction != null && (baseFunction.LastException is CancelException || baseFunction.LastException is BAUserInfoException))
+                throw baseFunction.LastException;
+            string errors = "";
+            for (int i = 0; i < messages.Count; i++)
+            {
+                IGPMessage message = messages.GetMessage(i);
+                if (message.IsAbort())
+                    throw new CancelException();
+                if (message.IsError())
+                    errors += (errors.Length > 0 ? Environment.NewLine : "") + message.Description;
+            }
+            if (errors.Length > 0)
+                throw new BAException(function.DisplayName + ": " + errors, baseFunction == null ? null : baseFunction.LastException);
         }
 
         #endregion

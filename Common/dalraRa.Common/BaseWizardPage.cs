@@ -38,7 +38,6 @@ namespace dalraRa.Common
         private string m_hint = "";
         private IBA9Component m_owner;
         private IBA9Wizard m_wizard;
-        private bool m_initialized;
 
         internal readonly List<PageLink> m_childPages = new List<PageLink>();
         // Pages added by DefferedSubTreeLoading; they are built again each time the page is left forward.
@@ -137,7 +136,6 @@ namespace dalraRa.Common
             m_application = application as IApplication;
             m_wizardParams = wizardParams;
             m_resultProperties = resultProperties;
-            m_initialized = true;
 
             ReadFromPropertySet(wizardParams);
             ReadWizardParamProperties(wizardParams);
@@ -296,11 +294,6 @@ namespace dalraRa.Common
 
         #region Used by the wizard
 
-        internal bool IsInitialized
-        {
-            get { return m_initialized; }
-        }
-
         /// <summary>Saves the page's settings (its own and the [WizardParamProperty] ones).</summary>
         internal void SaveSettings(IPropertySet propertySet)
         {
@@ -354,7 +347,16 @@ namespace dalraRa.Common
 
         private void ReadWizardParamProperties(IPropertySet propertySet)
         {
-            foreach (PropertyInfo pi in GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            // Properties with Dependencies come after the others, so what they depend on is restored first.
+            List<PropertyInfo> properties = new List<PropertyInfo>(GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic));
+            List<PropertyInfo> dependent = properties.FindAll(p =>
+            {
+                WizardParamPropertyAttribute a = (WizardParamPropertyAttribute)Attribute.GetCustomAttribute(p, typeof(WizardParamPropertyAttribute), true);
+                return a != null && a.Dependencies != null && a.Dependencies.Length > 0;
+            });
+            properties.RemoveAll(p => dependent.Contains(p));
+            properties.AddRange(dependent);
+            foreach (PropertyInfo pi in properties)
             {
                 WizardParamPropertyAttribute attr = (WizardParamPropertyAttribute)Attribute.GetCustomAttribute(pi, typeof(WizardParamPropertyAttribute), true);
                 if (attr == null || !pi.CanWrite)

@@ -169,8 +169,8 @@ namespace dalraRa.Common
             return OpenLayerFile(path, false);
         }
 
-        /// <summary>Writes the layer to a layer file, replacing the file.</summary>
-        public static void SaveLayerFile(ILayer layer, string path)
+        /// <summary>Writes the layer to a layer file, replacing the file; true when the file was written.</summary>
+        public static bool SaveLayerFile(ILayer layer, string path)
         {
             if (System.IO.File.Exists(path))
                 System.IO.File.Delete(path);
@@ -179,6 +179,7 @@ namespace dalraRa.Common
             layerFile.ReplaceContents(layer);
             layerFile.Save();
             layerFile.Close();
+            return System.IO.File.Exists(path);
         }
 
         /// <summary>Makes every feature layer in the group (and its subgroups) selectable.</summary>
@@ -224,5 +225,43 @@ namespace dalraRa.Common
             fields = featureClass.Fields;
             return featureClass;
         }
-    }
+    
+        /// <summary>Whether the field holds user data (not the object ID, shape, or shape length/area).</summary>
+        public static bool IsFieldNonSystem(IField field)
+        {
+            if (field.Type == esriFieldType.esriFieldTypeOID || field.Type == esriFieldType.esriFieldTypeGeometry)
+                return false;
+            string name = field.Name.ToUpperInvariant();
+            return name != "SHAPE_LENGTH" && name != "SHAPE_AREA" && name != "SHAPE.LEN" && name != "SHAPE.AREA";
+        }
+
+        /// <summary>
+        /// The file or folder holding the dataset's data: "&lt;folder&gt;\&lt;name&gt;.shp" (".dbf" for a
+        /// table) in a shapefile folder, else "&lt;workspace&gt;\&lt;name&gt;".
+        /// </summary>
+        public static string GetDatasetFilePath(IDataset dataset)
+        {
+            string path = Path.Combine(dataset.Workspace.PathName, dataset.Name);
+            if (GetWorkspaceTypeFromPath(dataset.Workspace.PathName) == WorkspaceType.Shape && Path.GetExtension(dataset.Name).Length == 0)
+                path += dataset is IFeatureClass ? ".shp" : ".dbf";
+            return path;
+        }
+
+        /// <summary>The kind of the dataset's workspace.</summary>
+        public static WorkspaceType GetWorkspaceType(IDataset dataset)
+        {
+            return GetWorkspaceTypeFromPath(dataset.Workspace.PathName);
+        }
+
+        public static WorkspaceType GetWorkspaceType(ITable table)
+        {
+            return GetWorkspaceType((IDataset)table);
+        }
+    
+        /// <summary>True when a table made in the workspace needs an OID field of its own (remote databases).</summary>
+        public static bool OIDFieldRequired(IWorkspace workspace)
+        {
+            return workspace != null && workspace.Type == esriWorkspaceType.esriRemoteDatabaseWorkspace;
+        }
+}
 }

@@ -27,6 +27,12 @@ namespace dalraRa.Common
             return Path.ChangeExtension(layerPath, ".shp");
         }
 
+        /// <summary>The feature class at the path (see DBUtilities.OpenDataset), or null.</summary>
+        public static IFeatureClass OpenFeatureClass(string path)
+        {
+            return DBUtilities.OpenDataset(path) as IFeatureClass;
+        }
+
         /// <summary>Deletes the dataset (nothing when it is null).</summary>
         public static void DeleteDataset(IDataset dataset)
         {

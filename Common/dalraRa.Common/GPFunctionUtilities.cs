@@ -1,5 +1,6 @@
 using System.Text;
 using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geoprocessing;
 
 namespace dalraRa.Common
 {
@@ -14,6 +15,9 @@ namespace dalraRa.Common
 
         /// <summary>Result property: save the task for later instead of running it now.</summary>
         public const string FORCE_DEFER = "ForceDefer";
+
+        /// <summary>The host's geoprocessing helpers (map layers by name, parameter values from text).</summary>
+        public static IGPUtilities m_gpUtilities = new GPUtilitiesClass();
 
         /// <summary>
         /// Throws a BAException with the error messages when the messages hold an error.
@@ -43,6 +47,17 @@ namespace dalraRa.Common
         public static bool IsBackgroundExecutionAllowedForWorkspaceType(DBUtilities.WorkspaceType type)
         {
             return type != DBUtilities.WorkspaceType.PersonalGdb;
+        }
+    
+        /// <summary>
+        /// Builds the spatial index of the feature class's shapes (the host's stores keep their
+        /// shapes indexed themselves; this makes sure the extent is current).
+        /// </summary>
+        public static void CreateSpatialIndex(IFeatureClass featureClass)
+        {
+            IFeatureClassManage manage = featureClass as IFeatureClassManage;
+            if (manage != null)
+                manage.UpdateExtent();
         }
     }
 }

@@ -37,6 +37,24 @@ namespace dalraRa.Common
 			return false;
 		}
 
+		/// <summary>The product's locator manager.</summary>
+		public static BACommonInterfacesLib.IBALocatorManager GetBALocatorManager()
+		{
+			return new BALocatorManager();
+		}
+
+		/// <summary>
+		/// The locators to offer in the document, named (separated by semicolons) in the global
+		/// property "Locators"; null when the user named none.
+		/// </summary>
+		public static string[] GetLocators()
+		{
+			string list = BARegistryUtilities.GetGlobalProperty("Locators") as string;
+			if (string.IsNullOrEmpty(list))
+				return null;
+			return list.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+		}
+
 		/// <summary>Two locators are the same when they have the same name.</summary>
 		public static bool AreLocatorsEqual(ILocator first, ILocator second)
 		{

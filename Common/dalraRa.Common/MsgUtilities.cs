@@ -28,6 +28,9 @@ namespace dalraRa.Common
         {
             MessageBoxButtons buttons = (MessageBoxButtons)(flags & 0x0F);
             MessageBoxIcon icon = (MessageBoxIcon)(flags & 0xF0);
+            // No owner window (no application, or one without a window): the box has no owner.
+            if (owner == null || owner.Handle == IntPtr.Zero)
+                return (int)MessageBox.Show(text, caption, buttons, icon);
             return (int)MessageBox.Show(owner, text, caption, buttons, icon);
         }
 

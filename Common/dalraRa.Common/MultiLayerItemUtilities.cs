@@ -114,5 +114,21 @@ namespace dalraRa.Common
             item.Comments = comments;
             ((IBAPersistentItem)item).Save();
         }
-    }
+    
+        /// <summary>The item's layers (its main layer), an empty array when it has none.</summary>
+        public static ILayer[] GetItemLayers(IBAMultiLayerItem item)
+        {
+            ILayer layer = GetItemMainLayer(item);
+            return layer == null ? new ILayer[0] : new ILayer[] { layer };
+        }
+
+        /// <summary>Deletes the items of the folder (DeleteItem for each name).</summary>
+        public static void DeleteItems(string[] names, IBAFolder folder, object application)
+        {
+            if (names == null)
+                return;
+            foreach (string name in names)
+                DeleteItem(name, folder, application);
+        }
+}
 }

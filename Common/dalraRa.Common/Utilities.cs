@@ -42,16 +42,16 @@ namespace dalraRa.Common
         /// <summary>
         /// The extension loaded in the application, or null.
         /// </summary>
-        public static IExtension GetBAExtension(IApplication application)
+        public static IBA9ApplicationExt GetBAExtension(IApplication application)
         {
             if (application == null)
                 return null;
             UID uid = new UIDClass();
             uid.Value = BAExtensionProgID;
-            return application.FindExtensionByCLSID(uid);
+            return application.FindExtensionByCLSID(uid) as IBA9ApplicationExt;
         }
 
-        public static IExtension GetBAExtension()
+        public static IBA9ApplicationExt GetBAExtension()
         {
             return GetBAExtension(UtilitiesDesktop.GetApplication());
         }
@@ -191,9 +191,52 @@ namespace dalraRa.Common
             return MsgUtilities.ShowMessage(hWnd, text, MsgUtilities.Caption, flags);
         }
 
+        public static int ShowMessage(object application, string text, MessageBoxIcon icon)
+        {
+            return ShowMessage(application, text, (int)icon);
+        }
+
         public static int ShowMessage(object application, string text, int flags)
         {
             return MsgUtilities.ShowMessage(application as IApplication, text, flags);
+        }
+
+        public static void ShowMessage(IApplication application, string text)
+        {
+            MsgUtilities.ShowMessage(application, text, (int)MessageBoxIcon.Information);
+        }
+
+        /// <summary>The version of the host application, "major.minor".</summary>
+        public const string ArcGISVersion = "10.8";
+
+        /// <summary>
+        /// Compares dotted version numbers part by part (missing parts count as 0): negative
+        /// when first is older, 0 when equal, positive when newer.
+        /// </summary>
+        public static int CompareVersions(string first, string second)
+        {
+            string[] a = (first ?? string.Empty).Split('.');
+            string[] b = (second ?? string.Empty).Split('.');
+            for (int i = 0; i < Math.Max(a.Length, b.Length); i++)
+            {
+                int x, y;
+                int.TryParse(i < a.Length ? a[i] : "0", out x);
+                int.TryParse(i < b.Length ? b[i] : "0", out y);
+                if (x != y)
+                    return x.CompareTo(y);
+            }
+            return 0;
+        }
+
+        /// <summary>The number of the layer's features (only the selected ones when asked).</summary>
+        public static int GetFeatureCount(IFeatureLayer layer, bool selectedOnly)
+        {
+            if (selectedOnly)
+            {
+                IFeatureSelection selection = layer as IFeatureSelection;
+                return selection == null || selection.SelectionSet == null ? 0 : selection.SelectionSet.Count;
+            }
+            return layer.FeatureClass.FeatureCount(null);
         }
 
         public static void ShowErrorMessage(string text)
@@ -431,6 +474,152 @@ namespace dalraRa.Common
                 return false;
             solutionPath = workspacePath;
             return true;
+        }
+    
+        /// <summary>The product's folder for temporary files (made when missing).</summary>
+        public static string GetTemporaryFolder()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "BusinessAnalyst");
+            System.IO.Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>The value itself (a parameter's value holds no wrapper in this geoprocessing).</summary>
+        public static ESRI.ArcGIS.Geoprocessing.IGPValue UnwrapGPValue(ESRI.ArcGIS.Geoprocessing.IGPValue value)
+        {
+            return value;
+        }
+
+        /// <summary>True when the Address Coder (acoder.exe) is installed where its registry key says.</summary>
+        public static bool IsAddressCoderOptionEnabled
+        {
+            get
+            {
+                string folder = BARegistryUtilities.GetValue(RegistryRoots.LocalMachine, @"SOFTWARE\ESRI\Address Coder", "InstallPath") as string;
+                return !string.IsNullOrEmpty(folder) && System.IO.File.Exists(System.IO.Path.Combine(folder, "acoder.exe"));
+            }
+        }
+
+        /// <summary>
+        /// The language new variable scripts are written in: the global property
+        /// "ScriptLanguage" ("Python" or "VBScript"), Python when unset.
+        /// </summary>
+        public static BACommonInterfacesLib.esriBAScriptLanguage DefaultScriptLanguage
+        {
+            get
+            {
+                string language = BARegistryUtilities.GetGlobalProperty("ScriptLanguage") as string;
+                return string.Equals(language, "VBScript", StringComparison.OrdinalIgnoreCase)
+                    ? BACommonInterfacesLib.esriBAScriptLanguage.esriBAScriptLanguageVBScript
+                    : BACommonInterfacesLib.esriBAScriptLanguage.esriBAScriptPython;
+            }
+        }
+
+        /// <summary>The text of "no value" in field and type lists.</summary>
+        public const string BARE_NONE_STRING_UPPERCASED = "NONE";
+
+        /// <summary>The "none" choice shown in lists.</summary>
+        public const string NONE_STRING_LOCALIZED = "<None>";
+
+        /// <summary>Drive times longer than this (minutes) get a warning.</summary>
+        public const double MaxWarningDriveTimeRadius = 120;
+
+        /// <summary>Drive distances longer than this (meters, 100 miles) get a warning.</summary>
+        public const double MaxWarningDriveDistanceRadius = 160934.4;
+
+        /// <summary>Units of ring radii.</summary>
+        public static readonly MeasureUnit[] DISTANCE_UNITS_WITH_NAMES =
+        {
+            new MeasureUnit("Miles", (int)esriUnits.esriMiles, "esriMiles", "mile"),
+            new MeasureUnit("Kilometers", (int)esriUnits.esriKilometers, "esriKilometers", "kilometer"),
+            new MeasureUnit("Meters", (int)esriUnits.esriMeters, "esriMeters", "meter"),
+            new MeasureUnit("Feet", (int)esriUnits.esriFeet, "esriFeet", "foot"),
+            new MeasureUnit("Yards", (int)esriUnits.esriYards, "esriYards", "yard")
+        };
+
+        /// <summary>Units of drive-time radii: minutes of driving, or driving distance.</summary>
+        public static readonly MeasureUnit[] DRIVE_TIME_UNITS =
+        {
+            new MeasureUnit("Minutes", (int)esriUnits.esriUnknownUnits, "Minutes", "minute"),
+            new MeasureUnit("Miles", (int)esriUnits.esriMiles, "esriMiles", "mile"),
+            new MeasureUnit("Kilometers", (int)esriUnits.esriKilometers, "esriKilometers", "kilometer")
+        };
+
+        public static readonly MeasureUnit[] DRIVE_TIME_UNITS_TIME_ONLY =
+        {
+            DRIVE_TIME_UNITS[0]
+        };
+
+        /// <summary>Singular lower-case names of the distance units, by esriUnits number (null for others).</summary>
+        public static readonly System.Collections.Hashtable DISTANCE_UNITS_SINGLE_NAMES = CreateSingleNames();
+
+        private static System.Collections.Hashtable CreateSingleNames()
+        {
+            System.Collections.Hashtable names = new System.Collections.Hashtable();
+            foreach (MeasureUnit unit in DISTANCE_UNITS_WITH_NAMES)
+                names[unit.Value] = unit.NameSingleLowerCased;
+            return names;
+        }
+
+        /// <summary>The ID of the unit shown as the name (a drive-time or distance unit); the name itself when unknown.</summary>
+        public static string GetMeasureUnitsIdByAlias(string alias)
+        {
+            foreach (MeasureUnit unit in DRIVE_TIME_UNITS)
+                if (string.Equals(unit.Name, alias, StringComparison.OrdinalIgnoreCase))
+                    return unit.ID;
+            foreach (MeasureUnit unit in DISTANCE_UNITS_WITH_NAMES)
+                if (string.Equals(unit.Name, alias, StringComparison.OrdinalIgnoreCase))
+                    return unit.ID;
+            return alias;
+        }
+
+        /// <summary>The ID of an esriUnits value ("Minutes" for esriUnknownUnits).</summary>
+        public static string GetMeasureUnitsId(esriUnits units)
+        {
+            return units == esriUnits.esriUnknownUnits ? DRIVE_TIME_UNITS[0].ID : units.ToString();
+        }
+
+        /// <summary>Whether street network data for drive times is installed (with the current data set).</summary>
+        public static bool StreetMapDataIsAvailable()
+        {
+            BACommonInterfacesLib.IDSDataset dataset = DatasetUtilities.CurrentDataset;
+            return dataset != null && dataset.Tasks.FindTaskByID("BAServiceAreaSolvers") != null;
+        }
+
+        /// <summary>Whether the street network has a road hierarchy to solve drive times with.</summary>
+        public static bool CanUseStreetsHierarchy()
+        {
+            return StreetMapDataIsAvailable();
+        }
+
+        public static string SerializeToXml<T>(T value)
+        {
+            return XMLUtilities.SerializeToXml(value);
+        }
+
+        public static string SerializeToXml(object value, Type type)
+        {
+            return XMLUtilities.SerializeToXml(value, type);
+        }
+
+        public static T DeserializeFromXml<T>(string xml)
+        {
+            return XMLUtilities.DeserializeFromXml<T>(xml);
+        }
+
+        public static object DeserializeFromXml(string xml, Type type)
+        {
+            return XMLUtilities.DeserializeFromXml(xml, type);
+        }
+
+        public static string SerializeToJson(object value)
+        {
+            return new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(value);
+        }
+
+        public static T DeserializeFromJson<T>(string json)
+        {
+            return new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<T>(json);
         }
     }
 }

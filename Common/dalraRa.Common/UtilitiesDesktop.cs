@@ -160,6 +160,46 @@ namespace dalraRa.Common
             return null;
         }
 
+        /// <summary>
+        /// The name, or the name with separator and the lowest number 1, 2, ... that is not among
+        /// the names (ignoring case).
+        /// </summary>
+        public static string GetFreeNameWithIndex(string name, string separator, System.Collections.Generic.IEnumerable<string> names)
+        {
+            HashSet<string> taken = new HashSet<string>(names, StringComparer.OrdinalIgnoreCase);
+            if (!taken.Contains(name))
+                return name;
+            for (int i = 1; ; i++)
+                if (!taken.Contains(name + separator + i))
+                    return name + separator + i;
+        }
+
+        /// <summary>
+        /// Adds to the focus map the current data set's BDS layers (its geography levels) that
+        /// the map doesn't show yet; nothing without a data set.
+        /// </summary>
+        public static void AddAllBDSLayersOnMap()
+        {
+            BACommonInterfacesLib.IDSDataset dataset = DatasetUtilities.CurrentDataset;
+            IMxDocument document = GetDocument();
+            if (dataset == null || document == null)
+                return;
+            BACommonInterfacesLib.IDataQuery query = DatasetUtilities.GetBADataQuery();
+            BACommonInterfacesLib.IDSLayers layers = dataset.Layers;
+            for (int i = 0; i < layers.Count; i++)
+            {
+                IFeatureClass featureClass = query.get_FeatureClass(layers.get_Layer(i).ID, dataset.ID);
+                if (featureClass == null || !Utilities.IsFeatureClassBDS(featureClass))
+                    continue;
+                IFeatureLayer layer = new FeatureLayerClass();
+                layer.FeatureClass = featureClass;
+                layer.Name = layers.get_Layer(i).Caption;
+                if (FindLayerInDoc(layer, document, document.FocusMap, false) == null)
+                    document.FocusMap.AddLayer(layer);
+            }
+            document.UpdateContents();
+        }
+
         public static void RemoveLayerFromMap(ILayer layer)
         {
             Utilities.RemoveLayerFromMap(layer, GetDocument());
@@ -324,6 +364,13 @@ namespace dalraRa.Common
             return dataset == null ? null : dataset.Tasks.FindTaskByID("NetworkBarriers");
         }
 
+        /// <summary>The caption of the current data set's network barriers task; empty when there is none.</summary>
+        public static string GetBarriersTaskCaption()
+        {
+            BACommonInterfacesLib.IDSTask task = GetBarriersTask();
+            return task == null ? string.Empty : task.Caption;
+        }
+
         /// <summary>
         /// The feature classes of the network barriers (those of the default project's barriers
         /// workspace); an empty array when there are none.
@@ -371,5 +418,60 @@ namespace dalraRa.Common
             GpFunctions.GPFunctionsRegistration.RegisterAll();
             return GPFunctionTool.Find(name);
         }
-    }
+    
+        /// <summary>True when the map has a feature layer of the geometry type (also inside group layers).</summary>
+        public static bool IsLayerOfTheTypeExists(IMap map, esriGeometryType geometryType)
+        {
+            for (int i = 0; map != null && i < map.LayerCount; i++)
+            {
+                if (HasLayerOfType(map.get_Layer(i), geometryType))
+                    return true;
+            }
+            return false;
+        }
+
+        private static bool HasLayerOfType(ILayer layer, esriGeometryType geometryType)
+        {
+            IFeatureLayer featureLayer = layer as IFeatureLayer;
+            if (featureLayer != null && featureLayer.FeatureClass != null && featureLayer.FeatureClass.ShapeType == geometryType)
+                return true;
+            ICompositeLayer composite = layer as ICompositeLayer;
+            for (int i = 0; composite != null && i < composite.Count; i++)
+            {
+                if (HasLayerOfType(composite.get_Layer(i), geometryType))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The first layer of the document's maps with that name (also inside group layers), or null.</summary>
+        public static ILayer FindLayerInDocByName(string name, IMxDocument document)
+        {
+            for (int m = 0; document != null && m < document.Maps.Count; m++)
+            {
+                IMap map = document.Maps.get_Item(m);
+                for (int i = 0; i < map.LayerCount; i++)
+                {
+                    ILayer found = FindLayerByName(map.get_Layer(i), name);
+                    if (found != null)
+                        return found;
+                }
+            }
+            return null;
+        }
+
+        private static ILayer FindLayerByName(ILayer layer, string name)
+        {
+            if (layer != null && string.Equals(layer.Name, name, StringComparison.OrdinalIgnoreCase))
+                return layer;
+            ICompositeLayer composite = layer as ICompositeLayer;
+            for (int i = 0; composite != null && i < composite.Count; i++)
+            {
+                ILayer found = FindLayerByName(composite.get_Layer(i), name);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+}
 }

@@ -28,5 +28,8 @@ namespace dalraRa.Common
 
         /// <summary>Wizard parameter name used as is (not prefixed by the page name), so other pages can read it.</summary>
         public string CustomName { get; set; }
+
+        /// <summary>Names of the page's properties that must be restored before this one.</summary>
+        public string[] Dependencies { get; set; }
     }
 }

@@ -37,36 +37,5 @@ namespace dalraRa.CommonPages
             ((System.ComponentModel.ISupportInitialize)(this.bitmapPicBox)).EndInit();
             this.ResumeLayout(false);
         }
-
-        /// <summary>The picture shown on the left.</summary>
-        public Image PageImage
-        {
-            get { return bitmapPicBox.Image; }
-            set { bitmapPicBox.Image = value; }
-        }
-
-        /// <summary>
-        /// Shows the owner component's wizard picture (IBA9ComponentInfo.WizardBitmap) when the page
-        /// has none of its own.
-        /// </summary>
-        public override bool OnLoad()
-        {
-            bool result = base.OnLoad();
-            if (bitmapPicBox.Image == null)
-            {
-                BAInterfaces.IBA9ComponentInfo info = Owner as BAInterfaces.IBA9ComponentInfo;
-                try
-                {
-                    int handle = info != null ? info.WizardBitmap : 0;
-                    if (handle != 0)
-                        bitmapPicBox.Image = Image.FromHbitmap(new System.IntPtr(handle));
-                }
-                catch (System.Exception ex)
-                {
-                    Logger.Trace("Wizard picture: " + ex.Message);
-                }
-            }
-            return result;
-        }
     }
 }

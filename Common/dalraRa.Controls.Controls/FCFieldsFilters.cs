@@ -10,6 +10,8 @@ namespace dalraRa.Controls.Controls
         /// <summary>Numeric fields only (integer, small integer, single, double).</summary>
         bfpNumeric = 1,
         /// <summary>Text fields only.</summary>
-        bfpString = 2
+        bfpString = 2,
+        /// <summary>Text fields only (the name 003's pages use).</summary>
+        string_fields_only = bfpString
     }
 }

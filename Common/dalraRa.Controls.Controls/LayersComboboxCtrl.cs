@@ -33,6 +33,14 @@ namespace dalraRa.Controls.Controls
             public const int BA_Processing = 128;
         }
 
+        /// <summary>Filter bits of feature layers by geometry type.</summary>
+        public static class LayersComboboxFilter
+        {
+            public const int FeaturePoints = DatasetCBFilter.FCTypePoint;
+            public const int FeaturePolygon = DatasetCBFilter.FCTypePoly;
+            public const int FeatureLines = DatasetCBFilter.FCTypeLine;
+        }
+
         /// <summary>Filter bits by the data's kind.</summary>
         public static class DatasetDataType
         {

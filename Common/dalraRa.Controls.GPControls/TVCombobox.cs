@@ -11,8 +11,8 @@ namespace dalraRa.Controls.GPControls
 {
     /// <summary>
     /// A drop-down list of a table's or layer's fields (Fields) that pass FieldsFilter, shown by
-    /// alias, optionally with a "none" entry first and the summarization variables
-    /// (Variables) after the fields.
+    /// alias, optionally with a "none" entry first, and the variables given (Variables: the
+    /// fields of a layer item or the data's summarizations) after the fields.
     /// </summary>
     public class TVCombobox : ComboBox
     {
@@ -102,7 +102,7 @@ namespace dalraRa.Controls.GPControls
             }
         }
 
-        /// <summary>The summarization variables listed when ShowSummarizations or ShowBDSSummarizations is on.</summary>
+        /// <summary>Variables listed after the fields (Variable: by Name, shown by alias).</summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public IEnumerable Variables
         {
@@ -171,6 +171,11 @@ namespace dalraRa.Controls.GPControls
                 handler(this, e);
         }
 
+        private bool Has(tvComboBoxFieldsFilters kind)
+        {
+            return (m_filter & kind) == kind;
+        }
+
         private bool Passes(IField field)
         {
             if (field == null)
@@ -180,25 +185,15 @@ namespace dalraRa.Controls.GPControls
                 return false;
             bool integer = type == esriFieldType.esriFieldTypeInteger || type == esriFieldType.esriFieldTypeSmallInteger;
             bool real = type == esriFieldType.esriFieldTypeDouble || type == esriFieldType.esriFieldTypeSingle;
-            switch (m_filter)
-            {
-                case tvComboBoxFieldsFilters.Numeric:
-                    return integer || real;
-                case tvComboBoxFieldsFilters.Text:
-                    return type == esriFieldType.esriFieldTypeString;
-                case tvComboBoxFieldsFilters.Integer:
-                    return integer;
-                case tvComboBoxFieldsFilters.Double:
-                    return real;
-                case tvComboBoxFieldsFilters.ObjectID:
-                    return type == esriFieldType.esriFieldTypeOID;
-                case tvComboBoxFieldsFilters.Date:
-                    return type == esriFieldType.esriFieldTypeDate;
-                case tvComboBoxFieldsFilters.IDs:
-                    return integer || type == esriFieldType.esriFieldTypeOID || type == esriFieldType.esriFieldTypeString;
-                default:
-                    return true;
-            }
+            if (m_filter == tvComboBoxFieldsFilters.All)
+                return true;
+            // The filter's kinds combine: a field passes when it is of any of them.
+            return (Has(tvComboBoxFieldsFilters.Numeric) && (integer || real))
+                || (Has(tvComboBoxFieldsFilters.Text) && type == esriFieldType.esriFieldTypeString)
+                || (Has(tvComboBoxFieldsFilters.Integer) && integer)
+                || (Has(tvComboBoxFieldsFilters.Double) && real)
+                || (Has(tvComboBoxFieldsFilters.ObjectID) && type == esriFieldType.esriFieldTypeOID)
+                || (Has(tvComboBoxFieldsFilters.Date) && type == esriFieldType.esriFieldTypeDate);
         }
 
         /// <summary>Lists the entries again, keeping the chosen field when it is still listed.</summary>
@@ -232,11 +227,14 @@ namespace dalraRa.Controls.GPControls
                         Items.Add(new Entry { Name = field.Name, Text = string.IsNullOrEmpty(alias) ? (field.AliasName ?? field.Name) : alias });
                     }
                 }
-                if ((m_showSummarizations || m_showBDSSummarizations) && m_variables != null)
+                if (m_variables != null)
                 {
                     foreach (object variable in m_variables)
                     {
-                        if (variable != null)
+                        Variable v = variable as Variable;
+                        if (v != null)
+                            Items.Add(new Entry { Name = v.Name, Text = v.ToString() });
+                        else if (variable != null)
                             Items.Add(new Entry { Name = variable.ToString(), Text = variable.ToString() });
                     }
                 }

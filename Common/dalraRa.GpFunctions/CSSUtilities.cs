@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
@@ -53,6 +54,28 @@ namespace dalraRa.GpFunctions
 			if (string.IsNullOrEmpty(path) || !(Directory.Exists(path) || File.Exists(path)))
 				return "";
 			return path;
+		}
+
+		/// <summary>
+		/// A marker symbol showing the picture (a .bmp, .png, .jpg, .gif or .emf file) at the size
+		/// in points.
+		/// </summary>
+		public static IPictureMarkerSymbol CreatePictureMarkerSymbol(string imagePath, int size)
+		{
+			esriIPictureType type;
+			switch ((Path.GetExtension(imagePath) ?? "").ToLowerInvariant())
+			{
+				case ".png": type = esriIPictureType.esriIPicturePNG; break;
+				case ".jpg":
+				case ".jpeg": type = esriIPictureType.esriIPictureJPG; break;
+				case ".gif": type = esriIPictureType.esriIPictureGIF; break;
+				case ".emf": type = esriIPictureType.esriIPictureEMF; break;
+				default: type = esriIPictureType.esriIPictureBitmap; break;
+			}
+			IPictureMarkerSymbol symbol = new PictureMarkerSymbolClass();
+			symbol.CreateMarkerSymbolFromFile(type, imagePath);
+			symbol.Size = size;
+			return symbol;
 		}
 
 		/// <summary>

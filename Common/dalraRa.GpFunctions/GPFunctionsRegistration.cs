@@ -30,6 +30,7 @@ namespace dalraRa.GpFunctions
 			GPFunctionRegistry.Register(GPTradeAreaAssign.GPNAME, () => new GPTradeAreaAssign());
 			GPFunctionRegistry.Register(GPDistanceDecayByRing.GPNAME, () => new GPDistanceDecayByRing());
 			GPFunctionRegistry.Register(GPDistanceDecayByDT.GPNAME, () => new GPDistanceDecayByDT());
+			GPFunctionRegistry.Register(GPMarketPenetration.GPNAME, () => new GPMarketPenetration());
 		}
 	}
 }

@@ -19,7 +19,8 @@ namespace dalraRa.GpFunctions
 	/// Customer-derived areas: for each store, its customers (LinkField holds the store's ID) are
 	/// taken nearest first until they make up each percentage of RingsCollection (by count, or by
 	/// CustomerWeightField), and the area is the hull around them and the store. Customers farther
-	/// than CutoffDistance are left out when ExcludeOutlyingCustomers is set.
+	/// than CutoffDistance are left out when ExcludeOutlyingCustomers is set. Every AnalysisType
+	/// gives the convex hull; customers that are polygons count at their centroids.
 	/// </summary>
 	[Guid("FFCD826C-1654-4B45-AE59-17510D0AED23")]
 	[ClassInterface(ClassInterfaceType.None)]

@@ -73,7 +73,7 @@ namespace dalraRa.GpFunctions
 		}
 
 		/// <summary>
-		/// The stores' extent widened on each side by half its diagonal (at least one map unit).
+		/// The stores' extent widened on each side by half its diagonal (at least a mile).
 		/// </summary>
 		internal static IGeometry StudyArea(IList<TradeAreaFunctionUtilities.Site> sites)
 		{
@@ -85,7 +85,8 @@ namespace dalraRa.GpFunctions
 				maxX = Math.Max(maxX, site.Location.X);
 				maxY = Math.Max(maxY, site.Location.Y);
 			}
-			double margin = Math.Max(Math.Sqrt((maxX - minX) * (maxX - minX) + (maxY - minY) * (maxY - minY)) / 2, 1);
+			double margin = Math.Max(Math.Sqrt((maxX - minX) * (maxX - minX) + (maxY - minY) * (maxY - minY)) / 2,
+				TradeAreaFunctionUtilities.ToMapUnits(1, esriUnits.esriMiles, sites[0].Location.SpatialReference));
 			return TradeAreaFunctionUtilities.Rectangle(minX - margin, minY - margin, maxX + margin, maxY + margin,
 				sites[0].Location.SpatialReference);
 		}

@@ -98,6 +98,11 @@ namespace dalraRa.GpFunctions
 					{
 						location = ((IArea)shape).Centroid;
 					}
+					// Solvers read the store's coordinate system from its point.
+					if (location.SpatialReference == null)
+					{
+						location.SpatialReference = ((IGeoDataset)featureClass).SpatialReference;
+					}
 
 					Site site = new Site();
 					site.OID = feature.OID;
@@ -431,6 +436,15 @@ namespace dalraRa.GpFunctions
 		/// </summary>
 		public static IFields OutputFields(IFields sourceFields, ISpatialReference spatialReference)
 		{
+			return OutputFields(sourceFields, spatialReference, true);
+		}
+
+		/// <summary>
+		/// Fields of a polygon output: OBJECTID, Shape, the attribute fields of the source and, for
+		/// trade areas, AREA_ID and RING.
+		/// </summary>
+		public static IFields OutputFields(IFields sourceFields, ISpatialReference spatialReference, bool tradeAreaFields)
+		{
 			IFieldsEdit fields = new FieldsClass();
 
 			IFieldEdit oidField = new FieldClass();
@@ -447,11 +461,14 @@ namespace dalraRa.GpFunctions
 			shapeField.GeometryDef_2 = geometryDef;
 			fields.AddField(shapeField);
 
-			IFieldEdit areaIdField = new FieldClass();
-			areaIdField.Name_2 = AREA_ID_FIELD;
-			areaIdField.Type_2 = esriFieldType.esriFieldTypeString;
-			areaIdField.Length_2 = 64;
-			fields.AddField(areaIdField);
+			if (tradeAreaFields)
+			{
+				IFieldEdit areaIdField = new FieldClass();
+				areaIdField.Name_2 = AREA_ID_FIELD;
+				areaIdField.Type_2 = esriFieldType.esriFieldTypeString;
+				areaIdField.Length_2 = 64;
+				fields.AddField(areaIdField);
+			}
 
 			for (int i = 0; sourceFields != null && i < sourceFields.FieldCount; i++)
 			{
@@ -468,10 +485,13 @@ namespace dalraRa.GpFunctions
 				fields.AddField(copy);
 			}
 
-			IFieldEdit ringField = new FieldClass();
-			ringField.Name_2 = RING_FIELD;
-			ringField.Type_2 = esriFieldType.esriFieldTypeInteger;
-			fields.AddField(ringField);
+			if (tradeAreaFields)
+			{
+				IFieldEdit ringField = new FieldClass();
+				ringField.Name_2 = RING_FIELD;
+				ringField.Type_2 = esriFieldType.esriFieldTypeInteger;
+				fields.AddField(ringField);
+			}
 			return (IFields)fields;
 		}
 
@@ -537,6 +557,18 @@ namespace dalraRa.GpFunctions
 		/// </summary>
 		public static IFeatureBuffer CreateArea(IFeatureClass output, IGeometry shape, IFeature source, object storeId, int ring)
 		{
+			IFeatureBuffer buffer = CreateFeature(output, shape, source);
+			buffer.set_Value(output.FindField(AREA_ID_FIELD), Convert.ToString(storeId, CultureInfo.InvariantCulture) + "_" + ring.ToString(CultureInfo.InvariantCulture));
+			buffer.set_Value(output.FindField(RING_FIELD), ring);
+			return buffer;
+		}
+
+		/// <summary>
+		/// A new feature of the output with the shape and the attributes of the source feature
+		/// (fields matched by name).
+		/// </summary>
+		public static IFeatureBuffer CreateFeature(IFeatureClass output, IGeometry shape, IFeature source)
+		{
 			IFeatureBuffer buffer = output.CreateFeatureBuffer();
 			buffer.Shape = shape;
 			IFields fields = output.Fields;
@@ -551,8 +583,6 @@ namespace dalraRa.GpFunctions
 					buffer.set_Value(i, source.get_Value(sourceIndex));
 				}
 			}
-			buffer.set_Value(output.FindField(AREA_ID_FIELD), Convert.ToString(storeId, CultureInfo.InvariantCulture) + "_" + ring.ToString(CultureInfo.InvariantCulture));
-			buffer.set_Value(output.FindField(RING_FIELD), ring);
 			return buffer;
 		}
 	}

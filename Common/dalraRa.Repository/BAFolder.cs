@@ -12,19 +12,10 @@ namespace dalraRa.Repository
     /// the name when it starts with a dot and is ignored otherwise (callers pass "", null or a
     /// project name there).
     /// </summary>
-    public class BAFolder : BA9GxObject, IBAFolder, IBACategorizedItem
+    public class BAFolder : BAGxFolder, IBAFolder, IBACategorizedItem
     {
         public BAFolder(string fullPath, BA9GxObject parent) : base(fullPath, parent)
         {
-        }
-
-        public string Path
-        {
-            get
-            {
-                EnsureDirectory(FullPath);
-                return FullPath;
-            }
         }
 
         public string ItemTypeCategory { get; set; }

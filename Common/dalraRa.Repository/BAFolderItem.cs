@@ -95,6 +95,7 @@ namespace dalraRa.Repository
             m_metadata.Comments = (string)root.Element("Comments");
             m_metadata.MainLayer = (string)root.Element("MainLayer");
             m_metadata.MainLayerName = (string)root.Element("MainLayerName");
+            m_metadata.IsInternalData = (string)root.Attribute("InternalData") == "true";
             XElement parameters = root.Element("Parameters");
             if (parameters != null)
             {
@@ -117,6 +118,8 @@ namespace dalraRa.Repository
                 root.Add(new XAttribute("Category", m_category));
             if (m_typeName != null)
                 root.Add(new XAttribute("TypeName", m_typeName));
+            if (m_metadata.IsInternalData)
+                root.Add(new XAttribute("InternalData", "true"));
             if (m_metadata.Comments != null)
                 root.Add(new XElement("Comments", m_metadata.Comments));
             if (m_metadata.MainLayer != null)

@@ -15,5 +15,8 @@ namespace dalraRa.Repository
 
         /// <summary>Name of the main layer as shown in the map.</summary>
         public string MainLayerName { get; set; }
+
+        /// <summary>True when the item's data was made by the product (not the user's own data).</summary>
+        public bool IsInternalData { get; set; }
     }
 }

@@ -36,18 +36,33 @@ namespace dalraRa.Repository
             return new BAFolder(System.IO.Path.Combine(FullPath, name), this);
         }
 
-        public IBAFolder StoresFolder { get { return Folder("Stores"); } }
-        public IBAFolder CustomersFolder { get { return Folder("Customers"); } }
-        public IBAFolder TradeAreasFolder { get { return Folder("Trade Areas"); } }
+        public IBAFolder StoresFolder
+        {
+            get { return new BAItemsFolder<BAStoreItem>(System.IO.Path.Combine(FullPath, "Stores"), this, (path, parent) => new BAStoreItem(path, parent)); }
+        }
+        public IBAFolder CustomersFolder
+        {
+            get { return new BAItemsFolder<BACustomerItem>(System.IO.Path.Combine(FullPath, "Customers"), this, (path, parent) => new BACustomerItem(path, parent)); }
+        }
+        public IBAFolder TradeAreasFolder
+        {
+            get { return new BAItemsFolder<BATradeAreaItem>(System.IO.Path.Combine(FullPath, "Trade Areas"), this, (path, parent) => new BATradeAreaItem(path, parent)); }
+        }
         public IBAFolder StudyAreasFolder { get { return Folder("Study Areas"); } }
         public IBAFolder AnalysesFolder { get { return Folder("Analyses"); } }
         public IBAFolder ReportsFolder { get { return Folder("Reports"); } }
         public IBAFolder CustomDataFolder { get { return Folder("Custom Data"); } }
         public IBAFolder ModelsResultsFolder { get { return Folder("Models Results"); } }
         public IBAFolder ModelsParametersFolder { get { return Folder("Models Parameters"); } }
-        public IBAFolder SegmentationStudiesFolder { get { return Folder("Segmentation Studies"); } }
+        public IBAFolder SegmentationStudiesFolder
+        {
+            get { return new BASegmentationFolder(System.IO.Path.Combine(FullPath, "Segmentation Studies"), this); }
+        }
         public IBAFolder TargetGroupsFolder { get { return Folder("Target Groups"); } }
-        public IBAFolder TerritoriesFolder { get { return Folder("Territories"); } }
+        public IBAFolder TerritoriesFolder
+        {
+            get { return new BAItemsFolder<BATerritoriesItem>(System.IO.Path.Combine(FullPath, "Territories"), this, (path, parent) => new BATerritoriesItem(path, parent)); }
+        }
 
         public IBASegmentationAnalysesFolder SegmentationAnalysesFolder
         {

@@ -157,7 +157,7 @@ namespace dalraRa.Repository
 
         private BAFolder TemplatesFolder(string name)
         {
-            return new BAFolder(System.IO.Path.Combine(FullPath, "Templates", name), this);
+            return new BASegmentationFolder(System.IO.Path.Combine(FullPath, "Templates", name), this);
         }
 
         public IBAFolder SegRepTemplatesFolder { get { return TemplatesFolder("Segmentation Reports"); } }

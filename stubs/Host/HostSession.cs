@@ -116,10 +116,10 @@ namespace Host
             }
             foreach (Type type in types)
             {
-                if (!type.IsClass || type.IsAbstract || !typeof(IDockableWindowDef).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
-                    continue;
                 try
                 {
+                    if (!type.IsClass || type.IsAbstract || !typeof(IDockableWindowDef).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
+                        continue;
                     IDockableWindowDef definition = (IDockableWindowDef)Activator.CreateInstance(type);
                     application.RegisterDockableWindow(definition, type.GUID.ToString("B"));
                 }

@@ -153,8 +153,7 @@ namespace Host
 
         private void AddMultiItems(ToolStripItemCollection items, IMultiItem multiItem)
         {
-            int count = 0;
-            Run(() => count = multiItem.OnPopup(m_session.Application));
+            int count = Safe(() => multiItem.OnPopup(m_session.Application), 0);
             for (int i = 0; i < count; i++)
             {
                 int index = i;

@@ -210,6 +210,40 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void DistanceDecayCountsEachRingsOwnCustomersAgainstItsMarket()
+        {
+            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0 }, "STORE_ID", "HH", new object[] { 200.0 });
+            IFeatureLayer customers = MakePoints("customers", new double[] { 500, 0, 800, 0, 1200, 0, 2500, 0, 600, 0 },
+                "CUST_ID", "STORE", new object[] { "1", "1", "1", "1", "2" }, esriFieldType.esriFieldTypeString);
+
+            GPDistanceDecayByRing function = new GPDistanceDecayByRing();
+            IArray parameters = function.ParameterInfo;
+            BaseGPFunction.GPParametersSupport support = function.ParamsSupport;
+            support.SetFeatureLayer(Constants.c_FtrLayerStoresInputName, stores);
+            support.SetFieldValue(Constants.c_FieldNameStoreId, "STORE_ID");
+            support.SetSitesFilterValue("All_Sites", "");
+            support.SetMultiValue(Constants.c_GPrmRadii, new GPDoubleTypeClass(), new ArrayList { "1", "2" });
+            support.SetMeasureUnitValue(Constants.c_GPrmMeasureUnits, esriUnits.esriKilometers);
+            support.SetBoolValue(Constants.c_GPrmDonut, true);
+            support.SetDEFeatureClassValue(Constants.c_MarketPenetrGeneratedLayer, Path.Combine(m_folder, "decay_areas.shp"));
+            support.SetFeatureLayer(Constants.c_FtrLayerCutomerInputName, customers);
+            support.SetFieldValue(MarketPenetrationParamNames.c_customerInputStoreId, "STORE");
+            support.SetStringValue(MarketPenetrationParamNames.c_GPrmTMCType, GPMarketPenetration.c_tmcCodeFieldEng);
+            support.SetFieldValue(MarketPenetrationParamNames.c_GPrmTMCField, "HH");
+            support.SetDEFeatureClassValue(MarketPenetrationParamNames.c_outputFeatClassName, Path.Combine(m_folder, "decay.shp"));
+            IFeatureClass output = Execute(function, parameters, "decay");
+
+            Assert.Equal(2, output.FeatureCount(null));
+            foreach (IFeature area in Features(output))
+            {
+                int ring = Convert.ToInt32(area.get_Value(output.FindField("RING")));
+                // Two of the store's customers within 1 km, one between 1 and 2 km; store 2's customer doesn't count.
+                Assert.Equal(ring == 1 ? 2.0 : 1.0, Convert.ToDouble(area.get_Value(output.FindField("CUST_CNT"))));
+                Assert.Equal(ring == 1 ? 1.0 : 0.5, Convert.ToDouble(area.get_Value(output.FindField("PENETR"))), 6);
+            }
+        }
+
+        [Fact]
         public void NegativeRadiusIsRefused()
         {
             IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0 }, "STORE_ID", null, null);

@@ -12,6 +12,8 @@ namespace ESRI.ArcGIS.ArcMapUI
         IActiveView ActivatedView { get; }
         IPageLayout PageLayout { get; }
         IContentsView CurrentContentsView { get; }
+        int ContentsViewCount { get; }
+        IContentsView get_ContentsView(int index);
         ILayer SelectedLayer { get; }
         object SelectedItem { get; }
         object ContextItem { get; }

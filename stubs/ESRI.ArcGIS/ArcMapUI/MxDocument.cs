@@ -124,6 +124,19 @@ namespace ESRI.ArcGIS.ArcMapUI
             get { return m_contentsView; }
         }
 
+        /// <summary>One contents view: the table of contents.</summary>
+        public int ContentsViewCount
+        {
+            get { return 1; }
+        }
+
+        public IContentsView get_ContentsView(int index)
+        {
+            if (index != 0)
+                throw new System.ArgumentOutOfRangeException("index");
+            return m_contentsView;
+        }
+
         /// <summary>The layer selected in the table of contents (the host sets it).</summary>
         public ILayer SelectedLayer { get; set; }
 

@@ -309,9 +309,6 @@ namespace ESRI.ArcGIS.Carto
         int IClass.FindField(string name) { return TableOf.FindField(name); }
         void IClass.AddField(IField field) { TableOf.AddField(field); }
         void IClass.DeleteField(IField field) { TableOf.DeleteField(field); }
-        void IClass.AddIndex(IIndex index) { TableOf.AddIndex(index); }
-        UID IClass.CLSID { get { return TableOf.CLSID; } }
-        UID IClass.EXTCLSID { get { return TableOf.EXTCLSID; } }
         IRow ITable.CreateRow() { return TableOf.CreateRow(); }
         IRow ITable.GetRow(int oid) { return TableOf.GetRow(oid); }
         ICursor ITable.GetRows(object oids, bool recycling) { return TableOf.GetRows(oids, recycling); }
@@ -348,9 +345,7 @@ namespace ESRI.ArcGIS.Carto
         IName IDataset.FullName { get { return DataSourceName; } }
         IPropertySet IDataset.PropertySet { get { return Dataset == null ? null : Dataset.PropertySet; } }
         IEnumDataset IDataset.Subsets { get { return new EnumDataset(new IDataset[0]); } }
-        bool IDataset.CanCopy() { return false; }
         bool IDataset.CanDelete() { return false; }
-        bool IDataset.CanRename() { return false; }
         IDataset IDataset.Copy(string copyName, IWorkspace copyWorkspace) { return Dataset.Copy(copyName, copyWorkspace); }
         void IDataset.Delete() { throw new NotSupportedException("A layer can't be deleted as a dataset"); }
         void IDataset.Rename(string name) { Name = name; }

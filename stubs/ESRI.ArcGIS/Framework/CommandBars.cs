@@ -333,11 +333,18 @@ namespace ESRI.ArcGIS.Framework
             }
             foreach (Type t in types)
             {
-                if (!t.IsClass || t.IsAbstract || !t.IsPublic || t.GetConstructor(Type.EmptyTypes) == null)
-                    continue;
-                if (typeof(ICommand).IsAssignableFrom(t) || typeof(IMultiItem).IsAssignableFrom(t)
-                    || typeof(IMenuDef).IsAssignableFrom(t) || typeof(IToolBarDef).IsAssignableFrom(t))
-                    Register(t);
+                try
+                {
+                    if (!t.IsClass || t.IsAbstract || !t.IsPublic || t.GetConstructor(Type.EmptyTypes) == null)
+                        continue;
+                    if (typeof(ICommand).IsAssignableFrom(t) || typeof(IMultiItem).IsAssignableFrom(t)
+                        || typeof(IMenuDef).IsAssignableFrom(t) || typeof(IToolBarDef).IsAssignableFrom(t))
+                        Register(t);
+                }
+                catch (TypeLoadException)
+                {
+                    // a class whose fields name an assembly this runtime lacks (WPF interop under Mono) is skipped
+                }
             }
         }
 

@@ -7,7 +7,7 @@ using ESRI.ArcGIS.Geometry;
 
 namespace ESRI.ArcGIS.Geodatabase
 {
-    public class GdbFeatureClass : GdbTable, IFeatureClass, IGeoDataset, IFeatureClassManage, IGeoDatasetSchemaEdit
+    public class GdbFeatureClass : GdbTable, IFeatureClass, IGeoDataset, IFeatureClassManage
     {
         internal GdbFeatureClass(GdbWorkspace workspace, string name, IFields fields, string shapeFieldName) : base(workspace, name, fields)
         {
@@ -42,10 +42,9 @@ namespace ESRI.ArcGIS.Geodatabase
 
         public string ShapeFieldName { get { return Fields.get_Field(ShapeIndex).Name; } }
         public esriFeatureType FeatureType { get { return esriFeatureType.esriFTSimple; } }
-        public IField AreaField { get { return null; } }
-        public IField LengthField { get { return null; } }
+
+        /// <summary>The stand-in workspaces have no feature datasets.</summary>
         public IFeatureDataset FeatureDataset { get { return null; } }
-        public int FeatureClassID { get { return ObjectClassID; } }
 
         public override string Category
         {
@@ -96,16 +95,6 @@ namespace ESRI.ArcGIS.Geodatabase
 
         public void UpdateExtent()
         {
-        }
-
-        public bool CanAlterSpatialReference { get { return true; } }
-
-        public void AlterSpatialReference(ISpatialReference spatialReference)
-        {
-            IGeometryDefEdit def = GeometryDef as IGeometryDefEdit;
-            if (def != null)
-                def.SpatialReference_2 = spatialReference;
-            Persist();
         }
 
         internal override IEnumerable<KeyValuePair<int, object[]>> FilterSpatially(IEnumerable<KeyValuePair<int, object[]>> rows, ISpatialFilter filter)

@@ -4,11 +4,10 @@ using ESRI.ArcGIS.Geometry;
 
 namespace ESRI.ArcGIS.Geodatabase
 {
-    public class GdbRow : IRow, IObject, IRowChanges
+    public class GdbRow : IRow, IObject
     {
         internal readonly GdbTable m_table;
         internal readonly object[] m_values;
-        private readonly object[] m_original;
         private int m_oid;
 
         internal GdbRow(GdbTable table, int oid, object[] values)
@@ -16,7 +15,6 @@ namespace ESRI.ArcGIS.Geodatabase
             m_table = table;
             m_oid = oid;
             m_values = values;
-            m_original = (object[])values.Clone();
         }
 
         public IFields Fields { get { return m_table.Fields; } }
@@ -64,16 +62,6 @@ namespace ESRI.ArcGIS.Geodatabase
         public void Delete()
         {
             m_table.DeleteRow(m_oid);
-        }
-
-        public bool get_ValueChanged(int index)
-        {
-            return !Equals(m_values[index], m_original[index]);
-        }
-
-        public object get_OriginalValue(int index)
-        {
-            return m_original[index];
         }
     }
 

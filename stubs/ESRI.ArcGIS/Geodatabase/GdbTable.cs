@@ -7,7 +7,7 @@ using ESRI.ArcGIS.Geometry;
 
 namespace ESRI.ArcGIS.Geodatabase
 {
-    public class GdbTable : ITable, IObjectClass, IDataset, ITableCapabilities, IDatasetEdit
+    public class GdbTable : ITable, IObjectClass, IDataset
     {
         private static int s_nextClassId = 1;
 
@@ -223,12 +223,6 @@ namespace ESRI.ArcGIS.Geodatabase
             Persist();
         }
 
-        public void AddIndex(IIndex index)
-        {
-        }
-
-        public UID CLSID { get { return null; } }
-        public UID EXTCLSID { get { return null; } }
         public int ObjectClassID { get; private set; }
         private string m_alias;
 
@@ -238,7 +232,6 @@ namespace ESRI.ArcGIS.Geodatabase
             get { return string.IsNullOrEmpty(m_alias) ? Name : m_alias; }
             set { m_alias = value; }
         }
-        public bool CanSelect { get { return true; } }
 
         #endregion
 
@@ -350,9 +343,7 @@ namespace ESRI.ArcGIS.Geodatabase
 
         public IPropertySet PropertySet { get { return new PropertySetClass(); } }
         public IEnumDataset Subsets { get { return new EnumDataset(new IDataset[0]); } }
-        public bool CanCopy() { return true; }
         public bool CanDelete() { return true; }
-        public bool CanRename() { return true; }
 
         public IDataset Copy(string copyName, IWorkspace copyWorkspace)
         {
@@ -382,9 +373,5 @@ namespace ESRI.ArcGIS.Geodatabase
         {
             return Name;
         }
-    }
-
-    public interface IDatasetEdit
-    {
     }
 }

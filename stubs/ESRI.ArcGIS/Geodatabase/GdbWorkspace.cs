@@ -319,11 +319,6 @@ namespace ESRI.ArcGIS.Geodatabase
             return Kind == WorkspaceKind.InMemory || Directory.Exists(PathName);
         }
 
-        public void ExecuteSQL(string sqlStatement)
-        {
-            throw new NotSupportedException("SQL statements aren't supported by the stand-in workspace");
-        }
-
         public bool get_NameExists(esriDatasetType type, string name)
         {
             GdbTable t = Find(name);
@@ -380,11 +375,6 @@ namespace ESRI.ArcGIS.Geodatabase
             return fc;
         }
 
-        public IFeatureDataset OpenFeatureDataset(string name)
-        {
-            throw new System.Runtime.InteropServices.COMException("Feature datasets aren't supported by the stand-in workspace: " + name);
-        }
-
         #endregion
 
         #region IWorkspaceEdit
@@ -419,9 +409,7 @@ namespace ESRI.ArcGIS.Geodatabase
 
         public IPropertySet PropertySet { get { return ConnectionProperties; } }
         public IEnumDataset Subsets { get { return get_Datasets(esriDatasetType.esriDTAny); } }
-        public bool CanCopy() { return false; }
         public bool CanDelete() { return true; }
-        public bool CanRename() { return false; }
 
         public IDataset Copy(string copyName, IWorkspace copyWorkspace)
         {

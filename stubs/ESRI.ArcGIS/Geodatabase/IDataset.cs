@@ -14,9 +14,7 @@ namespace ESRI.ArcGIS.Geodatabase
         IName FullName { get; }
         IPropertySet PropertySet { get; }
         IEnumDataset Subsets { get; }
-        bool CanCopy();
         bool CanDelete();
-        bool CanRename();
         IDataset Copy(string copyName, IWorkspace copyWorkspace);
         void Delete();
         void Rename(string name);
@@ -26,12 +24,6 @@ namespace ESRI.ArcGIS.Geodatabase
     {
         IEnvelope Extent { get; }
         ISpatialReference SpatialReference { get; }
-    }
-
-    public interface IGeoDatasetSchemaEdit
-    {
-        bool CanAlterSpatialReference { get; }
-        void AlterSpatialReference(ISpatialReference spatialReference);
     }
 
     public interface IEnumDataset

@@ -29,16 +29,10 @@ namespace ESRI.ArcGIS.Geodatabase
         esriFeatureType FeatureType { get; set; }
         esriGeometryType ShapeType { get; set; }
         string ShapeFieldName { get; set; }
-        IDatasetName FeatureDatasetName { get; set; }
     }
 
     public interface ITableName : IDatasetName
     {
-    }
-
-    public interface IObjectClassName
-    {
-        int ObjectClassID { get; }
     }
 
     public class WorkspaceName : IWorkspaceName, IName
@@ -142,14 +136,12 @@ namespace ESRI.ArcGIS.Geodatabase
         public abstract object Open();
     }
 
-    public class FeatureClassName : DatasetName, IFeatureClassName, IObjectClassName
+    public class FeatureClassName : DatasetName, IFeatureClassName
     {
         public override esriDatasetType Type { get { return esriDatasetType.esriDTFeatureClass; } }
         public esriFeatureType FeatureType { get; set; }
         public esriGeometryType ShapeType { get; set; }
         public string ShapeFieldName { get; set; }
-        public IDatasetName FeatureDatasetName { get; set; }
-        public int ObjectClassID { get { return -1; } }
 
         public override object Open()
         {
@@ -161,10 +153,9 @@ namespace ESRI.ArcGIS.Geodatabase
     {
     }
 
-    public class TableName : DatasetName, ITableName, IObjectClassName
+    public class TableName : DatasetName, ITableName
     {
         public override esriDatasetType Type { get { return esriDatasetType.esriDTTable; } }
-        public int ObjectClassID { get { return -1; } }
 
         public override object Open()
         {

@@ -16,7 +16,6 @@ namespace ESRI.ArcGIS.Geodatabase
         bool Required { get; }
         object DefaultValue { get; }
         IGeometryDef GeometryDef { get; }
-        bool CheckValue(object value);
         IField Clone();
     }
 
@@ -46,15 +45,7 @@ namespace ESRI.ArcGIS.Geodatabase
         IGeometryDef GeometryDef_2 { set; }
     }
 
-    public interface IField2 : IField
-    {
-    }
-
-    public interface IFieldEdit2 : IFieldEdit
-    {
-    }
-
-    public class Field : IFieldEdit2, IField2, ESRI.ArcGIS.esriSystem.IClone
+    public class Field : IFieldEdit, ESRI.ArcGIS.esriSystem.IClone
     {
         private string m_name = "";
         private string m_alias;
@@ -121,19 +112,6 @@ namespace ESRI.ArcGIS.Geodatabase
         public object DefaultValue_2 { set { DefaultValue = value; } }
         public IGeometryDef GeometryDef_2 { set { GeometryDef = value; } }
 
-        public bool CheckValue(object value)
-        {
-            try
-            {
-                GdbFieldValues.Convert(this, value);
-                return true;
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-        }
-
         public IField Clone()
         {
             return (IField)((ESRI.ArcGIS.esriSystem.IClone)this).Clone();
@@ -171,7 +149,33 @@ namespace ESRI.ArcGIS.Geodatabase
         }
     }
 
-    public class FieldClass : Field
+    /// <summary>A field is also a geoprocessing value (of the field type): its text is the field name.</summary>
+    public class FieldClass : Field, ESRI.ArcGIS.Geoprocessing.IGPValue
     {
+        ESRI.ArcGIS.Geoprocessing.IGPDataType ESRI.ArcGIS.Geoprocessing.IGPValue.DataType
+        {
+            get { return new ESRI.ArcGIS.Geoprocessing.FieldTypeClass(); }
+        }
+
+        string ESRI.ArcGIS.Geoprocessing.IGPValue.GetAsText()
+        {
+            return Name;
+        }
+
+        IGPMessage ESRI.ArcGIS.Geoprocessing.IGPValue.SetAsText(string text)
+        {
+            Name = text;
+            return null;
+        }
+
+        bool ESRI.ArcGIS.Geoprocessing.IGPValue.IsEmpty()
+        {
+            return string.IsNullOrEmpty(Name);
+        }
+
+        void ESRI.ArcGIS.Geoprocessing.IGPValue.Empty()
+        {
+            Name = null;
+        }
     }
 }

@@ -10,24 +10,17 @@ namespace ESRI.ArcGIS.Geodatabase
         int FieldCount { get; }
         IField get_Field(int index);
         int FindField(string name);
-        int FindFieldByAliasName(string name);
         IndexedProperty<IField> Field { get; }
     }
 
     public interface IFieldsEdit : IFields
     {
-        int FieldCount_2 { set; }
         void set_Field(int index, IField field);
         void AddField(IField field);
         void DeleteField(IField field);
-        void DeleteAllFields();
     }
 
-    public interface IFields2 : IFields
-    {
-    }
-
-    public class FieldsClass : IFieldsEdit, IFields2, ESRI.ArcGIS.esriSystem.IClone
+    public class FieldsClass : IFieldsEdit, ESRI.ArcGIS.esriSystem.IClone
     {
         private readonly List<IField> m_fields = new List<IField>();
 
@@ -56,27 +49,6 @@ namespace ESRI.ArcGIS.Geodatabase
             return -1;
         }
 
-        public int FindFieldByAliasName(string name)
-        {
-            for (int i = 0; i < m_fields.Count; i++)
-            {
-                if (m_fields[i] != null && string.Equals(m_fields[i].AliasName, name, StringComparison.OrdinalIgnoreCase))
-                    return i;
-            }
-            return -1;
-        }
-
-        public int FieldCount_2
-        {
-            set
-            {
-                while (m_fields.Count < value)
-                    m_fields.Add(null);
-                while (m_fields.Count > value)
-                    m_fields.RemoveAt(m_fields.Count - 1);
-            }
-        }
-
         public void set_Field(int index, IField field)
         {
             while (m_fields.Count <= index)
@@ -96,11 +68,6 @@ namespace ESRI.ArcGIS.Geodatabase
                 i = FindField(field.Name);
             if (i >= 0)
                 m_fields.RemoveAt(i);
-        }
-
-        public void DeleteAllFields()
-        {
-            m_fields.Clear();
         }
 
         public ESRI.ArcGIS.esriSystem.IClone Clone()

@@ -8,11 +8,6 @@ namespace ESRI.ArcGIS.Geodatabase
         IFields RequiredFields { get; }
     }
 
-    public interface IFeatureClassDescription
-    {
-        string ShapeFieldName { get; }
-    }
-
     public class ObjectClassDescriptionClass : IObjectClassDescription
     {
         public virtual IFields RequiredFields
@@ -30,10 +25,8 @@ namespace ESRI.ArcGIS.Geodatabase
         }
     }
 
-    public class FeatureClassDescriptionClass : ObjectClassDescriptionClass, IFeatureClassDescription
+    public class FeatureClassDescriptionClass : ObjectClassDescriptionClass
     {
-        public string ShapeFieldName { get { return "Shape"; } }
-
         public override IFields RequiredFields
         {
             get
@@ -42,7 +35,7 @@ namespace ESRI.ArcGIS.Geodatabase
                 var def = new GeometryDefClass();
                 def.GeometryType_2 = esriGeometryType.esriGeometryPolygon;
                 var shape = new FieldClass();
-                shape.Name_2 = ShapeFieldName;
+                shape.Name_2 = "Shape";
                 shape.Type_2 = esriFieldType.esriFieldTypeGeometry;
                 shape.GeometryDef_2 = def;
                 fields.AddField(shape);

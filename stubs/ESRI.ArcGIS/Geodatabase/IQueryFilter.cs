@@ -24,7 +24,6 @@ namespace ESRI.ArcGIS.Geodatabase
         IGeometry Geometry { get; set; }
         esriSpatialRelEnum SpatialRel { get; set; }
         string GeometryField { get; set; }
-        string SpatialRelDescription { get; set; }
     }
 
     public class QueryFilter : IQueryFilter, IQueryFilterDefinition
@@ -75,7 +74,6 @@ namespace ESRI.ArcGIS.Geodatabase
         public IGeometry Geometry { get; set; }
         public esriSpatialRelEnum SpatialRel { get; set; }
         public string GeometryField { get; set; }
-        public string SpatialRelDescription { get; set; }
     }
 
     public class SpatialFilterClass : SpatialFilter

@@ -37,10 +37,4 @@ namespace ESRI.ArcGIS.Geodatabase
         IEnvelope Extent { get; }
         esriFeatureType FeatureType { get; }
     }
-
-    public interface IRowChanges
-    {
-        bool get_ValueChanged(int index);
-        object get_OriginalValue(int index);
-    }
 }

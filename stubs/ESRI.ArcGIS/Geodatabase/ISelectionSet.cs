@@ -19,12 +19,6 @@ namespace ESRI.ArcGIS.Geodatabase
         void Search(IQueryFilter queryFilter, bool recycling, out ICursor cursor);
         ISelectionSet Select(IQueryFilter queryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selectionContainer);
         void Combine(ISelectionSet otherSet, esriSetOperation setOp, out ISelectionSet resultSet);
-        void Refresh();
-    }
-
-    public interface ISelectionSet2 : ISelectionSet
-    {
-        void Update(IQueryFilter queryFilter, bool recycling, out ICursor cursor);
     }
 
     public class EnumIDs : IEnumIDs
@@ -49,7 +43,7 @@ namespace ESRI.ArcGIS.Geodatabase
     }
 
     /// <summary>A selection of rows of a stand-in table, kept as a sorted set of object IDs.</summary>
-    public class GdbSelectionSet : ISelectionSet2
+    public class GdbSelectionSet : ISelectionSet
     {
         private readonly GdbTable m_table;
         internal readonly SortedSet<int> Oids = new SortedSet<int>();
@@ -87,11 +81,6 @@ namespace ESRI.ArcGIS.Geodatabase
             cursor = new GdbCursor(m_table, m_table.Query(queryFilter).Where(Oids.Contains), GdbCursor.Mode.Search);
         }
 
-        public void Update(IQueryFilter queryFilter, bool recycling, out ICursor cursor)
-        {
-            cursor = new GdbCursor(m_table, m_table.Query(queryFilter).Where(Oids.Contains), GdbCursor.Mode.Update);
-        }
-
         public ISelectionSet Select(IQueryFilter queryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selectionContainer)
         {
             if (selOption == esriSelectionOption.esriSelectionOptionEmpty)
@@ -117,11 +106,6 @@ namespace ESRI.ArcGIS.Geodatabase
                 default: result.Oids.SymmetricExceptWith(other); break;
             }
             resultSet = result;
-        }
-
-        public void Refresh()
-        {
-            Oids.RemoveWhere(oid => !m_table.ContainsOid(oid));
         }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the host GIS API: tables and feature classes.
-using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geometry;
 
 namespace ESRI.ArcGIS.Geodatabase
@@ -12,9 +11,6 @@ namespace ESRI.ArcGIS.Geodatabase
         int FindField(string name);
         void AddField(IField field);
         void DeleteField(IField field);
-        void AddIndex(IIndex index);
-        UID CLSID { get; }
-        UID EXTCLSID { get; }
     }
 
     public interface IObjectClass : IClass
@@ -42,10 +38,7 @@ namespace ESRI.ArcGIS.Geodatabase
         esriGeometryType ShapeType { get; }
         string ShapeFieldName { get; }
         esriFeatureType FeatureType { get; }
-        IField AreaField { get; }
-        IField LengthField { get; }
         IFeatureDataset FeatureDataset { get; }
-        int FeatureClassID { get; }
         IFeature CreateFeature();
         IFeature GetFeature(int oid);
         IFeatureCursor GetFeatures(object fids, bool recycling);
@@ -62,19 +55,8 @@ namespace ESRI.ArcGIS.Geodatabase
         void UpdateExtent();
     }
 
-    public interface IIndex
-    {
-        string Name { get; }
-        IFields Fields { get; }
-    }
-
     public interface IFeatureDataset
     {
         string Name { get; }
-    }
-
-    public interface ITableCapabilities
-    {
-        bool CanSelect { get; }
     }
 }

@@ -13,7 +13,6 @@ namespace ESRI.ArcGIS.Geodatabase
         IEnumDatasetName get_DatasetNames(esriDatasetType datasetType);
         bool IsDirectory();
         bool Exists();
-        void ExecuteSQL(string sqlStatement);
     }
 
     public interface IWorkspace2 : IWorkspace
@@ -27,7 +26,6 @@ namespace ESRI.ArcGIS.Geodatabase
         IFeatureClass OpenFeatureClass(string name);
         ITable CreateTable(string name, IFields fields, UID clsid, UID extclsid, string configKeyword);
         IFeatureClass CreateFeatureClass(string name, IFields fields, UID clsid, UID extclsid, esriFeatureType featureType, string shapeFieldName, string configKeyword);
-        IFeatureDataset OpenFeatureDataset(string name);
     }
 
     public interface IWorkspaceEdit
@@ -47,24 +45,8 @@ namespace ESRI.ArcGIS.Geodatabase
         IWorkspace OpenFromFile(string fileName, int hWnd);
         IWorkspace Open(IPropertySet connectionProperties, int hWnd);
         bool IsWorkspace(string fileName);
-        bool ContainsWorkspace(string parentDirectory, IFileNames fileNames);
-        IWorkspaceName GetWorkspaceName(string parentDirectory, IFileNames fileNames);
         UID GetClassID();
-        IPropertySet ReadConnectionPropertiesFromFile(string fileName);
         string get_WorkspaceDescription(bool plural);
-        bool Copy(IWorkspaceName workspaceName, string destinationFolder, out IWorkspaceName workspaceNameCopy);
-        bool Move(IWorkspaceName workspaceName, string destinationFolder);
     }
 
-    public interface IWorkspaceFactory2 : IWorkspaceFactory
-    {
-        IWorkspace OpenFromString(string connectStr, int hWnd);
-    }
-
-    public interface IFileNames
-    {
-        string Next();
-        void Reset();
-        void Add(string fileName);
-    }
 }

@@ -92,7 +92,7 @@ namespace ESRI.ArcGIS.Geodatabase
                 fields.AddField((IField)((IClone)f).Clone());
                 map.Add(i);
             }
-            var fc = new XYEventFeatureClass(this, fields);
+            var fc = new XYEventFeatureClass(this, fields, ((IDataset)table).Workspace as GdbWorkspace);
             ICursor cursor = table.Search(null, false);
             IRow row;
             while ((row = cursor.NextRow()) != null)
@@ -121,9 +121,11 @@ namespace ESRI.ArcGIS.Geodatabase
         {
             private readonly XYEventSourceNameClass m_name;
 
-            public XYEventFeatureClass(XYEventSourceNameClass name, IFields fields) : base(null, name.Name, fields, "Shape")
+            /// <summary>The event layer belongs to its table's workspace but isn't one of its datasets (nothing is written).</summary>
+            public XYEventFeatureClass(XYEventSourceNameClass name, IFields fields, GdbWorkspace workspace) : base(null, name.Name, fields, "Shape")
             {
                 m_name = name;
+                WorkspaceImpl = workspace;
             }
 
             public override IName FullName { get { return m_name; } }

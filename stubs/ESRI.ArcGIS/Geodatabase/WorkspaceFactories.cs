@@ -93,7 +93,7 @@ namespace ESRI.ArcGIS.Geodatabase
     }
 
     /// <summary>A workspace factory of the stand-in: opens and creates workspaces of one kind.</summary>
-    public abstract class GdbWorkspaceFactory : IWorkspaceFactory2
+    public abstract class GdbWorkspaceFactory : IWorkspaceFactory
     {
         protected abstract WorkspaceKind Kind { get; }
         protected virtual string Extension { get { return ""; } }
@@ -137,18 +137,6 @@ namespace ESRI.ArcGIS.Geodatabase
             return OpenFromFile(Convert.ToString(path), hWnd);
         }
 
-        public IWorkspace OpenFromString(string connectStr, int hWnd)
-        {
-            string path = connectStr ?? "";
-            foreach (string part in path.Split(';'))
-            {
-                int eq = part.IndexOf('=');
-                if (eq > 0 && part.Substring(0, eq).Trim().Equals("DATABASE", StringComparison.OrdinalIgnoreCase))
-                    path = part.Substring(eq + 1).Trim();
-            }
-            return OpenFromFile(path, hWnd);
-        }
-
         public virtual bool IsWorkspace(string fileName)
         {
             if (Kind == WorkspaceKind.InMemory)
@@ -158,22 +146,6 @@ namespace ESRI.ArcGIS.Geodatabase
             return Extension.Length == 0 || fileName.TrimEnd('\\', '/').EndsWith(Extension, StringComparison.OrdinalIgnoreCase);
         }
 
-        public bool ContainsWorkspace(string parentDirectory, IFileNames fileNames)
-        {
-            return Directory.Exists(parentDirectory ?? "") && Directory.GetDirectories(parentDirectory).Any(IsWorkspace);
-        }
-
-        public IWorkspaceName GetWorkspaceName(string parentDirectory, IFileNames fileNames)
-        {
-            string dir = Directory.Exists(parentDirectory ?? "") ? Directory.GetDirectories(parentDirectory).FirstOrDefault(IsWorkspace) : null;
-            if (dir == null)
-                return null;
-            var name = new WorkspaceNameClass();
-            name.PathName = dir;
-            name.WorkspaceFactoryProgID = WorkspaceFactories.ProgIDOf(Kind);
-            return name;
-        }
-
         public UID GetClassID()
         {
             var uid = new UIDClass();
@@ -181,39 +153,9 @@ namespace ESRI.ArcGIS.Geodatabase
             return uid;
         }
 
-        public IPropertySet ReadConnectionPropertiesFromFile(string fileName)
-        {
-            var ps = new PropertySetClass();
-            ps.SetProperty("DATABASE", fileName);
-            return ps;
-        }
-
         public string get_WorkspaceDescription(bool plural)
         {
             return plural ? Description + "s" : Description;
-        }
-
-        public bool Copy(IWorkspaceName workspaceName, string destinationFolder, out IWorkspaceName workspaceNameCopy)
-        {
-            string source = workspaceName.PathName;
-            string target = Path.Combine(destinationFolder, Path.GetFileName(source));
-            ((GdbWorkspace)OpenFromFile(source, 0)).Flush();
-            Directory.CreateDirectory(target);
-            foreach (string f in Directory.GetFiles(source))
-                File.Copy(f, Path.Combine(target, Path.GetFileName(f)), true);
-            var name = new WorkspaceNameClass();
-            name.PathName = target;
-            name.WorkspaceFactoryProgID = WorkspaceFactories.ProgIDOf(Kind);
-            workspaceNameCopy = name;
-            return true;
-        }
-
-        public bool Move(IWorkspaceName workspaceName, string destinationFolder)
-        {
-            IWorkspaceName copy;
-            Copy(workspaceName, destinationFolder, out copy);
-            ((IDataset)OpenFromFile(workspaceName.PathName, 0)).Delete();
-            return true;
         }
     }
 }

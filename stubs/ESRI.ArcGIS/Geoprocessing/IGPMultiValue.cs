@@ -5,7 +5,7 @@ using ESRI.ArcGIS.Geodatabase;
 
 namespace ESRI.ArcGIS.Geoprocessing
 {
-    public interface IGPMultiValue
+    public interface IGPMultiValue : IGPValue
     {
         int Count { get; }
         IGPDataType MemberDataType { get; set; }

@@ -143,7 +143,7 @@ namespace ESRI.ArcGIS.Geoprocessing
         }
     }
 
-    public interface IGPString
+    public interface IGPString : IGPValue
     {
         string Value { get; set; }
     }
@@ -200,7 +200,7 @@ namespace ESRI.ArcGIS.Geoprocessing
     {
     }
 
-    public interface IGPDouble
+    public interface IGPDouble : IGPValue
     {
         double Value { get; set; }
     }
@@ -277,7 +277,7 @@ namespace ESRI.ArcGIS.Geoprocessing
     {
     }
 
-    public interface IGPLong
+    public interface IGPLong : IGPValue
     {
         int Value { get; set; }
     }
@@ -354,7 +354,7 @@ namespace ESRI.ArcGIS.Geoprocessing
     {
     }
 
-    public interface IGPBoolean
+    public interface IGPBoolean : IGPValue
     {
         bool Value { get; set; }
     }

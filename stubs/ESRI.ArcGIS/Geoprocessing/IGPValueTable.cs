@@ -6,7 +6,7 @@ using ESRI.ArcGIS.Geodatabase;
 
 namespace ESRI.ArcGIS.Geoprocessing
 {
-    public interface IGPValueTable
+    public interface IGPValueTable : IGPValue
     {
         int RecordCount { get; }
         int DataTypeCount { get; }

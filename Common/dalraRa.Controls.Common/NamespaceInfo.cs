@@ -1,4 +1,4 @@
-namespace BAWizardProps
+namespace dalraRa.Controls.Common
 {
 	/// <summary>
 	/// The code names this namespace in a using directive and uses none of its types; this

@@ -1,0 +1,10 @@
+namespace dalraRa.BAInterfaces
+{
+    /// <summary>
+    /// The Business Analyst extension as an extension of the host application (every
+    /// IBAExtension is one).
+    /// </summary>
+    public interface IBA9ApplicationExt : ESRI.ArcGIS.esriSystem.IExtension
+    {
+    }
+}

@@ -1,0 +1,361 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+
+using ESRI.ArcGIS.ArcMapUI;
+using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.DataSourcesFile;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Framework;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+
+using dalraRa.BAInterfaces;
+using dalraRa.Common;
+using dalraRa.TradeArea;
+using Xunit;
+
+namespace dalraRa.Tests
+{
+    /// <summary>
+    /// The trade-area jobs as the program runs them (behind the licence check): the component is
+    /// created and initialised as its command does, its wizard pages are gone through with the
+    /// values a user would give, and the component is executed with what they collected.
+    /// The stores and areas are made here, in a temporary project repository.
+    /// </summary>
+    [Collection("Repository")]
+    public class TradeAreaTests : IDisposable
+    {
+        private readonly string m_folder;
+        private readonly AppRef m_app;
+        private readonly IMap m_map;
+
+        public TradeAreaTests()
+        {
+            m_folder = Path.Combine(Path.GetTempPath(), "tatest_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_folder);
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(m_folder, "Repository"));
+            m_app = new AppRef();
+            m_map = ((IMxDocument)m_app.Document).FocusMap;
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(m_folder, true); } catch { }
+        }
+
+        [Fact]
+        public void RemoveOverlappingGivesEachSharedPartToTheNearestStore()
+        {
+            // Three stores, each with a 1500 m circle: the circles of stores 1 and 2 overlap.
+            double[] stores = { 0, 0, 2000, 0, 10000, 0 };
+            AddLayer(MakePoints("stores", stores));
+            AddLayer(MakeCircles("areas", stores, 1500));
+
+            var component = new RemoveOverlappingComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());   // stores: all, ID field STORE_ID
+                Assert.True(wizard.Next());   // trade areas: "areas", STORE_ID
+                Assert.True(wizard.Finish()); // name
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            List<IFeature> areas = Features(output);
+            Assert.Equal(3, areas.Count);
+            for (int i = 0; i < areas.Count; i++)
+                for (int j = i + 1; j < areas.Count; j++)
+                {
+                    IGeometry common = ((ITopologicalOperator)areas[i].Shape).Intersect(areas[j].Shape, esriGeometryDimension.esriGeometry2Dimension);
+                    Assert.True(common.IsEmpty || ((IArea)common).Area < 1.0);
+                }
+            // (900, 0) lies in both first circles and nearer store 1; (1100, 0) nearer store 2.
+            Assert.Equal("1", StoreOfPoint(output, 900, 0));
+            Assert.Equal("2", StoreOfPoint(output, 1100, 0));
+            // Store 3 overlaps nothing and keeps its whole circle.
+            IFeature third = areas.Single(a => Convert.ToString(a.get_Value(output.FindField("STORE_ID"))) == "3");
+            Assert.InRange(((IArea)third.Shape).Area, Math.PI * 1500 * 1500 * 0.98, Math.PI * 1500 * 1500 * 1.01);
+        }
+
+        [Fact]
+        public void GridCoversTheLayerExtentWithCellsOfTheSizeAsked()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 2500, 1000 }));
+
+            var component = new GrigComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                SetText(wizard, "txtSize", "1");
+                SetUnits(wizard, esriUnits.esriKilometers);
+                Assert.True(wizard.Next());
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            List<IFeature> cells = Features(output);
+            // 2500 m x 1000 m in 1 km cells: 3 columns, 1 row.
+            Assert.Equal(3, cells.Count);
+            foreach (IFeature cell in cells)
+            {
+                IEnvelope envelope = cell.Shape.Envelope;
+                Assert.InRange(envelope.Width, 999.9, 1000.1);
+                Assert.InRange(envelope.Height, 999.9, 1000.1);
+            }
+        }
+
+        [Fact]
+        public void GridRefusesANegativeCellSizeWithItsMessage()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 2500, 1000 }));
+
+            var component = new GrigComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                IBA9WizardPage page = wizard.CurrentPage;
+                SetText(wizard, "txtSize", "-2");
+                Assert.Equal("The size of a cell must be greater than zero.", PageText(wizard, "lblMessage"));
+                Assert.False(wizard.Next());
+                Assert.Same(page, wizard.CurrentPage);
+            }
+        }
+
+        [Fact]
+        public void SiteByCoordinatesGetsRingsOfTheRadiiAsked()
+        {
+            var component = new SiteCoordinatesComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                SetText(wizard, "txtLongitude", "10");
+                SetText(wizard, "txtLatitude", "20");
+                SetText(wizard, "txtName", "Prospect");
+                Assert.True(wizard.Next());
+                SetText(wizard, "txtRadius1", "1");
+                SetText(wizard, "txtRadius2", "2");
+                SetText(wizard, "txtRadius3", "3");
+                Assert.True(wizard.Next());
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            List<IFeature> rings = Features(output);
+            Assert.Equal(3, rings.Count);
+            foreach (IFeature area in rings)
+            {
+                int ring = Convert.ToInt32(area.get_Value(output.FindField("RING")));
+                Assert.Equal("Prospect_" + ring, area.get_Value(output.FindField("AREA_ID")));
+                // Miles in degrees of the site's geographic coordinates.
+                double radius = ring * 1609.344 / 111319.49;
+                Assert.InRange(MaxDistance(area.Shape, 10, 20), radius * 0.995, radius * 1.005);
+            }
+        }
+
+        [Fact]
+        public void RingPageRefusesAMissingOrNegativeRadiusWithItsMessage()
+        {
+            var component = new SiteCoordinatesComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                SetText(wizard, "txtLongitude", "10");
+                SetText(wizard, "txtLatitude", "20");
+                Assert.True(wizard.Next());
+                IBA9WizardPage ringsPage = wizard.CurrentPage;
+
+                SetText(wizard, "txtRadius1", "");
+                Assert.Equal("Enter the radius of ring 1.", PageText(wizard, "lblMessage"));
+                Assert.False(wizard.Next());
+                Assert.Same(ringsPage, wizard.CurrentPage);
+
+                SetText(wizard, "txtRadius1", "1");
+                SetText(wizard, "txtRadius2", "-2");
+                Assert.Equal("The radius of ring 2 must be greater than zero.", PageText(wizard, "lblMessage"));
+                Assert.False(wizard.Next());
+                Assert.Same(ringsPage, wizard.CurrentPage);
+
+                SetText(wizard, "txtRadius2", "2");
+                Assert.Equal("", PageText(wizard, "lblMessage"));
+                Assert.True(wizard.Next());
+            }
+        }
+
+        #region Helpers
+
+        private void AddLayer(IFeatureLayer layer)
+        {
+            m_map.AddLayer(layer);
+        }
+
+        /// <summary>The feature class of the trade-area item the component made in the active project.</summary>
+        private IFeatureClass ResultClass(string itemName)
+        {
+            IBAProject project = Utilities.GetActiveProject(m_app);
+            IBAMultiLayerItem item = (IBAMultiLayerItem)project.TradeAreasFolder.GetItem(itemName, "");
+            Assert.NotNull(item);
+            IFeatureClass featureClass = DBUtilities.OpenDataset(DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(item.MainLayerPath)) as IFeatureClass;
+            Assert.NotNull(featureClass);
+            return featureClass;
+        }
+
+        private static Control CurrentPage(BAManagedWizardImpl wizard)
+        {
+            return (Control)(wizard.CurrentPage is BaseWizardPage.LightWeightPageDelegate
+                ? ((BaseWizardPage.LightWeightPageDelegate)wizard.CurrentPage).RealPageInstance
+                : wizard.CurrentPage);
+        }
+
+        private static Control FindControl(BAManagedWizardImpl wizard, string name)
+        {
+            Control[] found = CurrentPage(wizard).Controls.Find(name, true);
+            Assert.NotEmpty(found);
+            return found[0];
+        }
+
+        private static void SetText(BAManagedWizardImpl wizard, string name, string text)
+        {
+            FindControl(wizard, name).Text = text;
+        }
+
+        private static string PageText(BAManagedWizardImpl wizard, string name)
+        {
+            return FindControl(wizard, name).Text;
+        }
+
+        private static void SetUnits(BAManagedWizardImpl wizard, esriUnits units)
+        {
+            ComboBox combo = Descendants(CurrentPage(wizard)).OfType<ComboBox>().First(c => c.ValueMember == "Value");
+            combo.SelectedValue = (int)units;
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Descendants(child))
+                    yield return grandChild;
+            }
+        }
+
+        private static double MaxDistance(IGeometry shape, double x, double y)
+        {
+            IPointCollection points = (IPointCollection)shape;
+            double max = 0;
+            for (int i = 0; i < points.PointCount; i++)
+            {
+                IPoint point = points.get_Point(i);
+                max = Math.Max(max, Math.Sqrt((point.X - x) * (point.X - x) + (point.Y - y) * (point.Y - y)));
+            }
+            return max;
+        }
+
+        private static string StoreOfPoint(IFeatureClass areas, double x, double y)
+        {
+            IPoint point = new PointClass();
+            point.PutCoords(x, y);
+            string store = null;
+            foreach (IFeature area in Features(areas))
+            {
+                if (((IRelationalOperator)area.Shape).Contains(point))
+                {
+                    Assert.Null(store);
+                    store = Convert.ToString(area.get_Value(areas.FindField("STORE_ID")));
+                }
+            }
+            return store;
+        }
+
+        private IFeatureLayer MakePoints(string name, double[] xy)
+        {
+            List<IGeometry> shapes = new List<IGeometry>();
+            for (int i = 0; i + 1 < xy.Length; i += 2)
+            {
+                IPoint point = new PointClass();
+                point.PutCoords(xy[i], xy[i + 1]);
+                shapes.Add(point);
+            }
+            return MakeLayer(name, esriGeometryType.esriGeometryPoint, shapes);
+        }
+
+        private IFeatureLayer MakeCircles(string name, double[] xy, double radius)
+        {
+            List<IGeometry> shapes = new List<IGeometry>();
+            for (int i = 0; i + 1 < xy.Length; i += 2)
+            {
+                IPoint point = new PointClass();
+                point.PutCoords(xy[i], xy[i + 1]);
+                shapes.Add(((ITopologicalOperator)point).Buffer(radius));
+            }
+            return MakeLayer(name, esriGeometryType.esriGeometryPolygon, shapes);
+        }
+
+        /// <summary>A shapefile layer (projected, meters) with STORE_ID numbered from 1.</summary>
+        private IFeatureLayer MakeLayer(string name, esriGeometryType geometryType, List<IGeometry> shapes)
+        {
+            IFieldsEdit fields = new FieldsClass();
+            IFieldEdit oid = new FieldClass();
+            oid.Name_2 = "FID";
+            oid.Type_2 = esriFieldType.esriFieldTypeOID;
+            fields.AddField(oid);
+            IGeometryDefEdit geometryDef = new GeometryDefClass();
+            geometryDef.GeometryType_2 = geometryType;
+            geometryDef.SpatialReference_2 = new SpatialReferenceEnvironmentClass().CreateProjectedCoordinateSystem(3857);
+            IFieldEdit shape = new FieldClass();
+            shape.Name_2 = "Shape";
+            shape.Type_2 = esriFieldType.esriFieldTypeGeometry;
+            shape.GeometryDef_2 = geometryDef;
+            fields.AddField(shape);
+            IFieldEdit id = new FieldClass();
+            id.Name_2 = "STORE_ID";
+            id.Type_2 = esriFieldType.esriFieldTypeString;
+            id.Length_2 = 20;
+            fields.AddField(id);
+
+            IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(m_folder, 0);
+            IFeatureClass featureClass = workspace.CreateFeatureClass(name, (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
+            for (int i = 0; i < shapes.Count; i++)
+            {
+                IFeature feature = featureClass.CreateFeature();
+                feature.Shape = shapes[i];
+                feature.set_Value(featureClass.FindField("STORE_ID"), (i + 1).ToString());
+                feature.Store();
+            }
+            IFeatureLayer layer = new FeatureLayerClass();
+            layer.FeatureClass = featureClass;
+            ((ILayer)layer).Name = name;
+            return layer;
+        }
+
+        private static List<IFeature> Features(IFeatureClass featureClass)
+        {
+            List<IFeature> features = new List<IFeature>();
+            IFeatureCursor cursor = featureClass.Search(null, false);
+            for (IFeature feature = cursor.NextFeature(); feature != null; feature = cursor.NextFeature())
+                features.Add(feature);
+            return features;
+        }
+
+        #endregion
+    }
+}
