@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 
 using BAInterfaces;
 using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Framework;
 
 using dalraRa.Common;
 using dalraRa.Reports;
@@ -31,6 +32,10 @@ namespace dalraRa.TradeArea
 
 		/// <summary>Makes the report on the new trade areas when createRep is set.</summary>
 		public TAReportsComponent ReportsComponent;
+
+		/// <summary>Parameters of the GP tool that makes the trade areas, and the script's arguments for a background run.</summary>
+		protected IArray gpToolParameters;
+		protected IVariantArray scriptParameters;
 
 		private bool m_backgroundAllowed = true;
 
@@ -126,15 +131,27 @@ namespace dalraRa.TradeArea
 			if (createRep)
 			{
 				TAReportsComponent reports = ReportsComponent ?? new TAReportsComponent(true);
-				reports.Application = m_application;
-				reports.TAParams = parameters;
-				reports.InPath = DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(item.MainLayerPath);
-				reports.AreaIDTag = "AREA_ID";
-				reports.StoreIDTag = GetProperty("StoresIDField", resultProperties) as string;
-				reports.RingIDTag = "RING";
+				SetupReportsComponent(ref reports, resultProperties, parameters, m_application);
 				SetSummarizationOptionToTAReportsComponent(reports, resultProperties);
 				reports.Execute(resultProperties, wizardParams);
 			}
+		}
+
+		/// <summary>
+		/// Points the report component at the new trade areas: the item's feature class, made by
+		/// the tool with the given parameters, with its area, store and ring fields.
+		/// </summary>
+		protected void SetupReportsComponent(ref TAReportsComponent reports, IPropertySet resultProperties,
+			IArray parameters, IApplication application)
+		{
+			if (reports == null)
+				reports = new TAReportsComponent(true);
+			reports.Application = application;
+			reports.TAParams = parameters;
+			reports.InPath = DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(item.MainLayerPath);
+			reports.AreaIDTag = "AREA_ID";
+			reports.StoreIDTag = GetProperty("StoresIDField", resultProperties) as string;
+			reports.RingIDTag = "RING";
 		}
 	}
 }

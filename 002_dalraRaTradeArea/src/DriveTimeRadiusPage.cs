@@ -35,7 +35,6 @@ using ESRI.ArcGIS.Catalog;
 using ESRI.ArcGIS.CatalogUI;
 
 using BADataQuery;
-using BARepository;
 using BACommon;
 using BACommonPages;
 using BACommonDesktop;
@@ -754,7 +753,7 @@ namespace dalraRa.TradeArea
             if (CreditsDisplay != null)
             {
                 // Going back resets the estimated service area count to zero.
-                CreditsDisplay.UpdateResultAsync(new GEClient.CreditConsumptionParameters { ServiceAreaCount = 0 });
+                CreditsDisplay.UpdateResultAsync(new Common.GEClient.CreditConsumptionParameters { ServiceAreaCount = 0 });
             }
             return base.OnBack();
         }
@@ -1083,11 +1082,11 @@ namespace dalraRa.TradeArea
             if (SelectedSolver is dalraRa.Common.GEClient.AGOServiceAreaSolver && 
                 radiiCount > 0 && m_storesFeatureCount > 0)
             {
-                CreditsDisplay.ShowAsync(new GEClient.CreditConsumptionParameters { ServiceAreaCount = m_storesFeatureCount * radiiCount });
+                CreditsDisplay.ShowAsync(new Common.GEClient.CreditConsumptionParameters { ServiceAreaCount = m_storesFeatureCount * radiiCount });
             }
             else
             {
-                CreditsDisplay.UpdateResultAsync(new GEClient.CreditConsumptionParameters { ServiceAreaCount = 0});
+                CreditsDisplay.UpdateResultAsync(new Common.GEClient.CreditConsumptionParameters { ServiceAreaCount = 0});
                 CreditsDisplay.Hide();
             }
         }

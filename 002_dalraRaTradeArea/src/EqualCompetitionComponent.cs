@@ -10,7 +10,7 @@ using BAInterfaces;
 using dalraRa.Common;
 using dalraRa.CommonPages;
 using dalraRa.GpFunctions;
-using dalraRa.Common.BaseWizardPage;
+using static dalraRa.Common.BaseWizardPage;
 using System.Drawing;
 
 namespace dalraRa.TradeArea

@@ -526,7 +526,7 @@ namespace dalraRa.BAExtension
             // selected.
             if (MouseButtons.Right == e.Button)
             {
-                Point pnt = m_prjNames.PointToClient( Control.MousePosition );
+                var pnt = m_prjNames.PointToClient( Control.MousePosition );
                 m_prjNames.ClearSelected();
                 int index = m_prjNames.IndexFromPoint(pnt);
 

@@ -113,7 +113,7 @@ namespace dalraRa.TradeArea
 		{
 			set
 			{
-				_model.FieldSelectionWay = value ? SelectionWay.FromLayer : SelectionWay.FromSummarization;
+				_model.FieldSelectionWay = value ? SelectionWay.FromLayer : SelectionWay.FromDataCollection;
 			}
 			get
 			{

@@ -1,24 +1,65 @@
 namespace BDSLib
 {
     /// <summary>
-    /// A variable of a BDS layer: a field of the layer and how it is summarized over areas.
+    /// The kind of value a variable holds, for display.
     /// </summary>
-    public interface IBDSSummarization
+    public enum esriCalculationValueType
     {
-        /// <summary>Name of the field holding the variable.</summary>
-        string Name { get; set; }
-        string Alias { get; set; }
-        string Category { get; set; }
-        /// <summary>How the variable sums up over areas: "SUM", "AVE", "MAX", ... or "NONE".</summary>
-        string SummaryType { get; set; }
+        esriCalculationValueTypeCount = 0,
+        esriCalculationValueTypeCurrency = 1,
+        esriCalculationValueTypePercentage = 2,
+        esriCalculationValueTypeOther = 3
     }
 
     /// <summary>
-    /// Adds whether the variable is taken up from the level above when missing (AscendFlag).
+    /// A variable of a BDS layer: the field it is computed from (FieldName) and how it sums up
+    /// over areas (SummaryType "SUM", "AVE", "MAX", "PCT", "INDEX" ..., weighted by WeightField
+    /// and based on BaseType) or the script that computes it.
     /// </summary>
-    public interface IBDSSummarization4 : IBDSSummarization
+    public interface IBDSSummarization
     {
+        string Name { get; set; }
+        string Alias { get; set; }
+        string Category { get; set; }
+        string FieldName { get; set; }
+        string BaseType { get; set; }
+        string SummaryType { get; set; }
+        string WeightField { get; set; }
+        string SummarizationScript { get; set; }
+        string IndexBaseValueName { get; set; }
+        /// <summary>The fields the summarization uses, comma-separated (for "PCT": numerator,base).</summary>
+        string UsedFields { get; set; }
+    }
+
+    public interface IBDSSummarization2 : IBDSSummarization
+    {
+    }
+
+    /// <summary>
+    /// Adds the index base, the percentage base, land-area and rate flags, and whether the
+    /// variable is taken up from the level above when missing (AscendFlag).
+    /// </summary>
+    public interface IBDSSummarization4 : IBDSSummarization2
+    {
+        double IndexBaseValue { get; set; }
+        string PercentageField { get; set; }
+        bool LandAreaFlag { get; set; }
+        bool RateBasedVariable { get; set; }
         bool AscendFlag { get; set; }
+    }
+
+    public interface IBDSSummarization6 : IBDSSummarization4
+    {
+        string LongDescription { get; set; }
+    }
+
+    /// <summary>
+    /// Adds the search tags (comma-separated) and the script's language.
+    /// </summary>
+    public interface IBDSSummarization7 : IBDSSummarization6
+    {
+        string SearchTags { get; set; }
+        BACommonInterfacesLib.esriBAScriptLanguage ScriptLanguage { get; set; }
     }
 
     /// <summary>
@@ -31,6 +72,16 @@ namespace BDSLib
     }
 
     /// <summary>
+    /// Adds the display defaults: decimals, value type, and whether an index may be made of it.
+    /// </summary>
+    public interface IBDSSummarizationDefaults2 : IBDSSummarizationDefaults
+    {
+        int DefaultDecimalPlaces { get; set; }
+        esriCalculationValueType DefaultValueType { get; set; }
+        bool IsIndexable { get; set; }
+    }
+
+    /// <summary>
     /// The summarizations of a BDS layer, by position.
     /// </summary>
     public interface IBDSSummarizations
@@ -39,5 +90,7 @@ namespace BDSLib
         IBDSSummarization GetSum(int index);
         /// <summary>Position of the summarization of that name (ignoring case), or -1.</summary>
         int FindSummarization(string name);
+        /// <summary>Adds an empty summarization at the end and returns its position.</summary>
+        int AppendSum();
     }
 }

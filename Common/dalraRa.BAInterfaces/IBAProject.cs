@@ -12,7 +12,7 @@ namespace dalraRa.BAInterfaces
         IBAFolder TradeAreasFolder { get; }
         IBAFolder StudyAreasFolder { get; }
         IBAFolder AnalysesFolder { get; }
-        IBAFolder ReportsFolder { get; }
+        IBAReportsFolder ReportsFolder { get; }
         IBAFolder CustomDataFolder { get; }
         IBAFolder ModelsResultsFolder { get; }
         IBAFolder ModelsParametersFolder { get; }

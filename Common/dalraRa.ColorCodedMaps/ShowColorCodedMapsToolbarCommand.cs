@@ -24,6 +24,10 @@ namespace dalraRa.ColorCodedMaps
 			m_name = "ShowColorCodedMapsToolbarCommand";
 			m_message = "Shows or hides the color-coded maps toolbar.";
 			m_tooltip = "Color-Coded Maps";
+			// The toolbar's own icons are not part of this source: blank ones stand in, since the BA
+			// window builds its button image from the command's bitmap handle.
+			m_bitmap = new System.Drawing.Bitmap(16, 16).GetHbitmap();
+			m_largeBitmap = new System.Drawing.Bitmap(32, 32).GetHbitmap();
 		}
 
 		protected override IBA9Component MainComponent

@@ -120,9 +120,9 @@ namespace dalraRa.Common
             m_nextButton = MakeButton("Next >", 1);
             m_finishButton = MakeButton("Finish", 2);
             m_cancelButton = MakeButton("Cancel", 3);
-            m_backButton.Click += delegate { Back(); };
-            m_nextButton.Click += delegate { Next(); };
-            m_finishButton.Click += delegate { Finish(); };
+            m_backButton.Click += delegate { Guarded(() => Back()); };
+            m_nextButton.Click += delegate { Guarded(() => Next()); };
+            m_finishButton.Click += delegate { Guarded(() => Finish()); };
             m_cancelButton.Click += delegate { Cancel(); };
             buttonPanel.Controls.AddRange(new Control[] { m_backButton, m_nextButton, m_finishButton, m_cancelButton });
             buttonPanel.Resize += delegate { LayoutButtons(buttonPanel); };
@@ -140,6 +140,27 @@ namespace dalraRa.Common
             this.ClientSize = new Size(560, 420);
             this.Name = "BAManagedWizardImpl";
             this.ResumeLayout(false);
+        }
+
+        /// <summary>Runs a button's action; a failure is shown to the user and the wizard stays open.</summary>
+        private void Guarded(Func<bool> action)
+        {
+            try
+            {
+                action();
+            }
+            catch (CancelException)
+            {
+            }
+            catch (BAUserInfoException ex)
+            {
+                MessageBox.Show(this, ex.Message, WizardUtilities.BAMessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+            catch (Exception ex)
+            {
+                Logger.Trace(ex.ToString());
+                MessageBox.Show(this, ex.Message, WizardUtilities.BAMessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         private static Button MakeButton(string text, int index)
@@ -279,9 +300,23 @@ namespace dalraRa.Common
                 RefreshButtons();
                 return false;
             }
-            page.OnDeactivate();
-            m_history.Add(m_currentPage);
-            return Enter(next, true);
+            if (!page.OnDeactivate())
+                return false;
+            IBA9WizardPage current = m_currentPage;
+            m_history.Add(current);
+            try
+            {
+                return Enter(next, true);
+            }
+            catch
+            {
+                // The next page couldn't be shown: the page left stays current.
+                m_history.Remove(current);
+                m_currentPage = current;
+                ShowPageControl(page);
+                RefreshButtons();
+                throw;
+            }
         }
 
         /// <summary>Returns to the page shown before the current one.</summary>
@@ -293,7 +328,8 @@ namespace dalraRa.Common
             if (!page.OnBack())
                 return false;
             page.SaveSettings(m_wizardParams);
-            page.OnDeactivate();
+            if (!page.OnDeactivate())
+                return false;
             IBA9WizardPage previous = m_history[m_history.Count - 1];
             m_history.RemoveAt(m_history.Count - 1);
             return Enter(previous, false);
@@ -312,7 +348,8 @@ namespace dalraRa.Common
                 return false;
             page.SaveSettings(m_wizardParams);
             page.SaveResults();
-            page.OnDeactivate();
+            if (!page.OnDeactivate())
+                return false;
             m_finished = true;
             Close(DialogResult.OK);
             return true;

@@ -64,28 +64,55 @@ namespace dalraRa.Common
         {
             List<IBAServiceAreaSolver3> solvers = new List<IBAServiceAreaSolver3>();
             solvers.Add(new BALocalServiceAreaSolver());
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Type type in SolverTypes())
             {
-                if (assembly.IsDynamic)
-                    continue;
-                Type[] types;
-                try
-                {
-                    types = assembly.GetExportedTypes();
-                }
-                catch
-                {
-                    continue;
-                }
-                foreach (Type type in types)
-                {
-                    if (type.IsAbstract || type.IsInterface || type == typeof(BALocalServiceAreaSolver) ||
-                        !typeof(IBAServiceAreaSolver3).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
-                        continue;
-                    solvers.Add((IBAServiceAreaSolver3)Activator.CreateInstance(type));
-                }
+                solvers.Add((IBAServiceAreaSolver3)Activator.CreateInstance(type));
             }
             return solvers;
+        }
+
+        private static readonly object s_lock = new object();
+        private static List<Type> s_solverTypes;
+        private static int s_scannedAssemblies = -1;
+
+        /// <summary>
+        /// The solver classes of the loaded assemblies; looked up again only when assemblies were
+        /// loaded since the last time.
+        /// </summary>
+        private static List<Type> SolverTypes()
+        {
+            lock (s_lock)
+            {
+                Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+                if (s_solverTypes != null && s_scannedAssemblies == assemblies.Length)
+                    return s_solverTypes;
+
+                List<Type> solverTypes = new List<Type>();
+                foreach (Assembly assembly in assemblies)
+                {
+                    if (assembly.IsDynamic)
+                        continue;
+                    Type[] types;
+                    try
+                    {
+                        types = assembly.GetExportedTypes();
+                    }
+                    catch
+                    {
+                        continue;
+                    }
+                    foreach (Type type in types)
+                    {
+                        if (type.IsAbstract || type.IsInterface || type == typeof(BALocalServiceAreaSolver) ||
+                            !typeof(IBAServiceAreaSolver3).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
+                            continue;
+                        solverTypes.Add(type);
+                    }
+                }
+                s_solverTypes = solverTypes;
+                s_scannedAssemblies = assemblies.Length;
+                return s_solverTypes;
+            }
         }
     }
 }

@@ -20,6 +20,9 @@ namespace dalraRa.Common
         protected BaseCommand()
         {
             m_category = "Business Analyst";
+            // The running application, so that constructors can already reach the extension
+            // (ShowTerritoryDesignCommand does); OnCreate sets the hook the host passes.
+            m_App = UtilitiesDesktop.GetApplication();
         }
 
         /// <summary>
@@ -52,14 +55,30 @@ namespace dalraRa.Common
             set { m_sessionProperties = value; }
         }
 
+        /// <summary>
+        /// The bitmap handle as the int the host's interfaces carry; 0 (no bitmap) when the
+        /// handle doesn't fit in an int (a 64-bit GDI+ pointer, as under Mono): a cut-down
+        /// pointer would crash whoever turns it back into an image.
+        /// </summary>
+        public static int HandleToInt(IntPtr handle)
+        {
+            long value = handle.ToInt64();
+            return value >= int.MinValue && value <= int.MaxValue ? (int)value : 0;
+        }
+
+        public override int Bitmap
+        {
+            get { return HandleToInt(m_bitmap); }
+        }
+
         public virtual int SmallBitmap
         {
-            get { return Bitmap; }
+            get { return HandleToInt(m_bitmap); }
         }
 
         public virtual int LargeBitmap
         {
-            get { return unchecked((int)m_largeBitmap.ToInt64()); }
+            get { return HandleToInt(m_largeBitmap); }
         }
 
         public override void OnCreate(object hook)

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
 using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geoprocessing;
@@ -233,6 +234,19 @@ namespace dalraRa.Common
             m_propertySet.SetProperty(name, value);
         }
 
+        /// <summary>Reads a property (see GetProperty(name)) of type T; false (value default) when absent or of another type.</summary>
+        public bool TryGetProperty<T>(string name, out T value)
+        {
+            object o = GetProperty(name);
+            if (o is T)
+            {
+                value = (T)o;
+                return true;
+            }
+            value = default(T);
+            return false;
+        }
+
         /// <summary>The output item's name and comments that the name page wrote.</summary>
         protected void GetBaseParams(IPropertySet resultProperties, out string itemName, out string comments)
         {
@@ -275,6 +289,64 @@ namespace dalraRa.Common
         }
 
         #endregion
+
+        /// <summary>
+        /// Saves the job as a deferred task of the project instead of running it: the GP function
+        /// with its parameters becomes the task's tool "CommonFunctionTool" (the callers add the
+        /// report tool and the dependencies). replaceExisting replaces a task of the same name.
+        /// </summary>
+        protected IBADeferredTaskItem DeferTask(IBAProject project, string taskName, string itemName, TaskTypes taskType,
+            string componentGuid, IGPFunction function, IArray parameters, bool replaceExisting)
+        {
+            dalraRa.Repository.BADeferredTaskItem task = dalraRa.Repository.BADeferredTaskItem.Create(project, taskName, replaceExisting);
+            task.TaskType = taskType.ToString();
+            task.ComponentGuid = componentGuid;
+            task.ItemName = itemName;
+            task.AddTool(function, parameters, "CommonFunctionTool");
+            task.Save();
+            return task;
+        }
+
+        /// <summary>
+        /// Writes the extension's analysis extent (the area analyses are limited to) as a polygon
+        /// feature class "AnalysisExtent" into the item's workspace, for the tools that take it;
+        /// with no analysis extent (the full extent) the feature class is empty.
+        /// </summary>
+        public static IFeatureClass CreateAnalysisExtentFeatureClass(IBAMultiLayerItem item)
+        {
+            string mainPath = DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(item.MainLayerPath);
+            IWorkspace workspace = DBUtilities.OpenWorkspace(Path.GetDirectoryName(mainPath), DBUtilities.WorkspaceType.None);
+            IBAExtension extension = Utilities.GetBAExtension() as IBAExtension;
+            IGeometry extent = extension == null ? null : extension.AnalysisExtent;
+            IPolygon polygon = extent as IPolygon;
+            IEnvelope envelope = extent as IEnvelope;
+            if (polygon == null && envelope != null && !envelope.IsEmpty)
+            {
+                IPointCollection ring = new PolygonClass();
+                object missing = Type.Missing;
+                ring.AddPoint(new PointClass { X = envelope.XMin, Y = envelope.YMin }, ref missing, ref missing);
+                ring.AddPoint(new PointClass { X = envelope.XMin, Y = envelope.YMax }, ref missing, ref missing);
+                ring.AddPoint(new PointClass { X = envelope.XMax, Y = envelope.YMax }, ref missing, ref missing);
+                ring.AddPoint(new PointClass { X = envelope.XMax, Y = envelope.YMin }, ref missing, ref missing);
+                polygon = (IPolygon)ring;
+                ((IGeometry)polygon).SpatialReference = envelope.SpatialReference;
+            }
+
+            const string name = "AnalysisExtent";
+            if (DBUtilities.DatasetExists(workspace, name))
+                ((IDataset)((IFeatureWorkspace)workspace).OpenFeatureClass(name)).Delete();
+            IFields fields = new FieldsClass();
+            DBUtilities.AddGeometryField(fields, extent == null ? null : extent.SpatialReference, esriGeometryType.esriGeometryPolygon);
+            IFields created;
+            IFeatureClass featureClass = DBUtilities.CreateFeatureClass((IFeatureWorkspace)workspace, name, fields, out created);
+            if (polygon != null && !((IGeometry)polygon).IsEmpty)
+            {
+                IFeature feature = featureClass.CreateFeature();
+                feature.Shape = (IGeometry)polygon;
+                feature.Store();
+            }
+            return featureClass;
+        }
 
         /// <summary>Loads an image embedded in the component's assembly.</summary>
         protected Bitmap LoadImage(string resourceName)

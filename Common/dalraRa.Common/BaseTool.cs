@@ -14,6 +14,12 @@ namespace dalraRa.Common
             m_category = "Business Analyst";
         }
 
+        /// <summary>The bitmap handle, or 0 when it doesn't fit in an int (see BaseCommand.HandleToInt).</summary>
+        public override int Bitmap
+        {
+            get { return BaseCommand.HandleToInt(m_bitmap); }
+        }
+
         public override void OnCreate(object hook)
         {
             m_App = hook as IApplication;

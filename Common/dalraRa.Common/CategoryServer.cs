@@ -212,12 +212,21 @@ namespace dalraRa.Common
                             }
                             foreach (Type type in assemblyTypes)
                             {
-                                if (type.IsAbstract || !type.IsClass || !type.IsPublic)
+                                try
+                                {
+                                    if (type.IsAbstract || !type.IsClass || !type.IsPublic)
+                                        continue;
+                                    if (!typeof(IBA9Component).IsAssignableFrom(type) && !typeof(BaseCategoryObject).IsAssignableFrom(type))
+                                        continue;
+                                    if (type.GetConstructor(Type.EmptyTypes) == null)
+                                        continue;
+                                }
+                                catch (TypeLoadException ex)
+                                {
+                                    // A class whose fields' types can't be loaded here (WPF hosts under Mono) is no component.
+                                    Logger.Trace("CategoryServer: skipped " + type.FullName + ": " + ex.Message);
                                     continue;
-                                if (!typeof(IBA9Component).IsAssignableFrom(type) && !typeof(BaseCategoryObject).IsAssignableFrom(type))
-                                    continue;
-                                if (type.GetConstructor(Type.EmptyTypes) == null)
-                                    continue;
+                                }
                                 Register(type);
                                 types.Add(type);
                             }

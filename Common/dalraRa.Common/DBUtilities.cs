@@ -92,20 +92,27 @@ namespace dalraRa.Common
 
         /// <summary>
         /// Opens the feature class or table at "&lt;workspace path&gt;\&lt;name&gt;" (a shapefile may
-        /// be given with its .shp/.dbf extension); null when there is none.
+        /// be given with its .shp/.dbf extension, a BDS layer by its .bds file); null when there
+        /// is none.
         /// </summary>
         public static IDataset OpenDataset(string path)
         {
-            string workspacePath = Path.GetDirectoryName(path);
-            string name = Path.GetFileName(path);
-            WorkspaceType type = GetWorkspaceTypeFromPath(workspacePath);
-            if (type == WorkspaceType.Shape)
+            // A BDS file describes the feature class beside it of the same name.
+            if (path.EndsWith(BDSLib.BDSReaderClass.Extension, StringComparison.OrdinalIgnoreCase))
+                path = path.Substring(0, path.Length - BDSLib.BDSReaderClass.Extension.Length);
+            IWorkspaceFactory factory;
+            string workspacePath;
+            string name;
+            if (!WorkspaceFactories.SplitDatasetPath(path, out factory, out workspacePath, out name))
             {
-                string extension = Path.GetExtension(name);
-                if (extension.Equals(".shp", StringComparison.OrdinalIgnoreCase) || extension.Equals(".dbf", StringComparison.OrdinalIgnoreCase))
-                    name = Path.GetFileNameWithoutExtension(name);
+                // "<folder>\<name>" without extension: a shapefile (or dBASE table) of the folder.
+                workspacePath = Path.GetDirectoryName(path);
+                name = Path.GetFileName(path);
+                factory = GetWorkspaceFactory(GetWorkspaceTypeFromPath(workspacePath));
             }
-            IFeatureWorkspace workspace = OpenWorkspace(workspacePath, type) as IFeatureWorkspace;
+            if (!System.IO.Directory.Exists(workspacePath) && !System.IO.File.Exists(workspacePath))
+                return null;
+            IFeatureWorkspace workspace = factory.OpenFromFile(workspacePath, 0) as IFeatureWorkspace;
             if (workspace == null || !DatasetExists((IWorkspace)workspace, name))
                 return null;
             try
@@ -180,6 +187,38 @@ namespace dalraRa.Common
             layerFile.Save();
             layerFile.Close();
             return System.IO.File.Exists(path);
+        }
+
+        /// <summary>
+        /// The feature layer a geoprocessing value stands for: the layer of a feature-layer
+        /// value, or a new layer of the feature class a data element or text value names;
+        /// null when it names none.
+        /// </summary>
+        public static IFeatureLayer GetFeatureLayer(ESRI.ArcGIS.Geoprocessing.IGPValue value)
+        {
+            if (value == null || value.IsEmpty())
+                return null;
+            ESRI.ArcGIS.Geoprocessing.GPFeatureLayer layerValue = value as ESRI.ArcGIS.Geoprocessing.GPFeatureLayer;
+            if (layerValue != null && layerValue.Layer is IFeatureLayer)
+                return (IFeatureLayer)layerValue.Layer;
+            IFeatureClass featureClass = layerValue != null ? layerValue.Layer as IFeatureClass : null;
+            if (featureClass == null)
+            {
+                try
+                {
+                    featureClass = OpenDataset(value.GetAsText()) as IFeatureClass;
+                }
+                catch (Exception)
+                {
+                    featureClass = null;
+                }
+            }
+            if (featureClass == null)
+                return null;
+            IFeatureLayer layer = new FeatureLayerClass();
+            layer.FeatureClass = featureClass;
+            layer.Name = ((IDataset)featureClass).Name;
+            return layer;
         }
 
         /// <summary>Makes every feature layer in the group (and its subgroups) selectable.</summary>

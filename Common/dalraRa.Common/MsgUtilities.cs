@@ -49,6 +49,12 @@ namespace dalraRa.Common
             return Show(Owner(application), text, Caption, (int)icon);
         }
 
+        /// <summary>The same with the icon named as WPF names it (same numbers as the message box flags).</summary>
+        public static int ShowMessage(IApplication application, string text, System.Windows.MessageBoxImage image)
+        {
+            return Show(Owner(application), text, Caption, (int)image);
+        }
+
         public static int ShowMessage(IntPtr hWnd, string text, MessageBoxIcon icon)
         {
             return Show(Owner(hWnd), text, Caption, (int)icon);

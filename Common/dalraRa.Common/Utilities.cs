@@ -206,6 +206,81 @@ namespace dalraRa.Common
             MsgUtilities.ShowMessage(application, text, (int)MessageBoxIcon.Information);
         }
 
+        /// <summary>
+        /// The field identifying the layer's areas: the ID field of its BDS description, else a
+        /// field named "ID" (ignoring case), else empty.
+        /// </summary>
+        public static string GetIDFieldName(IFeatureLayer layer)
+        {
+            if (layer == null || layer.FeatureClass == null)
+                return string.Empty;
+            BDSLib.IBDSReader reader = GetBDSReader(layer);
+            if (reader != null && !string.IsNullOrEmpty(reader.MainLayer.DataSourceInfo.IDFieldName))
+                return reader.MainLayer.DataSourceInfo.IDFieldName;
+            int index = layer.FeatureClass.FindField("ID");
+            return index >= 0 ? layer.FeatureClass.Fields.get_Field(index).Name : string.Empty;
+        }
+
+        /// <summary>
+        /// The geography hierarchy of the BDS layers of the current data set (its base types),
+        /// read from the data set's "BDSHierarchy" task; null without a data set or such a task.
+        /// </summary>
+        public static BDSLib.IBDSHierarchy GetDefaultBDSHierarchy(object layerOrDataset)
+        {
+            BACommonInterfacesLib.IDSDataset dataset = DatasetUtilities.CurrentDataset;
+            BACommonInterfacesLib.IDSTask task = dataset == null ? null : dataset.Tasks.FindTaskByID("BDSHierarchy");
+            return task == null ? null : new DatasetBDSHierarchy(task);
+        }
+
+        /// <summary>The base types of a data set's hierarchy task: one complex property each (Name, Alias).</summary>
+        private class DatasetBDSHierarchy : BDSLib.IBDSHierarchy
+        {
+            private readonly BACommonInterfacesLib.IDSComplexProperties m_baseTypes;
+
+            public DatasetBDSHierarchy(BACommonInterfacesLib.IDSTask task)
+            {
+                m_baseTypes = task.ComplexProperties;
+            }
+
+            public int BaseTypeCount
+            {
+                get { return m_baseTypes.Count; }
+            }
+
+            public BDSLib.IBDSBaseType get_BaseType(int index)
+            {
+                return new BaseType(m_baseTypes.GetProperty(index));
+            }
+
+            private class BaseType : BDSLib.IBDSBaseType3
+            {
+                private readonly BACommonInterfacesLib.IDSComplexProperty m_property;
+
+                public BaseType(BACommonInterfacesLib.IDSComplexProperty property)
+                {
+                    m_property = property;
+                }
+
+                public string Name
+                {
+                    get { return m_property.Name; }
+                }
+
+                public string Alias
+                {
+                    get { return m_property.SimpleProperties.GetValueByName("Alias") ?? m_property.Name; }
+                }
+            }
+        }
+
+        /// <summary>The sequences one after another.</summary>
+        public static IEnumerable<T> Concat<T>(IEnumerable<IEnumerable<T>> sequences)
+        {
+            foreach (IEnumerable<T> sequence in sequences)
+                foreach (T item in sequence)
+                    yield return item;
+        }
+
         /// <summary>The version of the host application, "major.minor".</summary>
         public const string ArcGISVersion = "10.8";
 

@@ -200,6 +200,33 @@ namespace dalraRa.Common
             document.UpdateContents();
         }
 
+        /// <summary>
+        /// The BDS description's field of that name: of the main table, the calculated fields or
+        /// an additional table; null when it has none.
+        /// </summary>
+        public static BDSLib.IBDSField GetBDSField(IField field, BDSLib.IBDSReader reader)
+        {
+            if (field == null || reader == null)
+                return null;
+            List<BDSLib.IBDSFields> lists = new List<BDSLib.IBDSFields> { reader.MainLayer.Fields, reader.CalculatedFields };
+            for (int i = 0; i < reader.AdditionalTables.Count; i++)
+                lists.Add(reader.AdditionalTables.GetTable(i).Fields);
+            foreach (BDSLib.IBDSFields fields in lists)
+            {
+                int index = fields.FindField(field.Name);
+                if (index >= 0)
+                    return fields.GetField(index);
+            }
+            return null;
+        }
+
+        /// <summary>The category of the field in the BDS description; empty when it has none.</summary>
+        public static string GetCategory(IField field, BDSLib.IBDSReader reader)
+        {
+            BDSLib.IBDSField bdsField = GetBDSField(field, reader);
+            return bdsField == null || bdsField.Category == null ? string.Empty : bdsField.Category;
+        }
+
         public static void RemoveLayerFromMap(ILayer layer)
         {
             Utilities.RemoveLayerFromMap(layer, GetDocument());

@@ -55,6 +55,7 @@ namespace dalraRa.CommonPages
             this.lblPrompt.Size = new Size(380, 16);
             this.lblPrompt.Text = "What do you want to create?";
 
+            this.tvComponents.Name = "tvComponents";
             this.tvComponents.Location = new Point(8, 28);
             this.tvComponents.Size = new Size(380, 170);
             this.tvComponents.HideSelection = false;

@@ -24,6 +24,32 @@ namespace dalraRa.Controls.Controls
         {
             return Name;
         }
+
+        /// <summary>The fields of the layer of that name and kind (a map layer's fields; none for the others).</summary>
+        public static Variable[] GetVariables(LayerItemType layerType, string layerName)
+        {
+            if (layerType != LayerItemType.MapLayer && layerType != LayerItemType.Local)
+                return new Variable[0];
+            IFeatureLayer layer = FindMapLayer(layerName);
+            return layer == null ? new Variable[0] : new LayerItemLocal(layer).Fields;
+        }
+
+        private static IFeatureLayer FindMapLayer(string name)
+        {
+            ESRI.ArcGIS.Framework.IApplication app = UtilitiesDesktop.GetApplication();
+            ESRI.ArcGIS.ArcMapUI.IMxDocument doc = app == null ? null : app.Document as ESRI.ArcGIS.ArcMapUI.IMxDocument;
+            IMap map = doc == null ? null : doc.FocusMap;
+            if (map == null)
+                return null;
+            IEnumLayer layers = map.get_Layers(null, true);
+            layers.Reset();
+            for (ILayer layer = layers.Next(); layer != null; layer = layers.Next())
+            {
+                if (layer is IFeatureLayer && string.Equals(layer.Name, name, System.StringComparison.OrdinalIgnoreCase))
+                    return (IFeatureLayer)layer;
+            }
+            return null;
+        }
     }
 
     /// <summary>A feature layer of the map.</summary>
@@ -55,6 +81,12 @@ namespace dalraRa.Controls.Controls
                 DefaultIdField = new Variable { Name = "" };
             if (DefaultNameField == null)
                 DefaultNameField = new Variable { Name = "" };
+        }
+
+        /// <summary>The item of the layer; null when there is no layer.</summary>
+        public static LayerItemLocal CreateLayerItemLocal(IFeatureLayer layer)
+        {
+            return layer == null ? null : new LayerItemLocal(layer);
         }
 
         public IFeatureLayer Layer { get; private set; }

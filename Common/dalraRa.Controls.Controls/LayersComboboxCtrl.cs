@@ -356,7 +356,7 @@ namespace dalraRa.Controls.Controls
             ICompositeLayer group = layer as ICompositeLayer;
             if (group != null)
             {
-                if ((m_datasetType & DatasetTypes.MultiLayer) != 0 && m_filter == 0)
+                if ((m_datasetType & DatasetTypes.MultiLayer) != 0 && !Has(m_filter, KindBits))
                     AddIfValid(layer.Name, layer);
                 if (m_expandGroupLayers)
                     for (int i = 0; i < group.Count; i++)
@@ -373,30 +373,45 @@ namespace dalraRa.Controls.Controls
             return (filter & bits) != 0;
         }
 
+        private const int KindBits = LayerFilter.FeatureLayers | LayerFilter.TableLayers | LayerFilter.BAOpenDataTables
+            | DatasetCBFilter.FCTypePoint | DatasetCBFilter.FCTypePoly | DatasetCBFilter.FCTypeLine;
+
         /// <summary>
-        /// Without a Filter the DatasetType decides; with one, the filter's bits do: any feature
-        /// layer, or point / line / polygon ones.
+        /// Without kind bits in the Filter the DatasetType decides; with them, the bits do: any
+        /// feature layer, or point / line / polygon ones. The field bits (FilterTypes) then ask for
+        /// a LOC_NAME or GEOLEVEL field.
         /// </summary>
         private bool AcceptsFeatureLayer(IFeatureLayer layer)
         {
-            if (m_filter == 0)
-                return (m_datasetType & (DatasetTypes.Feature | DatasetTypes.File)) != 0;
-            if (Has(m_filter, LayerFilter.FeatureLayers))
-                return true;
+            bool accepts;
             IFeatureClass fc = layer.FeatureClass;
-            if (fc == null)
-                return false;
-            esriGeometryType shape = fc.ShapeType;
-            return (Has(m_filter, DatasetCBFilter.FCTypePoint) && (shape == esriGeometryType.esriGeometryPoint || shape == esriGeometryType.esriGeometryMultipoint))
-                || (Has(m_filter, DatasetCBFilter.FCTypeLine) && shape == esriGeometryType.esriGeometryPolyline)
-                || (Has(m_filter, DatasetCBFilter.FCTypePoly) && shape == esriGeometryType.esriGeometryPolygon);
+            if (!Has(m_filter, KindBits))
+                accepts = (m_datasetType & (DatasetTypes.Feature | DatasetTypes.File)) != 0;
+            else if (Has(m_filter, LayerFilter.FeatureLayers))
+                accepts = true;
+            else if (fc == null)
+                accepts = false;
+            else
+            {
+                esriGeometryType shape = fc.ShapeType;
+                accepts = (Has(m_filter, DatasetCBFilter.FCTypePoint) && (shape == esriGeometryType.esriGeometryPoint || shape == esriGeometryType.esriGeometryMultipoint))
+                    || (Has(m_filter, DatasetCBFilter.FCTypeLine) && shape == esriGeometryType.esriGeometryPolyline)
+                    || (Has(m_filter, DatasetCBFilter.FCTypePoly) && shape == esriGeometryType.esriGeometryPolygon);
+            }
+            if (accepts && Has(m_filter, FilterTypes.HasFieldLocName | FilterTypes.HasFieldGeoLevel))
+            {
+                accepts = fc != null
+                    && ((Has(m_filter, FilterTypes.HasFieldLocName) && fc.FindField("LOC_NAME") >= 0)
+                        || (Has(m_filter, FilterTypes.HasFieldGeoLevel) && fc.FindField("GEOLEVEL") >= 0));
+            }
+            return accepts;
         }
 
         private bool AcceptsTables
         {
             get
             {
-                if (m_filter == 0)
+                if (!Has(m_filter, KindBits))
                     return (m_datasetType & DatasetTypes.Table) != 0;
                 return Has(m_filter, LayerFilter.TableLayers | LayerFilter.BAOpenDataTables);
             }

@@ -60,6 +60,7 @@ namespace dalraRa.Controls.Controls
             for (int i = 0; i < 4; i++)
             {
                 RadioButton option = new RadioButton();
+                option.Name = "optRings" + (i + 1);
                 option.Text = optionTexts[i];
                 option.Location = new Point(4, 4 + i * 24);
                 option.Size = new Size(96, 20);

@@ -161,6 +161,33 @@ namespace dalraRa.Controls.GPControls
             set { SelectedFieldName = value; }
         }
 
+        /// <summary>
+        /// Chooses the first listed field whose name (or alias) holds the text, or equals it when
+        /// wholeName; true when one was found.
+        /// </summary>
+        public bool SelectSimilarFieldName(string text, bool ignoreCase, bool wholeName)
+        {
+            if (string.IsNullOrEmpty(text))
+                return false;
+            StringComparison comparison = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+            for (int i = 0; i < Items.Count; i++)
+            {
+                Entry entry = Items[i] as Entry;
+                if (entry == null || entry.Name.Length == 0)
+                    continue;
+                foreach (string candidate in new string[] { entry.Name, entry.Text })
+                {
+                    bool matches = wholeName ? string.Equals(candidate, text, comparison) : candidate.IndexOf(text, comparison) >= 0;
+                    if (matches)
+                    {
+                        SelectedIndex = i;
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);

@@ -10,8 +10,8 @@ namespace dalraRa.Reports
     {
         ActionNone = 0,
         ActionView = 1,
-        ActionExport = 2,
-        ActionPrint = 4,
+        ActionPrint = 2,
+        ActionExport = 4,
         /// <summary>The report is made later, by the deferred task of the job.</summary>
         ActionCreateDeferred = 8
     }

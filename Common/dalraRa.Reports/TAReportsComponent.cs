@@ -21,10 +21,10 @@ namespace dalraRa.Reports
     /// The report on new trade areas that the trade-area wizards offer on their name page: one
     /// line per area (area ID, store ID, ring, area in square units of the layer) in a report item
     /// of the project's reports folder. Run now (Execute) or handed to a deferred task as a tool
-    /// (ValidateParameters, then OutFunction/OutParameters).
+    /// (ValidateParameters, then OutFunction/OutParameters). A component without pages.
     /// </summary>
     [ComVisible(true)]
-    public class TAReportsComponent
+    public class TAReportsComponent : BaseComponent
     {
         public const string REPORT_FILE_NAME = "Report.csv";
 
@@ -82,7 +82,7 @@ namespace dalraRa.Reports
         }
 
         /// <summary>Makes the report now.</summary>
-        public void Execute(IPropertySet resultProperties, IPropertySet wizardParams)
+        public override void Execute(IPropertySet resultProperties, IPropertySet wizardParams)
         {
             string input = InputPath;
             if (string.IsNullOrEmpty(input))

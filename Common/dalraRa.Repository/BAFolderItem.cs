@@ -79,11 +79,19 @@ namespace dalraRa.Repository
         }
 
         /// <summary>
+        /// The metadata object of this kind of item (projects keep theirs as SessionParameters).
+        /// </summary>
+        protected virtual BAItemMetadata CreateMetadata()
+        {
+            return new BAItemMetadata();
+        }
+
+        /// <summary>
         /// Rereads item.xml (after another object of the same item saved it).
         /// </summary>
         public void ReloadMetaData()
         {
-            m_metadata = new BAItemMetadata();
+            m_metadata = CreateMetadata();
             m_parameters = null;
             m_visible = true;
             if (!File.Exists(MetadataPath))

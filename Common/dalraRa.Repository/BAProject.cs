@@ -9,6 +9,11 @@ namespace dalraRa.Repository
     /// </summary>
     public class BAProject : BAFolderItem, IBAProject7
     {
+        protected override BAItemMetadata CreateMetadata()
+        {
+            return new SessionParameters();
+        }
+
         public BAProject(string fullPath, BA9GxObject parent) : base(fullPath, parent)
         {
         }
@@ -50,7 +55,7 @@ namespace dalraRa.Repository
         }
         public IBAFolder StudyAreasFolder { get { return Folder("Study Areas"); } }
         public IBAFolder AnalysesFolder { get { return Folder("Analyses"); } }
-        public IBAFolder ReportsFolder { get { return Folder("Reports"); } }
+        public IBAReportsFolder ReportsFolder { get { return new BAReportsFolder(System.IO.Path.Combine(FullPath, "Reports"), this); } }
         public IBAFolder CustomDataFolder { get { return Folder("Custom Data"); } }
         public IBAFolder ModelsResultsFolder { get { return Folder("Models Results"); } }
         public IBAFolder ModelsParametersFolder { get { return Folder("Models Parameters"); } }

@@ -171,6 +171,12 @@ namespace dalraRa.Repository
             get { return new ABLCustomDataFolder(System.IO.Path.Combine(FullPath, "Business Listings"), this); }
         }
 
+        /// <summary>The folders of BDS layers (the user's own under CustomBDSFolder).</summary>
+        public BDSBaseFolder BDSBaseFolder
+        {
+            get { return new BDSBaseFolder(System.IO.Path.Combine(FullPath, "BDS"), this); }
+        }
+
         /// <summary>
         /// The directory of the user's basemap layer files (.lyr), created when missing.
         /// </summary>

@@ -65,6 +65,8 @@ namespace Host
 
         public static HostSession Start()
         {
+            ComRegistry.Install();
+            GdiHandles.Install();
             AppRef application = new AppRef();
             CommandBars commandBars = application.CommandBars;
 
@@ -137,11 +139,13 @@ namespace Host
             {
                 Document.RaiseCloseDocument();
             }
-            finally
+            catch (Exception ex)
             {
-                if (Extension != null)
-                    Extension.Shutdown();
+                // an extension's failing close handler doesn't stop the host from shutting it down
+                Trace.WriteLine("CloseDocument handler failed: " + ex);
             }
+            if (Extension != null)
+                Extension.Shutdown();
         }
     }
 }

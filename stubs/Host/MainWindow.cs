@@ -20,6 +20,7 @@ namespace Host
         private readonly StatusStrip m_statusStrip = new StatusStrip();
         private readonly ToolStripStatusLabel m_statusLabel = new ToolStripStatusLabel();
         private readonly Timer m_updateTimer = new Timer();
+        private readonly System.Collections.Generic.List<DockableWindow> m_dockableWindows = new System.Collections.Generic.List<DockableWindow>();
 
         public MainWindow(HostSession session)
         {
@@ -108,6 +109,7 @@ namespace Host
             m_dockPanel.Controls.Add(control);
             if (window.Width > m_dockPanel.Width)
                 m_dockPanel.Width = Math.Min(window.Width, 600);
+            m_dockableWindows.Add(window);
             window.VisibleChanged += (s, e) => ShowDockPanel(control, window.IsVisible());
             ShowDockPanel(control, window.IsVisible());
         }
@@ -115,9 +117,7 @@ namespace Host
         private void ShowDockPanel(Control control, bool visible)
         {
             control.Visible = visible;
-            bool any = false;
-            foreach (Control c in m_dockPanel.Controls)
-                any |= c.Visible;
+            bool any = m_dockableWindows.Exists(w => w.IsVisible());
             m_dockPanel.Visible = any;
             m_splitter.Visible = any;
         }

@@ -187,6 +187,35 @@ namespace dalraRa.Tests
             return Path.Combine(folder, "shops.shp");
         }
 
+        /// <summary>two customers as points: one near the south shop, one near the north shop.</summary>
+        private static string WriteCustomersCsvAsPoints(string folder)
+        {
+            IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(folder, 0);
+            IFieldsEdit fields = new FieldsClass();
+            IGeometryDefEdit geometryDef = new GeometryDefClass();
+            geometryDef.GeometryType_2 = esriGeometryType.esriGeometryPoint;
+            IFieldEdit shape = new FieldClass();
+            shape.Name_2 = "Shape";
+            shape.Type_2 = esriFieldType.esriFieldTypeGeometry;
+            shape.GeometryDef_2 = geometryDef;
+            fields.AddField(shape);
+            IFieldEdit name = new FieldClass();
+            name.Name_2 = "CUST";
+            name.Type_2 = esriFieldType.esriFieldTypeString;
+            name.Length_2 = 30;
+            fields.AddField(name);
+            IFeatureClass people = workspace.CreateFeatureClass("people", (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
+            foreach (double[] xy in new[] { new[] { 6.1, 45.2 }, new[] { 5.1, 49.5 } })
+            {
+                IFeature feature = people.CreateFeature();
+                IPoint point = new PointClass();
+                point.PutCoords(xy[0], xy[1]);
+                feature.Shape = point;
+                feature.Store();
+            }
+            return Path.Combine(folder, "people.shp");
+        }
+
         #endregion
 
         /// <summary>
@@ -457,6 +486,89 @@ namespace dalraRa.Tests
                 Assert.Same(fieldsPage, wizard.CurrentPage);
                 Assert.Equal(new[] { "A field named SHOP_ID already exists." }, messages);
             }
+        }
+
+        /// <summary>Managing a customer layer: renamed, it keeps its data under the new name; deleted, it leaves the project and the map.</summary>
+        [Fact]
+        public void RenameThenDeleteCustomerLayer()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            CustomerSetupComponent component = new CustomerSetupComponent();
+            component.Init(app, new PropertySetClass());
+            IPropertySet create = new PropertySetClass();
+            create.SetProperty("MainWay", ItemActions.Create);
+            create.SetProperty("CS_CreationBaseDatasetType", LayerCreationBaseDataSource.XYData);
+            create.SetProperty("BaseDataset", OpenDatasetCtrl.Open(WriteCustomersCsv(folder), false));
+            create.SetProperty("CS_LatitudeField", "LAT");
+            create.SetProperty("CS_LongitudeField", "LON");
+            create.SetProperty("CS_NameField", "NAME");
+            create.SetProperty("CS_LinkField", "STORE_ID");
+            create.SetProperty("ItemName", "Old");
+            create.SetProperty("ItemComments", "");
+            component.Execute(create, new PropertySetClass());
+
+            string project = Utilities.GetProjectProperty(app);
+            IPropertySet rename = new PropertySetClass();
+            rename.SetProperty("MainWay", ItemActions.Manage);
+            rename.SetProperty("ManageAction", DatasetActions.Rename);
+            rename.SetProperty("ManageItems", new[] { "Old" });
+            rename.SetProperty("ProjectName", project);
+            rename.SetProperty("ItemName", "New");
+            rename.SetProperty("ItemComments", "renamed");
+            component.Execute(rename, new PropertySetClass());
+
+            IBAFolder customers = Utilities.GetActiveProject(app).CustomersFolder;
+            Assert.False(customers.ItemExists("Old"));
+            Assert.Equal(3, ItemFeatureClass(app, customers, "New").FeatureCount(null));
+            Assert.Equal("renamed", customers.GetItem("New").Comments);
+
+            IPropertySet delete = new PropertySetClass();
+            delete.SetProperty("MainWay", ItemActions.Manage);
+            delete.SetProperty("ManageAction", DatasetActions.Delete);
+            delete.SetProperty("ManageItems", new[] { "New" });
+            delete.SetProperty("ProjectName", project);
+            component.Execute(delete, new PropertySetClass());
+
+            Assert.False(customers.ItemExists("New"));
+            Assert.Null(UtilitiesDesktop.FindLayerInDocByName("New", (ESRI.ArcGIS.ArcMapUI.IMxDocument)app.Document));
+        }
+
+        /// <summary>
+        /// Assigning customers to stores (the main page's Assign): each customer of the layer gets
+        /// the ID of its nearest store in the field named on the assign page.
+        /// </summary>
+        [Fact]
+        public void AssignCustomersToNearestStore()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            ESRI.ArcGIS.ArcMapUI.IMxDocument document = (ESRI.ArcGIS.ArcMapUI.IMxDocument)app.Document;
+            IFeatureLayer customers = (IFeatureLayer)OpenDatasetCtrl.Open(WriteCustomersCsvAsPoints(folder), true);
+            IFeatureLayer shops = (IFeatureLayer)OpenDatasetCtrl.Open(WriteShopsShapefile(folder), true);
+            document.FocusMap.AddLayer((ILayer)customers);
+            document.FocusMap.AddLayer((ILayer)shops);
+
+            CustomerSetupComponent component = new CustomerSetupComponent();
+            component.Init(app, new PropertySetClass());
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                ((RadioButton)((Control)wizard.CurrentPage).Controls.Find("optAssign", true)[0]).Checked = true;
+                dalraRa.AssignCS.AssignCSPage page = Next<dalraRa.AssignCS.AssignCSPage>(wizard);
+                ComboBox[] combos = page.Controls.OfType<ComboBox>().ToArray();
+                combos[0].SelectedItem = ((ILayer)customers).Name;
+                combos[1].SelectedItem = ((ILayer)shops).Name;
+                combos[2].SelectedItem = "SHOP_ID";
+                page.Controls.OfType<TextBox>().Single().Text = "NEAR_SHOP";
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            List<IFeature> features = Features(customers.FeatureClass);
+            Assert.Equal(new[] { 20, 10 }, features.Select(f => Convert.ToInt32(Value(f, "NEAR_SHOP"))).ToArray());
         }
     }
 }

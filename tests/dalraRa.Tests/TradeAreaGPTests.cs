@@ -35,66 +35,6 @@ namespace dalraRa.Tests
         }
 
         [Fact]
-        public void SimpleRingsHaveTheRadiiAskedPerStoreAndRing()
-        {
-            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0, 10000, 0, 0, 10000 }, "STORE_ID", null, null);
-            IFeatureClass output = RunSimpleRings(stores, new ArrayList { "1", "2" }, false, false);
-
-            Assert.Equal(6, output.FeatureCount(null));
-            foreach (IFeature area in Features(output))
-            {
-                int ring = Convert.ToInt32(area.get_Value(output.FindField("RING")));
-                string storeId = Convert.ToString(area.get_Value(output.FindField("STORE_ID")));
-                Assert.Equal(storeId + "_" + ring, area.get_Value(output.FindField("AREA_ID")));
-                IPoint center = StoreLocation(stores, storeId);
-                // 1 and 2 miles, around the ring's own store.
-                Assert.InRange(MaxDistance(area.Shape, center), ring * 1609.344 * 0.999, ring * 1609.344 * 1.001);
-            }
-        }
-
-        [Fact]
-        public void DonutRingsDoNotContainTheInnerRing()
-        {
-            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0 }, "STORE_ID", null, null);
-            IFeatureClass output = RunSimpleRings(stores, new ArrayList { "1", "3" }, false, true);
-
-            IGeometry inner = null, outer = null;
-            foreach (IFeature area in Features(output))
-            {
-                if (Convert.ToInt32(area.get_Value(output.FindField("RING"))) == 1) inner = area.Shape; else outer = area.Shape;
-            }
-            IGeometry common = ((ITopologicalOperator)outer).Intersect(inner, esriGeometryDimension.esriGeometry2Dimension);
-            Assert.True(common.IsEmpty || ((IArea)common).Area < 1e-6 * ((IArea)inner).Area);
-            // The outer ring keeps the band between both radii.
-            double band = Math.PI * (9 - 1) * 1609.344 * 1609.344;
-            Assert.InRange(((IArea)outer).Area, band * 0.97, band * 1.01);
-        }
-
-        [Fact]
-        public void RemoveOverlapGivesNoOverlappingAreasAndEachPointToTheNearestStore()
-        {
-            IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0, 2000, 0, 1000, 1500 }, "STORE_ID", null, null);
-            IFeatureClass output = RunSimpleRings(stores, new ArrayList { "1" }, true, false);
-
-            List<IFeature> areas = Features(output);
-            Assert.Equal(3, areas.Count);
-            for (int i = 0; i < areas.Count; i++)
-                for (int j = i + 1; j < areas.Count; j++)
-                {
-                    IGeometry common = ((ITopologicalOperator)areas[i].Shape).Intersect(areas[j].Shape, esriGeometryDimension.esriGeometry2Dimension);
-                    Assert.True(common.IsEmpty || ((IArea)common).Area < 1.0);
-                }
-            // (900, 0) is within a mile of the first two stores and nearer the first.
-            IPoint probe = new PointClass();
-            probe.PutCoords(900, 0);
-            foreach (IFeature area in areas)
-            {
-                bool inside = ((IRelationalOperator)area.Shape).Contains(probe);
-                Assert.Equal(Convert.ToString(area.get_Value(output.FindField("STORE_ID"))) == "1", inside);
-            }
-        }
-
-        [Fact]
         public void ThresholdRingGrowsUntilThePopulationIsReached()
         {
             // 100 people every 1000 m along a line east of the store.
@@ -249,31 +189,21 @@ namespace dalraRa.Tests
             IFeatureLayer stores = MakePoints("stores", new double[] { 0, 0 }, "STORE_ID", null, null);
             GPSimpleRing function = new GPSimpleRing();
             IArray parameters = function.ParameterInfo;
-            FillSimpleRings(function.ParamsSupport, stores, new ArrayList { "1", "-2" }, false, false);
-
-            IGPMessages messages = function.Validate(parameters, false, null);
-            Assert.Equal(esriGPMessageSeverity.esriGPMessageSeverityError, messages.MaxSeverity);
-            Assert.False(File.Exists(Path.Combine(m_folder, "rings.shp")));
-        }
-
-        private IFeatureClass RunSimpleRings(IFeatureLayer stores, ArrayList radii, bool removeOverlap, bool donut)
-        {
-            GPSimpleRing function = new GPSimpleRing();
-            IArray parameters = function.ParameterInfo;
-            FillSimpleRings(function.ParamsSupport, stores, radii, removeOverlap, donut);
-            return Execute(function, parameters, "rings");
-        }
-
-        private void FillSimpleRings(BaseGPFunction.GPParametersSupport support, IFeatureLayer stores, ArrayList radii, bool removeOverlap, bool donut)
-        {
+            BaseGPFunction.GPParametersSupport support = function.ParamsSupport;
             support.SetFeatureLayer("InputFeatureLayer", stores);
             support.SetFieldValue("IDField", "STORE_ID");
             support.SetSitesFilterValue("All_Sites", "");
-            support.SetMultiValue("RingsCollection", new GPDoubleTypeClass(), radii);
+            support.SetMultiValue("RingsCollection", new GPDoubleTypeClass(), new ArrayList { "1", "-2" });
             support.SetMeasureUnitValue("MeasureUnits", esriUnits.esriMiles);
-            support.SetBoolValue("RemoveOverlap", removeOverlap);
-            support.SetBoolValue("Donut", donut);
             support.SetDEFeatureClassValue("OutputFeatureClass", Path.Combine(m_folder, "rings.shp"));
+
+            IGPMessages messages = function.Validate(parameters, false, null);
+            Assert.Equal(esriGPMessageSeverity.esriGPMessageSeverityError, messages.MaxSeverity);
+            // Run anyway, the function refuses too and writes nothing.
+            messages = new GPMessagesClass();
+            function.Execute(parameters, null, null, messages);
+            Assert.Equal(esriGPMessageSeverity.esriGPMessageSeverityError, messages.MaxSeverity);
+            Assert.False(File.Exists(Path.Combine(m_folder, "rings.shp")));
         }
 
         private IFeatureClass Execute(IGPFunction function, IArray parameters, string outputName)

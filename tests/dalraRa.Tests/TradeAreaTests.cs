@@ -47,6 +47,88 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void SimpleRingsHaveTheRadiiAskedPerStoreAndRing()
+        {
+            double[] stores = { 0, 0, 20000, 0, 0, 20000, 20000, 20000 };
+            AddLayer(MakePoints("stores", stores));
+
+            IFeatureClass output = RunSimpleRings(new[] { "1", "2" }, esriUnits.esriKilometers, false, false);
+
+            List<IFeature> areas = Features(output);
+            Assert.Equal(8, areas.Count);
+            foreach (IFeature area in areas)
+            {
+                string storeId = Convert.ToString(area.get_Value(output.FindField("STORE_ID")));
+                int ring = Convert.ToInt32(area.get_Value(output.FindField("RING")));
+                Assert.Equal(storeId + "_" + ring, area.get_Value(output.FindField("AREA_ID")));
+                int store = int.Parse(storeId) - 1;
+                // A full circle of the ring's radius around its own store.
+                Assert.InRange(MaxDistance(area.Shape, stores[2 * store], stores[2 * store + 1]), ring * 1000 * 0.999, ring * 1000 * 1.001);
+                Assert.InRange(((IArea)area.Shape).Area, Math.PI * ring * ring * 1e6 * 0.98, Math.PI * ring * ring * 1e6 * 1.001);
+            }
+            // The new trade area is on the map.
+            Assert.Contains(MapLayerNames(), name => name == (string)m_lastResults.GetProperty("ItemName"));
+        }
+
+        [Fact]
+        public void SimpleRingsHonourDonutAndOverlapOptions()
+        {
+            // Two stores 3 km apart: their 2 km rings overlap.
+            double[] stores = { 0, 0, 3000, 0 };
+            AddLayer(MakePoints("stores", stores));
+
+            IFeatureClass output = RunSimpleRings(new[] { "1", "2" }, esriUnits.esriKilometers, true, true);
+
+            List<IFeature> areas = Features(output);
+            Assert.Equal(4, areas.Count);
+            for (int i = 0; i < areas.Count; i++)
+                for (int j = i + 1; j < areas.Count; j++)
+                {
+                    // Donut rings of a store don't overlap each other, nor do rings of different stores.
+                    IGeometry common = ((ITopologicalOperator)areas[i].Shape).Intersect(areas[j].Shape, esriGeometryDimension.esriGeometry2Dimension);
+                    Assert.True(common.IsEmpty || ((IArea)common).Area < 1.0);
+                }
+            // (1400, 0) lies 1.4 km from store 1 and 1.6 km from store 2: in store 1's outer ring only.
+            IPoint probe = new PointClass();
+            probe.PutCoords(1400, 0);
+            IFeature holder = areas.Single(a => ((IRelationalOperator)a.Shape).Contains(probe));
+            Assert.Equal("1_2", holder.get_Value(output.FindField("AREA_ID")));
+            // The centre of store 1 lies in its inner ring, not in the donut around it.
+            probe.PutCoords(0, 0);
+            holder = areas.Single(a => ((IRelationalOperator)a.Shape).Contains(probe));
+            Assert.Equal("1_1", holder.get_Value(output.FindField("AREA_ID")));
+        }
+
+        [Fact]
+        public void SimpleRingRadiusPageRefusesNoRadiusAndANegativeRadius()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 3000, 0 }));
+            var component = new SimpleRingsComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());
+                IBA9WizardPage radiusPage = wizard.CurrentPage;
+
+                SetText(wizard, "txtRadius1", "");
+                Assert.Equal("Enter the radius of ring 1.", PageText(wizard, "lblMessage"));
+                Assert.False(wizard.Next());
+                Assert.Same(radiusPage, wizard.CurrentPage);
+
+                SetText(wizard, "txtRadius1", "-3");
+                Assert.Equal("The radius of ring 1 must be greater than zero.", PageText(wizard, "lblMessage"));
+                Assert.False(wizard.Next());
+                Assert.Same(radiusPage, wizard.CurrentPage);
+
+                SetText(wizard, "txtRadius1", "3");
+                Assert.Equal("", PageText(wizard, "lblMessage"));
+                Assert.True(wizard.Next());
+            }
+        }
+
+        [Fact]
         public void RemoveOverlappingGivesEachSharedPartToTheNearestStore()
         {
             // Three stores, each with a 1500 m circle: the circles of stores 1 and 2 overlap.
@@ -200,7 +282,133 @@ namespace dalraRa.Tests
             }
         }
 
+        [Fact]
+        public void TradeAreaWizardListsItsComponentsAndRunsTheChosenOne()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 20000, 0 }));
+            var component = new TradeAreaMainComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                TreeView list = (TreeView)FindControl(wizard, "tvComponents");
+                List<string> names = AllNodes(list.Nodes).Select(n => n.Text).ToList();
+                Assert.Contains("Popular Trade Areas", names);
+                Assert.Contains("Simple Rings", names);
+                Assert.Contains("Drive Time", names);
+                Assert.Contains("Threshold Rings", names);
+                list.SelectedNode = AllNodes(list.Nodes).First(n => n.Text == "Simple Rings");
+                Assert.True(wizard.Next());   // the simple rings' store page follows
+                Assert.True(wizard.Next());   // radii: one ring of 1 mile by default
+                Assert.True(wizard.Next());   // name
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            Assert.Equal(2, output.FeatureCount(null));
+        }
+
+        [Fact]
+        public void AnalysisWizardListsDistanceDecay()
+        {
+            var component = new dalraRa.Analysis.AnalysisMainComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                TreeView list = (TreeView)FindControl(wizard, "tvComponents");
+                List<string> names = AllNodes(list.Nodes).Select(n => n.Text).ToList();
+                Assert.Contains("Site Analysis", names);
+                Assert.Contains("Distance Decay Areas", names);
+            }
+        }
+
+        [Fact]
+        public void DriveTimeAreasReachTheCutOffsAskedAlongStraightLines()
+        {
+            double[] stores = { 0, 0, 50000, 0 };
+            AddLayer(MakePoints("stores", stores));
+            var component = new DriveTimeComponent();
+            Assert.True(component.Enabled);
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());
+                ((RadioButton)FindControl(wizard, "optRings2")).Checked = true;
+                SetText(wizard, "txtRadius1", "1");
+                SetText(wizard, "txtRadius2", "2");
+                ComboBox units = (ComboBox)FindControl(wizard, "cmbUnits");
+                units.SelectedIndex = units.FindStringExact("Kilometers");
+                Assert.True(wizard.Next());
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            List<IFeature> areas = Features(output);
+            Assert.Equal(4, areas.Count);
+            foreach (IFeature area in areas)
+            {
+                int ring = Convert.ToInt32(area.get_Value(output.FindField("RING")));
+                int store = int.Parse(Convert.ToString(area.get_Value(output.FindField("STORE_ID")))) - 1;
+                Assert.InRange(MaxDistance(area.Shape, stores[2 * store], stores[2 * store + 1]), ring * 1000 * 0.99, ring * 1000 * 1.01);
+            }
+        }
+
         #region Helpers
+
+        private IPropertySet m_lastResults;
+
+        /// <summary>
+        /// Simple rings as the trade-area wizard runs them: all stores of the "stores" layer, the
+        /// radii typed (as many rings as radii), then the name page and the component's Execute.
+        /// </summary>
+        private IFeatureClass RunSimpleRings(string[] radii, esriUnits units, bool removeOverlap, bool donut)
+        {
+            var component = new SimpleRingsComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());
+                ((RadioButton)FindControl(wizard, "optRings" + radii.Length)).Checked = true;
+                for (int i = 0; i < radii.Length; i++)
+                    SetText(wizard, "txtRadius" + (i + 1), radii[i]);
+                SetUnits(wizard, units);
+                ((CheckBox)FindControl(wizard, "chkRemoveOverlap")).Checked = removeOverlap;
+                ((CheckBox)FindControl(wizard, "chkDonut")).Checked = donut;
+                Assert.True(wizard.Next());
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+            m_lastResults = results;
+            return ResultClass((string)results.GetProperty("ItemName"));
+        }
+
+        private List<string> MapLayerNames()
+        {
+            List<string> names = new List<string>();
+            for (int i = 0; i < m_map.LayerCount; i++)
+                CollectNames(m_map.get_Layer(i), names);
+            return names;
+        }
+
+        private static void CollectNames(ILayer layer, List<string> names)
+        {
+            names.Add(layer.Name);
+            ICompositeLayer group = layer as ICompositeLayer;
+            for (int i = 0; group != null && i < group.Count; i++)
+                CollectNames(group.get_Layer(i), names);
+        }
 
         private void AddLayer(IFeatureLayer layer)
         {
@@ -246,6 +454,16 @@ namespace dalraRa.Tests
         {
             ComboBox combo = Descendants(CurrentPage(wizard)).OfType<ComboBox>().First(c => c.ValueMember == "Value");
             combo.SelectedValue = (int)units;
+        }
+
+        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                yield return node;
+                foreach (TreeNode child in AllNodes(node.Nodes))
+                    yield return child;
+            }
         }
 
         private static IEnumerable<Control> Descendants(Control control)

@@ -12,38 +12,19 @@ namespace ESRI.ArcGIS.Carto
         IScreenDisplay ScreenDisplay { get; }
         IMap FocusMap { get; set; }
         IExtentStack ExtentStack { get; }
-        IGraphicsContainer GraphicsContainer { get; }
         void Refresh();
         void PartialRefresh(esriViewDrawPhase phase, object data, IEnvelope envelope);
-        void ContentsChanged();
-        bool IsActive();
-        void Activate(int hWnd);
-        void Deactivate();
     }
 
     public delegate void IActiveViewEvents_ItemAddedEventHandler(object Item);
     public delegate void IActiveViewEvents_ItemDeletedEventHandler(object Item);
-    public delegate void IActiveViewEvents_ItemReorderedEventHandler(object Item, int toIndex);
-    public delegate void IActiveViewEvents_ContentsChangedEventHandler();
-    public delegate void IActiveViewEvents_ContentsClearedEventHandler();
     public delegate void IActiveViewEvents_SelectionChangedEventHandler();
-    public delegate void IActiveViewEvents_SpatialReferenceChangedEventHandler();
-    public delegate void IActiveViewEvents_FocusMapChangedEventHandler();
-    public delegate void IActiveViewEvents_ViewRefreshedEventHandler(IActiveView view, esriViewDrawPhase phase, object data, IEnvelope envelope);
-    public delegate void IActiveViewEvents_AfterDrawEventHandler(IDisplay display, esriViewDrawPhase phase);
 
     public interface IActiveViewEvents_Event
     {
         event IActiveViewEvents_ItemAddedEventHandler ItemAdded;
         event IActiveViewEvents_ItemDeletedEventHandler ItemDeleted;
-        event IActiveViewEvents_ItemReorderedEventHandler ItemReordered;
-        event IActiveViewEvents_ContentsChangedEventHandler ContentsChanged;
-        event IActiveViewEvents_ContentsClearedEventHandler ContentsCleared;
         event IActiveViewEvents_SelectionChangedEventHandler SelectionChanged;
-        event IActiveViewEvents_SpatialReferenceChangedEventHandler SpatialReferenceChanged;
-        event IActiveViewEvents_FocusMapChangedEventHandler FocusMapChanged;
-        event IActiveViewEvents_ViewRefreshedEventHandler ViewRefreshed;
-        event IActiveViewEvents_AfterDrawEventHandler AfterDraw;
     }
 
     /// <summary>The extents a view has shown, oldest first; the current one is at the position that Undo/Redo move.</summary>
@@ -57,15 +38,6 @@ namespace ESRI.ArcGIS.Carto
         void Undo();
         void Redo();
         void Reset();
-    }
-
-    public interface IExtent
-    {
-    }
-
-    public interface IExtentDefault : IExtent
-    {
-        IEnvelope Extent { get; }
     }
 
     /// <summary>The extent history of a view: Do() drops the extents after the current one, adds the given one and shows it;

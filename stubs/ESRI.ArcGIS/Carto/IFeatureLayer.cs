@@ -13,10 +13,7 @@ namespace ESRI.ArcGIS.Carto
     public interface IFeatureLayer : ILayer
     {
         IFeatureClass FeatureClass { get; set; }
-        string DataSourceType { get; set; }
-        string DisplayField { get; set; }
         bool Selectable { get; set; }
-        bool ScaleSymbols { get; set; }
         IFeatureCursor Search(IQueryFilter queryFilter, bool recycling);
     }
 
@@ -30,14 +27,11 @@ namespace ESRI.ArcGIS.Carto
     {
         IFeatureRenderer Renderer { get; set; }
         UID RendererPropertyPageClassID { get; set; }
-        IFeatureClass DisplayFeatureClass { get; }
-        bool DisplayAnnotation { get; set; }
     }
 
     public interface IFeatureSelection
     {
         ISelectionSet SelectionSet { get; set; }
-        double BufferDistance { get; set; }
         void SelectFeatures(IQueryFilter filter, esriSelectionResultEnum method, bool justOne);
         void Add(IFeature feature);
         void Clear();
@@ -47,27 +41,18 @@ namespace ESRI.ArcGIS.Carto
     public interface IFeatureLayerDefinition
     {
         string DefinitionExpression { get; set; }
-        ISelectionSet DefinitionSelectionSet { get; }
-        IFeatureLayer CreateSelectionLayer(string layerName, bool useCurrentSelection, string joinTableNames, string expression);
-    }
-
-    public interface IFeatureLayerDefinition2 : IFeatureLayerDefinition
-    {
     }
 
     public interface IDisplayTable
     {
         ITable DisplayTable { get; }
-        ISelectionSet DisplaySelectionSet { get; }
-        ICursor SearchDisplayTable(IQueryFilter queryFilter, bool recycling);
-        ISelectionSet SelectDisplayTable(IQueryFilter queryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selWorkspace);
     }
 
     public interface ILayerFields : ITableFields
     {
     }
 
-    public class FeatureLayer : LayerBase, IGeoFeatureLayer, IFeatureSelection, IFeatureLayerDefinition2, IDisplayTable, IDataLayer2,
+    public class FeatureLayer : LayerBase, IGeoFeatureLayer, IFeatureSelection, IFeatureLayerDefinition, IDisplayTable, IDataLayer2,
         ILayerFields, IGeoDataset, IDataset, ITable
     {
         private IFeatureClass m_featureClass;
@@ -98,15 +83,10 @@ namespace ESRI.ArcGIS.Carto
 
         public override bool Valid { get { return m_featureClass != null; } }
         public override IEnvelope AreaOfInterest { get { return Extent; } }
-        public string DataSourceType { get; set; }
-        public string DisplayField { get; set; }
         public bool Selectable { get; set; }
-        public bool ScaleSymbols { get; set; }
         public esriGeometryType ShapeType { get { return m_featureClass == null ? esriGeometryType.esriGeometryNull : m_featureClass.ShapeType; } }
         public IFeatureRenderer Renderer { get; set; }
         public UID RendererPropertyPageClassID { get; set; }
-        public IFeatureClass DisplayFeatureClass { get { return m_featureClass; } }
-        public bool DisplayAnnotation { get; set; }
 
         #region definition query
 
@@ -136,30 +116,6 @@ namespace ESRI.ArcGIS.Carto
             return m_featureClass.Search(WithDefinition(queryFilter), recycling);
         }
 
-        public ISelectionSet DefinitionSelectionSet { get { return null; } }
-
-        public IFeatureLayer CreateSelectionLayer(string layerName, bool useCurrentSelection, string joinTableNames, string expression)
-        {
-            var layer = new FeatureLayerClass();
-            layer.FeatureClass = m_featureClass;
-            layer.Name = layerName;
-            var parts = new List<string>();
-            if (!string.IsNullOrWhiteSpace(DefinitionExpression))
-                parts.Add("(" + DefinitionExpression + ")");
-            if (!string.IsNullOrWhiteSpace(expression))
-                parts.Add("(" + expression + ")");
-            if (useCurrentSelection && m_selection != null)
-            {
-                var ids = new List<int>();
-                IEnumIDs e = m_selection.IDs;
-                for (int id = e.Next(); id != -1; id = e.Next())
-                    ids.Add(id);
-                parts.Add(m_featureClass.OIDFieldName + " IN (" + (ids.Count == 0 ? "-1" : string.Join(",", ids)) + ")");
-            }
-            layer.DefinitionExpression = string.Join(" AND ", parts);
-            return layer;
-        }
-
         #endregion
 
         #region selection
@@ -174,8 +130,6 @@ namespace ESRI.ArcGIS.Carto
             }
             set { m_selection = value; }
         }
-
-        public double BufferDistance { get; set; }
 
         public void SelectFeatures(IQueryFilter filter, esriSelectionResultEnum method, bool justOne)
         {
@@ -213,17 +167,6 @@ namespace ESRI.ArcGIS.Carto
         #region IDisplayTable
 
         public ITable DisplayTable { get { return m_featureClass as ITable; } }
-        public ISelectionSet DisplaySelectionSet { get { return SelectionSet; } }
-
-        public ICursor SearchDisplayTable(IQueryFilter queryFilter, bool recycling)
-        {
-            return ((ITable)m_featureClass).Search(WithDefinition(queryFilter), recycling);
-        }
-
-        public ISelectionSet SelectDisplayTable(IQueryFilter queryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selWorkspace)
-        {
-            return m_featureClass.Select(WithDefinition(queryFilter), selType, selOption, selWorkspace);
-        }
 
         #endregion
 
@@ -234,8 +177,6 @@ namespace ESRI.ArcGIS.Carto
             get { return m_featureClass != null ? ((IDataset)m_featureClass).FullName : m_dataSourceName; }
             set { m_dataSourceName = value; }
         }
-
-        public string RelativeBase { get; set; }
 
         /// <summary>Opens the data source by its name (the given repair name, or the layer's own).</summary>
         public bool Connect(IName pOptRepairName)
@@ -258,21 +199,11 @@ namespace ESRI.ArcGIS.Carto
             }
         }
 
-        public bool get_DataSourceSupported(IName name)
-        {
-            return name is IFeatureClassName;
-        }
-
         public void Disconnect()
         {
             if (m_featureClass != null)
                 m_dataSourceName = ((IDataset)m_featureClass).FullName;
             m_featureClass = null;
-        }
-
-        public bool InWorkspace(IWorkspace workspace)
-        {
-            return m_featureClass != null && ReferenceEquals(((IDataset)m_featureClass).Workspace, workspace);
         }
 
         #endregion

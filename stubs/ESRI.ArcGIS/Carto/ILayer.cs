@@ -10,16 +10,6 @@ namespace ESRI.ArcGIS.Carto
         bool Visible { get; set; }
         bool Valid { get; }
         IEnvelope AreaOfInterest { get; }
-        double MinimumScale { get; set; }
-        double MaximumScale { get; set; }
-        bool ShowTips { get; set; }
-        bool Cached { get; set; }
-        ISpatialReference SpatialReference { set; }
-    }
-
-    public interface ILayer2 : ILayer
-    {
-        bool get_ScaleRangeReadOnly();
     }
 
     public interface ILayerGeneralProperties
@@ -57,19 +47,16 @@ namespace ESRI.ArcGIS.Carto
     public interface IDataLayer
     {
         ESRI.ArcGIS.esriSystem.IName DataSourceName { get; set; }
-        string RelativeBase { get; set; }
         bool Connect(ESRI.ArcGIS.esriSystem.IName pOptRepairName);
-        bool get_DataSourceSupported(ESRI.ArcGIS.esriSystem.IName name);
     }
 
     public interface IDataLayer2 : IDataLayer
     {
         void Disconnect();
-        bool InWorkspace(ESRI.ArcGIS.Geodatabase.IWorkspace workspace);
     }
 
     /// <summary>The common body of the stand-in layers.</summary>
-    public abstract class LayerBase : ILayer2, ILayerGeneralProperties, ILayerEffects
+    public abstract class LayerBase : ILayer, ILayerGeneralProperties, ILayerEffects
     {
         protected LayerBase()
         {
@@ -81,12 +68,6 @@ namespace ESRI.ArcGIS.Carto
         public bool Visible { get; set; }
         public virtual bool Valid { get { return true; } }
         public virtual IEnvelope AreaOfInterest { get { return new EnvelopeClass(); } }
-        public double MinimumScale { get; set; }
-        public double MaximumScale { get; set; }
-        public bool ShowTips { get; set; }
-        public bool Cached { get; set; }
-        public virtual ISpatialReference SpatialReference { set { } }
-        public bool get_ScaleRangeReadOnly() { return false; }
         public string LayerDescription { get; set; }
         public short Transparency { get; set; }
         public bool SupportsTransparency { get { return true; } }

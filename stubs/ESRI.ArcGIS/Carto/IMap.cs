@@ -18,29 +18,15 @@ namespace ESRI.ArcGIS.Carto
         ILayer get_Layer(int index);
         IEnumLayer get_Layers(UID uid = null, bool recursive = false);
         void AddLayer(ILayer layer);
-        void AddLayers(IEnumLayer layers, bool autoArrange);
         void DeleteLayer(ILayer layer);
         void MoveLayer(ILayer layer, int toIndex);
-        void ClearLayers();
         ISpatialReference SpatialReference { get; set; }
         esriUnits DistanceUnits { get; set; }
-        esriUnits MapUnits { get; set; }
         double MapScale { get; set; }
-        double ReferenceScale { get; set; }
         IEnvelope AreaOfInterest { get; }
         int SelectionCount { get; }
-        void SelectFeature(ILayer layer, IFeature feature);
         void ClearSelection();
         void DelayDrawing(bool delay);
-        void DelayEvents(bool delay);
-        IGeometry ClipGeometry { get; set; }
-    }
-
-    public interface IMapLayers : IMap
-    {
-        void InsertLayer(ILayer layer, bool autoArrange, int pos);
-        void InsertLayerInGroup(IGroupLayer groupLayer, ILayer layer, bool autoArrange, int pos);
-        void DeleteLayerEx(ILayer layer);
     }
 
     public interface IMaps
@@ -57,11 +43,11 @@ namespace ESRI.ArcGIS.Carto
         IMap Create();
     }
 
-    public class Map : IMapLayers, IActiveView, IActiveViewEvents_Event, IStandaloneTableCollection, IGraphicsContainer, IGraphicsContainerSelect
+    public class Map : IMap, IActiveView, IActiveViewEvents_Event, IStandaloneTableCollection, IGraphicsContainerSelect
     {
         private readonly List<ILayer> m_layers = new List<ILayer>();
         private readonly List<IStandaloneTable> m_tables = new List<IStandaloneTable>();
-        private readonly GraphicsContainer m_graphics = new GraphicsContainer();
+        private readonly List<IElement> m_selectedElements = new List<IElement>();
         private readonly ScreenDisplay m_display = new ScreenDisplayClass();
         private readonly ExtentStack m_extentStack;
         private ISpatialReference m_spatialReference;
@@ -73,24 +59,11 @@ namespace ESRI.ArcGIS.Carto
             Description = "";
             m_extentStack = new ExtentStack(this);
             DistanceUnits = esriUnits.esriMeters;
-            MapUnits = esriUnits.esriUnknownUnits;
         }
 
         public event IActiveViewEvents_ItemAddedEventHandler ItemAdded;
         public event IActiveViewEvents_ItemDeletedEventHandler ItemDeleted;
-        public event IActiveViewEvents_ItemReorderedEventHandler ItemReordered;
-        event IActiveViewEvents_ContentsChangedEventHandler IActiveViewEvents_Event.ContentsChanged
-        {
-            add { m_contentsChanged += value; }
-            remove { m_contentsChanged -= value; }
-        }
-        public event IActiveViewEvents_ContentsClearedEventHandler ContentsCleared;
         public event IActiveViewEvents_SelectionChangedEventHandler SelectionChanged;
-        public event IActiveViewEvents_SpatialReferenceChangedEventHandler SpatialReferenceChanged;
-        public event IActiveViewEvents_FocusMapChangedEventHandler FocusMapChanged;
-        public event IActiveViewEvents_ViewRefreshedEventHandler ViewRefreshed;
-        public event IActiveViewEvents_AfterDrawEventHandler AfterDraw;
-        private IActiveViewEvents_ContentsChangedEventHandler m_contentsChanged;
 
         public string Name { get; set; }
         public string Description { get; set; }
@@ -157,35 +130,6 @@ namespace ESRI.ArcGIS.Carto
                 ItemAdded(layer);
         }
 
-        public void AddLayers(IEnumLayer layers, bool autoArrange)
-        {
-            layers.Reset();
-            var list = new List<ILayer>();
-            ILayer l;
-            while ((l = layers.Next()) != null)
-                list.Add(l);
-            for (int i = list.Count - 1; i >= 0; i--)
-                AddLayer(list[i]);
-        }
-
-        public void InsertLayer(ILayer layer, bool autoArrange, int pos)
-        {
-            m_layers.Insert(Math.Max(0, Math.Min(pos, m_layers.Count)), layer);
-            if (ItemAdded != null)
-                ItemAdded(layer);
-        }
-
-        public void InsertLayerInGroup(IGroupLayer groupLayer, ILayer layer, bool autoArrange, int pos)
-        {
-            GroupLayer g = groupLayer as GroupLayer;
-            if (g != null)
-                g.Layers.Insert(Math.Max(0, Math.Min(pos, g.Layers.Count)), layer);
-            else
-                groupLayer.Add(layer);
-            if (ItemAdded != null)
-                ItemAdded(layer);
-        }
-
         private static bool RemoveFrom(List<ILayer> layers, ILayer layer)
         {
             if (layers.Remove(layer))
@@ -204,31 +148,11 @@ namespace ESRI.ArcGIS.Carto
                 ItemDeleted(layer);
         }
 
-        public void DeleteLayerEx(ILayer layer)
-        {
-            DeleteLayer(layer);
-        }
-
         public void MoveLayer(ILayer layer, int toIndex)
         {
             if (!m_layers.Remove(layer))
                 return;
             m_layers.Insert(Math.Max(0, Math.Min(toIndex, m_layers.Count)), layer);
-            if (ItemReordered != null)
-                ItemReordered(layer, toIndex);
-        }
-
-        public void ClearLayers()
-        {
-            List<ILayer> old = m_layers.ToList();
-            m_layers.Clear();
-            if (ItemDeleted != null)
-            {
-                foreach (ILayer l in old)
-                    ItemDeleted(l);
-            }
-            if (ContentsCleared != null)
-                ContentsCleared();
         }
 
         #endregion
@@ -245,22 +169,10 @@ namespace ESRI.ArcGIS.Carto
                 ItemAdded(table);
         }
 
-        public void AddStandaloneTables(IArray tables)
-        {
-            for (int i = 0; i < tables.Count; i++)
-                AddStandaloneTable((IStandaloneTable)tables.get_Element(i));
-        }
-
         public void RemoveStandaloneTable(IStandaloneTable table)
         {
             if (m_tables.Remove(table) && ItemDeleted != null)
                 ItemDeleted(table);
-        }
-
-        public void RemoveAllStandaloneTables()
-        {
-            foreach (IStandaloneTable t in m_tables.ToList())
-                RemoveStandaloneTable(t);
         }
 
         #endregion
@@ -274,23 +186,18 @@ namespace ESRI.ArcGIS.Carto
             {
                 m_spatialReference = value;
                 m_display.DisplayTransformation.SpatialReference = value;
-                if (SpatialReferenceChanged != null)
-                    SpatialReferenceChanged();
             }
         }
 
         public esriUnits DistanceUnits { get; set; }
-        public esriUnits MapUnits { get; set; }
 
         public double MapScale
         {
-            get { return m_display.DisplayTransformation.ScaleRatio; }
-            set { m_display.DisplayTransformation.ScaleRatio = value; }
+            get { return ((DisplayTransformation)m_display.DisplayTransformation).ScaleRatio; }
+            set { ((DisplayTransformation)m_display.DisplayTransformation).ScaleRatio = value; }
         }
 
-        public double ReferenceScale { get; set; }
         public IEnvelope AreaOfInterest { get { return FullExtent; } }
-        public IGeometry ClipGeometry { get; set; }
 
         private IEnumerable<IFeatureSelection> SelectableLayers
         {
@@ -302,16 +209,6 @@ namespace ESRI.ArcGIS.Carto
             get { return SelectableLayers.Sum(l => l.SelectionSet == null ? 0 : l.SelectionSet.Count); }
         }
 
-        public void SelectFeature(ILayer layer, IFeature feature)
-        {
-            IFeatureSelection fs = layer as IFeatureSelection;
-            if (fs == null)
-                return;
-            fs.Add(feature);
-            if (SelectionChanged != null)
-                SelectionChanged();
-        }
-
         public void ClearSelection()
         {
             foreach (IFeatureSelection fs in SelectableLayers)
@@ -320,15 +217,7 @@ namespace ESRI.ArcGIS.Carto
                 SelectionChanged();
         }
 
-        /// <summary>Lets the callers tell the map that a layer's selection changed.</summary>
-        public void RaiseSelectionChanged()
-        {
-            if (SelectionChanged != null)
-                SelectionChanged();
-        }
-
         public void DelayDrawing(bool delay) { }
-        public void DelayEvents(bool delay) { }
 
         #endregion
 
@@ -368,44 +257,32 @@ namespace ESRI.ArcGIS.Carto
         }
 
         public IExtentStack ExtentStack { get { return m_extentStack; } }
-        public IGraphicsContainer GraphicsContainer { get { return this; } }
 
+        /// <summary>Nothing is drawn by the stand-in.</summary>
         public void Refresh()
         {
-            if (ViewRefreshed != null)
-                ViewRefreshed(this, esriViewDrawPhase.esriViewAll, null, null);
         }
 
         public void PartialRefresh(esriViewDrawPhase phase, object data, IEnvelope envelope)
         {
-            if (ViewRefreshed != null)
-                ViewRefreshed(this, phase, data, envelope);
         }
 
-        public void ContentsChanged()
-        {
-            if (m_contentsChanged != null)
-                m_contentsChanged();
-        }
-
-        public bool IsActive() { return true; }
-        public void Activate(int hWnd) { }
-        public void Deactivate() { }
 
         #endregion
 
-        #region graphics
+        #region selected graphics
 
-        public void AddElement(IElement element, int zorder) { m_graphics.AddElement(element, zorder); }
-        public void DeleteElement(IElement element) { m_graphics.DeleteElement(element); }
-        public void DeleteAllElements() { m_graphics.DeleteAllElements(); }
-        public IElement Next() { return m_graphics.Next(); }
-        public void Reset() { m_graphics.Reset(); }
-        public int ElementSelectionCount { get { return m_graphics.ElementSelectionCount; } }
-        public IEnumElement SelectedElements { get { return m_graphics.SelectedElements; } }
-        public IElement SelectedElement(int index) { return m_graphics.SelectedElement(index); }
-        public void SelectElement(IElement element) { m_graphics.SelectElement(element); }
-        public void UnselectAllElements() { m_graphics.UnselectAllElements(); }
+        public int ElementSelectionCount { get { return m_selectedElements.Count; } }
+        public IEnumElement SelectedElements { get { return new EnumElement(m_selectedElements); } }
+        public IElement SelectedElement(int index) { return m_selectedElements[index]; }
+
+        public void SelectElement(IElement element)
+        {
+            if (!m_selectedElements.Contains(element))
+                m_selectedElements.Add(element);
+        }
+
+        public void UnselectAllElements() { m_selectedElements.Clear(); }
 
         #endregion
 

@@ -6,12 +6,10 @@ namespace ESRI.ArcGIS.Carto
 {
     public interface IPageLayout
     {
-        void ZoomToWhole();
     }
 
-    public class PageLayout : IPageLayout, IActiveView, IGraphicsContainer
+    public class PageLayout : IPageLayout, IActiveView
     {
-        private readonly GraphicsContainer m_graphics = new GraphicsContainer();
         private readonly ScreenDisplay m_display = new ScreenDisplayClass();
         private readonly ExtentStack m_extentStack;
 
@@ -28,19 +26,8 @@ namespace ESRI.ArcGIS.Carto
         public IEnvelope FullExtent { get { return Extent; } set { } }
         public IScreenDisplay ScreenDisplay { get { return m_display; } }
         public IExtentStack ExtentStack { get { return m_extentStack; } }
-        public IGraphicsContainer GraphicsContainer { get { return this; } }
         public void Refresh() { }
         public void PartialRefresh(esriViewDrawPhase phase, object data, IEnvelope envelope) { }
-        public void ContentsChanged() { }
-        public bool IsActive() { return true; }
-        public void Activate(int hWnd) { }
-        public void Deactivate() { }
-        public void ZoomToWhole() { }
-        public void AddElement(IElement element, int zorder) { m_graphics.AddElement(element, zorder); }
-        public void DeleteElement(IElement element) { m_graphics.DeleteElement(element); }
-        public void DeleteAllElements() { m_graphics.DeleteAllElements(); }
-        public IElement Next() { return m_graphics.Next(); }
-        public void Reset() { m_graphics.Reset(); }
     }
 
     public class PageLayoutClass : PageLayout

@@ -11,7 +11,6 @@ namespace ESRI.ArcGIS.Carto
         string Name { get; set; }
         ITable Table { get; set; }
         bool Valid { get; }
-        string DisplayField { get; set; }
     }
 
     public interface IStandaloneTableCollection
@@ -19,9 +18,7 @@ namespace ESRI.ArcGIS.Carto
         int StandaloneTableCount { get; }
         IStandaloneTable get_StandaloneTable(int index);
         void AddStandaloneTable(IStandaloneTable table);
-        void AddStandaloneTables(IArray tables);
         void RemoveStandaloneTable(IStandaloneTable table);
-        void RemoveAllStandaloneTables();
     }
 
     public class StandaloneTable : IStandaloneTable, IDisplayTable, ITableFields, IDataset, ITable
@@ -43,7 +40,6 @@ namespace ESRI.ArcGIS.Carto
         }
 
         public bool Valid { get { return m_table != null; } }
-        public string DisplayField { get; set; }
         public string DefinitionExpression { get; set; }
 
         private IQueryFilter WithDefinition(IQueryFilter filter)
@@ -59,13 +55,6 @@ namespace ESRI.ArcGIS.Carto
         }
 
         public ITable DisplayTable { get { return m_table; } }
-        public ISelectionSet DisplaySelectionSet { get { return m_table.Select(null, esriSelectionType.esriSelectionTypeIDSet, esriSelectionOption.esriSelectionOptionEmpty, null); } }
-        public ICursor SearchDisplayTable(IQueryFilter queryFilter, bool recycling) { return m_table.Search(WithDefinition(queryFilter), recycling); }
-
-        public ISelectionSet SelectDisplayTable(IQueryFilter queryFilter, esriSelectionType selType, esriSelectionOption selOption, IWorkspace selWorkspace)
-        {
-            return m_table.Select(WithDefinition(queryFilter), selType, selOption, selWorkspace);
-        }
 
         public int FieldCount { get { return m_table == null ? 0 : m_table.Fields.FieldCount; } }
         public IField get_Field(int index) { return m_table.Fields.get_Field(index); }

@@ -4,8 +4,6 @@ namespace ESRI.ArcGIS.Display
     public interface IColor
     {
         int RGB { get; set; }
-        bool NullColor { get; set; }
-        byte Transparency { get; set; }
     }
 
     public interface IRgbColor : IColor
@@ -20,8 +18,6 @@ namespace ESRI.ArcGIS.Display
         public int Red { get; set; }
         public int Green { get; set; }
         public int Blue { get; set; }
-        public bool NullColor { get; set; }
-        public byte Transparency { get; set; }
 
         /// <summary>The colour as one number: red in the low byte, then green, then blue.</summary>
         public int RGB

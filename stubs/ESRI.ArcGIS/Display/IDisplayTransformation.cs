@@ -12,19 +12,15 @@ namespace ESRI.ArcGIS.Display
         IEnvelope FittedBounds { get; }
         ISpatialReference SpatialReference { get; set; }
         esriUnits Units { get; set; }
-        double ScaleRatio { get; set; }
         bool SuppressEvents { get; set; }
         IPoint ToMapPoint(int x, int y);
-        void FromMapPoint(IPoint mapPoint, out int x, out int y);
     }
 
     public delegate void ITransformEvents_VisibleBoundsUpdatedEventHandler(IDisplayTransformation sender, bool sizeChanged);
-    public delegate void ITransformEvents_BoundsUpdatedEventHandler(IDisplayTransformation sender);
 
     public interface ITransformEvents_Event
     {
         event ITransformEvents_VisibleBoundsUpdatedEventHandler VisibleBoundsUpdated;
-        event ITransformEvents_BoundsUpdatedEventHandler BoundsUpdated;
     }
 
     public class DisplayTransformation : IDisplayTransformation, ITransformEvents_Event, IDelayEvents
@@ -36,7 +32,6 @@ namespace ESRI.ArcGIS.Display
         private IEnvelope m_bounds = new EnvelopeClass();
 
         public event ITransformEvents_VisibleBoundsUpdatedEventHandler VisibleBoundsUpdated;
-        public event ITransformEvents_BoundsUpdatedEventHandler BoundsUpdated;
 
         public IEnvelope VisibleBounds
         {
@@ -55,8 +50,6 @@ namespace ESRI.ArcGIS.Display
             set
             {
                 m_bounds = value == null ? new EnvelopeClass() : (IEnvelope)((IClone)value).Clone();
-                if (!SuppressEvents && BoundsUpdated != null)
-                    BoundsUpdated(this);
             }
         }
 
@@ -117,13 +110,6 @@ namespace ESRI.ArcGIS.Display
                 Y = f.YMax - f.Height * y / DeviceHeight,
                 SpatialReference = SpatialReference
             };
-        }
-
-        public void FromMapPoint(IPoint mapPoint, out int x, out int y)
-        {
-            IEnvelope f = FittedBounds;
-            x = f.Width <= 0 ? 0 : (int)Math.Round((mapPoint.X - f.XMin) / f.Width * DeviceWidth);
-            y = f.Height <= 0 ? 0 : (int)Math.Round((f.YMax - mapPoint.Y) / f.Height * DeviceHeight);
         }
     }
 

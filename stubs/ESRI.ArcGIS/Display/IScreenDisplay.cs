@@ -4,15 +4,11 @@ namespace ESRI.ArcGIS.Display
     public interface IDisplay
     {
         IDisplayTransformation DisplayTransformation { get; set; }
-        int hDC { get; }
     }
 
     public interface IScreenDisplay : IDisplay
     {
-        int hWnd { get; }
         bool SuppressEvents { get; set; }
-        void Invalidate(ESRI.ArcGIS.Geometry.IEnvelope rect, bool erase, short cacheIndex);
-        void UpdateWindow();
     }
 
     public class ScreenDisplay : IScreenDisplay
@@ -23,21 +19,11 @@ namespace ESRI.ArcGIS.Display
         }
 
         public IDisplayTransformation DisplayTransformation { get; set; }
-        public int hDC { get { return 0; } }
-        public int hWnd { get { return 0; } }
 
         public bool SuppressEvents
         {
             get { return DisplayTransformation.SuppressEvents; }
             set { DisplayTransformation.SuppressEvents = value; }
-        }
-
-        public void Invalidate(ESRI.ArcGIS.Geometry.IEnvelope rect, bool erase, short cacheIndex)
-        {
-        }
-
-        public void UpdateWindow()
-        {
         }
     }
 

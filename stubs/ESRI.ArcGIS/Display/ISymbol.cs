@@ -9,7 +9,6 @@ namespace ESRI.ArcGIS.Display
     {
         IColor Color { get; set; }
         double Size { get; set; }
-        double Angle { get; set; }
     }
 
     public interface ILineSymbol
@@ -44,9 +43,6 @@ namespace ESRI.ArcGIS.Display
 
     public interface IPictureMarkerSymbol : IMarkerSymbol
     {
-        IColor BackgroundColor { get; set; }
-        IColor BitmapTransparencyColor { get; set; }
-        string PictureFile { get; }
         void CreateMarkerSymbolFromFile(esriIPictureType type, string filename);
     }
 
@@ -68,7 +64,6 @@ namespace ESRI.ArcGIS.Display
 
         public IColor Color { get; set; }
         public double Size { get; set; }
-        public double Angle { get; set; }
         public esriSimpleMarkerStyle Style { get; set; }
         public bool Outline { get; set; }
         public IColor OutlineColor { get; set; }
@@ -98,9 +93,8 @@ namespace ESRI.ArcGIS.Display
     {
         public IColor Color { get; set; }
         public double Size { get; set; }
-        public double Angle { get; set; }
-        public IColor BackgroundColor { get; set; }
-        public IColor BitmapTransparencyColor { get; set; }
+
+        /// <summary>The picture file the symbol shows.</summary>
         public string PictureFile { get; private set; }
 
         public void CreateMarkerSymbolFromFile(esriIPictureType type, string filename)

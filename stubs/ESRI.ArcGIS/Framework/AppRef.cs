@@ -26,6 +26,13 @@ namespace ESRI.ArcGIS.Framework
             bars.AddBar("esriArcMapUI.FeatureLayerContextMenu", "Feature Layer", esriCmdBarType.esriCmdBarTypeShortcutMenu);
             bars.AddBar("esriArcMapUI.FeatureFindContextMenu", "Find Results", esriCmdBarType.esriCmdBarTypeShortcutMenu);
             bars.AddBar("{BD43551C-5313-11D2-87B8-0000F8751720}", "Graphic Element", esriCmdBarType.esriCmdBarTypeShortcutMenu);
+            // the editor: always loaded, with its toolbar holding Start Editing
+            AddExtension(new ESRI.ArcGIS.Editor.EditorClass());
+            bars.Register(typeof(ESRI.ArcGIS.Editor.StartEditingCommand));
+            UID startEditing = new UIDClass();
+            startEditing.Value = "esriEditor.StartEditingCommand";
+            object last = null;
+            bars.AddBar("esriEditor.EditingToolbarNew", "Editor", esriCmdBarType.esriCmdBarTypeToolbar).Add(startEditing, ref last);
             Document = new ESRI.ArcGIS.ArcMapUI.MxDocument(this);
             Running = this;
             s_applications.Add(this);
@@ -97,7 +104,7 @@ namespace ESRI.ArcGIS.Framework
             return null;
         }
 
-        /// <summary>The loaded extension whose class has that GUID or ProgID (full class name); null if none.</summary>
+        /// <summary>The loaded extension whose class has that GUID or ProgID (full class name or ProgId attribute); null if none.</summary>
         public IExtension FindExtensionByCLSID(UID extensionCLSID)
         {
             if (extensionCLSID == null)
@@ -107,6 +114,9 @@ namespace ESRI.ArcGIS.Framework
             {
                 Type t = e.GetType();
                 if (UID.Matches(t.GUID.ToString("B"), id) || UID.Matches(t.FullName, id))
+                    return e;
+                object[] progIds = t.GetCustomAttributes(typeof(System.Runtime.InteropServices.ProgIdAttribute), false);
+                if (progIds.Length > 0 && UID.Matches(((System.Runtime.InteropServices.ProgIdAttribute)progIds[0]).Value, id))
                     return e;
             }
             return null;

@@ -37,4 +37,12 @@ namespace ESRI.ArcGIS.Framework
         esriWSMaximize = 2,
         esriWSFloating = 3
     }
+
+    /// <summary>Mouse pointers (the numbers that IMouseCursor.SetCursor takes).</summary>
+    public enum esriControlsMousePointer
+    {
+        esriPointerDefault = 0,
+        esriPointerArrow = 1,
+        esriPointerHourglass = 2
+    }
 }

@@ -32,6 +32,7 @@ namespace ESRI.ArcGIS.Geodatabase
 
         private readonly Dictionary<string, GdbTable> m_datasets = new Dictionary<string, GdbTable>(StringComparer.OrdinalIgnoreCase);
         private readonly IWorkspaceFactory m_factory;
+        private readonly Dictionary<string, DateTime> m_textTimes = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
         private bool m_editing;
 
         static GdbWorkspace()
@@ -63,24 +64,31 @@ namespace ESRI.ArcGIS.Geodatabase
         }
 
         /// <summary>The workspace at a path (created as an empty folder-backed workspace when <paramref name="create"/>).</summary>
+        /// <summary>The cache key: the kind (a folder can be opened as shapefiles and as text files) and the full path.</summary>
+        private static string CacheKey(WorkspaceKind kind, string path)
+        {
+            return kind + "|" + (kind == WorkspaceKind.InMemory ? path : Key(path));
+        }
+
         internal static GdbWorkspace Open(WorkspaceKind kind, string path, IWorkspaceFactory factory, bool create)
         {
             if (string.IsNullOrEmpty(path))
                 throw new ArgumentException("No workspace path");
-            string key = kind == WorkspaceKind.InMemory ? "in_memory:" + path : Key(path);
+            string fullPath = kind == WorkspaceKind.InMemory ? path : Key(path);
+            string key = CacheKey(kind, path);
             lock (s_cache)
             {
                 GdbWorkspace ws;
-                if (s_cache.TryGetValue(key, out ws) && ws.Kind == kind && (kind == WorkspaceKind.InMemory || Directory.Exists(ws.PathName)))
+                if (s_cache.TryGetValue(key, out ws) && (kind == WorkspaceKind.InMemory || Directory.Exists(ws.PathName)))
                     return ws;
                 if (kind != WorkspaceKind.InMemory)
                 {
                     if (create)
-                        Directory.CreateDirectory(key);
-                    else if (!Directory.Exists(key))
+                        Directory.CreateDirectory(fullPath);
+                    else if (!Directory.Exists(fullPath))
                         throw new System.Runtime.InteropServices.COMException("Workspace not found: " + path);
                 }
-                ws = new GdbWorkspace(kind, kind == WorkspaceKind.InMemory ? path : key, factory);
+                ws = new GdbWorkspace(kind, fullPath, factory);
                 s_cache[key] = ws;
                 return ws;
             }
@@ -89,7 +97,7 @@ namespace ESRI.ArcGIS.Geodatabase
         internal static bool IsOpen(WorkspaceKind kind, string path)
         {
             lock (s_cache)
-                return s_cache.ContainsKey(kind == WorkspaceKind.InMemory ? "in_memory:" + path : Key(path));
+                return s_cache.ContainsKey(CacheKey(kind, path));
         }
 
         private static void FlushAll()
@@ -186,6 +194,14 @@ namespace ESRI.ArcGIS.Geodatabase
                 .Select(Path.GetFileNameWithoutExtension).Distinct(StringComparer.OrdinalIgnoreCase);
         }
 
+        /// <summary>True when a text table's file was written after it was read (it is read again).</summary>
+        private bool TextChanged(string name)
+        {
+            DateTime read;
+            string path = Path.Combine(PathName, name);
+            return m_textTimes.TryGetValue(name, out read) && File.Exists(path) && File.GetLastWriteTimeUtc(path) != read;
+        }
+
         private GdbTable Find(string name)
         {
             if (string.IsNullOrEmpty(name))
@@ -193,7 +209,7 @@ namespace ESRI.ArcGIS.Geodatabase
             string n = Kind == WorkspaceKind.TextFile ? name : StripExtension(name);
             int dot = n.LastIndexOf('.');
             GdbTable t;
-            if (m_datasets.TryGetValue(n, out t))
+            if (m_datasets.TryGetValue(n, out t) && !(Kind == WorkspaceKind.TextFile && TextChanged(n)))
                 return t;
             if (Kind == WorkspaceKind.TextFile)
             {
@@ -209,6 +225,7 @@ namespace ESRI.ArcGIS.Geodatabase
                 }
                 t = TextTable.Read(this, path, n);
                 m_datasets[n] = t;
+                m_textTimes[n] = File.GetLastWriteTimeUtc(path);
                 return t;
             }
             if (OnDisk && (File.Exists(Path.Combine(PathName, n + ".shp")) || File.Exists(Path.Combine(PathName, n + ".dbf"))))
@@ -420,7 +437,7 @@ namespace ESRI.ArcGIS.Geodatabase
         public void Delete()
         {
             lock (s_cache)
-                s_cache.Remove(Kind == WorkspaceKind.InMemory ? "in_memory:" + PathName : PathName);
+                s_cache.Remove(CacheKey(Kind, PathName));
             lock (s_dirty)
                 s_dirty.RemoveWhere(t => t.WorkspaceImpl == this);
             m_datasets.Clear();

@@ -26,12 +26,4 @@ namespace ESRI.ArcGIS.Geometry
         esriGeometry3Dimension = 6,
         esriGeometryNoDimension = -1
     }
-
-    public enum esriSegmentExtension
-    {
-        esriNoExtension = 0,
-        esriExtendTangentAtFrom = 1,
-        esriExtendTangentAtTo = 4,
-        esriExtendTangents = 5
-    }
 }

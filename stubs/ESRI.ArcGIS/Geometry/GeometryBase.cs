@@ -6,7 +6,7 @@ using Nts = NetTopologySuite.Geometries;
 
 namespace ESRI.ArcGIS.Geometry
 {
-    public abstract class GeometryBase : IGeometry, ITopologicalOperator2, IRelationalOperator, IProximityOperator, ESRI.ArcGIS.esriSystem.IClone, ICloneable
+    public abstract class GeometryBase : IGeometry, ITopologicalOperator, IRelationalOperator, IProximityOperator, ESRI.ArcGIS.esriSystem.IClone, ICloneable
     {
         internal static readonly Nts.GeometryFactory Factory = new Nts.GeometryFactory();
 
@@ -128,15 +128,6 @@ namespace ESRI.ArcGIS.Geometry
 
         #region ITopologicalOperator
 
-        public bool IsKnownSimple { get { return false; } }
-        public bool IsKnownSimple_2 { set { } }
-        public bool IsSimple { get { return IsEmpty || ToNts().IsValid; } }
-
-        public IGeometry Boundary
-        {
-            get { return FromNts(ToNts().Boundary, SpatialReference, null); }
-        }
-
         public IGeometry Buffer(double distance)
         {
             return FromNts(ToNts().Buffer(distance), SpatialReference, esriGeometryType.esriGeometryPolygon);
@@ -164,11 +155,6 @@ namespace ESRI.ArcGIS.Geometry
         public IGeometry Difference(IGeometry other)
         {
             return FromNts(Overlay(other, (a, b) => a.Difference(b)), SpatialReference, GeometryType == esriGeometryType.esriGeometryEnvelope ? esriGeometryType.esriGeometryPolygon : GeometryType);
-        }
-
-        public IGeometry SymmetricDifference(IGeometry other)
-        {
-            return FromNts(Overlay(other, (a, b) => a.SymmetricDifference(b)), SpatialReference, GeometryType);
         }
 
         public IGeometry Intersect(IGeometry other, esriGeometryDimension resultDimension)
@@ -207,25 +193,6 @@ namespace ESRI.ArcGIS.Geometry
             LoadNts(g);
         }
 
-        public void ConstructUnion(IEnumGeometry geometries)
-        {
-            var parts = new List<Nts.Geometry>();
-            geometries.Reset();
-            IGeometry g;
-            while ((g = geometries.Next()) != null)
-            {
-                if (!g.IsEmpty)
-                    parts.Add(AsNts(g));
-            }
-            if (parts.Count == 0)
-            {
-                SetEmpty();
-                return;
-            }
-            Nts.Geometry union = NetTopologySuite.Operation.Union.UnaryUnionOp.Union(parts);
-            LoadNts(union);
-        }
-
         #endregion
 
         #region IRelationalOperator
@@ -245,12 +212,6 @@ namespace ESRI.ArcGIS.Geometry
         public double ReturnDistance(IGeometry other)
         {
             return ToNts().Distance(AsNts(other));
-        }
-
-        public IPoint ReturnNearestPoint(IPoint p, esriSegmentExtension extension)
-        {
-            Nts.Coordinate[] c = NetTopologySuite.Operation.Distance.DistanceOp.NearestPoints(ToNts(), AsNts(p));
-            return new PointClass { X = c[0].X, Y = c[0].Y, SpatialReference = SpatialReference };
         }
 
         #endregion

@@ -4,8 +4,5 @@ namespace ESRI.ArcGIS.Geometry
     public interface ICurve : IGeometry
     {
         double Length { get; }
-        IPoint FromPoint { get; }
-        IPoint ToPoint { get; }
-        bool IsClosed { get; }
     }
 }

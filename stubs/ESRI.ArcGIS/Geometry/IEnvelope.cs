@@ -14,15 +14,11 @@ namespace ESRI.ArcGIS.Geometry
         double Height { get; set; }
         IPoint LowerLeft { get; set; }
         IPoint UpperRight { get; set; }
-        IPoint LowerRight { get; }
-        IPoint UpperLeft { get; }
         void PutCoords(double xMin, double yMin, double xMax, double yMax);
         void QueryCoords(out double xMin, out double yMin, out double xMax, out double yMax);
         void Union(IEnvelope inEnvelope);
         void Intersect(IEnvelope inEnvelope);
         void Expand(double dx, double dy, bool asRatio);
-        void CenterAt(IPoint p);
-        void Offset(double x, double y);
     }
 
     public class EnvelopeClass : GeometryBase, IEnvelope, IArea
@@ -63,8 +59,6 @@ namespace ESRI.ArcGIS.Geometry
             set { m_xMax = value.X; m_yMax = value.Y; }
         }
 
-        public IPoint LowerRight { get { return Corner(m_xMax, m_yMin); } }
-        public IPoint UpperLeft { get { return Corner(m_xMin, m_yMax); } }
 
         private IPoint Corner(double x, double y)
         {
@@ -125,17 +119,6 @@ namespace ESRI.ArcGIS.Geometry
             {
                 PutCoords(m_xMin - dx, m_yMin - dy, m_xMax + dx, m_yMax + dy);
             }
-        }
-
-        public void CenterAt(IPoint p)
-        {
-            double w = Width / 2, h = Height / 2;
-            PutCoords(p.X - w, p.Y - h, p.X + w, p.Y + h);
-        }
-
-        public void Offset(double x, double y)
-        {
-            PutCoords(m_xMin + x, m_yMin + y, m_xMax + x, m_yMax + y);
         }
 
         public double Area { get { return Width * Height; } }

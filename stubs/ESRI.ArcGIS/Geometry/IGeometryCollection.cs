@@ -6,7 +6,6 @@ namespace ESRI.ArcGIS.Geometry
         int GeometryCount { get; }
         IGeometry get_Geometry(int index);
         void AddGeometry(IGeometry inGeometry, ref object before, ref object after);
-        void RemoveGeometries(int index, int count);
-        void GeometriesChanged();
+        void AddGeometry(IGeometry inGeometry);
     }
 }

@@ -6,7 +6,6 @@ namespace ESRI.ArcGIS.Geometry
         int PointCount { get; }
         IPoint get_Point(int i);
         void AddPoint(IPoint inPoint, ref object before, ref object after);
-        void UpdatePoint(int i, IPoint p);
-        void RemovePoints(int index, int count);
+        void AddPoint(IPoint inPoint);
     }
 }

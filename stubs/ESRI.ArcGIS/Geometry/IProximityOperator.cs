@@ -4,6 +4,5 @@ namespace ESRI.ArcGIS.Geometry
     public interface IProximityOperator
     {
         double ReturnDistance(IGeometry other);
-        IPoint ReturnNearestPoint(IPoint p, esriSegmentExtension extension);
     }
 }

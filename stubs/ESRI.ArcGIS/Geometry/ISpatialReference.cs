@@ -5,8 +5,6 @@ namespace ESRI.ArcGIS.Geometry
     {
         string Name { get; }
         int FactoryCode { get; }
-        void SetDomain(double xMin, double xMax, double yMin, double yMax);
-        void GetDomain(out double xMin, out double xMax, out double yMin, out double yMax);
     }
 
     public interface IGeographicCoordinateSystem : ISpatialReference
@@ -25,8 +23,6 @@ namespace ESRI.ArcGIS.Geometry
     /// <summary>The common body of the coordinate systems.</summary>
     public abstract class SpatialReferenceBase : ISpatialReference, ESRI.ArcGIS.esriSystem.IClone
     {
-        private double m_xMin = -1e9, m_xMax = 1e9, m_yMin = -1e9, m_yMax = 1e9;
-
         protected SpatialReferenceBase(int factoryCode, string name)
         {
             FactoryCode = factoryCode;
@@ -35,16 +31,6 @@ namespace ESRI.ArcGIS.Geometry
 
         public string Name { get; protected set; }
         public int FactoryCode { get; protected set; }
-
-        public void SetDomain(double xMin, double xMax, double yMin, double yMax)
-        {
-            m_xMin = xMin; m_xMax = xMax; m_yMin = yMin; m_yMax = yMax;
-        }
-
-        public void GetDomain(out double xMin, out double xMax, out double yMin, out double yMax)
-        {
-            xMin = m_xMin; xMax = m_xMax; yMin = m_yMin; yMax = m_yMax;
-        }
 
         public ESRI.ArcGIS.esriSystem.IClone Clone()
         {

@@ -9,8 +9,6 @@ namespace ESRI.ArcGIS.Geometry
     {
         IProjectedCoordinateSystem CreateProjectedCoordinateSystem(int pcsType);
         IGeographicCoordinateSystem CreateGeographicCoordinateSystem(int gcsType);
-        ISpatialReference CreateESRISpatialReferenceFromPRJFile(string prjFile);
-        ISpatialReference CreateESRISpatialReference(string srString, out int bytesRead);
     }
 
     public interface ISpatialReferenceFactory2 : ISpatialReferenceFactory
@@ -18,11 +16,7 @@ namespace ESRI.ArcGIS.Geometry
         ISpatialReference CreateSpatialReference(int srType);
     }
 
-    public interface ISpatialReferenceFactory3 : ISpatialReferenceFactory2
-    {
-    }
-
-    public class SpatialReferenceEnvironment : ISpatialReferenceFactory3
+    public class SpatialReferenceEnvironment : ISpatialReferenceFactory2
     {
         /// <summary>Geographic codes known by name; any other code in the geographic range gets a generic name.</summary>
         private static string GeographicName(int code)
@@ -77,18 +71,6 @@ namespace ESRI.ArcGIS.Geometry
             if (IsGeographicCode(srType))
                 return CreateGeographicCoordinateSystem(srType);
             return CreateProjectedCoordinateSystem(srType);
-        }
-
-        public ISpatialReference CreateESRISpatialReferenceFromPRJFile(string prjFile)
-        {
-            int bytesRead;
-            return CreateESRISpatialReference(File.ReadAllText(prjFile), out bytesRead);
-        }
-
-        public ISpatialReference CreateESRISpatialReference(string srString, out int bytesRead)
-        {
-            bytesRead = srString == null ? 0 : srString.Length;
-            return FromWkt(srString);
         }
 
         /// <summary>Reads the name and, when present, the authority code of a WKT string.</summary>

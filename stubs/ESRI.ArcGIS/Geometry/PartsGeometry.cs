@@ -21,6 +21,13 @@ namespace ESRI.ArcGIS.Geometry
             return Parts[index];
         }
 
+        /// <summary>Adds the part at the end (the host's Before/After left out).</summary>
+        public void AddGeometry(IGeometry inGeometry)
+        {
+            object missing = Type.Missing;
+            AddGeometry(inGeometry, ref missing, ref missing);
+        }
+
         public void AddGeometry(IGeometry inGeometry, ref object before, ref object after)
         {
             foreach (TPart part in ToParts(inGeometry))
@@ -52,15 +59,6 @@ namespace ESRI.ArcGIS.Geometry
             throw new ArgumentException("Unsupported part " + g.GetType().Name);
         }
 
-        public void RemoveGeometries(int index, int count)
-        {
-            Parts.RemoveRange(index, count);
-        }
-
-        public void GeometriesChanged()
-        {
-        }
-
         public int PointCount { get { return Parts.Sum(p => p.PointCount); } }
 
         public IPoint get_Point(int i)
@@ -74,6 +72,12 @@ namespace ESRI.ArcGIS.Geometry
             throw new ArgumentOutOfRangeException("i");
         }
 
+        public void AddPoint(IPoint inPoint)
+        {
+            object missing = Type.Missing;
+            AddPoint(inPoint, ref missing, ref missing);
+        }
+
         /// <summary>Vertices added to the whole geometry go into its last part.</summary>
         public void AddPoint(IPoint inPoint, ref object before, ref object after)
         {
@@ -82,40 +86,7 @@ namespace ESRI.ArcGIS.Geometry
             Parts[Parts.Count - 1].AddPoint(inPoint, ref before, ref after);
         }
 
-        public void UpdatePoint(int i, IPoint point)
-        {
-            foreach (TPart p in Parts)
-            {
-                if (i < p.PointCount)
-                {
-                    p.UpdatePoint(i, point);
-                    return;
-                }
-                i -= p.PointCount;
-            }
-        }
-
-        public void RemovePoints(int index, int count)
-        {
-            for (int k = 0; k < count; k++)
-            {
-                int i = index;
-                foreach (TPart p in Parts)
-                {
-                    if (i < p.PointCount)
-                    {
-                        p.RemovePoints(i, 1);
-                        break;
-                    }
-                    i -= p.PointCount;
-                }
-            }
-        }
-
         public double Length { get { return IsEmpty ? 0 : Parts.Sum(p => p.Length); } }
-        public IPoint FromPoint { get { return Parts.Count == 0 ? new PointClass() : Parts[0].FromPoint; } }
-        public IPoint ToPoint { get { return Parts.Count == 0 ? new PointClass() : Parts[Parts.Count - 1].ToPoint; } }
-        public bool IsClosed { get { return Parts.Count > 0 && Parts.All(p => p.IsClosed); } }
 
         internal override void TransformCoords(Func<double, double, double[]> f)
         {
@@ -131,11 +102,7 @@ namespace ESRI.ArcGIS.Geometry
         }
     }
 
-    public interface IPolycurve : ICurve
-    {
-    }
-
-    public interface IPolyline : IPolycurve
+    public interface IPolyline : ICurve
     {
     }
 
@@ -162,24 +129,14 @@ namespace ESRI.ArcGIS.Geometry
         }
     }
 
-    public interface IPolygon : IPolycurve
+    public interface IPolygon : ICurve
     {
-        int ExteriorRingCount { get; }
-        void Close();
     }
 
     public class PolygonClass : PartsGeometry<RingClass>, IPolygon, IArea
     {
         public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryPolygon; } }
         public override esriGeometryDimension Dimension { get { return esriGeometryDimension.esriGeometry2Dimension; } }
-
-        public int ExteriorRingCount { get { return ((Nts.Geometry)ToNts()).NumGeometries; } }
-
-        public void Close()
-        {
-            foreach (RingClass r in Parts)
-                r.Close();
-        }
 
         public double Area { get { return IsEmpty ? 0 : ToNts().Area; } }
         public IPoint Centroid { get { return (IPoint)FromNts(ToNts().Centroid, SpatialReference, esriGeometryType.esriGeometryPoint); } }

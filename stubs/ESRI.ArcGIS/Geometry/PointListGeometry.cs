@@ -20,6 +20,13 @@ namespace ESRI.ArcGIS.Geometry
             return new PointClass { X = Coords[i].X, Y = Coords[i].Y, SpatialReference = SpatialReference };
         }
 
+        /// <summary>Adds the vertex at the end (the host's Before/After left out).</summary>
+        public void AddPoint(IPoint inPoint)
+        {
+            object missing = Type.Missing;
+            AddPoint(inPoint, ref missing, ref missing);
+        }
+
         public void AddPoint(IPoint inPoint, ref object before, ref object after)
         {
             var c = new Nts.Coordinate(inPoint.X, inPoint.Y);
@@ -29,16 +36,6 @@ namespace ESRI.ArcGIS.Geometry
                 Coords.Insert((int)after + 1, c);
             else
                 Coords.Add(c);
-        }
-
-        public void UpdatePoint(int i, IPoint p)
-        {
-            Coords[i] = new Nts.Coordinate(p.X, p.Y);
-        }
-
-        public void RemovePoints(int index, int count)
-        {
-            Coords.RemoveRange(index, count);
         }
 
         internal override void TransformCoords(Func<double, double, double[]> f)
@@ -57,11 +54,7 @@ namespace ESRI.ArcGIS.Geometry
         }
     }
 
-    public interface IMultipoint : IGeometry
-    {
-    }
-
-    public class MultipointClass : PointListGeometry, IMultipoint
+    public class MultipointClass : PointListGeometry
     {
         public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryMultipoint; } }
         public override esriGeometryDimension Dimension { get { return esriGeometryDimension.esriGeometry0Dimension; } }
@@ -72,19 +65,12 @@ namespace ESRI.ArcGIS.Geometry
         }
     }
 
-    public interface IPath : ICurve
-    {
-    }
-
-    public class PathClass : PointListGeometry, IPath
+    public class PathClass : PointListGeometry, ICurve
     {
         public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryPath; } }
         public override esriGeometryDimension Dimension { get { return esriGeometryDimension.esriGeometry1Dimension; } }
 
         public double Length { get { return Coords.Count < 2 ? 0 : ToNts().Length; } }
-        public IPoint FromPoint { get { return Coords.Count == 0 ? new PointClass() : get_Point(0); } }
-        public IPoint ToPoint { get { return Coords.Count == 0 ? new PointClass() : get_Point(Coords.Count - 1); } }
-        public virtual bool IsClosed { get { return Coords.Count > 2 && Coords[0].Equals2D(Coords[Coords.Count - 1]); } }
 
         public override Nts.Geometry ToNts()
         {
@@ -94,30 +80,10 @@ namespace ESRI.ArcGIS.Geometry
         }
     }
 
-    public interface IRing : ICurve
-    {
-        bool IsExterior { get; }
-        void Close();
-    }
-
-    public class RingClass : PathClass, IRing, IArea
+    public class RingClass : PathClass, IArea
     {
         public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryRing; } }
         public override esriGeometryDimension Dimension { get { return esriGeometryDimension.esriGeometry1Dimension; } }
-        public override bool IsClosed { get { return true; } }
-
-        /// <summary>Exterior rings run clockwise.</summary>
-        public bool IsExterior
-        {
-            get { return Coords.Count > 2 && !NetTopologySuite.Algorithm.Orientation.IsCCW(ClosedCoords()); }
-        }
-
-        public void Close()
-        {
-            if (Coords.Count > 0 && !Coords[0].Equals2D(Coords[Coords.Count - 1]))
-                Coords.Add(Coords[0].Copy());
-        }
-
         internal Nts.Coordinate[] ClosedCoords()
         {
             var list = new List<Nts.Coordinate>(Coords);

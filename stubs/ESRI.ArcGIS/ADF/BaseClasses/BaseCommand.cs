@@ -24,9 +24,15 @@ namespace ESRI.ArcGIS.ADF.BaseClasses
         {
         }
 
+        /// <summary>The small image's handle; 0 when there is none or the handle doesn't fit in an int (a 64-bit
+        /// pointer under Mono, which a cut value would turn into a bad handle).</summary>
         public virtual int Bitmap
         {
-            get { return unchecked((int)m_bitmap.ToInt64()); }
+            get
+            {
+                long handle = m_bitmap.ToInt64();
+                return handle > int.MaxValue || handle < int.MinValue ? 0 : (int)handle;
+            }
         }
 
         public virtual string Caption

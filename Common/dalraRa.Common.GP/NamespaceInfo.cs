@@ -1,4 +1,4 @@
-namespace dalraRa.Controls.Wizards
+namespace dalraRa.Common.GP
 {
 	/// <summary>
 	/// The code names this namespace in a using directive and uses none of its types; this

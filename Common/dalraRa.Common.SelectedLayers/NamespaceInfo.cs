@@ -1,4 +1,4 @@
-namespace BA9AlgorithmsLib
+namespace dalraRa.Common.SelectedLayers
 {
 	/// <summary>
 	/// The code names this namespace in a using directive and uses none of its types; this

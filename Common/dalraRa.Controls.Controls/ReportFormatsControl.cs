@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace dalraRa.Controls.Controls
+{
+    /// <summary>
+    /// Chooses the formats a report is written in (pdf, xlsx ...) and whether the reports are
+    /// stitched into one.
+    /// </summary>
+    public class ReportFormatsControl : UserControl
+    {
+        private readonly CheckedListBox m_formats;
+        private readonly CheckBox m_stitch;
+
+        public ReportFormatsControl()
+        {
+            m_formats = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true };
+            m_stitch = new CheckBox { Dock = DockStyle.Bottom, Text = "Stitch the reports into one" };
+            this.Controls.Add(m_formats);
+            this.Controls.Add(m_stitch);
+            this.Size = new Size(200, 100);
+        }
+
+        /// <summary>The chosen formats; setting them lists (when new) and checks them.</summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public string[] Formats
+        {
+            get
+            {
+                List<string> formats = new List<string>();
+                foreach (object o in m_formats.CheckedItems)
+                    formats.Add(o.ToString());
+                return formats.ToArray();
+            }
+            set
+            {
+                for (int i = 0; i < m_formats.Items.Count; i++)
+                    m_formats.SetItemChecked(i, false);
+                if (value == null)
+                    return;
+                foreach (string format in value)
+                {
+                    int index = m_formats.Items.IndexOf(format);
+                    if (index < 0)
+                        index = m_formats.Items.Add(format);
+                    m_formats.SetItemChecked(index, true);
+                }
+            }
+        }
+
+        public bool StitchReport
+        {
+            get { return m_stitch.Checked; }
+            set { m_stitch.Checked = value; }
+        }
+    }
+}
