@@ -159,7 +159,7 @@ namespace dalraRa.BA9Segmentation
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
+                Marshal.ReleaseComObject(pCursor);
             }
 
         }

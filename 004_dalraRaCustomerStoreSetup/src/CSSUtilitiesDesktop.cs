@@ -116,7 +116,7 @@ namespace dalraRa.CustomerStoreSetup
 
             // The forced collection makes sure the COM reference to the Access workspace is freed
             // now, before the external process starts.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(itable);
+            Marshal.ReleaseComObject(itable);
             itable = null;
             System.GC.Collect();
 
@@ -774,8 +774,8 @@ namespace dalraRa.CustomerStoreSetup
             }
             // The cursors are released explicitly so the locks on the feature class and the temp
             // database are dropped before the extent update and the message.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(ifcUpdate);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(tableCursor);
+            Marshal.ReleaseComObject(ifcUpdate);
+            Marshal.ReleaseComObject(tableCursor);
             tableCursor = null;
             ifcUpdate = null;
             System.GC.Collect();
@@ -933,10 +933,10 @@ namespace dalraRa.CustomerStoreSetup
                 tableCursor.InsertRow(iRowBuffer);
                 iFeature = ifcFC.NextFeature();
             }
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(tableCursor);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(outputWksp);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(ifWorkspace);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(iWSF);
+            Marshal.ReleaseComObject(tableCursor);
+            Marshal.ReleaseComObject(outputWksp);
+            Marshal.ReleaseComObject(ifWorkspace);
+            Marshal.ReleaseComObject(iWSF);
             tableCursor = null;
             outputWksp = null;
             ifWorkspace = null;

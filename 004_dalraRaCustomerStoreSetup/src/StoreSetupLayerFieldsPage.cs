@@ -402,7 +402,7 @@ namespace dalraRa.CustomerStoreSetup
           finally
           {
             if (trackCancel!=null) ProgressorUtilities.HideProgressor(trackCancel);
-            if(cursor!=null) System.Runtime.InteropServices.Marshal.ReleaseComObject (cursor);
+            if(cursor!=null) Marshal.ReleaseComObject (cursor);
           }
           return false;
         }

@@ -717,7 +717,7 @@ namespace dalraRa.BAAddBusinessListings
                             // The source table is released here before metadata is saved; the
                             // finally block releases it again, and any failure of that second call
                             // is not caught.
-                            System.Runtime.InteropServices.Marshal.FinalReleaseComObject(sourceTable);
+                            Marshal.FinalReleaseComObject(sourceTable);
                         }
                         catch { }
                     }
@@ -744,7 +744,7 @@ namespace dalraRa.BAAddBusinessListings
             {
                 if (sourceTable != null)
                 {
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(sourceTable);
+                    Marshal.FinalReleaseComObject(sourceTable);
                 }
                 sourceTable = null;
             }

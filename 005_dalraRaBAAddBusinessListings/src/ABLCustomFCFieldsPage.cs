@@ -339,7 +339,7 @@ namespace dalraRa.BAAddBusinessListings
             {
                 // Free resources for _customFeatureClass
                 if (_customFeatureClass != null)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(_customFeatureClass);
+                    Marshal.FinalReleaseComObject(_customFeatureClass);
 
                 _customFeatureClass = null;
             }
@@ -376,7 +376,7 @@ namespace dalraRa.BAAddBusinessListings
         {
             // Unload COM object references
             if (m_fieldsOfCustomFcOrTable != null)
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(m_fieldsOfCustomFcOrTable);
+                Marshal.FinalReleaseComObject(m_fieldsOfCustomFcOrTable);
             m_fieldsOfCustomFcOrTable = null;
 
             base.OnUnload();

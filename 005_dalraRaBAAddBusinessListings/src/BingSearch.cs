@@ -607,7 +607,7 @@ namespace dalraRa.BAAddBusinessListings
                     // The insert cursor is released in every case, including on cancel or failure.
                     if (cursor != null)
                     {
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(cursor);
+                        Marshal.FinalReleaseComObject(cursor);
                     }
                 }
                 return CreateLayer(layerName, featureClass, indices);

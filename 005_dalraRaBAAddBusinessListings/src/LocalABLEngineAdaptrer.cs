@@ -46,9 +46,9 @@ namespace dalraRa.BAAddBusinessListings
                 // ReleaseComObject drops only one. Other holders of the same engine object stop
                 // working after a final release.
                 if (final)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(Engine);
+                    Marshal.FinalReleaseComObject(Engine);
                 else
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(Engine);
+                    Marshal.ReleaseComObject(Engine);
                 // Clearing the field makes a second release do nothing, so Dispose can run more
                 // than once.
                 Engine = null;
@@ -179,9 +179,9 @@ namespace dalraRa.BAAddBusinessListings
             if (searchResults != null)
             {
                 if (final)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(searchResults);
+                    Marshal.FinalReleaseComObject(searchResults);
                 else
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(searchResults);
+                    Marshal.ReleaseComObject(searchResults);
                 searchResults = null;
             }
         }
@@ -269,9 +269,9 @@ namespace dalraRa.BAAddBusinessListings
             if (classficatorResults != null)
             {
                 if (final)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(classficatorResults);
+                    Marshal.FinalReleaseComObject(classficatorResults);
                 else
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(classficatorResults);
+                    Marshal.ReleaseComObject(classficatorResults);
                 classficatorResults = null;
             }
         }
@@ -309,9 +309,9 @@ namespace dalraRa.BAAddBusinessListings
             if (filterCategory != null)
             {
                 if (final)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(filterCategory);
+                    Marshal.FinalReleaseComObject(filterCategory);
                 else
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(filterCategory);
+                    Marshal.ReleaseComObject(filterCategory);
                 filterCategory = null;
             }
         }
@@ -456,9 +456,9 @@ namespace dalraRa.BAAddBusinessListings
             if (filter != null)
             {
                 if (final)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(filter);
+                    Marshal.FinalReleaseComObject(filter);
                 else
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(filter);
+                    Marshal.ReleaseComObject(filter);
                 filter = null;
             }
         }
@@ -593,9 +593,9 @@ namespace dalraRa.BAAddBusinessListings
             if (field != null)
             {
                 if (final)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(field);
+                    Marshal.FinalReleaseComObject(field);
                 else
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(field);
+                    Marshal.ReleaseComObject(field);
                 field = null;
             }
         }
@@ -637,9 +637,9 @@ namespace dalraRa.BAAddBusinessListings
             if (fields != null)
             {
                 if (final)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(fields);
+                    Marshal.FinalReleaseComObject(fields);
                 else
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(fields);
+                    Marshal.ReleaseComObject(fields);
                 fields = null;
             }
         }
@@ -684,9 +684,9 @@ namespace dalraRa.BAAddBusinessListings
             if (baseRowValues != null)
             {
                 if (final)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(baseRowValues);
+                    Marshal.FinalReleaseComObject(baseRowValues);
                 else
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(baseRowValues);
+                    Marshal.ReleaseComObject(baseRowValues);
                 baseRowValues = null;
             }
         }
@@ -745,9 +745,9 @@ namespace dalraRa.BAAddBusinessListings
             if (rows != null)
             {
                 if (final)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(rows);
+                    Marshal.FinalReleaseComObject(rows);
                 else
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(rows);
+                    Marshal.ReleaseComObject(rows);
                 rows = null;
             }
         }

@@ -51,7 +51,7 @@ namespace dalraRa.Common
         {
         }
 
-        /// <summary>Runs the job in the background; the stand-in has no background geoprocessing, so it runs Execute.</summary>
+        /// <summary>Runs the job as a background task; here the job runs at once (Execute).</summary>
         public virtual void ExecuteInBackground(IPropertySet resultProperties, IPropertySet wizardParams)
         {
             Execute(resultProperties, wizardParams);

@@ -283,8 +283,11 @@ namespace dalraRa.Common
             }
             try
             {
-                string folder = Path.GetDirectoryName(typeof(CategoryServer).Assembly.Location);
-                foreach (string file in Directory.GetFiles(folder, "dalraRa.*.dll"))
+                // Beside this assembly and in the application's folder (this assembly may run from a shadow copy).
+                List<string> files = new List<string>(Directory.GetFiles(Path.GetDirectoryName(typeof(CategoryServer).Assembly.Location), "dalraRa.*.dll"));
+                if (!string.IsNullOrEmpty(AppDomain.CurrentDomain.BaseDirectory) && Directory.Exists(AppDomain.CurrentDomain.BaseDirectory))
+                    files.AddRange(Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "dalraRa.*.dll"));
+                foreach (string file in files)
                 {
                     string name = Path.GetFileNameWithoutExtension(file);
                     if (assemblies.ContainsKey(name))

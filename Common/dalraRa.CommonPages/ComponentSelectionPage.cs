@@ -90,6 +90,9 @@ namespace dalraRa.CommonPages
         {
             if (propertySet == null)
                 return;
+            TreeNode node = SelectedNode;
+            if (node != null)
+                m_selectedName = ((IBA9ComponentInfo)node.Tag).Name;
             propertySet.SetProperty(PageName + ".SelectedComponent", m_selectedName);
         }
 
@@ -176,8 +179,24 @@ namespace dalraRa.CommonPages
                     tvComponents.Nodes.Remove(groupNode);
             }
             tvComponents.ExpandAll();
+            // The saved choice, else the first component.
+            if (toSelect == null)
+                toSelect = FirstComponentNode(tvComponents.Nodes);
             if (toSelect != null)
                 tvComponents.SelectedNode = toSelect;
+        }
+
+        private static TreeNode FirstComponentNode(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                if (node.Tag is IBA9Component)
+                    return node;
+                TreeNode child = FirstComponentNode(node.Nodes);
+                if (child != null)
+                    return child;
+            }
+            return null;
         }
 
         private TreeNode SelectedNode

@@ -362,6 +362,95 @@ namespace dalraRa.Tests
             }
         }
 
+        [Fact]
+        public void ThresholdRingsHoldThePopulationAsked()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0 }));
+            // 100 people every 1000 m east of the store.
+            List<double> xy = new List<double>();
+            List<double> people = new List<double>();
+            for (int i = 1; i <= 10; i++) { xy.Add(i * 1000); xy.Add(0); people.Add(100); }
+            AddLayer(MakePoints("Block Points", xy.ToArray(), "POP", people.ToArray()));
+
+            var component = new ThresholdRingsComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());   // stores
+                Assert.True(wizard.Next());   // threshold layer "Block Points", field POP
+                ((RadioButton)FindControl(wizard, "optRings2")).Checked = true;
+                SetText(wizard, "txtRadius1", "250");
+                SetText(wizard, "txtRadius2", "700");
+                Assert.True(wizard.Next());
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            List<IFeature> rings = Features(output);
+            Assert.Equal(2, rings.Count);
+            foreach (IFeature ring in rings)
+            {
+                // 250 people need the third block (3000 m), 700 the seventh (7000 m).
+                double expected = Convert.ToInt32(ring.get_Value(output.FindField("RING"))) == 1 ? 3000 : 7000;
+                Assert.InRange(MaxDistance(ring.Shape, 0, 0), expected, expected * 1.01);
+            }
+        }
+
+        [Fact]
+        public void DataDrivenRingsTakeTheirRadiusFromTheStoreField()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 50000, 0 }, "SIZE", new double[] { 2, 5 }));
+
+            var component = new DataDrivenRingsComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());   // stores
+                SetText(wizard, "propValueText", "1");
+                Assert.True(wizard.Next());   // field SIZE, 1 unit per value
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            List<IFeature> rings = Features(output);
+            Assert.Equal(2, rings.Count);
+            double first = MaxDistance(rings.Single(r => Convert.ToString(r.get_Value(output.FindField("STORE_ID"))) == "1").Shape, 0, 0);
+            double second = MaxDistance(rings.Single(r => Convert.ToString(r.get_Value(output.FindField("STORE_ID"))) == "2").Shape, 50000, 0);
+            Assert.InRange(second / first, 2.5 * 0.99, 2.5 * 1.01);
+        }
+
+        [Fact]
+        public void EqualCompetitionGivesEachPlaceToTheNearestStore()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 4000, 0, 0, 4000 }));
+
+            var component = new EqualCompetitionComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            Assert.Equal(3, output.FeatureCount(null));
+            Assert.Equal("1", StoreOfPoint(output, 1900, 100));
+            Assert.Equal("2", StoreOfPoint(output, 2100, 100));
+            Assert.Equal("3", StoreOfPoint(output, 100, 2100));
+        }
+
         #region Helpers
 
         private IPropertySet m_lastResults;
@@ -514,6 +603,24 @@ namespace dalraRa.Tests
                 shapes.Add(point);
             }
             return MakeLayer(name, esriGeometryType.esriGeometryPoint, shapes);
+        }
+
+        private IFeatureLayer MakePoints(string name, double[] xy, string valueField, double[] values)
+        {
+            IFeatureLayer layer = MakePoints(name, xy);
+            IFeatureClass featureClass = layer.FeatureClass;
+            IFieldEdit field = new FieldClass();
+            field.Name_2 = valueField;
+            field.Type_2 = esriFieldType.esriFieldTypeDouble;
+            featureClass.AddField(field);
+            int index = featureClass.FindField(valueField);
+            int i = 0;
+            foreach (IFeature feature in Features(featureClass))
+            {
+                feature.set_Value(index, values[i++]);
+                feature.Store();
+            }
+            return layer;
         }
 
         private IFeatureLayer MakeCircles(string name, double[] xy, double radius)

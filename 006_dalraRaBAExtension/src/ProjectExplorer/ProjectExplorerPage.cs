@@ -1361,7 +1361,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
 
       if (layerFile != null)
       {
-        System.Runtime.InteropServices.Marshal.ReleaseComObject(layerFile);
+        Marshal.ReleaseComObject(layerFile);
         layerFile = null;
       }
 
