@@ -101,7 +101,7 @@ namespace dalraRa.TradeArea
 			IPropertySet resultProperties, bool createReport)
 		{
 			resultProperties.SetProperty(TANamePage.CREATE_REPORTS, createReport);
-			string reportName = resultProperties.GetProperty(TANamePage.REPORT_NAME) as string;
+			string reportName = WizardUtilities.GetPropertyOrNull(resultProperties, TANamePage.REPORT_NAME) as string;
 			if (string.IsNullOrEmpty(reportName))
 			{
 				resultProperties.SetProperty(TANamePage.REPORT_NAME, deferredTaskName);

@@ -142,8 +142,8 @@ namespace dalraRa.TradeArea
 		{
 			if (propertySet == null)
 				return;
-			m_layerName = propertySet.GetProperty(PageName + ".Layer") as string ?? m_layerName;
-			m_cellSize = propertySet.GetProperty(PageName + ".CellSize") as string ?? m_cellSize;
+			m_layerName = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Layer") as string ?? m_layerName;
+			m_cellSize = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".CellSize") as string ?? m_cellSize;
 			m_units = WizardUtilities.GetDistanceUnits(propertySet, m_resultProperties, PageName);
 		}
 

@@ -69,7 +69,7 @@ namespace dalraRa.TradeArea
 			if (propertySet == null)
 				return;
 			for (int i = 0; i < FIELDS.Length; i++)
-				m_boxes[i].Text = propertySet.GetProperty(PageName + "." + FIELDS[i]) as string ?? "";
+				m_boxes[i].Text = WizardUtilities.GetPropertyOrNull(propertySet, PageName + "." + FIELDS[i]) as string ?? "";
 		}
 
 		protected override void WriteToPropertySet(IPropertySet propertySet)
@@ -114,6 +114,9 @@ namespace dalraRa.TradeArea
 					m_matchedAddress = match.GetProperty("Match_addr") as string;
 					if (m_point == null)
 						message = "The address was not found.";
+					else if (m_point.SpatialReference == null)
+						// The locator answers in WGS 84 degrees.
+						m_point.SpatialReference = new SpatialReferenceEnvironmentClass().CreateGeographicCoordinateSystem(4326);
 				}
 			}
 			lblMessage.Text = message ?? "";

@@ -103,9 +103,9 @@ namespace dalraRa.TradeArea
 		{
 			if (propertySet == null)
 				return;
-			m_longitude = propertySet.GetProperty(PageName + ".Longitude") as string ?? m_longitude;
-			m_latitude = propertySet.GetProperty(PageName + ".Latitude") as string ?? m_latitude;
-			m_siteName = propertySet.GetProperty(PageName + ".SiteName") as string ?? m_siteName;
+			m_longitude = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Longitude") as string ?? m_longitude;
+			m_latitude = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Latitude") as string ?? m_latitude;
+			m_siteName = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".SiteName") as string ?? m_siteName;
 		}
 
 		protected override void WriteToPropertySet(IPropertySet propertySet)

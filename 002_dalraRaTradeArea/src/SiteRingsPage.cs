@@ -83,13 +83,13 @@ namespace dalraRa.TradeArea
 		{
 			if (propertySet == null)
 				return;
-			object value = propertySet.GetProperty(PageName + ".RingAmountStyle");
+			object value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".RingAmountStyle");
 			if (value is int)
 				m_style = (int)value;
-			value = propertySet.GetProperty(PageName + ".Donut");
+			value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Donut");
 			if (value is bool)
 				m_donut = (bool)value;
-			string radii = propertySet.GetProperty(PageName + ".Radii") as string;
+			string radii = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Radii") as string;
 			if (radii != null)
 				m_radii = new ArrayList(radii.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
 			m_units = WizardUtilities.GetDistanceUnits(propertySet, m_resultProperties, PageName);

@@ -138,11 +138,11 @@ namespace dalraRa.TradeArea
 			base.ReadFromPropertySet(propertySet);
 			if (propertySet == null)
 				return;
-			object value = propertySet.GetProperty(PageName + ".DeferTask");
+			object value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".DeferTask");
 			if (value is bool)
 				m_defer = (bool)value;
-			m_taskName = propertySet.GetProperty(PageName + ".DeferTaskName") as string ?? m_taskName;
-			value = propertySet.GetProperty(PageName + ".ViewReport");
+			m_taskName = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".DeferTaskName") as string ?? m_taskName;
+			value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".ViewReport");
 			if (value is bool)
 				m_viewReport = (bool)value;
 		}

@@ -812,17 +812,17 @@ namespace dalraRa.BAAddBusinessListings
                         // A type field is indexed only when the standard dataset has a Lucene
                         // index for its mapped standard field; otherwise it is skipped without
                         // notice.
-                        if (IndexReader.IndexExists(Lucene.Net.Store.FSDirectory.Open(new DirectoryInfo(businessCategoryIndexPath2))))
+                        if (DirectoryReader.IndexExists(Lucene.Net.Store.FSDirectory.Open(new DirectoryInfo(businessCategoryIndexPath2))))
                         {
                             var typeToIDs = GetValueToOIDs<string>((ITable)businessDataInfo.FeatureClass, typeField);
                             var type2IDs = new ArrayOfArrays<int>();
                             var typeLabels = new List<string>();
                             var typeValues = new List<string>();
-                            IndexReader reader = IndexReader.Open(Lucene.Net.Store.FSDirectory.Open(new DirectoryInfo(businessCategoryIndexPath2)), true);
+                            IndexReader reader = DirectoryReader.Open(Lucene.Net.Store.FSDirectory.Open(new DirectoryInfo(businessCategoryIndexPath2)));
                             // Each standard category document produces one entry, even when no
                             // custom row has that code; such entries get an empty ID list so
                             // labels, values and ID arrays stay aligned by position.
-                            for (int i = 0; i < reader.NumDocs(); i++)
+                            for (int i = 0; i < reader.NumDocs; i++)
                             {
                                 Document luceneDoc = reader.Document(i);
                                 string descriptionField = luceneDoc.Get("DESCRIPTION");

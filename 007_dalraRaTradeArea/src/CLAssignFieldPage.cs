@@ -176,12 +176,12 @@ namespace dalraRa.TradeArea
 		{
 			if (propertySet == null)
 				return;
-			m_layerName = propertySet.GetProperty(PageName + ".CustomersLayer") as string ?? m_layerName;
-			m_field = propertySet.GetProperty(PageName + ".AssignField") as string ?? m_field;
-			object value = propertySet.GetProperty(PageName + ".UseSelectedCustomers");
+			m_layerName = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".CustomersLayer") as string ?? m_layerName;
+			m_field = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".AssignField") as string ?? m_field;
+			object value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".UseSelectedCustomers");
 			if (value is bool)
 				m_useSelected = (bool)value;
-			value = propertySet.GetProperty(PageName + ".AssignType");
+			value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".AssignType");
 			if (value != null)
 				m_assignType = value is AssignTypes ? (AssignTypes)value : (AssignTypes)Convert.ToInt32(value);
 		}

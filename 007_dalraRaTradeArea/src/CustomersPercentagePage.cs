@@ -108,16 +108,16 @@ namespace dalraRa.TradeArea
 		{
 			if (propertySet == null)
 				return;
-			object value = propertySet.GetProperty(PageName + ".RingAmountStyle");
+			object value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".RingAmountStyle");
 			if (value is int)
 				m_style = (int)value;
-			string percentages = propertySet.GetProperty(PageName + ".Percentages") as string;
+			string percentages = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Percentages") as string;
 			if (percentages != null)
 				m_percentages = new ArrayList(percentages.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
-			value = propertySet.GetProperty(PageName + ".Cutoff");
+			value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Cutoff");
 			if (value is bool)
 				m_cutoff = (bool)value;
-			m_cutoffDistance = propertySet.GetProperty(PageName + ".CutoffDistance") as string ?? m_cutoffDistance;
+			m_cutoffDistance = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".CutoffDistance") as string ?? m_cutoffDistance;
 			m_units = WizardUtilities.GetDistanceUnits(propertySet, m_resultProperties, PageName);
 		}
 

@@ -82,13 +82,13 @@ namespace dalraRa.TradeArea
 		{
 			if (propertySet == null)
 				return;
-			object value = propertySet.GetProperty(PageName + ".AnalysisType");
+			object value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".AnalysisType");
 			if (value != null)
 				m_type = value is ba9AnalysisType ? (ba9AnalysisType)value : (ba9AnalysisType)Convert.ToInt32(value);
-			value = propertySet.GetProperty(PageName + ".UseCentroids");
+			value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".UseCentroids");
 			if (value is bool)
 				m_useCentroids = (bool)value;
-			value = propertySet.GetProperty(PageName + ".Donut");
+			value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Donut");
 			if (value is bool)
 				m_donut = (bool)value;
 		}

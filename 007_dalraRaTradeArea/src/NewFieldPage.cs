@@ -74,7 +74,7 @@ namespace dalraRa.TradeArea
 		{
 			if (propertySet == null)
 				return;
-			m_fieldName = propertySet.GetProperty(PageName + ".FieldName") as string ?? m_fieldName;
+			m_fieldName = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".FieldName") as string ?? m_fieldName;
 		}
 
 		protected override void WriteToPropertySet(IPropertySet propertySet)

@@ -132,8 +132,8 @@ namespace dalraRa.TradeArea
 		{
 			if (propertySet == null)
 				return;
-			m_layerName = propertySet.GetProperty(PageName + ".TradeAreaLayer") as string ?? m_layerName;
-			m_idField = propertySet.GetProperty(PageName + ".TradeAreaLayerIDField") as string ?? m_idField;
+			m_layerName = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".TradeAreaLayer") as string ?? m_layerName;
+			m_idField = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".TradeAreaLayerIDField") as string ?? m_idField;
 		}
 
 		protected override void WriteToPropertySet(IPropertySet propertySet)

@@ -22,5 +22,7 @@ namespace BACommonInterfacesLib
         int Count { get; }
         IDSTask FindTaskByID(string id);
         IDSTask FindTaskByType(string type);
+        /// <summary>The task at that position (0 .. Count - 1).</summary>
+        IDSTask get_Task(int index);
     }
 }

@@ -88,6 +88,7 @@ namespace BADatasetsManagerLib
             int IDSTasks.Count { get { return 0; } }
             public IDSTask FindTaskByID(string id) { return null; }
             public IDSTask FindTaskByType(string type) { return null; }
+            public IDSTask get_Task(int index) { throw new System.ArgumentOutOfRangeException("index"); }
 
             int IDSLayers.Count { get { return 0; } }
             public IDSLayer get_Layer(int index) { throw new System.ArgumentOutOfRangeException("index"); }

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using ESRI.ArcGIS.esriSystem;
+using dalraRa.Common;
 
 namespace BAWizardProps
 {
@@ -29,15 +30,15 @@ namespace BAWizardProps
         public static TimeOfDayOptions FromProperties(IPropertySet properties)
         {
             TimeOfDayOptions options = new TimeOfDayOptions();
-            object value = properties.GetProperty(NamesOfPropeties[0]);
+            object value = WizardUtilities.GetPropertyOrNull(properties, NamesOfPropeties[0]);
             if (value != null)
                 options.UseTimeOfDay = Convert.ToBoolean(value, CultureInfo.InvariantCulture);
             TimeSpan time;
-            value = properties.GetProperty(NamesOfPropeties[1]);
+            value = WizardUtilities.GetPropertyOrNull(properties, NamesOfPropeties[1]);
             if (value != null && TimeSpan.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), out time))
                 options.TimeOfDay = time;
             DayOfWeek day;
-            value = properties.GetProperty(NamesOfPropeties[2]);
+            value = WizardUtilities.GetPropertyOrNull(properties, NamesOfPropeties[2]);
             if (value != null && Enum.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), true, out day))
                 options.DayOfWeek = day;
             return options;

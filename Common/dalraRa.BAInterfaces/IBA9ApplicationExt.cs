@@ -2,9 +2,9 @@ namespace dalraRa.BAInterfaces
 {
     /// <summary>
     /// The Business Analyst extension as an extension of the host application (every
-    /// IBAExtension is one).
+    /// IBAExtension is one); it also gives components the processor that runs their tools.
     /// </summary>
-    public interface IBA9ApplicationExt : ESRI.ArcGIS.esriSystem.IExtension
+    public interface IBA9ApplicationExt : ESRI.ArcGIS.esriSystem.IExtension, IBAComponentManager
     {
     }
 }

@@ -9,6 +9,8 @@ namespace dalraRa.BAInterfaces
     /// </summary>
     public interface IBAFolder
     {
+        /// <summary>The folder's name (its directory's name).</summary>
+        string Name { get; }
         /// <summary>Full path of the folder on disk.</summary>
         string Path { get; }
         IBAFolderItem GetItem(string name, string ext = "");

@@ -8,7 +8,8 @@ namespace dalraRa.BAInterfaces
     /// </summary>
     public interface IBAFolderItem
     {
-        string Name { get; }
+        /// <summary>Setting the name renames the item (its directory).</summary>
+        string Name { get; set; }
         /// <summary>Full path of the item's directory.</summary>
         string FullPath { get; }
         string Comments { get; set; }

@@ -58,6 +58,7 @@ namespace dalraRa.BAInterfaces
 
         /// <summary>Fields that can identify a feature: object ID, integers and texts.</summary>
         IDs = ObjectID | Integer | Text,
-        fieldsfilterIdis = IDs
+        /// <summary>Integer and double fields (its one caller lists population counts with it).</summary>
+        fieldsfilterIdis = Integer | Double
     }
 }

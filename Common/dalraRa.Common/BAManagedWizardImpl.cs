@@ -569,7 +569,7 @@ namespace dalraRa.Common
                         unconditional = link.Page;
                     continue;
                 }
-                object actual = wizardParams != null ? wizardParams.GetProperty(link.PropertyName) : null;
+                object actual = WizardUtilities.GetPropertyOrNull(wizardParams, link.PropertyName);
                 if (ValuesMatch(actual, link.PropertyValue))
                     return link.Page;
             }

@@ -27,6 +27,9 @@ namespace dalraRa.Common
         private IPropertySet m_resultProperties;
         private bool m_fromWizard = true;
 
+        /// <summary>What Init returns when it succeeded (S_OK).</summary>
+        protected const int HR_OK = 0;
+
         public BaseComponent()
         {
         }
@@ -138,6 +141,12 @@ namespace dalraRa.Common
             get { return null; }
         }
 
+        /// <summary>True for a component that the wizard lists leave out.</summary>
+        public virtual bool HideFromUI
+        {
+            get { return false; }
+        }
+
         #endregion
 
         /// <summary>False when a command runs the component directly rather than from a wizard list.</summary>
@@ -209,7 +218,7 @@ namespace dalraRa.Common
         {
             object value = null;
             if (propertySet != null)
-                value = propertySet.GetProperty(name);
+                value = WizardUtilities.GetPropertyOrNull(propertySet, name);
             if (value == null && !object.ReferenceEquals(propertySet, m_propertySet))
                 value = GetProperty(name);
             return value;
@@ -220,9 +229,9 @@ namespace dalraRa.Common
         {
             object value = null;
             if (m_propertySet != null)
-                value = m_propertySet.GetProperty(name);
+                value = WizardUtilities.GetPropertyOrNull(m_propertySet, name);
             if (value == null && m_resultProperties != null)
-                value = m_resultProperties.GetProperty(name);
+                value = WizardUtilities.GetPropertyOrNull(m_resultProperties, name);
             return value;
         }
 

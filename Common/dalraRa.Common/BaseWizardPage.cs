@@ -219,9 +219,7 @@ namespace dalraRa.Common
 
         public object GetResultProperty(string name)
         {
-            if (m_resultProperties == null)
-                return null;
-            return m_resultProperties.GetProperty(name);
+            return WizardUtilities.GetPropertyOrNull(m_resultProperties, name);
         }
 
         /// <summary>
@@ -361,7 +359,7 @@ namespace dalraRa.Common
                 WizardParamPropertyAttribute attr = (WizardParamPropertyAttribute)Attribute.GetCustomAttribute(pi, typeof(WizardParamPropertyAttribute), true);
                 if (attr == null || !pi.CanWrite)
                     continue;
-                object value = propertySet != null ? propertySet.GetProperty(ParamKey(PageName, pi, attr)) : null;
+                object value = WizardUtilities.GetPropertyOrNull(propertySet, ParamKey(PageName, pi, attr));
                 if (value == null)
                     value = attr.DefaultValue;
                 if (value == null)

@@ -18,6 +18,7 @@ namespace dalraRa.Common
         public enum WorkspaceType
         {
             None = 0,
+            WorkspaceTypeEx_Unknown = None,
             File = 1,
             Directory = 2,
             Shape = 3,
@@ -284,6 +285,41 @@ namespace dalraRa.Common
             if (GetWorkspaceTypeFromPath(dataset.Workspace.PathName) == WorkspaceType.Shape && Path.GetExtension(dataset.Name).Length == 0)
                 path += dataset is IFeatureClass ? ".shp" : ".dbf";
             return path;
+        }
+
+        /// <summary>The folder extension of a workspace of that kind: ".gdb", ".mdb", or "" (a plain folder).</summary>
+        public static string GetWorkspaceFolderExtention(WorkspaceType type)
+        {
+            switch (type)
+            {
+                case WorkspaceType.FileGdb:
+                    return ".gdb";
+                case WorkspaceType.PersonalGdb:
+                    return ".mdb";
+                default:
+                    return "";
+            }
+        }
+
+        /// <summary>
+        /// Whether two fields hold the same type of values once each is stored in its workspace:
+        /// shapefiles keep small integers as integers and singles as doubles; text lengths don't count.
+        /// </summary>
+        public static bool IsFieldTypesEqual(IField first, WorkspaceType firstWorkspace, IField second, WorkspaceType secondWorkspace)
+        {
+            return StoredFieldType(first.Type, firstWorkspace) == StoredFieldType(second.Type, secondWorkspace);
+        }
+
+        private static esriFieldType StoredFieldType(esriFieldType type, WorkspaceType workspace)
+        {
+            if (workspace == WorkspaceType.Shape)
+            {
+                if (type == esriFieldType.esriFieldTypeSmallInteger)
+                    return esriFieldType.esriFieldTypeInteger;
+                if (type == esriFieldType.esriFieldTypeSingle)
+                    return esriFieldType.esriFieldTypeDouble;
+            }
+            return type;
         }
 
         /// <summary>The kind of the dataset's workspace.</summary>

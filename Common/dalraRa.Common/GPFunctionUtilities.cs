@@ -13,6 +13,23 @@ namespace dalraRa.Common
         public const string MSG_SUCCESSEFULL_MODIFIED_DEFERED = "The deferred task has been modified.";
         public const string MSG_ERROR_REPLACE_REPORT = "The report can't be replaced: it may be open in another program.";
 
+        /// <summary>Gives the tool parameter the feature layer as its value (text: the layer's name).</summary>
+        public static void SetFeatureLayer(ESRI.ArcGIS.Carto.IFeatureLayer layer, IGPParameter parameter)
+        {
+            GPFeatureLayerClass value = new GPFeatureLayerClass();
+            value.Text = layer == null ? "" : ((ESRI.ArcGIS.Carto.ILayer)layer).Name;
+            value.Layer = layer;
+            ((IGPParameterEdit)parameter).Value = value;
+        }
+
+        /// <summary>Gives the tool parameter "use the selected customers only" as a boolean value.</summary>
+        public static void SetUseSelectedCustomers(bool useSelected, IGPParameter parameter)
+        {
+            IGPBoolean value = new GPBooleanClass();
+            value.Value = useSelected;
+            ((IGPParameterEdit)parameter).Value = (IGPValue)value;
+        }
+
         /// <summary>Result property: save the task for later instead of running it now.</summary>
         public const string FORCE_DEFER = "ForceDefer";
 

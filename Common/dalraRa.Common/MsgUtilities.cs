@@ -49,10 +49,14 @@ namespace dalraRa.Common
             return Show(Owner(application), text, Caption, (int)icon);
         }
 
-        /// <summary>The same with the icon named as WPF names it (same numbers as the message box flags).</summary>
-        public static int ShowMessage(IApplication application, string text, System.Windows.MessageBoxImage image)
+        /// <summary>
+        /// The same with the icon of another kind of enumeration whose numbers are the message box
+        /// flags (WPF's MessageBoxImage). Typed Enum so that no WPF type is in the signature: under
+        /// Mono, resolving any ShowMessage call would otherwise load WPF.
+        /// </summary>
+        public static int ShowMessage(IApplication application, string text, Enum icon)
         {
-            return Show(Owner(application), text, Caption, (int)image);
+            return Show(Owner(application), text, Caption, Convert.ToInt32(icon));
         }
 
         public static int ShowMessage(IntPtr hWnd, string text, MessageBoxIcon icon)

@@ -13,7 +13,7 @@ namespace dalraRa.Common
         /// </summary>
         public static bool TryGetProperty<T>(this IPropertySet propertySet, string name, out T value)
         {
-            object property = propertySet == null ? null : propertySet.GetProperty(name);
+            object property = WizardUtilities.GetPropertyOrNull(propertySet, name);
             if (property is T)
             {
                 value = (T)property;

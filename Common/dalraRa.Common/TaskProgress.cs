@@ -2,7 +2,9 @@ namespace dalraRa.Common
 {
     /// <summary>
     /// Reports the progress of a long task (e.g. building a business index) to a callback:
-    /// the percent done and the current message.
+    /// the percent done of the whole task and the current message. A subtask covers a part of
+    /// the whole range (StartSubtask(20, 60, ...)); its own percents (SetProgressOfSubtask) are
+    /// mapped into that part.
     /// </summary>
     public class TaskProgress
     {
@@ -11,21 +13,18 @@ namespace dalraRa.Common
         private readonly ProgressHandler m_handler;
         private double m_percents;
         private string m_message;
+        private double m_subtaskMin;
+        private double m_subtaskMax = 100;
 
         public TaskProgress(ProgressHandler handler)
         {
             m_handler = handler;
         }
 
-        /// <summary>Setting the percent done reports it with the current message.</summary>
+        /// <summary>The percent done of the whole task.</summary>
         public double Percents
         {
             get { return m_percents; }
-            set
-            {
-                m_percents = value;
-                Report();
-            }
         }
 
         /// <summary>Setting the message reports it with the current percent done.</summary>
@@ -37,6 +36,24 @@ namespace dalraRa.Common
                 m_message = value;
                 Report();
             }
+        }
+
+        /// <summary>The next steps cover minPercents..maxPercents of the whole task.</summary>
+        public void StartSubtask(double minPercents, double maxPercents, string message)
+        {
+            m_subtaskMin = minPercents;
+            m_subtaskMax = maxPercents;
+            m_percents = minPercents;
+            m_message = message;
+            Report();
+        }
+
+        /// <summary>The subtask is that many percents done.</summary>
+        public void SetProgressOfSubtask(double percentsOfSubtask, string message)
+        {
+            m_percents = m_subtaskMin + (m_subtaskMax - m_subtaskMin) * percentsOfSubtask / 100.0;
+            m_message = message;
+            Report();
         }
 
         private void Report()

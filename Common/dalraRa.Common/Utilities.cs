@@ -39,6 +39,12 @@ namespace dalraRa.Common
             get { return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Utilities).Assembly.Location), "Toolboxes"); }
         }
 
+        /// <summary>The running host application (IApplication), as an object.</summary>
+        public static object GetApplicationObject()
+        {
+            return UtilitiesDesktop.GetApplication();
+        }
+
         /// <summary>
         /// The extension loaded in the application, or null.
         /// </summary>
@@ -368,6 +374,32 @@ namespace dalraRa.Common
             document.ActiveView.Refresh();
         }
 
+        /// <summary>The first layer of the map with that name (also inside group layers), or null.</summary>
+        public static ILayer FindLayerInMapByName(string name, IMap map)
+        {
+            for (int i = 0; map != null && i < map.LayerCount; i++)
+            {
+                ILayer found = FindLayerByName(map.get_Layer(i), name);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        private static ILayer FindLayerByName(ILayer layer, string name)
+        {
+            if (layer != null && string.Equals(layer.Name, name, StringComparison.OrdinalIgnoreCase))
+                return layer;
+            ICompositeLayer composite = layer as ICompositeLayer;
+            for (int i = 0; composite != null && i < composite.Count; i++)
+            {
+                ILayer found = FindLayerByName(composite.get_Layer(i), name);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
         /// <summary>The group layer of the active project's items, or null.</summary>
         public static IGroupLayer FindProjectGroupLayer(IMap map)
         {
@@ -401,10 +433,11 @@ namespace dalraRa.Common
         /// <summary>
         /// Removes the layer from the focus map, also from inside group layers.
         /// </summary>
-        public static void RemoveLayerFromMap(ILayer layer, IMxDocument document)
+        public static IEnumerable<ILayer> RemoveLayerFromMap(ILayer layer, IMxDocument document)
         {
+            List<ILayer> removed = new List<ILayer>();
             if (layer == null || document == null)
-                return;
+                return removed;
             IMap map = document.FocusMap;
             for (int i = 0; i < map.LayerCount; i++)
             {
@@ -412,13 +445,18 @@ namespace dalraRa.Common
                 if (mapLayer == layer)
                 {
                     map.DeleteLayer(layer);
+                    removed.Add(layer);
                     break;
                 }
                 if (RemoveFromGroup(mapLayer as IGroupLayer, layer))
+                {
+                    removed.Add(layer);
                     break;
+                }
             }
             document.UpdateContents();
             document.ActiveView.Refresh();
+            return removed;
         }
 
         private static bool RemoveFromGroup(IGroupLayer group, ILayer layer)

@@ -227,9 +227,9 @@ namespace dalraRa.Common
             return bdsField == null || bdsField.Category == null ? string.Empty : bdsField.Category;
         }
 
-        public static void RemoveLayerFromMap(ILayer layer)
+        public static IEnumerable<ILayer> RemoveLayerFromMap(ILayer layer)
         {
-            Utilities.RemoveLayerFromMap(layer, GetDocument());
+            return Utilities.RemoveLayerFromMap(layer, GetDocument());
         }
 
         /// <summary>

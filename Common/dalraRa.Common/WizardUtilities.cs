@@ -20,6 +20,21 @@ namespace dalraRa.Common
 
         private const string DistanceUnitsKey = ".DistanceUnits";
 
+        /// <summary>The property's value; null when the set is null or has no such property (whether the set answers null or throws).</summary>
+        public static object GetPropertyOrNull(IPropertySet propertySet, string name)
+        {
+            if (propertySet == null)
+                return null;
+            try
+            {
+                return propertySet.GetProperty(name);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
         /// <summary>Vertical resolution of the screen in dots per inch.</summary>
         public static float DpiY
         {
@@ -43,13 +58,13 @@ namespace dalraRa.Common
         /// </summary>
         public static esriUnits GetDistanceUnits(IPropertySet wizardParams, IPropertySet resultProperties, string pageName)
         {
-            object saved = wizardParams != null ? wizardParams.GetProperty(pageName + DistanceUnitsKey) : null;
+            object saved = GetPropertyOrNull(wizardParams, pageName + DistanceUnitsKey);
             int number;
             if (saved is esriUnits)
                 return (esriUnits)saved;
             if (saved != null && int.TryParse(Convert.ToString(saved, CultureInfo.InvariantCulture), NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
                 return (esriUnits)number;
-            object result = resultProperties != null ? resultProperties.GetProperty("MeasureUnits") : null;
+            object result = GetPropertyOrNull(resultProperties, "MeasureUnits");
             if (result is esriUnits)
                 return (esriUnits)result;
             if (result is int)

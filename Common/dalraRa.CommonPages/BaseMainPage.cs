@@ -169,7 +169,7 @@ namespace dalraRa.CommonPages
         {
             if (propertySet == null)
                 return;
-            object way = propertySet.GetProperty(PageName + ".Way");
+            object way = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Way");
             if (way != null)
                 m_way = (ItemActions)Convert.ToInt32(way);
         }

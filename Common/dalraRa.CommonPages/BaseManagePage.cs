@@ -33,6 +33,8 @@ namespace dalraRa.CommonPages
         protected string MSG_ALL_ITEMS_WILL_BE_DELETED = "The selected items will be deleted. Do you want to continue?";
         /// <summary>Told when the chosen items belong to a project that isn't the active one.</summary>
         protected string MSG_ACTIVE_PROJECT_WILL_BE_CHANGED = "The active project will be changed. Do you want to continue?";
+        /// <summary>Whether the items can be shown (added to the map); pages of items that aren't layers switch it off.</summary>
+        protected bool enableShowButton = true;
 
         private bool m_specialized;
         private ManageActionClass[] m_actions = new ManageActionClass[0];
@@ -307,10 +309,10 @@ namespace dalraRa.CommonPages
         {
             if (propertySet == null)
                 return;
-            m_selectedProject = propertySet.GetProperty(PageName + ".SelectedProject") as string;
-            object action = propertySet.GetProperty(PageName + ".ManageAction");
+            m_selectedProject = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".SelectedProject") as string;
+            object action = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".ManageAction");
             m_manageAction = action == null ? -1 : Convert.ToInt32(action);
-            m_manageItems = propertySet.GetProperty(PageName + ".ManageItems") as string[] ?? new string[0];
+            m_manageItems = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".ManageItems") as string[] ?? new string[0];
         }
 
         protected override void WriteToPropertySet(IPropertySet propertySet)

@@ -172,14 +172,14 @@ namespace dalraRa.CommonPages
         {
             if (propertySet == null)
                 return;
-            string name = propertySet.GetProperty(PageName + ".ItemName") as string;
+            string name = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".ItemName") as string;
             if (name != null)
             {
                 m_itemName = name;
                 m_nameLoaded = true;
             }
-            m_comments = propertySet.GetProperty(PageName + ".ItemComments") as string ?? "";
-            object createReport = propertySet.GetProperty(PageName + ".CreateReport");
+            m_comments = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".ItemComments") as string ?? "";
+            object createReport = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".CreateReport");
             m_createReport = createReport is bool && (bool)createReport;
         }
 

@@ -83,7 +83,7 @@ namespace dalraRa.CommonPages
         {
             if (propertySet == null)
                 return;
-            m_selectedName = propertySet.GetProperty(PageName + ".SelectedComponent") as string ?? m_selectedName;
+            m_selectedName = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".SelectedComponent") as string ?? m_selectedName;
         }
 
         protected override void WriteToPropertySet(IPropertySet propertySet)

@@ -67,6 +67,7 @@ namespace dalraRa.CommonPages
             this.lblLayer.Size = new Size(380, 16);
             this.lblLayer.Text = "Select the " + RMW.StoreAlias.ToLower() + " layer:";
 
+            this.cmbLayer.Name = "cmbLayer";
             this.cmbLayer.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cmbLayer.Location = new Point(8, 26);
             this.cmbLayer.Size = new Size(380, 21);
@@ -76,6 +77,7 @@ namespace dalraRa.CommonPages
             this.lblIDField.Size = new Size(380, 16);
             this.lblIDField.Text = "Select the " + RMW.StoreAlias.ToLower() + " ID field:";
 
+            this.cmbIDField.Name = "cmbIDField";
             this.cmbIDField.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cmbIDField.Location = new Point(8, 74);
             this.cmbIDField.Size = new Size(380, 21);
@@ -85,21 +87,25 @@ namespace dalraRa.CommonPages
             this.grpSites.Size = new Size(380, 110);
             this.grpSites.Text = "Create trade areas for";
 
+            this.optAll.Name = "optAll";
             this.optAll.Location = new Point(12, 20);
             this.optAll.Size = new Size(350, 18);
             this.optAll.Text = "All " + RMW.PluralStoreAlias.ToLower();
             this.optAll.CheckedChanged += new EventHandler(this.option_CheckedChanged);
 
+            this.optSelected.Name = "optSelected";
             this.optSelected.Location = new Point(12, 42);
             this.optSelected.Size = new Size(350, 18);
             this.optSelected.Text = "Selected " + RMW.PluralStoreAlias.ToLower();
             this.optSelected.CheckedChanged += new EventHandler(this.option_CheckedChanged);
 
+            this.optSingle.Name = "optSingle";
             this.optSingle.Location = new Point(12, 64);
             this.optSingle.Size = new Size(160, 18);
             this.optSingle.Text = "One " + RMW.StoreAlias.ToLower() + ":";
             this.optSingle.CheckedChanged += new EventHandler(this.option_CheckedChanged);
 
+            this.cmbSiteID.Name = "cmbSiteID";
             this.cmbSiteID.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cmbSiteID.Location = new Point(176, 62);
             this.cmbSiteID.Size = new Size(190, 21);
@@ -166,10 +172,10 @@ namespace dalraRa.CommonPages
         {
             if (propertySet == null)
                 return;
-            m_layerName = propertySet.GetProperty(PageName + ".StoresLayerName") as string ?? m_layerName;
-            m_idField = propertySet.GetProperty(PageName + ".StoresIDField") as string ?? m_idField;
-            m_way = propertySet.GetProperty(PageName + ".StoresWay") as string ?? m_way;
-            m_idValue = propertySet.GetProperty(PageName + ".StoresIDValue") as string ?? m_idValue;
+            m_layerName = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".StoresLayerName") as string ?? m_layerName;
+            m_idField = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".StoresIDField") as string ?? m_idField;
+            m_way = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".StoresWay") as string ?? m_way;
+            m_idValue = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".StoresIDValue") as string ?? m_idValue;
         }
 
         protected override void WriteToPropertySet(IPropertySet propertySet)

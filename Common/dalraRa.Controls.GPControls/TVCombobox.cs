@@ -188,6 +188,13 @@ namespace dalraRa.Controls.GPControls
             return false;
         }
 
+        /// <summary>The chosen entry; an index past the list (e.g. 0 of an empty list) chooses none.</summary>
+        public new int SelectedIndex
+        {
+            get { return base.SelectedIndex; }
+            set { base.SelectedIndex = value >= 0 && value < Items.Count ? value : -1; }
+        }
+
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
             base.OnSelectedIndexChanged(e);

@@ -195,7 +195,7 @@ namespace dalraRa.Locators
 		{
 			if (propertySet == null)
 				return;
-			m_savedAliases = propertySet.GetProperty(PageName + ".AddressAliases") as string;
+			m_savedAliases = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".AddressAliases") as string;
 		}
 
 		protected override void WriteToPropertySet(IPropertySet propertySet)

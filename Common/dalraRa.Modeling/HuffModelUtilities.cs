@@ -51,7 +51,7 @@ namespace dalraRa.Modeling
             if (folder == null || string.IsNullOrEmpty(modelName) || !folder.ItemExists(modelName, ""))
                 return null;
             IBAFolderItem item = folder.GetItem(modelName, "");
-            string text = item.Parameters == null ? null : item.Parameters.GetProperty(VariablesParameter) as string;
+            string text = WizardUtilities.GetPropertyOrNull(item.Parameters, VariablesParameter) as string;
             if (string.IsNullOrEmpty(text))
                 return null;
             HuffModelVariables variables = new HuffModelVariables();

@@ -103,10 +103,10 @@ namespace dalraRa.Reports
         {
             if (propertySet == null)
                 return;
-            object value = propertySet.GetProperty(PageName + ".Actions");
+            object value = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Actions");
             if (value is int)
                 m_actions = (int)value;
-            m_exportPath = propertySet.GetProperty(PageName + ".ExportPath") as string ?? m_exportPath;
+            m_exportPath = WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".ExportPath") as string ?? m_exportPath;
         }
 
         protected override void WriteToPropertySet(IPropertySet propertySet)

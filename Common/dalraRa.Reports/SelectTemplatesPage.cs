@@ -72,7 +72,7 @@ namespace dalraRa.Reports
 
         protected override void ReadFromPropertySet(IPropertySet propertySet)
         {
-            string templates = propertySet != null ? propertySet.GetProperty(PageName + ".Templates") as string : null;
+            string templates = propertySet != null ? WizardUtilities.GetPropertyOrNull(propertySet, PageName + ".Templates") as string : null;
             if (templates != null)
                 m_checked = templates.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         }

@@ -14,17 +14,29 @@ namespace dalraRa.Repository
 
         public BAFolder CustomBusinessListings
         {
-            get { return new BAFolder(System.IO.Path.Combine(FullPath, "Custom Business Listings"), this); }
+            get
+            {
+                return new BAItemsFolder<BABLCustomBusinessDataItem>(System.IO.Path.Combine(FullPath, "Custom Business Listings"), this,
+                    (path, parent) => new BABLCustomBusinessDataItem(path, parent));
+            }
         }
 
         public BAFolder StandardDataUpdatesFolder
         {
-            get { return new BAFolder(System.IO.Path.Combine(FullPath, "Standard Data Updates"), this); }
+            get
+            {
+                return new BAItemsFolder<BABLDataUpdateItem>(System.IO.Path.Combine(FullPath, "Standard Data Updates"), this,
+                    (path, parent) => new BABLDataUpdateItem(path, parent));
+            }
         }
 
         public BAFolder ExcludeListsFolder
         {
-            get { return new BAFolder(System.IO.Path.Combine(FullPath, "Exclude Lists"), this); }
+            get
+            {
+                return new BAItemsFolder<BABLDataUpdateItem>(System.IO.Path.Combine(FullPath, "Exclude Lists"), this,
+                    (path, parent) => new BABLDataUpdateItem(path, parent));
+            }
         }
 
         /// <summary>The three folders.</summary>

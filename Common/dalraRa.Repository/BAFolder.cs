@@ -104,6 +104,11 @@ namespace dalraRa.Repository
             return Directory.Exists(ItemPath(name, ext));
         }
 
+        public bool ItemExists(string name)
+        {
+            return ItemExists(name, null);
+        }
+
         public IArray GetItemsNames(string ext)
         {
             IArray names = new ArrayClass();

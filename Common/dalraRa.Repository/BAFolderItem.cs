@@ -28,6 +28,39 @@ namespace dalraRa.Repository
             ReloadMetaData();
         }
 
+        /// <summary>The folder holding the item.</summary>
+        public IBAFolder Folder
+        {
+            get { return Parent as IBAFolder; }
+        }
+
+        string IBAFolderItem.Name
+        {
+            get { return Name; }
+            set { Rename(value); }
+        }
+
+        /// <summary>Deletes the item's directory with everything in it.</summary>
+        public void Delete()
+        {
+            if (Directory.Exists(FullPath))
+                Directory.Delete(FullPath, true);
+        }
+
+        /// <summary>Renames the item's directory (a sibling of that name must not exist).</summary>
+        public void Rename(string newName)
+        {
+            if (string.IsNullOrEmpty(newName) || newName.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0)
+                throw new ArgumentException("Invalid item name: " + newName);
+            if (newName == Name)
+                return;
+            string newPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(FullPath.TrimEnd('\\', '/')), newName);
+            if (Directory.Exists(newPath))
+                throw new IOException("An item named " + newName + " already exists");
+            Directory.Move(FullPath, newPath);
+            SetFullPath(newPath);
+        }
+
         public string MetadataPath
         {
             get { return System.IO.Path.Combine(FullPath, MetadataFileName); }

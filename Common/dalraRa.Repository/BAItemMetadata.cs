@@ -8,7 +8,14 @@ namespace dalraRa.Repository
     /// </summary>
     public class BAItemMetadata : IBAMetadata
     {
-        public string Comments { get; set; }
+        private string m_comments = string.Empty;
+
+        /// <summary>The user's comments; "" when there are none.</summary>
+        public string Comments
+        {
+            get { return m_comments; }
+            set { m_comments = value ?? string.Empty; }
+        }
 
         /// <summary>Path of the main layer file of the item (source layer for a study area).</summary>
         public string MainLayer { get; set; }

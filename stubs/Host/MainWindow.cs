@@ -105,7 +105,6 @@ namespace Host
             if (control == null)
                 return;
             control.Dock = DockStyle.Fill;
-            control.Visible = false;
             m_dockPanel.Controls.Add(control);
             if (window.Width > m_dockPanel.Width)
                 m_dockPanel.Width = Math.Min(window.Width, 600);
@@ -116,7 +115,9 @@ namespace Host
 
         private void ShowDockPanel(Control control, bool visible)
         {
-            control.Visible = visible;
+            // the pane itself hides a window shown alone; a window is hidden on its own only beside others
+            if (visible || m_dockPanel.Controls.Count > 1)
+                control.Visible = visible;
             bool any = m_dockableWindows.Exists(w => w.IsVisible());
             m_dockPanel.Visible = any;
             m_splitter.Visible = any;

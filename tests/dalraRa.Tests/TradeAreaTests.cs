@@ -374,11 +374,16 @@ namespace dalraRa.Tests
 
             var component = new ThresholdRingsComponent();
             IPropertySet wizardParams = new PropertySetClass();
+            // The layer and field saved by an earlier run of the wizard.
+            wizardParams.SetProperty(typeof(ThresholdLayerPage).FullName + ".TAThresholdLayer", "Block Points");
+            wizardParams.SetProperty(typeof(ThresholdLayerPage).FullName + ".TAThresholdPopulationField", "POP");
             IPropertySet results = new PropertySetClass();
             component.Init(m_app, wizardParams);
             using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
             {
                 Assert.True(wizard.Start());
+                ComboBox storeLayers = (ComboBox)FindControl(wizard, "cmbLayer");
+                storeLayers.SelectedIndex = storeLayers.FindStringExact("stores");
                 Assert.True(wizard.Next());   // stores
                 Assert.True(wizard.Next());   // threshold layer "Block Points", field POP
                 ((RadioButton)FindControl(wizard, "optRings2")).Checked = true;
@@ -413,8 +418,11 @@ namespace dalraRa.Tests
             {
                 Assert.True(wizard.Start());
                 Assert.True(wizard.Next());   // stores
+                ((dalraRa.Controls.GPControls.TVCombobox)FindControl(wizard, "fieldCombo")).SelectedFieldName = "SIZE";
                 SetText(wizard, "propValueText", "1");
-                Assert.True(wizard.Next());   // field SIZE, 1 unit per value
+                ComboBox units = (ComboBox)FindControl(wizard, "unitsCombo");
+                units.SelectedIndex = units.FindStringExact("Kilometers");
+                Assert.True(wizard.Next());   // field SIZE, 1 km per unit of it
                 Assert.True(wizard.Finish());
             }
             component.Execute(results, wizardParams);
@@ -424,7 +432,8 @@ namespace dalraRa.Tests
             Assert.Equal(2, rings.Count);
             double first = MaxDistance(rings.Single(r => Convert.ToString(r.get_Value(output.FindField("STORE_ID"))) == "1").Shape, 0, 0);
             double second = MaxDistance(rings.Single(r => Convert.ToString(r.get_Value(output.FindField("STORE_ID"))) == "2").Shape, 50000, 0);
-            Assert.InRange(second / first, 2.5 * 0.99, 2.5 * 1.01);
+            Assert.InRange(first, 2000 * 0.99, 2000 * 1.01);
+            Assert.InRange(second, 5000 * 0.99, 5000 * 1.01);
         }
 
         [Fact]
@@ -449,6 +458,121 @@ namespace dalraRa.Tests
             Assert.Equal("1", StoreOfPoint(output, 1900, 100));
             Assert.Equal("2", StoreOfPoint(output, 2100, 100));
             Assert.Equal("3", StoreOfPoint(output, 100, 2100));
+        }
+
+        [Fact]
+        public void NonOverlappingRingsSplitTheSharedPartBetweenTheStores()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 3000, 0 }));
+
+            var component = new NonOverlappedRingsComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());
+                ((RadioButton)FindControl(wizard, "optFixedSize")).Checked = true;
+                SetText(wizard, "tbRingSize", "2");
+                ComboBox units = (ComboBox)FindControl(wizard, "cmbUnits");
+                units.SelectedIndex = units.FindStringExact("Kilometers");
+                Assert.True(wizard.Next());
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            List<IFeature> areas = Features(output);
+            Assert.Equal(2, areas.Count);
+            IGeometry common = ((ITopologicalOperator)areas[0].Shape).Intersect(areas[1].Shape, esriGeometryDimension.esriGeometry2Dimension);
+            Assert.True(common.IsEmpty || ((IArea)common).Area < 1.0);
+            Assert.Equal("1", StoreOfPoint(output, 1400, 0));
+            Assert.Equal("2", StoreOfPoint(output, 1600, 0));
+            Assert.Null(StoreOfPoint(output, -2100, 0));
+        }
+
+        [Fact]
+        public void SiteByAddressIsFoundAndAnUnknownAddressKeepsThePage()
+        {
+            var component = new SiteAddressComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                IBA9WizardPage addressPage = wizard.CurrentPage;
+                SetText(wizard, "txtAddress", "1 Nowhere Lane");
+                Assert.False(wizard.Next());
+                Assert.Same(addressPage, wizard.CurrentPage);
+                Assert.Equal("The address was not found.", PageText(wizard, "lblMessage"));
+
+                SetText(wizard, "txtAddress", "380 New York St");
+                SetText(wizard, "txtPostal", "92373");
+                Assert.True(wizard.Next());
+                Assert.True(wizard.Next());   // the rings page's default radii 1, 3, 5 miles
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            List<IFeature> rings = Features(output);
+            Assert.Equal(3, rings.Count);
+            double outer = rings.Max(r => MaxDistance(r.Shape, -117.1956, 34.0564));
+            Assert.InRange(outer, 5 * 1609.344 / 111319.49 * 0.995, 5 * 1609.344 / 111319.49 * 1.005);
+        }
+
+        [Fact]
+        public void CustomerDerivedAreasHoldTheShareOfCustomersAsked()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 50000, 0 }));
+            // Ten customers of store 1 (STORE_ID "1") at 1..10 km north of it.
+            List<double> xy = new List<double>();
+            for (int i = 1; i <= 10; i++) { xy.Add(i % 2 == 0 ? 100 : -100); xy.Add(i * 1000); }
+            IFeatureLayer customers = MakePoints("customers", xy.ToArray());
+            foreach (IFeature customer in Features(customers.FeatureClass))
+            {
+                customer.set_Value(customers.FeatureClass.FindField("STORE_ID"), "1");
+                customer.Store();
+            }
+            AddLayer(customers);
+
+            var component = new CustomerDerivedAreasComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                ComboBox storeLayers = (ComboBox)FindControl(wizard, "cmbLayer");
+                storeLayers.SelectedIndex = storeLayers.FindStringExact("stores");
+                Assert.True(wizard.Next(), "stores");
+                ComboBox customerLayers = (ComboBox)FindControl(wizard, "cmbCustomers");
+                customerLayers.SelectedIndex = customerLayers.FindStringExact("customers");
+                ComboBox field = (ComboBox)FindControl(wizard, "cmbField");
+                field.SelectedIndex = field.FindStringExact("STORE_ID");
+                Assert.True(wizard.Next(), "customers");
+                Assert.True(wizard.Next(), "percentage way");
+                ((RadioButton)FindControl(wizard, "optRings1")).Checked = true;
+                SetText(wizard, "txtRadius1", "60");
+                Assert.True(wizard.Next(), "percentages");
+                Assert.True(wizard.Next(), "hull");
+                Assert.True(wizard.Finish(), "name");
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            List<IFeature> areas = Features(output);
+            Assert.NotEmpty(areas);
+            IFeature area = areas.Single(a => Convert.ToString(a.get_Value(output.FindField("STORE_ID"))) == "1");
+            int inside = 0;
+            IFeatureCursor cursor = customers.FeatureClass.Search(null, false);
+            for (IFeature customer = cursor.NextFeature(); customer != null; customer = cursor.NextFeature())
+                if (((IRelationalOperator)area.Shape).Contains(customer.Shape) || ((IRelationalOperator)area.Shape).Touches(customer.Shape))
+                    inside++;
+            // The nearest 60 % of store 1's customers: six of ten.
+            Assert.Equal(6, inside);
         }
 
         #region Helpers

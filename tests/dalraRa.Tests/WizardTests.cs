@@ -68,7 +68,7 @@ namespace dalraRa.Tests
                 Assert.False(wizard.Finish());
                 NameBox(namePage).Text = "a:b";
                 Assert.False(wizard.Finish());
-                Assert.Null(results.GetProperty("ItemName"));
+                Assert.Null(WizardUtilities.GetPropertyOrNull(results, "ItemName"));
 
                 // Back keeps what was typed on the page left.
                 NameBox(namePage).Text = "Stores";

@@ -15,7 +15,7 @@ using System.Runtime.InteropServices;
 using dalraRa.BAAddBusinessListings.res;
 using System.Windows.Forms;
 
-using RegistryUtilities = dalraRa.BAAddBusinessListings.RegistryUtilities;
+using RegistryUtilities = dalraRa.BAAddBusinessListings.BusinessIndexBuilder.RegistryUtilities;
 using Debug_ = dalraRa.BAAddBusinessListings.Debug_;
 
 namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
@@ -1421,7 +1421,7 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
                 foreach (var fieldInfo in nonIndexedFieldsInfos)
                 {
                     PackedValues oidToValue = fieldInfo.OidToValue;
-                    IFieldValueProvider fieldValueProvider = fieldInfo.FieldValueProvider; // it is created automatically when we get oidToValue from disk
+                    var fieldValueProvider = fieldInfo.FieldValueProvider; // it is created automatically when we get oidToValue from disk
 
                     Int32 numberOfBytesForCurrentNonIndexedFieldValue = 0;
 

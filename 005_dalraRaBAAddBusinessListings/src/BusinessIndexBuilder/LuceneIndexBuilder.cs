@@ -12,6 +12,7 @@ using System.Runtime.InteropServices;
 using ESRI.ArcGIS.Geodatabase;
 using BABusinessObjectsLib;
 using Lucene.Net.Util;
+using Field = Lucene.Net.Documents.Field;
 
 namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
 {
@@ -201,11 +202,11 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
             Analyzer localAnalyzer = null;
             if (!useSnowballAnalyzer)
             {
-                localAnalyzer = new Lucene.Net.Analysis.Standard.StandardAnalyzer(Lucene.Net.Util.Version.LUCENE_29);
+                localAnalyzer = new Lucene.Net.Analysis.Standard.StandardAnalyzer(Lucene.Net.Util.LuceneVersion.LUCENE_30);
             }
             else
             {
-                localAnalyzer = new Lucene.Net.Analysis.Snowball.SnowballAnalyzer(stemmerLanguageForSnowballAnalyser);
+                localAnalyzer = new Lucene.Net.Analysis.Snowball.SnowballAnalyzer(Lucene.Net.Util.LuceneVersion.LUCENE_30, stemmerLanguageForSnowballAnalyser);
             }
 
             Lucene.Net.Store.Directory localDirectory = null;
@@ -222,9 +223,9 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
                 localDirectory = Lucene.Net.Store.FSDirectory.Open(new System.IO.DirectoryInfo(indexDir));
 
                 // Passing create = true replaces any index already in the directory.
-                localIndexWriter = new IndexWriter(localDirectory, localAnalyzer, 
-                    true, IndexWriter.MaxFieldLength.UNLIMITED);
-                localIndexWriter.SetRAMBufferSizeMB(RAMBufferSizeMB);
+                localIndexWriter = new IndexWriter(localDirectory, new IndexWriterConfig(Lucene.Net.Util.LuceneVersion.LUCENE_30, localAnalyzer) { OpenMode = 
+                    OpenMode.CREATE });
+                localIndexWriter.Config.RAMBufferSizeMB = RAMBufferSizeMB;
             }
 
             var totalCount = documentsData.Count();
@@ -244,9 +245,9 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
                         System.IO.Directory.CreateDirectory(curPortionIndexDirname);
                     }
 
-                    localDirectory = Lucene.Net.Store.FSDirectory.GetDirectory(curPortionIndexDirname);
-                    localIndexWriter = new IndexWriter(localDirectory, localAnalyzer, true);
-                    localIndexWriter.SetRAMBufferSizeMB(RAMBufferSizeMB);
+                    localDirectory = Lucene.Net.Store.FSDirectory.Open(curPortionIndexDirname);
+                    localIndexWriter = new IndexWriter(localDirectory, new IndexWriterConfig(Lucene.Net.Util.LuceneVersion.LUCENE_30, localAnalyzer) { OpenMode = OpenMode.CREATE });
+                    localIndexWriter.Config.RAMBufferSizeMB = RAMBufferSizeMB;
 
                     // free previously used resources
                     GC.Collect();
@@ -308,19 +309,19 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
             // A null writer or directory means there is nothing to finish.
             if (indexWriter == null || directory == null) return;
 
-            indexWriter.Optimize();
-            indexWriter.Close();
+            indexWriter.ForceMerge(1);
+            indexWriter.Dispose();
 
             // An in-memory index is copied into outputIndexDir before its directory is closed.
             if (directory is RAMDirectory)
             {
                 //save to hard drive
-                var fsDirectory = FSDirectory.GetDirectory(outputIndexDir);
-                Lucene.Net.Store.Directory.Copy(directory, fsDirectory, false);
-                fsDirectory.Close();
+                var fsDirectory = FSDirectory.Open(outputIndexDir);
+                foreach (var file in directory.ListAll()) directory.Copy(fsDirectory, file, file, IOContext.DEFAULT);
+                fsDirectory.Dispose();
             }
 
-            directory.Close();
+            directory.Dispose();
         }
         #endregion
 
@@ -385,7 +386,7 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
         #region Does Index Exist
         public static bool DoesIndexExist(string indexPath)
         {
-            return IndexReader.IndexExists(new FileInfo(indexPath));
+            return DirectoryReader.IndexExists(FSDirectory.Open(new DirectoryInfo(indexPath)));
         }
         #endregion
     }

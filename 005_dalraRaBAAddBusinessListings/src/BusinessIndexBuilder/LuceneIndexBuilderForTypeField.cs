@@ -9,7 +9,7 @@ using Lucene.Net.Analysis.Standard;
 using Lucene.Net.QueryParsers;
 using Lucene.Net.Search;
 using Lucene.Net.Index;
-using dalraRa.BAAddBusinessListings.Common;
+using dalraRa.Common;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Geodatabase;
 using System.Windows.Forms;

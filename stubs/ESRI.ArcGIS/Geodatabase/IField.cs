@@ -16,6 +16,8 @@ namespace ESRI.ArcGIS.Geodatabase
         bool Required { get; }
         object DefaultValue { get; }
         IGeometryDef GeometryDef { get; }
+        /// <summary>The variant type (VT_*) of the field's values.</summary>
+        int VarType { get; }
         IField Clone();
     }
 
@@ -68,6 +70,30 @@ namespace ESRI.ArcGIS.Geodatabase
         }
 
         private esriFieldType m_type;
+
+        /// <summary>
+        /// VT_I2 (2) small integers, VT_I4 (3) integers and OIDs, VT_R4 (4), VT_R8 (5), VT_DATE (7),
+        /// VT_BSTR (8) text and GUIDs, VT_UNKNOWN (13) geometries and rasters, VT_ARRAY|VT_UI1 (8209) blobs.
+        /// </summary>
+        public int VarType
+        {
+            get
+            {
+                switch (m_type)
+                {
+                    case esriFieldType.esriFieldTypeSmallInteger: return 2;
+                    case esriFieldType.esriFieldTypeInteger:
+                    case esriFieldType.esriFieldTypeOID: return 3;
+                    case esriFieldType.esriFieldTypeSingle: return 4;
+                    case esriFieldType.esriFieldTypeDouble: return 5;
+                    case esriFieldType.esriFieldTypeDate: return 7;
+                    case esriFieldType.esriFieldTypeGeometry:
+                    case esriFieldType.esriFieldTypeRaster: return 13;
+                    case esriFieldType.esriFieldTypeBlob: return 8209;
+                    default: return 8;
+                }
+            }
+        }
 
         public esriFieldType Type
         {

@@ -128,11 +128,14 @@ namespace ESRI.ArcGIS.Geodatabase
         public IWorkspace Open(IPropertySet connectionProperties, int hWnd)
         {
             object path = null;
-            foreach (string key in new[] { "DATABASE", "database", "Database", "PATH" })
+            object names, values;
+            connectionProperties.GetAllProperties(out names, out values);
+            object[] n = (object[])names, v = (object[])values;
+            for (int i = 0; i < n.Length && path == null; i++)
             {
-                path = connectionProperties.GetProperty(key);
-                if (path != null)
-                    break;
+                string key = Convert.ToString(n[i]);
+                if (key.Equals("DATABASE", StringComparison.OrdinalIgnoreCase) || key.Equals("PATH", StringComparison.OrdinalIgnoreCase))
+                    path = v[i];
             }
             return OpenFromFile(Convert.ToString(path), hWnd);
         }
@@ -146,10 +149,29 @@ namespace ESRI.ArcGIS.Geodatabase
             return Extension.Length == 0 || fileName.TrimEnd('\\', '/').EndsWith(Extension, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// The class ID the callers compare with: shapefile {34DAE34F-...} (003 and 005),
+        /// file geodatabase {71FE75F0-...} (005), personal geodatabase {DD48C96A-...} (003);
+        /// the others their class's GUID.
+        /// </summary>
         public UID GetClassID()
         {
             var uid = new UIDClass();
-            uid.Value = GetType().GUID.ToString("B").ToUpperInvariant();
+            switch (Kind)
+            {
+                case WorkspaceKind.Shapefile:
+                    uid.Value = "{34DAE34F-DBE2-409C-8F85-DDBB46138011}";
+                    break;
+                case WorkspaceKind.FileGdb:
+                    uid.Value = "{71FE75F0-EA0C-4406-873E-B7D53748AE7E}";
+                    break;
+                case WorkspaceKind.PersonalGdb:
+                    uid.Value = "{DD48C96A-D92A-11D1-AA81-00C04FA33A15}";
+                    break;
+                default:
+                    uid.Value = GetType().GUID.ToString("B").ToUpperInvariant();
+                    break;
+            }
             return uid;
         }
 

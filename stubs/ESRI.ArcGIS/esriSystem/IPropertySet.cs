@@ -33,11 +33,13 @@ namespace ESRI.ArcGIS.esriSystem
             return -1;
         }
 
-        /// <summary>Returns the value, or null when there is no such property.</summary>
+        /// <summary>Returns the value; throws a COMException when there is no such property (as the callers' try/catch readers expect).</summary>
         public object GetProperty(string name)
         {
             int i = IndexOf(name);
-            return i < 0 ? null : m_props[i].Value;
+            if (i < 0)
+                throw new System.Runtime.InteropServices.COMException("The property " + name + " was not found.");
+            return m_props[i].Value;
         }
 
         public void SetProperty(string name, object value)
@@ -74,13 +76,13 @@ namespace ESRI.ArcGIS.esriSystem
         {
             System.Collections.IList list = names as System.Collections.IList;
             if (list == null)
-            {
-                values = new object[] { GetProperty(Convert.ToString(names)) };
-                return;
-            }
+                list = new object[] { names };
             object[] v = new object[list.Count];
             for (int i = 0; i < list.Count; i++)
-                v[i] = GetProperty(Convert.ToString(list[i]));
+            {
+                int index = IndexOf(Convert.ToString(list[i]));
+                v[i] = index < 0 ? null : m_props[index].Value;
+            }
             values = v;
         }
 
@@ -101,8 +103,11 @@ namespace ESRI.ArcGIS.esriSystem
         {
             if (propertySet == null || propertySet.Count != Count)
                 return false;
-            foreach (KeyValuePair<string, object> p in m_props)
-                if (!object.Equals(p.Value, propertySet.GetProperty(p.Key)))
+            object values;
+            propertySet.GetProperties(m_props.ConvertAll(p => (object)p.Key).ToArray(), out values);
+            object[] other = (object[])values;
+            for (int i = 0; i < m_props.Count; i++)
+                if (!object.Equals(m_props[i].Value, other[i]))
                     return false;
             return true;
         }

@@ -1,0 +1,53 @@
+namespace dalraRa.BAAddBusinessListings
+{
+    /// <summary>
+    /// A search of business listings: the standard (installed) data, Bing, the online data,
+    /// or a custom business-listings dataset of the repository, named by CustomDataName.
+    /// </summary>
+    public class SearchProvider
+    {
+        public SearchProvider(SearchType type)
+        {
+            Type = type;
+        }
+
+        /// <summary>A search in the custom business-listings dataset of that name.</summary>
+        public SearchProvider(string customDataName)
+        {
+            Type = SearchType.Custom;
+            CustomDataName = customDataName;
+        }
+
+        public SearchType Type { get; private set; }
+
+        public string CustomDataName { get; private set; }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as SearchProvider;
+            return other != null && other.Type == Type && other.CustomDataName == CustomDataName;
+        }
+
+        public override int GetHashCode()
+        {
+            return Type.GetHashCode() ^ (CustomDataName ?? "").GetHashCode();
+        }
+
+        /// <summary>"StandardLocal", "Online", ... or "Custom:&lt;name&gt;" (as kept in the settings).</summary>
+        public override string ToString()
+        {
+            return Type == SearchType.Custom ? "Custom:" + CustomDataName : Type.ToString();
+        }
+
+        /// <summary>The provider written by ToString, or null.</summary>
+        public static SearchProvider Parse(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return null;
+            if (text.StartsWith("Custom:"))
+                return new SearchProvider(text.Substring("Custom:".Length));
+            SearchType type;
+            return System.Enum.TryParse(text, out type) ? new SearchProvider(type) : null;
+        }
+    }
+}
