@@ -79,7 +79,7 @@ namespace dalraRa.BAExtension
 				// Needs the extension enabled plus either a local dataset or a level-2
 				// organizational sign-in with report metadata discovery. && binds tighter than ||.
 				return UtilitiesDesktop.IsBAExtensionEnabled() && 
-					(DatasetUtilities.IsDatasetAvailable || AGOUtilities.SignedInWithOrganizationalLevel2Account && GEClient.Geoenrichment.IsReportsMetadataDiscoverySupported);
+					(DatasetUtilities.IsDatasetAvailable || AGOUtilities.SignedInWithOrganizationalLevel2Account && Common.GEClient.Geoenrichment.IsReportsMetadataDiscoverySupported);
 			}
 		}
 		/// <summary>

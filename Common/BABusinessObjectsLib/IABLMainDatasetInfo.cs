@@ -89,9 +89,11 @@ namespace BABusinessObjectsLib
             m_featureClass = null;
         }
 
-        /// <summary>Relative paths in the file are taken from the file's folder.</summary>
+        /// <summary>Relative paths in the file are taken from the file's folder; a missing file is refused.</summary>
         public void Load(string metadataFilePath)
         {
+            if (string.IsNullOrEmpty(metadataFilePath) || !File.Exists(metadataFilePath))
+                throw new FileNotFoundException("The description of the business listings is not found", metadataFilePath);
             var doc = new XmlDocument();
             doc.Load(metadataFilePath);
             XmlElement root = doc.DocumentElement;

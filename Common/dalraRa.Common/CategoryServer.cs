@@ -24,6 +24,9 @@ namespace dalraRa.Common
         {
             { ba9CategoryType.TradeArea, "{71CDAEFC-90FA-44e5-A16F-129921B32E74}" },
             { ba9CategoryType.Analysis, "{4A1293D5-E7F3-4ac9-B342-412F8668C63F}" },
+            // The chapters of the segmentation study books (dalraRa.BA9Segmentation.StudyItemBase).
+            { ba9CategoryType.ba9SegStudy, "{B1C3F2A6-5D8E-4F71-9A0C-7E2D4B6A8F13}" },
+            { ba9CategoryType.BA9CAT_SEGSTUDIES, "{B1C3F2A6-5D8E-4F71-9A0C-7E2D4B6A8F13}" },
         };
 
         private static readonly object s_lock = new object();

@@ -613,6 +613,34 @@ namespace dalraRa.Common
             }
         }
 
+        /// <summary>The report framework's script language for the product's one.</summary>
+        public static dalraRa.Shared.ScriptLanguage BABOScriptLan2ReportingScriptLan(BACommonInterfacesLib.esriBAScriptLanguage language)
+        {
+            return language == BACommonInterfacesLib.esriBAScriptLanguage.esriBAScriptPython
+                ? dalraRa.Shared.ScriptLanguage.Python
+                : dalraRa.Shared.ScriptLanguage.VbScript;
+        }
+
+        /// <summary>The product's script language for the report framework's one.</summary>
+        public static BACommonInterfacesLib.esriBAScriptLanguage ReportingScriptLan2BABOScriptLan(dalraRa.Shared.ScriptLanguage language)
+        {
+            return language == dalraRa.Shared.ScriptLanguage.Python
+                ? BACommonInterfacesLib.esriBAScriptLanguage.esriBAScriptPython
+                : BACommonInterfacesLib.esriBAScriptLanguage.esriBAScriptLanguageVBScript;
+        }
+
+        /// <summary>The field names of a comma-separated list ("A, B,C"), trimmed, empty ones left out.</summary>
+        public static IEnumerable<string> SplitUsedFields(string usedFields)
+        {
+            List<string> fields = new List<string>();
+            if (string.IsNullOrEmpty(usedFields))
+                return fields;
+            foreach (string field in usedFields.Split(','))
+                if (field.Trim().Length > 0)
+                    fields.Add(field.Trim());
+            return fields;
+        }
+
         /// <summary>
         /// The language new variable scripts are written in: the global property
         /// "ScriptLanguage" ("Python" or "VBScript"), Python when unset.

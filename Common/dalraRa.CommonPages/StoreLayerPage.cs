@@ -229,16 +229,39 @@ namespace dalraRa.CommonPages
             if (map != null)
                 CollectPointLayers(map, m_layers);
 
+            // The saved layer, else the first store layer of the project (store setup marks it), else the first point layer.
             int selected = m_layers.Count > 0 ? 0 : -1;
+            int storeLayer = -1;
             for (int i = 0; i < m_layers.Count; i++)
             {
                 cmbLayer.Items.Add(m_layers[i].Name);
+                if (storeLayer < 0 && IsStoreLayer(m_layers[i]))
+                    storeLayer = i;
+            }
+            if (storeLayer >= 0)
+                selected = storeLayer;
+            for (int i = 0; i < m_layers.Count; i++)
+            {
                 if (m_layers[i].Name == m_layerName)
                     selected = i;
             }
             cmbLayer.SelectedIndex = selected;
             if (selected < 0)
                 FillFields();
+        }
+
+        private static bool IsStoreLayer(IFeatureLayer layer)
+        {
+            try
+            {
+                MetadataValues.LayerTypes type = new MetadataValues(layer.FeatureClass).LayerType;
+                return type == MetadataValues.LayerTypes.Store || type == MetadataValues.LayerTypes.StorePoints;
+            }
+            catch (Exception ex)
+            {
+                Logger.Trace("StoreLayerPage: " + ex.Message);
+                return false;
+            }
         }
 
         private static void CollectPointLayers(IMap map, List<IFeatureLayer> layers)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using BACommonInterfacesLib;
 using ESRI.ArcGIS.Geodatabase;
@@ -78,6 +79,108 @@ namespace dalraRa.ReportingRuntime
 			string folder = Path.Combine(Utilities.GetActiveProject(application).ReportsFolder.Path, reportName);
 			if (Directory.Exists(folder))
 				Directory.Delete(folder, true);
+		}
+
+		/// <summary>Asks the system to open or print the report file with the program it has for that kind of file.</summary>
+		public static void ShellExecute(ReportShellAction action, string reportFile)
+		{
+			if (!File.Exists(reportFile))
+				throw new BAUserInfoException("The report " + reportFile + " doesn't exist.");
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo(reportFile);
+			info.UseShellExecute = true;
+			if (action == ReportShellAction.PrintFile)
+				info.Verb = "print";
+			System.Diagnostics.Process.Start(info);
+		}
+
+		/// <summary>
+		/// Makes the report folder of a template's report: the folder, its data tables (empty dBASE
+		/// tables with the template's fields, which the report function fills; each table info gets
+		/// its table and field indexes) and its metadata.xml. outputs lists what was made.
+		/// </summary>
+		public static IReportMetadata CreateReportFolder(ReportTemplateMetadata template, string outputDir, string reportFileName, string title, out List<object> outputs)
+		{
+			Directory.CreateDirectory(outputDir);
+			ReportMetadata metadata = new ReportMetadata();
+			metadata.Report.FileName = reportFileName;
+			metadata.Report.Title = string.IsNullOrEmpty(title) ? template.TemplateInfo.Title : title;
+			if (template.DataTableInfos.Count > 0)
+			{
+				IFeatureWorkspace workspace = (IFeatureWorkspace)new ESRI.ArcGIS.DataSourcesFile.ShapefileWorkspaceFactoryClass().OpenFromFile(outputDir, 0);
+				foreach (ReportTemplateMetadata.ReportTableInfo table in template.DataTableInfos)
+				{
+					IFieldsEdit fields = new FieldsClass();
+					foreach (ReportTemplateMetadata.ReportFieldInfo field in table.Fields)
+					{
+						IFieldEdit fieldEdit = new FieldClass();
+						fieldEdit.Name_2 = field.ProgName;
+						fieldEdit.Type_2 = field.Type;
+						if (field.Type == esriFieldType.esriFieldTypeString)
+							fieldEdit.Length_2 = 254;
+						fields.AddField(fieldEdit);
+					}
+					ITable dataTable = workspace.CreateTable(table.ProgName, fields, null, null, "");
+					table.ITable = dataTable;
+					table.FileName = table.ProgName + ".dbf";
+					foreach (ReportTemplateMetadata.ReportFieldInfo field in table.Fields)
+						field.FieldIndex = dataTable.FindField(field.ProgName);
+					metadata.Tables.Add(table);
+				}
+			}
+			metadata.Serialize(outputDir);
+			outputs = new List<object> { outputDir };
+			return metadata;
+		}
+
+		/// <summary>
+		/// Writes the report of a report folder in each format (the default formats when none are
+		/// given): "&lt;report name&gt;.&lt;format's extension&gt;" holding the title, the template's texts
+		/// and its tables' rows. The report's file becomes the first one written.
+		/// </summary>
+		public static void CreateReport(IReportMetadata report, ReportTemplateMetadata template, out List<object> reports, string[] formats = null)
+		{
+			if (formats == null || formats.Length == 0)
+				formats = ReportFormatDescriptions.DefaultReportFormats;
+			reports = new List<object>();
+			string baseName = Path.GetFileNameWithoutExtension(report.Report.FileName);
+			if (string.IsNullOrEmpty(baseName))
+				baseName = "Report";
+			string first = null;
+			foreach (string formatName in formats)
+			{
+				FormatDescription format = ReportFormatDescriptions.GetFormatByName(formatName);
+				string fileName = baseName + format.FileExtenstion;
+				ReportWriter.WriteReport(Path.Combine(report.FolderPath, fileName), format, report.Report.Title, template);
+				reports.Add(Path.Combine(report.FolderPath, fileName));
+				if (first == null)
+					first = fileName;
+			}
+			report.Report.FileName = first;
+			ReportMetadata metadata = report as ReportMetadata;
+			if (metadata != null)
+				metadata.Serialize(metadata.FolderPath);
+		}
+
+		/// <summary>
+		/// Joins reports into one book in outputPath: "&lt;fileName&gt;" (SegStudy when empty) in each
+		/// format, titled with the book's folder name. A null report stands for the list of
+		/// contents (templates[i] then names its template); contentTitles head the reports.
+		/// </summary>
+		public static void GenerateBaseReport(string outputPath, IReportMetadata[] reports, IReportTemplateMetadata[] templates,
+			string sourceName, string fileName, string style, List<string> contentTitles, string[] formats)
+		{
+			if (formats == null || formats.Length == 0)
+				formats = ReportFormatDescriptions.DefaultReportFormats;
+			string baseName = Path.GetFileNameWithoutExtension(fileName ?? "");
+			if (string.IsNullOrEmpty(baseName))
+				baseName = "SegStudy";
+			string title = Path.GetFileName(outputPath.TrimEnd('\\', '/'));
+			Directory.CreateDirectory(outputPath);
+			foreach (string formatName in formats)
+			{
+				FormatDescription format = ReportFormatDescriptions.GetFormatByName(formatName);
+				ReportWriter.WriteBook(Path.Combine(outputPath, baseName + format.FileExtenstion), format, title, reports, contentTitles);
+			}
 		}
 	}
 }

@@ -51,5 +51,25 @@ namespace dalraRa.Reports
                 throw new BAUserInfoException("The report " + reportPath + " doesn't exist.");
             Process.Start(new ProcessStartInfo(reportPath) { UseShellExecute = true });
         }
+
+        /// <summary>
+        /// Opens a report given without its file's extension (or its folder): the first file of
+        /// that name in one of the report formats, or the book of the folder.
+        /// </summary>
+        public static void OpenAdditionalReport(string reportPath)
+        {
+            string folder = Directory.Exists(reportPath) ? reportPath : Path.GetDirectoryName(reportPath);
+            string baseName = Directory.Exists(reportPath) ? "SegStudy" : Path.GetFileName(reportPath);
+            foreach (dalraRa.ReportingRuntime.FormatDescription format in dalraRa.ReportingRuntime.ReportFormatDescriptions.Formats)
+            {
+                string file = Path.Combine(folder, baseName + format.FileExtenstion);
+                if (File.Exists(file))
+                {
+                    OpenReportFile(file, null);
+                    return;
+                }
+            }
+            throw new BAUserInfoException("The report " + reportPath + " doesn't exist.");
+        }
     }
 }

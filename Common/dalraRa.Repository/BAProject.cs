@@ -61,7 +61,7 @@ namespace dalraRa.Repository
         public IBAFolder ModelsParametersFolder { get { return Folder("Models Parameters"); } }
         public IBAFolder SegmentationStudiesFolder
         {
-            get { return new BASegmentationFolder(System.IO.Path.Combine(FullPath, "Segmentation Studies"), this); }
+            get { return new BASegStudiesFolder(System.IO.Path.Combine(FullPath, "Segmentation Studies"), this); }
         }
         public IBAFolder TargetGroupsFolder { get { return Folder("Target Groups"); } }
         public IBAFolder TerritoriesFolder

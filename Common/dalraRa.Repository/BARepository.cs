@@ -160,9 +160,12 @@ namespace dalraRa.Repository
             return new BASegmentationFolder(System.IO.Path.Combine(FullPath, "Templates", name), this);
         }
 
-        public IBAFolder SegRepTemplatesFolder { get { return TemplatesFolder("Segmentation Reports"); } }
-        public IBAFolder SegStudiesTemplatesFolder { get { return TemplatesFolder("Segmentation Studies"); } }
-        public IBAFolder SegStudiesCustomTemplatesFolder { get { return TemplatesFolder("Custom Segmentation Studies"); } }
+        public IBAFolder SegRepTemplatesFolder
+        {
+            get { return new BAItemsFolder<BASegRepTemplatesItem>(System.IO.Path.Combine(FullPath, "Templates", "Segmentation Reports"), this, (path, parent) => new BASegRepTemplatesItem(path, parent)); }
+        }
+        public IBAFolder SegStudiesTemplatesFolder { get { return new BASegStudiesFolder(System.IO.Path.Combine(FullPath, "Templates", "Segmentation Studies"), this); } }
+        public IBASegStudiesTemplatesFolder SegStudiesCustomTemplatesFolder { get { return new BASegStudiesFolder(System.IO.Path.Combine(FullPath, "Templates", "Custom Segmentation Studies"), this); } }
         public IBAFolder ReportTemplatesFolder { get { return TemplatesFolder("Reports"); } }
 
         /// <summary>The user's business listings: custom listings, updates of the standard data, exclude lists.</summary>

@@ -27,14 +27,15 @@ namespace dalraRa
         }
 
         /// <summary>
-        /// The main window, as the owner of dialogs; null when there is no application.
+        /// The main window, as the owner of dialogs; null when there is no application or it has
+        /// no window (Mono's message boxes fail on an owner that isn't a window).
         /// </summary>
         public static IWin32Window Window
         {
             get
             {
                 IApplication application = Application;
-                return application == null ? null : new WindowObject(new System.IntPtr(application.hWnd));
+                return application == null || application.hWnd == 0 ? null : new WindowObject(new System.IntPtr(application.hWnd));
             }
         }
     }

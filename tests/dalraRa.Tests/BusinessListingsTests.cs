@@ -2,11 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using BABusinessObjectsLib;
+using ESRI.ArcGIS.ArcMapUI;
+using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.DataSourcesFile;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
+using dalraRa.BAAddBusinessListings;
+using dalraRa.BAInterfaces;
 using dalraRa.Common;
+using dalraRa.Repository;
 using Xunit;
 using BusinessIndexBuilderClass = dalraRa.BAAddBusinessListings.BusinessIndexBuilder.BusinessIndexBuilder;
 
@@ -113,6 +121,64 @@ namespace dalraRa.Tests
             return bytes[offset] | bytes[offset + 1] << 8 | bytes[offset + 2] << 16;
         }
 
+        /// <summary>A new application over a repository of its own.</summary>
+        private static IApplication NewApplication(string folder)
+        {
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            return new AppRef();
+        }
+
+        /// <summary>
+        /// Runs the action; every message box it shows is read and closed. Returns the texts.
+        /// </summary>
+        private static List<string> CatchMessages(Action action)
+        {
+            List<string> texts = new List<string>();
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        if (!form.GetType().Name.Contains("MessageBox"))
+                            continue;
+                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
+                        form.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return texts;
+        }
+
+        /// <summary>The rows the business dataset page's grid offers for the feature class.</summary>
+        private static CustomDatasetGridRowCollection GridRows(IFeatureClass featureClass)
+        {
+            var generator = new CustomDatasetGridRowGenerator();
+            var rows = new CustomDatasetGridRowCollection();
+            for (int i = 0; i < featureClass.Fields.FieldCount; i++)
+            {
+                IField field = featureClass.Fields.get_Field(i);
+                if (field.Type != esriFieldType.esriFieldTypeGeometry && field.Type != esriFieldType.esriFieldTypeOID)
+                    rows.Add(generator.GenRow(field));
+            }
+            return rows;
+        }
+
+        /// <summary>The values of a text field, in OID order.</summary>
+        private static List<string> Values(IFeatureClass featureClass, string field)
+        {
+            var values = new List<string>();
+            int index = featureClass.FindField(field);
+            IFeatureCursor cursor = featureClass.Search(null, false);
+            IFeature feature;
+            while ((feature = cursor.NextFeature()) != null)
+                values.Add(Convert.ToString(feature.get_Value(index)));
+            return values;
+        }
+
         private static List<int> OidsWhere(IFeatureClass featureClass, string whereClause)
         {
             var oids = new List<int>();
@@ -122,6 +188,159 @@ namespace dalraRa.Tests
                 oids.Add(feature.OID);
             oids.Sort();
             return oids;
+        }
+
+        /// <summary>
+        /// The component's create branch up to the layer page: the main page and the page that
+        /// chooses the data (the business dataset page after it is WPF, which Mono can't load).
+        /// </summary>
+        public class CustomDataChoicePages : BaseComponent
+        {
+            public override int Init(object Application, IPropertySet propertySet)
+            {
+                base.Init(Application, propertySet);
+                var mainPage = new ABLCustomDataMainPage();
+                AddPage(mainPage, null, "Custom data");
+                AddPage(new ABLCustomFCAdditionPage(), mainPage, "Custom data", mainPage.PageName + ".Way", ItemActions.SelectCreateDataset);
+                return 0;
+            }
+        }
+
+        #endregion
+
+        #region Job 19: customize business data
+
+        [Fact]
+        public void CreateCustomBusinessListingsCopiesImportedFieldsAndIndexesThem()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            IFeatureClass businesses = WriteBusinesses(folder);
+            // As the business dataset page leaves them: the city isn't imported.
+            CustomDatasetGridRowCollection rows = GridRows(businesses);
+            rows.First(r => r.Name == "CITY").Import = false;
+
+            // Init adds the pages, among them the business dataset page, a WPF grid that Mono can't
+            // load; the wizard's results are given to Execute as the pages leave them.
+            var component = new ABLCustomDataComponent();
+            IPropertySet results = new PropertySetClass();
+            results.SetProperty("MainWay", (int)ItemActions.SelectCreateDataset);
+            results.SetProperty(ParamNames.FeatureClass, businesses);
+            results.SetProperty(ParamNames.CustomDatasetGridRows, rows);
+            results.SetProperty("ItemName", "Shops");
+            IPropertySet wizardParams = new PropertySetClass();
+            wizardParams.SetProperty(ParamNames.SelectedCustomDataType, ABLCustomDataType.CustomBusinessListings);
+
+            List<string> messages = CatchMessages(() => component.Execute(results, wizardParams));
+
+            Assert.Equal(new[] { RMW.GetStr("IDS_ABL_CUSTOM_DATA_ITEM_WAS_CREATED", component) }, messages);
+            var item = (BABLCustomBusinessDataItem)BARepository.Default.ABLCustomDataFolder.CustomBusinessListings.GetItem("Shops");
+            Assert.NotNull(item);
+            // The description is kept with the item and read back from it.
+            IABLMainDatasetInfo dataset = new BABLCustomBusinessDataItem(item.FullPath, null).Metadata;
+            Assert.Equal("Shops", dataset.Name);
+            Assert.Equal(new[] { "CONAME", "SALES" }, Enumerable.Range(0, dataset.FieldInfos.Count).Select(i => dataset.FieldInfos[i].Name));
+            Assert.True(dataset.GetField("CONAME").Searchable);
+            Assert.False(dataset.GetField("SALES").Searchable);
+            Assert.IsAssignableFrom<IABLMainDataRangedFieldInfo>(dataset.GetField("SALES"));
+            // The copy holds every row, without the field left out.
+            IFeatureClass copy = dataset.FeatureClass;
+            Assert.NotNull(copy);
+            Assert.Equal(-1, copy.FindField("CITY"));
+            Assert.Equal(Values(businesses, "CONAME"), Values(copy, "CONAME"));
+            // Its business index and the name's Lucene index are built; the new data is the search.
+            Assert.True(File.Exists(Path.Combine(item.FullPath, "BusinessesIndex_0.bin")));
+            Assert.Equal(OidsWhere(copy, "CONAME LIKE '%Cafe'"), SearchLuceneIndex(Path.Combine(dataset.LuceneIndexPath, "CONAME"), "CONAME", "cafe"));
+            Assert.Equal(SearchType.Custom, SearchFactory.SelectedSearch.Type);
+            Assert.Equal("Shops", SearchFactory.SelectedSearch.CustomDataName);
+        }
+
+        [Fact]
+        public void RenameCustomBusinessListings()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            BAFolder listings = BARepository.Default.ABLCustomDataFolder.CustomBusinessListings;
+            listings.CreateItem("Shops");
+
+            var component = new ABLCustomDataComponent();
+            // As the wizard leaves them after the manage and name pages.
+            IPropertySet results = new PropertySetClass();
+            component.ResultProperties = results;
+            results.SetProperty("Folder", listings);
+            results.SetProperty("MainWay", (int)ItemActions.SelectManageDatasets);
+            results.SetProperty("ManageAction", (int)DatasetActions.Rename);
+            results.SetProperty("ManageItems", new[] { "Shops" });
+            results.SetProperty("ItemName", "Corner Shops");
+            component.Execute(results, new PropertySetClass());
+
+            Assert.False(listings.ItemExists("Shops"));
+            Assert.True(listings.ItemExists("Corner Shops"));
+        }
+
+        [Fact]
+        public void StandardDataUpdateNeedsInstalledBusinessListings()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            IFeatureClass businesses = WriteBusinesses(folder);
+
+            var component = new ABLCustomDataComponent();
+            IPropertySet results = new PropertySetClass();
+            results.SetProperty("MainWay", (int)ItemActions.SelectCreateDataset);
+            results.SetProperty(ParamNames.FeatureClass, businesses);
+            results.SetProperty("ItemName", "Updates");
+            IPropertySet wizardParams = new PropertySetClass();
+            wizardParams.SetProperty(ParamNames.SelectedCustomDataType, ABLCustomDataType.DataUpdate);
+
+            // No data set is installed, so there are no standard listings to update.
+            Assert.Null(SearchFactory.StandardSearchMetadata);
+            Assert.Throws<FileNotFoundException>(() => component.Execute(results, wizardParams));
+            Assert.False(BARepository.Default.ABLCustomDataFolder.StandardDataUpdatesFolder.HasChildren);
+        }
+
+        [Fact]
+        public void WithoutInstalledDataOnlyCustomListingsOfAMapLayerCanBeMade()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            var component = new CustomDataChoicePages();
+            component.Init(app, new PropertySetClass());
+            IPropertySet results = new PropertySetClass();
+            using (var wizard = new BAManagedWizardImpl(component, app, new PropertySetClass(), results))
+            {
+                Assert.True(wizard.Start(), "step 1");
+                Assert.True(wizard.Next(), "step 2");
+                var page = Assert.IsType<ABLCustomFCAdditionPage>(wizard.CurrentPage);
+                // No data set: updating the standard listings is off, custom listings chosen.
+                var update = (RadioButton)page.Controls.Find("radioButton1", true)[0];
+                var custom = (RadioButton)page.Controls.Find("radioButton2", true)[0];
+                Assert.False(update.Enabled);
+                Assert.True(custom.Checked, "step 3");
+                // The map has no layer to make them of: the page lets nobody go on.
+                Assert.False(wizard.CanGoNext);
+                Assert.False(wizard.Next());
+            }
+
+            IFeatureLayer layer = new FeatureLayerClass { Name = "Businesses" };
+            layer.FeatureClass = WriteBusinesses(folder);
+            ((IMxDocument)app.Document).FocusMap.AddLayer((ILayer)layer);
+            component = new CustomDataChoicePages();
+            component.Init(app, new PropertySetClass());
+            using (var wizard = new BAManagedWizardImpl(component, app, new PropertySetClass(), results))
+            {
+                Assert.True(wizard.Start(), "step 4");
+                Assert.True(wizard.Next(), "step 5");
+                var page = (ABLCustomFCAdditionPage)wizard.CurrentPage;
+                var layers = (dalraRa.Controls.Controls.LayersComboboxCtrl)page.Controls.Find("layersComboboxCtrl2", true)[0];
+                layers.SelectedName = "Businesses";
+                page.OnActivate();
+                Assert.True(wizard.CanGoNext || wizard.CanFinish, "step 6");
+                wizard.Finish();
+                Assert.Same(layer.FeatureClass, results.GetProperty(ParamNames.FeatureClass));
+                Assert.Equal("Businesses", results.GetProperty(ParamNames.FeatureClassName));
+                Assert.Equal(1, results.GetProperty(ParamNames.SelectedCustomDataType));
+            }
         }
 
         #endregion
@@ -161,6 +380,31 @@ namespace dalraRa.Tests
             // Only the searchable field gets a Lucene index; a search for "cafe" finds both cafes.
             Assert.False(Directory.Exists(Path.Combine(dataset.LuceneIndexPath, "CITY")));
             Assert.Equal(OidsWhere(businesses, "CONAME LIKE '%Cafe'"), SearchLuceneIndex(Path.Combine(dataset.LuceneIndexPath, "CONAME"), "CONAME", "cafe"));
+        }
+
+        [Fact]
+        public void MakeIndexRefusesDataOutsideShapefilesAndGeodatabases()
+        {
+            IWorkspace workspace = (IWorkspace)((IName)new ESRI.ArcGIS.DataSourcesGDB.InMemoryWorkspaceFactoryClass().Create("", "abl" + Guid.NewGuid().ToString("N"), null, 0)).Open();
+            IFieldsEdit fields = new FieldsClass();
+            IFieldEdit name = new FieldClass();
+            name.Name_2 = "CONAME";
+            name.Type_2 = esriFieldType.esriFieldTypeString;
+            fields.AddField(name);
+            IGeometryDefEdit geometryDef = new GeometryDefClass();
+            geometryDef.GeometryType_2 = esriGeometryType.esriGeometryPoint;
+            IFieldEdit shape = new FieldClass();
+            shape.Name_2 = "Shape";
+            shape.Type_2 = esriFieldType.esriFieldTypeGeometry;
+            shape.GeometryDef_2 = geometryDef;
+            fields.AddField(shape);
+            IFeatureClass inMemory = ((IFeatureWorkspace)workspace).CreateFeatureClass("businesses", (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
+            var dataset = new ABLMainDatasetInfoClass { Name = "Businesses" };
+            dataset.FeatureClass = inMemory;
+            dataset.BusinessIndexPath = Path.Combine(NewFolder(), "Index");
+
+            Exception ex = Assert.ThrowsAny<Exception>(() => new BusinessIndexBuilderClass(dataset));
+            Assert.Contains("Incorrect workspace type", ex.Message);
         }
 
         [Fact]

@@ -575,6 +575,65 @@ namespace dalraRa.Tests
             Assert.Equal(6, inside);
         }
 
+        [Fact]
+        public void HuffAreasGiveTheMoreAttractiveStoreTheLargerArea()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 10000, 0 }, "SIZE", new double[] { 1, 4 }));
+
+            var component = new EqualProbabilityContoursComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            // Attraction: the store's SIZE, exponent 1; distance exponent -2 (as saved by an earlier run).
+            HuffModelVariables variables = new HuffModelVariables();
+            variables.Distance.Exponent = -2;
+            variables.Attractions.Add(new HuffModelVariables.AttractionVariable { Name = "SIZE", Exponent = 1 });
+            wizardParams.SetProperty(typeof(PredictorVariablesPage).FullName + ".HMVariablesAsText", variables.GetAsText());
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next(), "stores");
+                Assert.True(wizard.Next(), "variables");
+                Assert.True(wizard.Finish(), "name");
+            }
+            component.Execute(results, wizardParams);
+
+            IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
+            // Equal probability where SIZE / d^2 is equal: 1/x^2 = 4/(10000-x)^2, x = 3333 m from store 1.
+            Assert.Equal("1", StoreOfPoint(output, 3000, 0));
+            Assert.Equal("2", StoreOfPoint(output, 3700, 0));
+        }
+
+        [Fact]
+        public void SimpleRingsReportListsEveryArea()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 20000, 0 }));
+            var component = new SimpleRingsComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());
+                ((RadioButton)FindControl(wizard, "optRings2")).Checked = true;
+                SetText(wizard, "txtRadius1", "1");
+                SetText(wizard, "txtRadius2", "2");
+                Assert.True(wizard.Next());
+                ((CheckBox)FindControl(wizard, "chbCreateReport")).Checked = true;
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            string itemName = (string)results.GetProperty("ItemName");
+            string report = Path.Combine(Utilities.GetActiveProject(m_app).ReportsFolder.Path, itemName, dalraRa.Reports.TAReportsComponent.REPORT_FILE_NAME);
+            string[] lines = File.ReadAllLines(report);
+            // The title (the trade area's name), a header and one line per store and ring.
+            Assert.Equal(6, lines.Length);
+            Assert.Equal(itemName, lines[0]);
+            Assert.Contains(lines, line => line.StartsWith("2_2,2,2,"));
+        }
+
         #region Helpers
 
         private IPropertySet m_lastResults;
@@ -633,10 +692,17 @@ namespace dalraRa.Tests
         {
             IBAProject project = Utilities.GetActiveProject(m_app);
             IBAMultiLayerItem item = (IBAMultiLayerItem)project.TradeAreasFolder.GetItem(itemName, "");
-            Assert.NotNull(item);
+            Assert.True(item != null, "no trade area '" + itemName + "' among: " + string.Join(", ", ItemNames(project.TradeAreasFolder)));
             IFeatureClass featureClass = DBUtilities.OpenDataset(DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(item.MainLayerPath)) as IFeatureClass;
             Assert.NotNull(featureClass);
             return featureClass;
+        }
+
+        private static IEnumerable<string> ItemNames(IBAFolder folder)
+        {
+            IArray names = folder.GetItemsNames("");
+            for (int i = 0; i < names.Count; i++)
+                yield return Convert.ToString(names.get_Element(i));
         }
 
         private static Control CurrentPage(BAManagedWizardImpl wizard)

@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Geodatabase;
+using dalraRa.BA9Segmentation;
+using dalraRa.BAInterfaces;
+using dalraRa.Common;
+using dalraRa.Repository;
+using Host;
+using Xunit;
+
+namespace dalraRa.Tests
+{
+    /// <summary>
+    /// Segmentation study books (part 001) as the Segmentation Studies command runs them: its
+    /// component (SegStudyComponent) loads a template with its chapters and makes the book. The
+    /// segmentation data itself is licensed and refused, so the chapters are ones that need none:
+    /// an existing report of the project.
+    /// </summary>
+    [Collection("Repository")]
+    public class SegmentationStudyTests
+    {
+        private static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "segstudy_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>
+        /// A program that "opens" files by writing their paths into opened.txt, put first on the
+        /// PATH as the desktop's opener (xdg-open): the book opens when made.
+        /// </summary>
+        private static string InstallOpener(string folder)
+        {
+            string bin = Path.Combine(folder, "bin");
+            Directory.CreateDirectory(bin);
+            string log = Path.Combine(folder, "opened.txt");
+            string script = Path.Combine(bin, "xdg-open");
+            File.WriteAllText(script, "#!/bin/sh\necho \"$1\" >> '" + log + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x '" + script + "'").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            return log;
+        }
+
+        /// <summary>An introduction report made by the product's report function into the project's reports folder.</summary>
+        private static void MakeIntroductionReport(string reportFolder, string customerAlias)
+        {
+            GPIntroductionReport function = new GPIntroductionReport();
+            IArray parameters = function.ParameterInfo;
+            for (int i = 0; i < parameters.Count; i++)
+            {
+                ESRI.ArcGIS.Geoprocessing.IGPParameter parameter = (ESRI.ArcGIS.Geoprocessing.IGPParameter)parameters.get_Element(i);
+                if (parameter.Name == "OutputDirectoryParameterName")
+                    parameter.Value.SetAsText(reportFolder);
+                else if (parameter.Name == "TitleParameterName")
+                    parameter.Value.SetAsText("Who our customers are");
+                else if (parameter.Name == GPIntroductionReport.CUSTOMER_ALIAS_PARAMETER)
+                    parameter.Value.SetAsText(customerAlias);
+            }
+            IGPMessages messages = new GPMessagesClass();
+            function.Execute(parameters, null, null, messages);
+            Assert.Equal(0, messages.Count);
+        }
+
+        [Fact]
+        public void BookFromTemplateCopiesItsReportChapterAndJoinsItIntoTheBook()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            string opened = InstallOpener(folder);
+            HostSession session = HostSession.Start();
+            try
+            {
+                IBAProject project = Utilities.GetActiveProject();
+                MakeIntroductionReport(Path.Combine(project.ReportsFolder.Path, "Intro"), "shopper");
+
+                // A custom template with one chapter: the project's report "Intro".
+                SegStudyMetadata template = new SegStudyMetadata { Comments = "one chapter" };
+                template.SubReports.Add(new SubReport("Intro", "Intro", SourceTypes.RPTFile) { Project = project.ProjectName });
+                template.Serialize(Path.Combine(BARepository.Default.SegStudiesCustomTemplatesFolder.Path, "My template"));
+
+                SegStudyComponent component = new SegStudyComponent();
+                component.Init(session.Application, new PropertySetClass());
+                component.LoadCustomTemplate("My template");
+                Assert.Single(component.Components);
+
+                IPropertySet results = new PropertySetClass();
+                results.SetProperty("MainWay", (int)SSActions.Create);
+                results.SetProperty("SegmentationStudyName", "Book1");
+                results.SetProperty("SegmentationStudyComments", "first book");
+                results.SetProperty("SegmentationStudyPrintBook", false);
+                results.SetProperty("ReportFormats", new[] { "html" });
+                component.Execute(results, new PropertySetClass());
+
+                string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
+                Assert.True(File.Exists(Path.Combine(book, "Intro", "Report.html")));
+                string bookText = File.ReadAllText(Path.Combine(book, "SegStudy.html"));
+                Assert.Contains("Who our customers are", bookText);
+                Assert.Contains("shopper", bookText);
+
+                SegStudyMetadata saved = SegStudyMetadata.Deserialize(book);
+                Assert.True(saved.Generated);
+                Assert.Equal("first book", saved.Comments);
+                Assert.True(saved.SubReports[0].GeneratedSuccessfully);
+
+                Assert.Contains("SegStudy.html", File.ReadAllText(opened));
+                Assert.NotNull(((IBAFolder)project.SegmentationStudiesFolder).GetItem("Book1", "") as BASegStudyTemplateItem);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+    }
+}
