@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
 
-using dalraRa.Framework;
 using dalraRa.Common;
 using dalraRa.Controls;
 using dalraRa.Controls.Controls;

@@ -107,7 +107,7 @@ namespace BDSLib
 
         int IBDSSummarizations.Count { get { return m_summarizations.Count; } }
 
-        public IBDSSummarization GetSum(int index)
+        public BDSSummarization GetSum(int index)
         {
             return m_summarizations[index];
         }
@@ -334,7 +334,7 @@ namespace BDSLib
     /// <summary>
     /// A summarization of a BDS layer.
     /// </summary>
-    public class BDSSummarizationClass : IBDSSummarization7, IBDSSummarizationDefaults2
+    public class BDSSummarizationClass : BDSSummarization
     {
         public string Name { get; set; }
         public string Alias { get; set; }

@@ -82,12 +82,19 @@ namespace BDSLib
     }
 
     /// <summary>
+    /// A summarization with all its interfaces (the summarization class's own interface).
+    /// </summary>
+    public interface BDSSummarization : IBDSSummarization7, IBDSSummarizationDefaults2
+    {
+    }
+
+    /// <summary>
     /// The summarizations of a BDS layer, by position.
     /// </summary>
     public interface IBDSSummarizations
     {
         int Count { get; }
-        IBDSSummarization GetSum(int index);
+        BDSSummarization GetSum(int index);
         /// <summary>Position of the summarization of that name (ignoring case), or -1.</summary>
         int FindSummarization(string name);
         /// <summary>Adds an empty summarization at the end and returns its position.</summary>

@@ -175,6 +175,25 @@ namespace dalraRa.Common
         }
 
         /// <summary>
+        /// Adds the layer to the document's focus map. A layer showing the same data that is
+        /// already there is switched on and returned instead, unless addAnyway is true.
+        /// </summary>
+        public static ILayer AddLayerToDocument(IFeatureLayer layer, IMxDocument document, bool addAnyway)
+        {
+            if (layer == null || document == null)
+                return null;
+            if (!addAnyway)
+            {
+                ILayer present = FindLayerInDoc(layer, document, document.FocusMap, true);
+                if (present != null)
+                    return present;
+            }
+            document.FocusMap.AddLayer(layer);
+            document.UpdateContents();
+            return layer;
+        }
+
+        /// <summary>
         /// Adds to the focus map the current data set's BDS layers (its geography levels) that
         /// the map doesn't show yet; nothing without a data set.
         /// </summary>
@@ -236,7 +255,7 @@ namespace dalraRa.Common
         /// The extent of the document's active view (in the spatial reference given, when
         /// there is one).
         /// </summary>
-        public static IGeometry GetMapExtent(IApplication application, ISpatialReference spatialReference)
+        public static IGeometry GetMapExtent(IApplication application, ISpatialReference spatialReference = null)
         {
             IMxDocument document = application == null ? null : application.Document as IMxDocument;
             if (document == null)

@@ -24,6 +24,13 @@ namespace dalraRa.CommonPages
             this.ResumeLayout(false);
         }
 
+        /// <summary>The picture along the page's left side.</summary>
+        public Image Image
+        {
+            get { return bitmapPicBox.Image; }
+            set { bitmapPicBox.Image = value; }
+        }
+
         protected override void OnHintChanged()
         {
             base.OnHintChanged();

@@ -337,11 +337,12 @@ namespace dalraRa.Controls.Controls
                 m_combo.SelectedIndex = index;
         }
 
+        /// <summary>The focus map of the application given, else of the running one.</summary>
         private IMap FocusMap
         {
             get
             {
-                IApplication app = m_application;
+                IApplication app = m_application ?? dalraRa.ArcGIS.Application;
                 if (app == null)
                     return null;
                 IMxDocument doc = app.Document as IMxDocument;

@@ -27,10 +27,14 @@ namespace dalraRa.GpFunctions
         private string m_baseDescr = "";
         private string m_targetDescr = "";
 
-        public GPCustTapestryProfile() : base(GetTemplateSourceFromDataset)
+        public GPCustTapestryProfile() : this(GetTemplateSourceFromDataset, GPNAME, "Customer Segment Profile")
         {
-            m_name = GPNAME;
-            m_displayName = "Customer Segment Profile";
+        }
+
+        protected GPCustTapestryProfile(string templateName, string name, string displayName) : base(templateName)
+        {
+            m_name = name;
+            m_displayName = displayName;
             m_description = "Compares a target segmentation profile with a base profile.";
             AutoFillProfilesDescr = true;
         }

@@ -20,6 +20,7 @@ namespace dalraRa.GpFunctions
 
 			// Trade areas
 			GPFunctionRegistry.Register(GPSimpleRing.GPNAME, () => new GPSimpleRing());
+			GPFunctionRegistry.Register(GPSummarizePoints.GPNAME, () => new GPSummarizePoints());
 			GPFunctionRegistry.Register(GPDataDrivenRings.GPNAME, () => new GPDataDrivenRings());
 			GPFunctionRegistry.Register(GPThresholdRing.GPNAME, () => new GPThresholdRing());
 			GPFunctionRegistry.Register(GPDriveTime.GPNAME, () => new GPDriveTime());

@@ -81,11 +81,21 @@ namespace dalraRa.ReportingRuntime
 				Directory.Delete(folder, true);
 		}
 
-		/// <summary>Asks the system to open or print the report file with the program it has for that kind of file.</summary>
+		/// <summary>
+		/// Opens the report file with the report viewer the user set (global property
+		/// "ReportViewer": a program given the file), else asks the system to open or print it
+		/// with the program it has for that kind of file.
+		/// </summary>
 		public static void ShellExecute(ReportShellAction action, string reportFile)
 		{
 			if (!File.Exists(reportFile))
 				throw new BAUserInfoException("The report " + reportFile + " doesn't exist.");
+			string viewer = BARegistryUtilities.GetGlobalProperty("ReportViewer") as string;
+			if (action == ReportShellAction.OpenFile && !string.IsNullOrEmpty(viewer))
+			{
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(viewer, "\"" + reportFile + "\"") { UseShellExecute = false });
+				return;
+			}
 			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo(reportFile);
 			info.UseShellExecute = true;
 			if (action == ReportShellAction.PrintFile)

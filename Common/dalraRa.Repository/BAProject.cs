@@ -63,7 +63,10 @@ namespace dalraRa.Repository
         {
             get { return new BASegStudiesFolder(System.IO.Path.Combine(FullPath, "Segmentation Studies"), this); }
         }
-        public IBAFolder TargetGroupsFolder { get { return Folder("Target Groups"); } }
+        public IBAFolder TargetGroupsFolder
+        {
+            get { return new BASegmentationTargetGroupsFolder(System.IO.Path.Combine(FullPath, "Target Groups"), this); }
+        }
         public IBAFolder TerritoriesFolder
         {
             get { return new BAItemsFolder<BATerritoriesItem>(System.IO.Path.Combine(FullPath, "Territories"), this, (path, parent) => new BATerritoriesItem(path, parent)); }

@@ -309,17 +309,18 @@ namespace dalraRa.Tests
             IPropertySet results = new PropertySetClass();
             using (var wizard = new BAManagedWizardImpl(component, app, new PropertySetClass(), results))
             {
-                Assert.True(wizard.Start(), "step 1");
-                Assert.True(wizard.Next(), "step 2");
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());
                 var page = Assert.IsType<ABLCustomFCAdditionPage>(wizard.CurrentPage);
                 // No data set: updating the standard listings is off, custom listings chosen.
                 var update = (RadioButton)page.Controls.Find("radioButton1", true)[0];
                 var custom = (RadioButton)page.Controls.Find("radioButton2", true)[0];
                 Assert.False(update.Enabled);
-                Assert.True(custom.Checked, "step 3");
-                // The map has no layer to make them of: the page lets nobody go on.
-                Assert.False(wizard.CanGoNext);
-                Assert.False(wizard.Next());
+                Assert.True(custom.Checked);
+                // The map has no layer to make them of: the page lets nobody go on (here it is the
+                // last page, so going on is Finish).
+                Assert.False(wizard.CanFinish);
+                Assert.False(wizard.Finish());
             }
 
             IFeatureLayer layer = new FeatureLayerClass { Name = "Businesses" };
@@ -329,15 +330,17 @@ namespace dalraRa.Tests
             component.Init(app, new PropertySetClass());
             using (var wizard = new BAManagedWizardImpl(component, app, new PropertySetClass(), results))
             {
-                Assert.True(wizard.Start(), "step 4");
-                Assert.True(wizard.Next(), "step 5");
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());
                 var page = (ABLCustomFCAdditionPage)wizard.CurrentPage;
                 var layers = (dalraRa.Controls.Controls.LayersComboboxCtrl)page.Controls.Find("layersComboboxCtrl2", true)[0];
+                // The user picks the layer; the page weighs its choice when it is shown.
                 layers.SelectedName = "Businesses";
                 page.OnActivate();
-                Assert.True(wizard.CanGoNext || wizard.CanFinish, "step 6");
-                wizard.Finish();
-                Assert.Same(layer.FeatureClass, results.GetProperty(ParamNames.FeatureClass));
+                Assert.True(wizard.CanFinish);
+                Assert.True(wizard.Finish());
+                // What the component then copies: the chosen layer's feature class.
+                Assert.Same(layer.FeatureClass, ABLCustomDataComponent.GetFeatureClass(results));
                 Assert.Equal("Businesses", results.GetProperty(ParamNames.FeatureClassName));
                 Assert.Equal(1, results.GetProperty(ParamNames.SelectedCustomDataType));
             }

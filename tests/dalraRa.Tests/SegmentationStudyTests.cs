@@ -28,18 +28,16 @@ namespace dalraRa.Tests
         }
 
         /// <summary>
-        /// A program that "opens" files by writing their paths into opened.txt, put first on the
-        /// PATH as the desktop's opener (xdg-open): the book opens when made.
+        /// A report viewer that "opens" files by writing their paths into opened.txt, set as the
+        /// user's report viewer: the book opens when made.
         /// </summary>
-        private static string InstallOpener(string folder)
+        private static string InstallViewer(string folder)
         {
-            string bin = Path.Combine(folder, "bin");
-            Directory.CreateDirectory(bin);
             string log = Path.Combine(folder, "opened.txt");
-            string script = Path.Combine(bin, "xdg-open");
+            string script = Path.Combine(folder, "viewer.sh");
             File.WriteAllText(script, "#!/bin/sh\necho \"$1\" >> '" + log + "'\n");
             System.Diagnostics.Process.Start("chmod", "+x '" + script + "'").WaitForExit();
-            Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            BARegistryUtilities.SetGlobalProperty("ReportViewer", script);
             return log;
         }
 
@@ -68,7 +66,7 @@ namespace dalraRa.Tests
         {
             string folder = NewFolder();
             BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
-            string opened = InstallOpener(folder);
+            string opened = InstallViewer(folder);
             HostSession session = HostSession.Start();
             try
             {
@@ -81,8 +79,7 @@ namespace dalraRa.Tests
                 template.Serialize(Path.Combine(BARepository.Default.SegStudiesCustomTemplatesFolder.Path, "My template"));
 
                 SegStudyComponent component = new SegStudyComponent();
-                component.Init(session.Application, new PropertySetClass());
-                component.LoadCustomTemplate("My template");
+                component.IndependentLoadCustomTemplate(session.Application, "My template");
                 Assert.Single(component.Components);
 
                 IPropertySet results = new PropertySetClass();
@@ -104,8 +101,76 @@ namespace dalraRa.Tests
                 Assert.Equal("first book", saved.Comments);
                 Assert.True(saved.SubReports[0].GeneratedSuccessfully);
 
+                for (int i = 0; i < 50 && !File.Exists(opened); i++)
+                    System.Threading.Thread.Sleep(100);
                 Assert.Contains("SegStudy.html", File.ReadAllText(opened));
                 Assert.NotNull(((IBAFolder)project.SegmentationStudiesFolder).GetItem("Book1", "") as BASegStudyTemplateItem);
+            }
+            finally
+            {
+                BARegistryUtilities.SetGlobalProperty("ReportViewer", "");
+                session.Close();
+            }
+        }
+        /// <summary>A wizard holding only the study book name page (as in the manage branch).</summary>
+        public class StudyNameComponent : BaseComponent
+        {
+            public StudyBookNamePage NamePage;
+
+            public override int Init(object Application, IPropertySet propertySet)
+            {
+                base.Init(Application, propertySet);
+                NamePage = (StudyBookNamePage)AddPage(new StudyBookNamePage(), null, "Test");
+                return 0;
+            }
+        }
+
+        private static string NameError(StudyBookNamePage page)
+        {
+            System.Windows.Forms.ErrorProvider ep = (System.Windows.Forms.ErrorProvider)typeof(StudyBookNamePage)
+                .GetField("EP", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page);
+            System.Windows.Forms.TextBox box = (System.Windows.Forms.TextBox)page.Controls.Find("txtName", true)[0];
+            return ep.GetError(box);
+        }
+
+        [Fact]
+        public void NamePageRefusesTheNameOfAnExistingStudyUnlessRenaming()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                IBAProject project = Utilities.GetActiveProject();
+                Directory.CreateDirectory(Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1"));
+
+                StudyNameComponent component = new StudyNameComponent();
+                component.Init(session.Application, new PropertySetClass());
+                IPropertySet results = new PropertySetClass();
+                results.SetProperty("MainWay", (int)SSActions.Manage);
+                using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, session.Application, new PropertySetClass(), results))
+                {
+                    Assert.True(wizard.Start());
+                    StudyBookNamePage page = component.NamePage;
+
+                    page.StudyName = "";
+                    Assert.Equal("Specify the segmentation study name.", NameError(page));
+                    Assert.False(wizard.CanFinish);
+
+                    page.StudyName = "Book1";
+                    Assert.Equal("A segmentation study with this name already exists.", NameError(page));
+                    Assert.False(wizard.CanFinish);
+
+                    page.StudyName = "Book2";
+                    Assert.Equal("", NameError(page));
+                    Assert.True(wizard.CanFinish);
+
+                    // Renaming or recomputing keeps the study's own name.
+                    page.AllowExistingNames = true;
+                    page.StudyName = "Book1";
+                    Assert.Equal("", NameError(page));
+                    Assert.True(wizard.CanFinish);
+                }
             }
             finally
             {

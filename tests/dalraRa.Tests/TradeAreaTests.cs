@@ -634,6 +634,84 @@ namespace dalraRa.Tests
             Assert.Contains(lines, line => line.StartsWith("2_2,2,2,"));
         }
 
+        [Fact]
+        public void TradeAreaAndAnalysisItemsOfTheStartedProgramStayOffWithoutALicence()
+        {
+            Host.HostSession session = Host.HostSession.Start();
+            try
+            {
+                foreach (string progId in new[] { "dalraRa.BAExtension.BATradeAreaCommand", "dalraRa.BAExtension.AnalysisCommand" })
+                {
+                    ICommandItem item = session.CommandBars.Find(progId, false, true);
+                    Assert.True(item != null, progId);
+                    Assert.False(item.Command.Enabled, progId);
+                }
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        [Fact]
+        public void DistanceDecayMeasuresThePenetrationOfEachRing()
+        {
+            // Store 1 (SID 1) with a market of 100 in each ring; three customers within 1 km, one between 1 and 2 km.
+            AddLayer(MakePoints("stores", new double[] { 0, 0 }, "MARKET", new double[] { 100 }));
+            IFeatureLayer customers = MakePoints("customers", new double[] { 500, 0, 0, 500, -500, 0, 1500, 0 });
+            AddLayer(customers);
+            foreach (IFeatureLayer layer in new[] { (IFeatureLayer)customers, FindLayer("stores") })
+            {
+                IFieldEdit sid = new FieldClass();
+                sid.Name_2 = "SID";
+                sid.Type_2 = esriFieldType.esriFieldTypeInteger;
+                layer.FeatureClass.AddField(sid);
+                foreach (IFeature feature in Features(layer.FeatureClass))
+                {
+                    feature.set_Value(layer.FeatureClass.FindField("SID"), 1);
+                    feature.Store();
+                }
+            }
+
+            var component = new DistanceDecayComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            wizardParams.SetProperty(typeof(MPCLPage).FullName + ".SelectedCLName", "customers");
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                ComboBox storeLayers = (ComboBox)FindControl(wizard, "cmbLayer");
+                storeLayers.SelectedIndex = storeLayers.FindStringExact("stores");
+                ComboBox idField = (ComboBox)FindControl(wizard, "cmbIDField");
+                idField.SelectedIndex = idField.FindStringExact("SID");
+                Assert.True(wizard.Next(), "stores");
+                ((RadioButton)FindControl(wizard, "optSRing")).Checked = true;
+                SetText(wizard, "ringNumber", "2");
+                SetText(wizard, "ringSize", "1");
+                ComboBox units = (ComboBox)FindControl(wizard, "comboBox1");
+                units.SelectedIndex = units.FindStringExact("Kilometers");
+                Assert.True(wizard.Next(), "rings");
+                Assert.True(wizard.Next(), "customers");
+                ((RadioButton)FindControl(wizard, "fieldRbt")).Checked = true;
+                var tmc = (dalraRa.Controls.Controls.FieldsCollectionCombobox)FindControl(wizard, "fieldsCollectionCombo");
+                tmc.SelectedFieldName = "MARKET";
+                Assert.True(wizard.Next(), "tmc");
+                Assert.True(wizard.Finish(), "name");
+            }
+            component.Execute(results, wizardParams);
+
+            IBAProject project = Utilities.GetActiveProject(m_app);
+            IBAMultiLayerItem item = (IBAMultiLayerItem)project.AnalysesFolder.GetItem((string)results.GetProperty("ItemName"), "");
+            IFeatureClass output = DBUtilities.OpenDataset(DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(item.MainLayerPath)) as IFeatureClass;
+            Dictionary<int, double> penetration = new Dictionary<int, double>();
+            foreach (IFeature ring in Features(output))
+                penetration[Convert.ToInt32(ring.get_Value(output.FindField("RING")))] = Convert.ToDouble(ring.get_Value(output.FindField("PENETR")));
+            // Three of the market's 100 in the first ring, one in the second.
+            Assert.Equal(3.0, penetration[1], 3);
+            Assert.Equal(1.0, penetration[2], 3);
+        }
+
         #region Helpers
 
         private IPropertySet m_lastResults;
@@ -664,6 +742,14 @@ namespace dalraRa.Tests
             component.Execute(results, wizardParams);
             m_lastResults = results;
             return ResultClass((string)results.GetProperty("ItemName"));
+        }
+
+        private IFeatureLayer FindLayer(string name)
+        {
+            for (int i = 0; i < m_map.LayerCount; i++)
+                if (m_map.get_Layer(i).Name == name)
+                    return (IFeatureLayer)m_map.get_Layer(i);
+            return null;
         }
 
         private List<string> MapLayerNames()

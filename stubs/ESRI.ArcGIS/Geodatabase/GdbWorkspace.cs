@@ -33,6 +33,7 @@ namespace ESRI.ArcGIS.Geodatabase
         private readonly Dictionary<string, GdbTable> m_datasets = new Dictionary<string, GdbTable>(StringComparer.OrdinalIgnoreCase);
         private readonly IWorkspaceFactory m_factory;
         private readonly Dictionary<string, DateTime> m_textTimes = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, DateTime> m_fileTimes = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
         private bool m_editing;
 
         static GdbWorkspace()
@@ -173,8 +174,44 @@ namespace ESRI.ArcGIS.Geodatabase
 
         internal void Write(GdbTable table)
         {
-            if (OnDisk)
-                ShapefileStore.Write(table, PathName, Kind != WorkspaceKind.Shapefile);
+            if (!OnDisk)
+                return;
+            ShapefileStore.Write(table, PathName, Kind != WorkspaceKind.Shapefile);
+            m_fileTimes[table.Name] = FileTime(table.Name);
+        }
+
+        /// <summary>When the dataset's files were last written (MinValue when there are none).</summary>
+        private DateTime FileTime(string name)
+        {
+            DateTime t = DateTime.MinValue;
+            foreach (string ext in new[] { ".shp", ".dbf" })
+            {
+                string p = Path.Combine(PathName, name + ext);
+                if (File.Exists(p))
+                {
+                    DateTime w = File.GetLastWriteTimeUtc(p);
+                    if (w > t)
+                        t = w;
+                }
+            }
+            return t;
+        }
+
+        /// <summary>
+        /// True when a loaded dataset no longer matches its files: they were deleted, moved or written by someone else.
+        /// Changes held back for a large table keep the loaded one.
+        /// </summary>
+        private bool Stale(GdbTable table)
+        {
+            if (!OnDisk)
+                return false;
+            lock (s_dirty)
+            {
+                if (s_dirty.Contains(table))
+                    return false;
+            }
+            DateTime known;
+            return !m_fileTimes.TryGetValue(table.Name, out known) || FileTime(table.Name) != known;
         }
 
         private static string StripExtension(string name)
@@ -209,8 +246,12 @@ namespace ESRI.ArcGIS.Geodatabase
             string n = Kind == WorkspaceKind.TextFile ? name : StripExtension(name);
             int dot = n.LastIndexOf('.');
             GdbTable t;
-            if (m_datasets.TryGetValue(n, out t) && !(Kind == WorkspaceKind.TextFile && TextChanged(n)))
-                return t;
+            if (m_datasets.TryGetValue(n, out t))
+            {
+                if (!(Kind == WorkspaceKind.TextFile && TextChanged(n)) && !Stale(t))
+                    return t;
+                m_datasets.Remove(n);
+            }
             if (Kind == WorkspaceKind.TextFile)
             {
                 string path = Path.Combine(PathName, n);
@@ -232,6 +273,7 @@ namespace ESRI.ArcGIS.Geodatabase
             {
                 t = ShapefileStore.Read(this, PathName, n);
                 m_datasets[n] = t;
+                m_fileTimes[n] = FileTime(n);
                 return t;
             }
             if (dot > 0 && dot < n.Length - 1)
@@ -300,7 +342,7 @@ namespace ESRI.ArcGIS.Geodatabase
 
         private IEnumerable<GdbTable> AllTables()
         {
-            foreach (string n in StoredNames().ToList())
+            foreach (string n in StoredNames().Concat(m_datasets.Keys).Distinct(StringComparer.OrdinalIgnoreCase).ToList())
                 Find(n);
             return m_datasets.Values.OrderBy(t => t.Name, StringComparer.OrdinalIgnoreCase).ToList();
         }

@@ -1,4 +1,4 @@
-namespace dalraRa.GpFunctions.GPAnalysis
+namespace ixviRia.BADesktopControls
 {
 	/// <summary>
 	/// The code names this namespace in a using directive and uses none of its types; this

@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml;
+using ESRI.ArcGIS.ArcMapUI;
+using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Geodatabase;
+using dalraRa.BDSWizard;
+using dalraRa.Common;
+using Host;
+using Xunit;
+
+namespace dalraRa.Tests
+{
+    /// <summary>
+    /// Part 003 as its commands run it: the command's component through its wizard pages, then its Execute (the
+    /// licence check in front of the commands stays in force, so the tests start behind it).
+    /// </summary>
+    [Collection("Repository")]
+    public class BDSWizardTests
+    {
+        #region Helpers
+
+        private static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "bdswiz_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>The program started over a repository of its own.</summary>
+        private static HostSession Start(string folder)
+        {
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("ExcelUseFirstLineAsFieldNames", "True");
+            return HostSession.Start();
+        }
+
+        /// <summary>Writes a one-sheet .xlsx workbook; each row's cells are text or numbers.</summary>
+        private static void WriteWorkbook(string path, string sheetName, object[][] rows)
+        {
+            StringBuilder sheet = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?><worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData>");
+            for (int r = 0; r < rows.Length; r++)
+            {
+                sheet.Append("<row r=\"" + (r + 1) + "\">");
+                for (int c = 0; c < rows[r].Length; c++)
+                {
+                    string cell = (char)('A' + c) + (r + 1).ToString();
+                    if (rows[r][c] is string)
+                        sheet.Append("<c r=\"" + cell + "\" t=\"inlineStr\"><is><t>" + rows[r][c] + "</t></is></c>");
+                    else
+                        sheet.Append("<c r=\"" + cell + "\"><v>" + Convert.ToString(rows[r][c], System.Globalization.CultureInfo.InvariantCulture) + "</v></c>");
+                }
+                sheet.Append("</row>");
+            }
+            sheet.Append("</sheetData></worksheet>");
+
+            using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
+            {
+                Action<string, string> add = (name, text) =>
+                {
+                    using (StreamWriter w = new StreamWriter(zip.CreateEntry(name).Open()))
+                        w.Write(text);
+                };
+                add("[Content_Types].xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\"/><Override PartName=\"/xl/worksheets/sheet1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/></Types>");
+                add("_rels/.rels", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"xl/workbook.xml\"/></Relationships>");
+                add("xl/workbook.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><workbook xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"" + sheetName + "\" sheetId=\"1\" r:id=\"rId1\"/></sheets></workbook>");
+                add("xl/_rels/workbook.xml.rels", "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet1.xml\"/></Relationships>");
+                add("xl/worksheets/sheet1.xml", sheet.ToString());
+            }
+        }
+
+        /// <summary>A control of the page, with its window made (list views raise their events only then).</summary>
+        private static T Find<T>(Control page, string name) where T : Control
+        {
+            T control = (T)page.Controls.Find(name, true).Single();
+            control.CreateControl();
+            IntPtr handle = control.Handle;
+            return control;
+        }
+
+        /// <summary>The Add Excel Table wizard opened on a workbook (the page's own preset parameters).</summary>
+        private static BAManagedWizardImpl OpenExcelWizard(HostSession session, AddExcelTableComponent component, string workbook, IPropertySet results)
+        {
+            IPropertySet wizardParams = new PropertySetClass();
+            wizardParams.SetProperty("dalraRa.BDSWizard.ExcelSelectDatasetPage.WorkspacePath", workbook);
+            wizardParams.SetProperty("dalraRa.BDSWizard.ExcelSelectDatasetPage.SelectedDatasetName", "Sales");
+            component.Init(session.Application, new PropertySetClass());
+            BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, session.Application, wizardParams, results);
+            wizard.Start();
+            return wizard;
+        }
+
+        #endregion
+
+        [Fact]
+        public void AddExcelTableAddsTheSheetWithTheEditedFields()
+        {
+            string folder = NewFolder();
+            string workbook = Path.Combine(folder, "Stores.xlsx");
+            WriteWorkbook(workbook, "Sales", new[]
+            {
+                new object[] { "Store", "Amount" },
+                new object[] { "North", 120.5 },
+                new object[] { "South", 80 },
+                new object[] { "East", 40.25 },
+            });
+            HostSession session = Start(folder);
+            try
+            {
+                AddExcelTableComponent component = new AddExcelTableComponent();
+                IPropertySet results = new PropertySetClass();
+                BAManagedWizardImpl wizard = OpenExcelWizard(session, component, workbook, results);
+                Assert.IsType<ExcelSelectDatasetPage>(wizard.CurrentPage);
+                Assert.True(wizard.Next());
+                ExcelEditFieldsPage fieldsPage = Assert.IsType<ExcelEditFieldsPage>(wizard.CurrentPage);
+
+                // The second field (Amount) renamed.
+                ListView fields = Find<ListView>(fieldsPage, "fieldsLV");
+                Assert.Equal(new[] { "Store", "Amount" }, fields.Items.Cast<ListViewItem>().Skip(1).Select(i => i.Text).ToArray());
+                fields.Items[2].Selected = true;
+                Find<TextBox>(fieldsPage, "nameTextBox").Text = "SalesAmt";
+                Assert.True(wizard.Finish());
+                component.Execute(results, new PropertySetClass());
+
+                // The parameters file keeps the edit, and the table in the map shows the sheet under it.
+                XmlDocument parameters = new XmlDocument();
+                parameters.Load(Path.Combine(folder, "Stores..xlsparams"));
+                Assert.NotNull(parameters.SelectSingleNode("XLSPARAMS/DATASETS/DATASET[@name='Sales']/FIELDS/FIELD[@name='SalesAmt']"));
+
+                IStandaloneTableCollection tables = (IStandaloneTableCollection)((IMxDocument)session.Application.Document).FocusMap;
+                Assert.Equal(1, tables.StandaloneTableCount);
+                ITable table = tables.get_StandaloneTable(0).Table;
+                int amount = table.FindField("SalesAmt");
+                Assert.True(amount > 0);
+                double total = 0;
+                ICursor cursor = table.Search(null, false);
+                for (IRow row = cursor.NextRow(); row != null; row = cursor.NextRow())
+                    total += Convert.ToDouble(row.get_Value(amount));
+                Assert.Equal(240.75, total, 6);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        [Fact]
+        public void ExcelPagesRefuseAnUnreadableFileAndADuplicateFieldName()
+        {
+            string folder = NewFolder();
+            string broken = Path.Combine(folder, "Broken.xlsx");
+            File.WriteAllText(broken, "not a workbook");
+            HostSession session = Start(folder);
+            try
+            {
+                // An unreadable workbook: the first page lists nothing and doesn't go on.
+                BAManagedWizardImpl wizard = OpenExcelWizard(session, new AddExcelTableComponent(), broken, new PropertySetClass());
+                Assert.False(wizard.Next(), "Next from an unreadable workbook");
+                Assert.IsType<ExcelSelectDatasetPage>(wizard.CurrentPage);
+
+                // A readable one; on the fields page a name that another field has stops the wizard.
+                File.Delete(broken);
+                string workbook = Path.Combine(folder, "Stores.xlsx");
+                WriteWorkbook(workbook, "Sales", new[] { new object[] { "Store", "Amount" }, new object[] { "North", 1 } });
+                wizard = OpenExcelWizard(session, new AddExcelTableComponent(), workbook, new PropertySetClass());
+                Assert.True(wizard.Next());
+                Control fieldsPage = (Control)wizard.CurrentPage;
+                Find<ListView>(fieldsPage, "fieldsLV").Items[2].Selected = true;
+                Find<TextBox>(fieldsPage, "nameTextBox").Text = "Store";
+                Assert.False(wizard.Finish(), "Finish with a duplicate field name");
+                Find<TextBox>(fieldsPage, "nameTextBox").Text = "Amount2";
+                Assert.True(wizard.Finish());
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+    }
+}
