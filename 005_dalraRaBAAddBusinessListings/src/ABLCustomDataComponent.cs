@@ -1039,7 +1039,7 @@ namespace dalraRa.BAAddBusinessListings
 
             var FCFieldsPage = new ABLCustomFCFieldsPage();
             AddPage(FCFieldsPage, FCAdditionPage, caption,
-                "ABLCustomData_SelectedCustomDataType", ABLCustomDataType.LoadLocatorInput);
+                "ABLCustomData_SelectedCustomDataType", ABLCustomDataType.DataUpdate);
     
             var customDatasetPage = new ABLCustomBusinessDatasetPage();
             AddPage(customDatasetPage, FCAdditionPage, caption,

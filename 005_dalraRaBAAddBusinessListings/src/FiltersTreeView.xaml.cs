@@ -17,7 +17,7 @@ using dalraRa.Repository;
 
 using BusinessListings.BusListLib.FullTextFiltering;
 using LongPoint = ESRI.ArcGIS.Geometry.WKSPoint;
-using FullTextFieldName = BL.TextIndex.BuildingCommonTypes.FullTextIndexer.FieldNames;
+//using FullTextFieldName = BL.TextIndex.BuildingCommonTypes.FullTextIndexer.FieldNames;
 using BAInterfaces;
 using BAGpFunctions;
 

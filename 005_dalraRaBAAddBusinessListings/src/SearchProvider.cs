@@ -4,15 +4,17 @@ namespace dalraRa.BAAddBusinessListings
     /// A search of business listings: the standard (installed) data, Bing, the online data,
     /// or a custom business-listings dataset of the repository, named by CustomDataName.
     /// </summary>
-    public class SearchProvider
+    public struct SearchProvider
     {
         public SearchProvider(SearchType type)
+            : this()
         {
             Type = type;
         }
 
         /// <summary>A search in the custom business-listings dataset of that name.</summary>
         public SearchProvider(string customDataName)
+            : this()
         {
             Type = SearchType.Custom;
             CustomDataName = customDataName;
@@ -24,8 +26,20 @@ namespace dalraRa.BAAddBusinessListings
 
         public override bool Equals(object obj)
         {
-            var other = obj as SearchProvider;
-            return other != null && other.Type == Type && other.CustomDataName == CustomDataName;
+            if (!(obj is SearchProvider))
+                return false;
+            var other = (SearchProvider)obj;
+            return other.Type == Type && other.CustomDataName == CustomDataName;
+        }
+
+        public static bool operator ==(SearchProvider a, SearchProvider b)
+        {
+            return a.Equals(b);
+        }
+
+        public static bool operator !=(SearchProvider a, SearchProvider b)
+        {
+            return !a.Equals(b);
         }
 
         public override int GetHashCode()
@@ -40,14 +54,14 @@ namespace dalraRa.BAAddBusinessListings
         }
 
         /// <summary>The provider written by ToString, or null.</summary>
-        public static SearchProvider Parse(string text)
+        public static SearchProvider? Parse(string text)
         {
             if (string.IsNullOrEmpty(text))
                 return null;
             if (text.StartsWith("Custom:"))
                 return new SearchProvider(text.Substring("Custom:".Length));
             SearchType type;
-            return System.Enum.TryParse(text, out type) ? new SearchProvider(type) : null;
+            return System.Enum.TryParse(text, out type) ? new SearchProvider(type) : (SearchProvider?)null;
         }
     }
 }

@@ -20,6 +20,9 @@ namespace BABusinessObjectsLib
         string BusinessIndexPath { get; set; }
         string LuceneIndexPath { get; set; }
 
+        /// <summary>The field search results are sorted by at first (descending); empty = the dataset's order.</summary>
+        string DefaultFieldForSorting { get; set; }
+
         /// <summary>The field of that name (ignoring case), or null.</summary>
         IABLMainDataFieldInfo GetField(string name);
 
@@ -40,6 +43,7 @@ namespace BABusinessObjectsLib
         public string Name { get; set; }
         public string Title { get; set; }
         public string BusinessIndexPath { get; set; }
+        public string DefaultFieldForSorting { get; set; }
 
         /// <summary>The feature class, opened from its path on first use after Load.</summary>
         public IFeatureClass FeatureClass
@@ -101,6 +105,7 @@ namespace BABusinessObjectsLib
 
             Name = root.GetAttribute("Name");
             Title = root.GetAttribute("Title");
+            DefaultFieldForSorting = root.GetAttribute("DefaultFieldForSorting");
             m_featureClass = null;
             m_featureClassPath = ResolvePath(folder, root.GetAttribute("FeatureClass"));
             BusinessIndexPath = ResolvePath(folder, root.GetAttribute("BusinessIndexPath"));
@@ -159,6 +164,7 @@ namespace BABusinessObjectsLib
             doc.AppendChild(root);
             root.SetAttribute("Name", Name ?? "");
             root.SetAttribute("Title", Title ?? "");
+            root.SetAttribute("DefaultFieldForSorting", DefaultFieldForSorting ?? "");
             root.SetAttribute("FeatureClass", m_featureClassPath ?? "");
             root.SetAttribute("BusinessIndexPath", BusinessIndexPath ?? "");
             root.SetAttribute("LuceneIndexPath", m_luceneIndexPath ?? "");

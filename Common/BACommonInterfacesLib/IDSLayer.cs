@@ -17,5 +17,7 @@ namespace BACommonInterfacesLib
     {
         int Count { get; }
         IDSLayer get_Layer(int index);
+        /// <summary>The layers by index, as Layer[i].</summary>
+        System.Collections.Generic.IList<IDSLayer> Layer { get; }
     }
 }

@@ -92,6 +92,7 @@ namespace BADatasetsManagerLib
 
             int IDSLayers.Count { get { return 0; } }
             public IDSLayer get_Layer(int index) { throw new System.ArgumentOutOfRangeException("index"); }
+            public System.Collections.Generic.IList<IDSLayer> Layer { get { return new IDSLayer[0]; } }
         }
     }
 }

@@ -21,5 +21,7 @@ namespace BDSLib
 
     public interface IBDSBaseType3 : IBDSBaseType
     {
+        /// <summary>A base type kept for older data; pickers list it only when asked to.</summary>
+        bool IsLegacy { get; }
     }
 }

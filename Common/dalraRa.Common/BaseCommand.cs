@@ -113,6 +113,30 @@ namespace dalraRa.Common
         }
 
         /// <summary>
+        /// A new instance of the product command registered under that class ID (its Guid
+        /// attribute), searched in the loaded assemblies; null when none has it.
+        /// </summary>
+        public static BaseCommand Find(string guid)
+        {
+            Guid wanted = new Guid(guid);
+            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try { types = assembly.GetTypes(); }
+                catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
+                foreach (Type type in types)
+                {
+                    if (type == null || type.IsAbstract || !typeof(BaseCommand).IsAssignableFrom(type))
+                        continue;
+                    object[] ids = type.GetCustomAttributes(typeof(System.Runtime.InteropServices.GuidAttribute), false);
+                    if (ids.Length > 0 && new Guid(((System.Runtime.InteropServices.GuidAttribute)ids[0]).Value) == wanted)
+                        return (BaseCommand)Activator.CreateInstance(type);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Initialises the component and runs its wizard; the wizard executes the component when
         /// the user finishes it. Returns whether the component ran. When a scenario is being
         /// recorded the run is added to it.

@@ -91,6 +91,15 @@ namespace dalraRa.Common
             return OpenWorkspace(path, type);
         }
 
+        /// <summary>The feature class that a BDS file ("&lt;workspace&gt;\&lt;name&gt;.bds") describes.</summary>
+        public static IFeatureClass OpenBDSFeatureClass(string bdsPath)
+        {
+            IFeatureClass featureClass = OpenDataset(bdsPath) as IFeatureClass;
+            if (featureClass == null)
+                throw new BAException("The analysis layer " + bdsPath + " can't be opened.");
+            return featureClass;
+        }
+
         /// <summary>
         /// Opens the feature class or table at "&lt;workspace path&gt;\&lt;name&gt;" (a shapefile may
         /// be given with its .shp/.dbf extension, a BDS layer by its .bds file); null when there

@@ -10,6 +10,13 @@ namespace dalraRa.Common
     /// </summary>
     public static class ExtensionMethods
     {
+        /// <summary>Adds the items at the end of the collection, one by one (each raises its change event).</summary>
+        public static void AddRange<T>(this System.Collections.ObjectModel.Collection<T> collection, IEnumerable<T> items)
+        {
+            foreach (T item in items)
+                collection.Add(item);
+        }
+
         /// <summary>The fields in order.</summary>
         public static IEnumerable<IField> AsEnumerable(this IFields fields)
         {

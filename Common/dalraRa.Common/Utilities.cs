@@ -197,6 +197,11 @@ namespace dalraRa.Common
             return MsgUtilities.ShowMessage(hWnd, text, MsgUtilities.Caption, flags);
         }
 
+        public static int ShowMessage(IntPtr hWnd, string text, MsgType type)
+        {
+            return MsgUtilities.ShowMessage(hWnd, text, MsgUtilities.Caption, (int)type);
+        }
+
         public static int ShowMessage(object application, string text, MessageBoxIcon icon)
         {
             return ShowMessage(application, text, (int)icon);
@@ -275,6 +280,15 @@ namespace dalraRa.Common
                 public string Alias
                 {
                     get { return m_property.SimpleProperties.GetValueByName("Alias") ?? m_property.Name; }
+                }
+
+                public bool IsLegacy
+                {
+                    get
+                    {
+                        string value = m_property.SimpleProperties.GetValueByName("IsLegacy");
+                        return value == "1" || string.Equals(value, "true", System.StringComparison.OrdinalIgnoreCase);
+                    }
                 }
             }
         }

@@ -19,6 +19,9 @@ namespace dalraRa.Controls.Controls
         {
             m_formats = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true };
             m_stitch = new CheckBox { Dock = DockStyle.Bottom, Text = "Stitch the reports into one" };
+            // The formats reports can be written in; the default ones are chosen.
+            foreach (dalraRa.ReportingRuntime.FormatDescription format in dalraRa.ReportingRuntime.ReportFormatDescriptions.Formats)
+                m_formats.Items.Add(format.Name, Array.IndexOf(dalraRa.ReportingRuntime.ReportFormatDescriptions.DefaultReportFormats, format.Name) >= 0);
             this.Controls.Add(m_formats);
             this.Controls.Add(m_stitch);
             this.Size = new Size(200, 100);

@@ -251,8 +251,8 @@ namespace dalraRa.Tests
             // Its business index and the name's Lucene index are built; the new data is the search.
             Assert.True(File.Exists(Path.Combine(item.FullPath, "BusinessesIndex_0.bin")));
             Assert.Equal(OidsWhere(copy, "CONAME LIKE '%Cafe'"), SearchLuceneIndex(Path.Combine(dataset.LuceneIndexPath, "CONAME"), "CONAME", "cafe"));
-            Assert.Equal(SearchType.Custom, SearchFactory.SelectedSearch.Type);
-            Assert.Equal("Shops", SearchFactory.SelectedSearch.CustomDataName);
+            Assert.Equal(SearchType.Custom, SearchFactory.SelectedSearch.Value.Type);
+            Assert.Equal("Shops", SearchFactory.SelectedSearch.Value.CustomDataName);
         }
 
         [Fact]

@@ -62,7 +62,7 @@ namespace dalraRa.Tests
         }
 
         [Fact]
-        public void BookFromTemplateCopiesItsReportChapterAndJoinsItIntoTheBook()
+        public void BookFromTemplateMakesItsChaptersAndJoinsThemIntoTheBook()
         {
             string folder = NewFolder();
             BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
@@ -73,14 +73,28 @@ namespace dalraRa.Tests
                 IBAProject project = Utilities.GetActiveProject();
                 MakeIntroductionReport(Path.Combine(project.ReportsFolder.Path, "Intro"), "shopper");
 
-                // A custom template with one chapter: the project's report "Intro".
-                SegStudyMetadata template = new SegStudyMetadata { Comments = "one chapter" };
+                // A custom template with two chapters: a title page (with its settings saved in the
+                // template) and the project's report "Intro".
+                SegStudyMetadata template = new SegStudyMetadata { Comments = "two chapters" };
+                SubReport title = new SubReport("TitlePage", "TitlePage", SourceTypes.Component) { Project = project.ProjectName };
+                title.Parameters.SetProperty("CompanyName", "Acme Stores");
+                title.Parameters.SetProperty("Title", "Know our shoppers");
+                template.SubReports.Add(title);
                 template.SubReports.Add(new SubReport("Intro", "Intro", SourceTypes.RPTFile) { Project = project.ProjectName });
                 template.Serialize(Path.Combine(BARepository.Default.SegStudiesCustomTemplatesFolder.Path, "My template"));
 
                 SegStudyComponent component = new SegStudyComponent();
                 component.IndependentLoadCustomTemplate(session.Application, "My template");
-                Assert.Single(component.Components);
+                Assert.Equal(2, component.Components.Count);
+
+                // The book creation page shows each chapter's settings and takes them back.
+                foreach (IBA9Component chapter in component.Components)
+                {
+                    ISegStudyItem item = (ISegStudyItem)chapter;
+                    Assert.True(item.CustomizeControl.OnLoad());
+                    Assert.True(item.CustomizeControl.OnDeactivate());
+                    item.CustomizeControl.OnUnload();
+                }
 
                 IPropertySet results = new PropertySetClass();
                 results.SetProperty("MainWay", (int)SSActions.Create);
@@ -95,11 +109,14 @@ namespace dalraRa.Tests
                 string bookText = File.ReadAllText(Path.Combine(book, "SegStudy.html"));
                 Assert.Contains("Who our customers are", bookText);
                 Assert.Contains("shopper", bookText);
+                Assert.Contains("Acme Stores", bookText);
+                Assert.Contains("Know our shoppers", bookText);
+                Assert.True(bookText.IndexOf("Acme Stores") < bookText.IndexOf("Who our customers are"));
 
                 SegStudyMetadata saved = SegStudyMetadata.Deserialize(book);
                 Assert.True(saved.Generated);
                 Assert.Equal("first book", saved.Comments);
-                Assert.True(saved.SubReports[0].GeneratedSuccessfully);
+                Assert.True(saved.SubReports[0].GeneratedSuccessfully && saved.SubReports[1].GeneratedSuccessfully);
 
                 for (int i = 0; i < 50 && !File.Exists(opened); i++)
                     System.Threading.Thread.Sleep(100);

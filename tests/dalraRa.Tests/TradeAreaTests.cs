@@ -778,7 +778,8 @@ namespace dalraRa.Tests
         {
             IBAProject project = Utilities.GetActiveProject(m_app);
             IBAMultiLayerItem item = (IBAMultiLayerItem)project.TradeAreasFolder.GetItem(itemName, "");
-            Assert.True(item != null, "no trade area '" + itemName + "' among: " + string.Join(", ", ItemNames(project.TradeAreasFolder)));
+            Assert.True(item != null, "no trade area '" + itemName + "' among: " + string.Join(", ", ItemNames(project.TradeAreasFolder)) + " of " + project.TradeAreasFolder.Path
+                + "; repository: " + string.Join(" | ", Directory.GetDirectories(Path.Combine(m_folder, "Repository"), "*", SearchOption.AllDirectories)));
             IFeatureClass featureClass = DBUtilities.OpenDataset(DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(item.MainLayerPath)) as IFeatureClass;
             Assert.NotNull(featureClass);
             return featureClass;

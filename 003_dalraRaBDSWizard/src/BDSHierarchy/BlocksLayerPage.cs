@@ -407,7 +407,7 @@ namespace dalraRa.BDSWizard.BDSHierarchy
             // radio button state, not this field.
             blocksLayerSource = rbUseStandardLayer.Checked
                 ? BlocksLayerSource.BLOCKS_LAYER_SOURCE_STANDARD_LAYER
-                : BlocksLayerSource.BLOCKS_LAYER_SOURCE_BDS;
+                : BlocksLayerSource.BLOCKS_LAYER_SOURCE_CUSTOM_BDS;
 
             model.SourceOfBlocksLayer = blocksLayerSource;
         }

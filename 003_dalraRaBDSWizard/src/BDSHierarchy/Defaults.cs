@@ -7,7 +7,7 @@ using dalraRa.Common;
 using System.Windows.Data;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
-using dalraRa.BDSWizard.Common;
+//using dalraRa.BDSWizard.Common;
 using BDSLib;
 
 namespace dalraRa.BDSWizard.BDSHierarchy

@@ -4,7 +4,7 @@ using dalraRa.UI.Common;
 using dalraRa.Common;
 using dalraRa.BDS.Common;
 using dalraRa.BDS.Wizard;
-using dalraRa.BDSWizard.Common;
+//using dalraRa.BDSWizard.Common;
 using System.Data.SqlClient;
 using dalraRa.Metadata;
 using System.Windows.Threading;

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: TypeForwardedTo(typeof(dalraRa.Controls.SingleChildElement))]
+[assembly: TypeForwardedTo(typeof(dalraRa.Controls.NumericFilterControl))]

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: TypeForwardedTo(typeof(dalraRa.SharedControls.SplitButton))]
+[assembly: TypeForwardedTo(typeof(dalraRa.SharedControls.TextBlockWithAutoToolTip))]
