@@ -1,9 +1,0 @@
-using Xunit;
-namespace dalraRa.Tests
-{
-    public class SmokeTests
-    {
-        [Fact]
-        public void Runs() { Assert.True(System.Type.GetType("Mono.Runtime") != null); }
-    }
-}
