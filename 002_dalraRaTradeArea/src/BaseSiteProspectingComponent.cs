@@ -62,9 +62,7 @@ namespace dalraRa.TradeArea
 
 		public override void Execute(IPropertySet resultProperties, IPropertySet wizardParams)
 		{
-			IMouseCursor cursor = new MouseCursorClass();
-			cursor.SetCursor(2);
-			try
+			ExecuteWithWaitCursor(delegate
 			{
 				string name, comments;
 				GetBaseParams(resultProperties, out name, out comments);
@@ -111,34 +109,8 @@ namespace dalraRa.TradeArea
 				TradeAreaFunctionUtilities.WriteAreas(new TradeAreaFunctionUtilities.Site[] { site },
 					new IList<IGeometry>[] { areas }, false, donut, output, null, null);
 
-				try
-				{
-					item.Parameters = wizardParams;
-				}
-				catch { }
-				((IBACategorizedItem)item).ItemTypeCategory = SUBCATEGORY;
-				((IBACategorizedItem)item).ItemTypeName = Name;
-				item.Comments = comments;
-				((IBAPersistentItem)item).Save();
-
-				if (!MultiLayerItemUtilities.AddItemToMap(item, m_application))
-				{
-					MultiLayerItemUtilities.DeleteItem(name, folder, m_application);
-					throw new BAException("Failed to create Trade Area");
-				}
-			}
-			catch (CancelException)
-			{
-				throw;
-			}
-			catch (Exception ex)
-			{
-				throw new BAException("Failed to execute " + Name, ex);
-			}
-			finally
-			{
-				cursor.SetCursor(0);
-			}
+				SaveTAItem(item, folder, wizardParams, comments, "Failed to create Trade Area");
+			});
 		}
 
 		private ISpatialReference MapSpatialReference

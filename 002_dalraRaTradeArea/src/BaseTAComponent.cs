@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 
 using BAInterfaces;
 using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Framework;
 
 using dalraRa.Common;
 using dalraRa.Reports;
@@ -77,6 +78,56 @@ namespace dalraRa.TradeArea
 				throw new BAException("Failed to create the trade area item " + name);
 			}
 			return item;
+		}
+
+		/// <summary>
+		/// Runs a component's job under the wait cursor; a cancel passes through, any other failure
+		/// is reported as the component's.
+		/// </summary>
+		protected void ExecuteWithWaitCursor(Action job)
+		{
+			IMouseCursor cursor = new MouseCursorClass();
+			cursor.SetCursor(2);
+			try
+			{
+				job();
+			}
+			catch (CancelException)
+			{
+				throw;
+			}
+			catch (Exception ex)
+			{
+				throw new BAException("Failed to execute " + Name, ex);
+			}
+			finally
+			{
+				cursor.SetCursor(0);
+			}
+		}
+
+		/// <summary>
+		/// The new trade-area item keeps the wizard's values, the component's category and name and
+		/// the comments, is saved and added to the map; an item that can't be added is removed.
+		/// </summary>
+		protected void SaveTAItem(IBAFolderItem item, IBAFolder folder, IPropertySet wizardParams,
+			string comments, string failureMessage)
+		{
+			try
+			{
+				item.Parameters = wizardParams;
+			}
+			catch { }
+			((IBACategorizedItem)item).ItemTypeCategory = Subcategory;
+			((IBACategorizedItem)item).ItemTypeName = Name;
+			item.Comments = comments;
+			((IBAPersistentItem)item).Save();
+
+			if (!MultiLayerItemUtilities.AddItemToMap(item, m_application))
+			{
+				MultiLayerItemUtilities.DeleteItem(item.Name, folder, m_application);
+				throw new BAException(failureMessage);
+			}
 		}
 
 		/// <summary>

@@ -111,22 +111,7 @@ namespace dalraRa.TradeArea
 				return;
 			}
 
-			try
-			{
-				item.Parameters = wizardParams;
-			}
-			catch { }
-
-			item.ItemTypeCategory = Subcategory;
-			item.ItemTypeName = Name;
-			item.Comments = comments;
-			item.Save();
-
-			if (!MultiLayerItemUtilities.AddItemToMap(item, m_application))
-			{
-				MultiLayerItemUtilities.DeleteItem(item.Name, project.TradeAreasFolder, m_application);
-				throw new BAException("Failed to create Trade Area");
-			}
+			SaveTAItem(item, project.TradeAreasFolder, wizardParams, comments, "Failed to create Trade Area");
 
 			if (createRep)
 			{

@@ -11,6 +11,7 @@ using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geometry;
 
 using dalraRa.Common;
+using dalraRa.CommonPages;
 using dalraRa.GpFunctions;
 
 namespace dalraRa.TradeArea
@@ -34,7 +35,7 @@ namespace dalraRa.TradeArea
 		private ComboBox cmbUnits;
 		private Label lblMessage;
 
-		private readonly List<ILayer> m_layers = new List<ILayer>();
+		private readonly List<IFeatureLayer> m_layers = new List<IFeatureLayer>();
 		private string m_layerName = "";
 		private string m_cellSize = "1";
 		private esriUnits m_units = esriUnits.esriMiles;
@@ -104,38 +105,14 @@ namespace dalraRa.TradeArea
 		{
 			bool retVal = base.OnLoad();
 
+			// The feature layers, those of group layers too.
 			m_layers.Clear();
-			cmbLayer.Items.Clear();
-			IMxDocument doc = m_application != null ? m_application.Document as IMxDocument : null;
-			IMap map = doc != null ? doc.FocusMap : null;
-			for (int i = 0; map != null && i < map.LayerCount; i++)
-				CollectFeatureLayers(map.get_Layer(i));
-			int selected = -1;
-			for (int i = 0; i < m_layers.Count; i++)
-			{
-				cmbLayer.Items.Add(m_layers[i].Name);
-				if (m_layers[i].Name == m_layerName || selected < 0)
-					selected = i;
-			}
-			cmbLayer.SelectedIndex = selected;
+			m_layers.AddRange(PageLayerLists.GetFeatureLayers(m_application, layer => true));
+			PageLayerLists.FillLayerNames(cmbLayer, m_layers, m_layerName);
 			txtSize.Text = m_cellSize;
 			cmbUnits.SelectedValue = (int)m_units;
 			values_Changed(null, null);
 			return retVal;
-		}
-
-		/// <summary>The feature layers, those of group layers too.</summary>
-		private void CollectFeatureLayers(ILayer layer)
-		{
-			ICompositeLayer group = layer as ICompositeLayer;
-			if (group != null)
-			{
-				for (int i = 0; i < group.Count; i++)
-					CollectFeatureLayers(group.get_Layer(i));
-				return;
-			}
-			if (layer is IFeatureLayer)
-				m_layers.Add(layer);
 		}
 
 		protected override void ReadFromPropertySet(IPropertySet propertySet)

@@ -63,9 +63,7 @@ namespace dalraRa.TradeArea
 
 		public override void Execute(IPropertySet resultProperties, IPropertySet wizardParams)
 		{
-			IMouseCursor cursor = new MouseCursorClass();
-			cursor.SetCursor(2);
-			try
+			ExecuteWithWaitCursor(delegate
 			{
 				string name, comments;
 				GetBaseParams(resultProperties, out name, out comments);
@@ -81,34 +79,8 @@ namespace dalraRa.TradeArea
 
 				CreateGrid(fcPath, layer.AreaOfInterest, cellSize, units);
 
-				try
-				{
-					item.Parameters = wizardParams;
-				}
-				catch { }
-				((IBACategorizedItem)item).ItemTypeCategory = SUBCATEGORY;
-				((IBACategorizedItem)item).ItemTypeName = NAME;
-				item.Comments = comments;
-				((IBAPersistentItem)item).Save();
-
-				if (!MultiLayerItemUtilities.AddItemToMap(item, m_application))
-				{
-					MultiLayerItemUtilities.DeleteItem(name, folder, m_application);
-					throw new BAException("Failed to create the grid");
-				}
-			}
-			catch (CancelException)
-			{
-				throw;
-			}
-			catch (Exception ex)
-			{
-				throw new BAException("Failed to execute " + Name, ex);
-			}
-			finally
-			{
-				cursor.SetCursor(0);
-			}
+				SaveTAItem(item, folder, wizardParams, comments, "Failed to create the grid");
+			});
 		}
 
 		/// <summary>

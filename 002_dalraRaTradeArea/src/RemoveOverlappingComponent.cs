@@ -67,9 +67,7 @@ namespace dalraRa.TradeArea
 
 		public override void Execute(IPropertySet resultProperties, IPropertySet wizardParams)
 		{
-			IMouseCursor cursor = new MouseCursorClass();
-			cursor.SetCursor(2);
-			try
+			ExecuteWithWaitCursor(delegate
 			{
 				string name, comments;
 				GetBaseParams(resultProperties, out name, out comments);
@@ -99,34 +97,8 @@ namespace dalraRa.TradeArea
 					TradeAreaFunctionUtilities.OutputFields(storeClass.Fields, ((IGeoDataset)areaLayer.FeatureClass).SpatialReference));
 				TradeAreaFunctionUtilities.WriteAreas(sites, areasOfSites, true, false, output, storeIdField, null);
 
-				try
-				{
-					item.Parameters = wizardParams;
-				}
-				catch { }
-				((IBACategorizedItem)item).ItemTypeCategory = SUBCATEGORY;
-				((IBACategorizedItem)item).ItemTypeName = NAME;
-				item.Comments = comments;
-				((IBAPersistentItem)item).Save();
-
-				if (!MultiLayerItemUtilities.AddItemToMap(item, m_application))
-				{
-					MultiLayerItemUtilities.DeleteItem(name, folder, m_application);
-					throw new BAException("Failed to create Trade Area");
-				}
-			}
-			catch (CancelException)
-			{
-				throw;
-			}
-			catch (Exception ex)
-			{
-				throw new BAException("Failed to execute " + Name, ex);
-			}
-			finally
-			{
-				cursor.SetCursor(0);
-			}
+				SaveTAItem(item, folder, wizardParams, comments, "Failed to create Trade Area");
+			});
 		}
 
 		/// <summary>

@@ -156,7 +156,7 @@ namespace dalraRa.BDSWizard
             // Normal mode shrinks the wizard width by 1.25 and advanced mode grows it by 1.25.
             // Both results are truncated to int, so 800 becomes 1000 and back to 800, while 801
             // becomes 1001 and then 800.
-            if (grid.Mode == CustomGridMode.Normal)
+            if (grid.Mode == CustomGridMode.Simple)
                 ((Common.BAManagedWizardImpl)Wizard).Width = (int)(((Common.BAManagedWizardImpl)Wizard).Width / 1.25);
             else
                 ((Common.BAManagedWizardImpl)Wizard).Width = (int)(((Common.BAManagedWizardImpl)Wizard).Width * 1.25);
@@ -2698,7 +2698,7 @@ namespace dalraRa.BDSWizard
 		public bool ShowAdvancedOptions 
 		{
 			get { return grid.Mode == CustomGridMode.Advanced; }
-			set { grid.Mode = value ? CustomGridMode.Advanced : CustomGridMode.Normal; }
+			set { grid.Mode = value ? CustomGridMode.Advanced : CustomGridMode.Simple; }
 		}
 
 

@@ -12,7 +12,7 @@ using ESRI.ArcGIS.Geodatabase;
 
 namespace dalraRa.BDSWizard
 {
-	class UT
+	partial class UT
 	{
 		#region Validation methods
 		/// <summary>

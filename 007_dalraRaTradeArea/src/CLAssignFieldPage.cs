@@ -12,6 +12,7 @@ using esriGeometryType = ESRI.ArcGIS.Geometry.esriGeometryType;
 
 using dalraRa.AssignCS;
 using dalraRa.Common;
+using dalraRa.CommonPages;
 
 namespace dalraRa.TradeArea
 {
@@ -118,19 +119,9 @@ namespace dalraRa.TradeArea
 			// The customer layers are the point layers other than the chosen store layer.
 			IFeatureLayer storeLayer = GetResultProperty("StoresLayer") as IFeatureLayer;
 			m_layers.Clear();
-			cmbCustomers.Items.Clear();
-			IMxDocument doc = m_application != null ? m_application.Document as IMxDocument : null;
-			IMap map = doc != null ? doc.FocusMap : null;
-			for (int i = 0; map != null && i < map.LayerCount; i++)
-				CollectPointLayers(map.get_Layer(i), storeLayer);
-			int selected = -1;
-			for (int i = 0; i < m_layers.Count; i++)
-			{
-				cmbCustomers.Items.Add(m_layers[i].Name);
-				if (m_layers[i].Name == m_layerName || selected < 0)
-					selected = i;
-			}
-			cmbCustomers.SelectedIndex = selected;
+			m_layers.AddRange(PageLayerLists.GetFeatureLayers(m_application, layer => !ReferenceEquals(layer, storeLayer)
+				&& layer.FeatureClass != null && layer.FeatureClass.ShapeType == esriGeometryType.esriGeometryPoint));
+			int selected = PageLayerLists.FillLayerNames(cmbCustomers, m_layers, m_layerName);
 			chkSelected.Checked = m_useSelected;
 			rbExistingField.Checked = m_assignType == AssignTypes.ByExistingField;
 			rbClosestStore.Checked = m_assignType == AssignTypes.ByClosestLocation;
@@ -139,21 +130,6 @@ namespace dalraRa.TradeArea
 			if (Wizard != null)
 				Wizard.EnableNext(selected >= 0);
 			return retVal;
-		}
-
-		private void CollectPointLayers(ILayer layer, IFeatureLayer storeLayer)
-		{
-			ICompositeLayer group = layer as ICompositeLayer;
-			if (group != null)
-			{
-				for (int i = 0; i < group.Count; i++)
-					CollectPointLayers(group.get_Layer(i), storeLayer);
-				return;
-			}
-			IFeatureLayer featureLayer = layer as IFeatureLayer;
-			if (featureLayer != null && !ReferenceEquals(featureLayer, storeLayer) && featureLayer.FeatureClass != null
-				&& featureLayer.FeatureClass.ShapeType == esriGeometryType.esriGeometryPoint)
-				m_layers.Add(featureLayer);
 		}
 
 		public override bool OnNext()
@@ -233,25 +209,7 @@ namespace dalraRa.TradeArea
 
 		private void cmbCustomers_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			cmbField.Items.Clear();
-			IFeatureLayer layer = SelectedLayer;
-			if (layer == null)
-				return;
-			IFields fields = layer.FeatureClass.Fields;
-			for (int i = 0; i < fields.FieldCount; i++)
-			{
-				IField field = fields.get_Field(i);
-				if (field.Type == esriFieldType.esriFieldTypeString || field.Type == esriFieldType.esriFieldTypeInteger
-					|| field.Type == esriFieldType.esriFieldTypeSmallInteger)
-					cmbField.Items.Add(field.Name);
-			}
-			string storeIdField = GetResultProperty("StoresIDField") as string;
-			int index = cmbField.Items.IndexOf(m_field);
-			if (index < 0 && storeIdField != null)
-				index = cmbField.Items.IndexOf(storeIdField);
-			if (index < 0 && cmbField.Items.Count > 0)
-				index = 0;
-			cmbField.SelectedIndex = index;
+			PageLayerLists.FillIDFields(cmbField, SelectedLayer, m_field, GetResultProperty("StoresIDField") as string);
 		}
 
 		private void option_CheckedChanged(object sender, EventArgs e)

@@ -11,6 +11,7 @@ using ESRI.ArcGIS.Geodatabase;
 using esriGeometryType = ESRI.ArcGIS.Geometry.esriGeometryType;
 
 using dalraRa.Common;
+using dalraRa.CommonPages;
 
 namespace dalraRa.TradeArea
 {
@@ -78,39 +79,13 @@ namespace dalraRa.TradeArea
 		{
 			bool retVal = base.OnLoad();
 
+			// The polygon layers, those of group layers (the project's trade areas) too.
 			m_layers.Clear();
-			cmbLayer.Items.Clear();
-			IMxDocument doc = m_application != null ? m_application.Document as IMxDocument : null;
-			IMap map = doc != null ? doc.FocusMap : null;
-			for (int i = 0; map != null && i < map.LayerCount; i++)
-				CollectPolygonLayers(map.get_Layer(i));
-			int selected = -1;
-			for (int i = 0; i < m_layers.Count; i++)
-			{
-				cmbLayer.Items.Add(m_layers[i].Name);
-				if (m_layers[i].Name == m_layerName || selected < 0)
-					selected = i;
-			}
-			cmbLayer.SelectedIndex = selected;
+			m_layers.AddRange(PageLayerLists.GetFeatureLayers(m_application, esriGeometryType.esriGeometryPolygon));
+			int selected = PageLayerLists.FillLayerNames(cmbLayer, m_layers, m_layerName);
 			if (Wizard != null)
 				Wizard.EnableNext(selected >= 0);
 			return retVal;
-		}
-
-		/// <summary>The polygon layers, those of group layers (the project's trade areas) too.</summary>
-		private void CollectPolygonLayers(ILayer layer)
-		{
-			ICompositeLayer group = layer as ICompositeLayer;
-			if (group != null)
-			{
-				for (int i = 0; i < group.Count; i++)
-					CollectPolygonLayers(group.get_Layer(i));
-				return;
-			}
-			IFeatureLayer featureLayer = layer as IFeatureLayer;
-			if (featureLayer != null && featureLayer.FeatureClass != null
-				&& featureLayer.FeatureClass.ShapeType == esriGeometryType.esriGeometryPolygon)
-				m_layers.Add(featureLayer);
 		}
 
 		public override bool OnNext()
@@ -172,26 +147,8 @@ namespace dalraRa.TradeArea
 
 		private void cmbLayer_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			cmbField.Items.Clear();
-			IFeatureLayer layer = SelectedLayer;
-			if (layer == null)
-				return;
-			string storeIdField = GetResultProperty("StoresIDField") as string;
-			IFields fields = layer.FeatureClass.Fields;
-			for (int i = 0; i < fields.FieldCount; i++)
-			{
-				IField field = fields.get_Field(i);
-				if (field.Type == esriFieldType.esriFieldTypeString || field.Type == esriFieldType.esriFieldTypeInteger
-					|| field.Type == esriFieldType.esriFieldTypeSmallInteger)
-					cmbField.Items.Add(field.Name);
-			}
 			// The saved field, else the stores' ID field, else the first.
-			int index = cmbField.Items.IndexOf(m_idField);
-			if (index < 0 && storeIdField != null)
-				index = cmbField.Items.IndexOf(storeIdField);
-			if (index < 0 && cmbField.Items.Count > 0)
-				index = 0;
-			cmbField.SelectedIndex = index;
+			PageLayerLists.FillIDFields(cmbField, SelectedLayer, m_idField, GetResultProperty("StoresIDField") as string);
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace BABusinessObjectsLib
     {
         public int FieldIndex { get; private set; }
         public object SingleValue { get; private set; }
-        public int NumberOfFeatures { get; private set; }
+        public int NumberOfFeatures { get; set; }
         public bool IsRange { get; private set; }
         public double Min { get; private set; }
         public double Max { get; private set; }

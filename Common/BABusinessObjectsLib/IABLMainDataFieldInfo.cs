@@ -9,29 +9,30 @@ namespace BABusinessObjectsLib
     public interface IABLMainDataFieldInfo
     {
         string Name { get; set; }
-        string Description { get; set; }
+        /// <summary>The name the user sees (the field's description).</summary>
+        string Caption { get; set; }
         bool Searchable { get; set; }
         bool AllowFilter { get; set; }
         bool IsIndexed { get; set; }
-        esriFieldType Type { get; set; }
 
-        /// <summary>Takes the field's name, description and type from the feature class.</summary>
-        void Init(string name, string description, IFeatureClass featureClass);
+        /// <summary>Takes the field's name and caption (and type) from the feature class.</summary>
+        void Init(string name, string caption, IFeatureClass featureClass);
     }
 
     public class ABLMainDataFieldInfoClass : IABLMainDataFieldInfo
     {
         public string Name { get; set; }
-        public string Description { get; set; }
+        public string Caption { get; set; }
         public bool Searchable { get; set; }
         public bool AllowFilter { get; set; }
         public bool IsIndexed { get; set; }
+        /// <summary>The field's type in the feature class.</summary>
         public esriFieldType Type { get; set; }
 
-        public void Init(string name, string description, IFeatureClass featureClass)
+        public void Init(string name, string caption, IFeatureClass featureClass)
         {
             Name = name;
-            Description = string.IsNullOrEmpty(description) ? name : description;
+            Caption = string.IsNullOrEmpty(caption) ? name : caption;
             if (featureClass != null)
             {
                 int index = featureClass.FindField(name);

@@ -146,10 +146,10 @@ namespace BABusinessObjectsLib
                         break;
                 }
                 field.Name = fieldElement.GetAttribute("Name");
-                field.Description = fieldElement.GetAttribute("Description");
+                field.Caption = fieldElement.GetAttribute("Caption");
                 esriFieldType type;
                 if (Enum.TryParse(fieldElement.GetAttribute("Type"), out type))
-                    field.Type = type;
+                    ((ABLMainDataFieldInfoClass)field).Type = type;
                 field.Searchable = fieldElement.GetAttribute("Searchable") == "true";
                 field.AllowFilter = fieldElement.GetAttribute("AllowFilter") == "true";
                 field.IsIndexed = fieldElement.GetAttribute("IsIndexed") == "true";
@@ -175,8 +175,9 @@ namespace BABusinessObjectsLib
                 XmlElement fieldElement = doc.CreateElement("Field");
                 root.AppendChild(fieldElement);
                 fieldElement.SetAttribute("Name", field.Name ?? "");
-                fieldElement.SetAttribute("Description", field.Description ?? "");
-                fieldElement.SetAttribute("Type", field.Type.ToString());
+                fieldElement.SetAttribute("Caption", field.Caption ?? "");
+                if (field is ABLMainDataFieldInfoClass)
+                    fieldElement.SetAttribute("Type", ((ABLMainDataFieldInfoClass)field).Type.ToString());
                 fieldElement.SetAttribute("Searchable", field.Searchable ? "true" : "false");
                 fieldElement.SetAttribute("AllowFilter", field.AllowFilter ? "true" : "false");
                 fieldElement.SetAttribute("IsIndexed", field.IsIndexed ? "true" : "false");

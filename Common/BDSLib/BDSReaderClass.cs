@@ -17,7 +17,7 @@ namespace BDSLib
     /// &lt;/BDS&gt;
     /// Attributes without a value are left out.
     /// </summary>
-    public class BDSReader : IBDSReader4, IBDSSummarizations
+    public class BDSReader : IBDSReader4, IBDSSummarizations, IAlternativeAliases
     {
         public const string Extension = ".bds";
 
@@ -77,6 +77,20 @@ namespace BDSLib
                 m_calculatedFields.Read(calculated);
             foreach (XElement element in root.Elements("Summarization"))
                 m_summarizations.Add(BDSSummarizationClass.Read(element));
+            m_aliasSets.Clear();
+            foreach (XElement element in root.Elements("AlternativeAliasSet"))
+                m_aliasSets.Add(new[] { (string)element.Attribute("Alias"), (string)element.Attribute("FieldsFile"), (string)element.Attribute("SummarizationsFile") });
+        }
+
+        private readonly List<string[]> m_aliasSets = new List<string[]>();
+
+        /// <summary>
+        /// Adds a set of other aliases of the fields and summarizations, kept in two files beside the
+        /// BDS (names relative to its folder).
+        /// </summary>
+        public void AddAlternativeAliasSet(string alias, string fieldsFile, string summarizationsFile)
+        {
+            m_aliasSets.Add(new[] { alias, fieldsFile, summarizationsFile });
         }
 
         public void Save(string fileName)
@@ -94,6 +108,9 @@ namespace BDSLib
             root.Add(m_calculatedFields.ToXml("CalculatedFields"));
             foreach (BDSSummarizationClass sum in m_summarizations)
                 root.Add(sum.ToXml());
+            foreach (string[] set in m_aliasSets)
+                root.Add(new XElement("AlternativeAliasSet", new XAttribute("Alias", set[0] ?? ""),
+                    new XAttribute("FieldsFile", set[1] ?? ""), new XAttribute("SummarizationsFile", set[2] ?? "")));
             new XDocument(root).Save(GetFileName(fileName));
         }
 
@@ -198,6 +215,8 @@ namespace BDSLib
             public string Dataset { get; set; }
             public string IDFieldName { get; set; }
             public string NameFieldName { get; set; }
+            public string FeatureDataset { get; set; }
+            public int ShapeType { get; set; }
 
             public BDSDataSourceInfo()
             {
@@ -232,7 +251,9 @@ namespace BDSLib
                     Dataset = (string)element.Attribute("Dataset"),
                     CLSID = (string)element.Attribute("CLSID"),
                     IDFieldName = (string)element.Attribute("IDField"),
-                    NameFieldName = (string)element.Attribute("NameField")
+                    NameFieldName = (string)element.Attribute("NameField"),
+                    FeatureDataset = (string)element.Attribute("FeatureDataset") ?? "",
+                    ShapeType = (int?)element.Attribute("ShapeType") ?? 0
                 };
             }
 
@@ -245,6 +266,8 @@ namespace BDSLib
                 Write(element, "CLSID", CLSID);
                 Write(element, "IDField", IDFieldName);
                 Write(element, "NameField", NameFieldName);
+                Write(element, "FeatureDataset", FeatureDataset);
+                element.SetAttributeValue("ShapeType", ShapeType);
                 return element;
             }
         }

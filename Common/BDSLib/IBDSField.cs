@@ -20,17 +20,20 @@ namespace BDSLib
         string LongDescription { get; set; }
     }
 
+    /// <summary>
+    /// Adds the search tags (comma-separated).
+    /// </summary>
     public interface IBDSField4 : IBDSField3
     {
+        string SearchTags { get; set; }
     }
 
     /// <summary>
-    /// Adds the script's language and the search tags (comma-separated).
+    /// Adds the script's language.
     /// </summary>
     public interface IBDSField5 : IBDSField4
     {
         BACommonInterfacesLib.esriBAScriptLanguage ScriptLanguage { get; set; }
-        string SearchTags { get; set; }
     }
 
     /// <summary>

@@ -31,18 +31,19 @@ namespace BDSLib
         string UsedFields { get; set; }
     }
 
+    /// <summary>Adds the percentage base: the summarization this one is a percentage of.</summary>
     public interface IBDSSummarization2 : IBDSSummarization
     {
+        string PercentageField { get; set; }
     }
 
     /// <summary>
-    /// Adds the index base, the percentage base, land-area and rate flags, and whether the
+    /// Adds the index base, land-area and rate flags, and whether the
     /// variable is taken up from the level above when missing (AscendFlag).
     /// </summary>
     public interface IBDSSummarization4 : IBDSSummarization2
     {
         double IndexBaseValue { get; set; }
-        string PercentageField { get; set; }
         bool LandAreaFlag { get; set; }
         bool RateBasedVariable { get; set; }
         bool AscendFlag { get; set; }

@@ -41,6 +41,10 @@ namespace BDSLib
         string Dataset { get; set; }
         string IDFieldName { get; set; }
         string NameFieldName { get; set; }
+        /// <summary>The feature dataset holding the feature class ("" for none).</summary>
+        string FeatureDataset { get; set; }
+        /// <summary>The geometry type of the feature class (esriGeometryType as a number).</summary>
+        int ShapeType { get; set; }
         /// <summary>Makes PathName relative to the folder (when it lies under it).</summary>
         void ConvertPathToRelative(string folder);
         /// <summary>Opens the dataset as a table; a relative path is taken from the folder given.</summary>

@@ -141,6 +141,12 @@ namespace dalraRa.Common
             ReadWizardParamProperties(wizardParams);
         }
 
+        /// <summary>Whether the wizard window may be resized while the page is shown.</summary>
+        public virtual bool IsSizeable
+        {
+            get { return false; }
+        }
+
         public virtual bool OnLoad()
         {
             return true;

@@ -60,6 +60,39 @@ namespace dalraRa.Common
         }
 
         /// <summary>
+        /// Writes the description of a statistical data collection over a published layer (its
+        /// URL): the collection's name, its variables and its calculated variables.
+        /// </summary>
+        public static void CreateStatisticalDataCollection(string xmlPath, string name, IEnumerable<FieldMeta> fields,
+            IEnumerable<ScriptField> scriptFields, string layerUrl)
+        {
+            XElement root = new XElement("StatisticalDataCollection",
+                new XAttribute("Name", name ?? string.Empty),
+                new XAttribute("Url", layerUrl ?? string.Empty));
+            foreach (FieldMeta field in fields)
+                root.Add(FieldElement("Field", field));
+            foreach (ScriptField field in scriptFields)
+            {
+                XElement element = FieldElement("ScriptField", field);
+                element.Add(new XAttribute("ScriptLanguage", field.ScriptLanguage ?? string.Empty),
+                    new XElement("Script", field.Script ?? string.Empty));
+                root.Add(element);
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(xmlPath)));
+            new XDocument(root).Save(xmlPath);
+        }
+
+        private static XElement FieldElement(string tag, FieldMeta field)
+        {
+            return new XElement(tag,
+                new XAttribute("Name", field.Name ?? string.Empty),
+                new XAttribute("Alias", field.Alias ?? string.Empty),
+                new XAttribute("BaseType", field.BaseType ?? string.Empty),
+                new XAttribute("SummaryType", field.SummaryType ?? string.Empty),
+                new XAttribute("MapTo", field.MapTo ?? string.Empty));
+        }
+
+        /// <summary>
         /// Deletes the collection of a custom BDS layer; returns whether there was one.
         /// </summary>
         public static bool DeleteCustomDataCollectionsForCustomBDS(string bdsPath)

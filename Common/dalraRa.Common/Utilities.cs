@@ -547,6 +547,31 @@ namespace dalraRa.Common
             return BDSLib.BDSReaderClass.GetFileName(System.IO.Path.Combine(dataset.Workspace.PathName, dataset.Name));
         }
 
+        /// <summary>Whether fields of the type hold numbers (integers, floats, doubles).</summary>
+        public static bool FieldTypeIsNumeric(esriFieldType type)
+        {
+            return type == esriFieldType.esriFieldTypeSmallInteger || type == esriFieldType.esriFieldTypeInteger ||
+                type == esriFieldType.esriFieldTypeSingle || type == esriFieldType.esriFieldTypeDouble;
+        }
+
+        /// <summary>
+        /// The fields of the feature class that hold the user's data (no object ID, shape, or
+        /// shape length/area fields), as a new field collection.
+        /// </summary>
+        public static IFields GetAvailableFields(IFeatureClass featureClass)
+        {
+            IFieldsEdit fields = new FieldsClass();
+            if (featureClass == null)
+                return (IFields)fields;
+            for (int i = 0; i < featureClass.Fields.FieldCount; i++)
+            {
+                IField field = featureClass.Fields.get_Field(i);
+                if (DBUtilities.IsFieldNonSystem(field))
+                    fields.AddField(field);
+            }
+            return (IFields)fields;
+        }
+
         /// <summary>Whether the feature class has a BDS description.</summary>
         public static bool IsFeatureClassBDS(IFeatureClass featureClass)
         {

@@ -224,10 +224,7 @@ namespace dalraRa.CommonPages
             m_layers.Clear();
             cmbLayer.Items.Clear();
 
-            IMxDocument doc = m_application != null ? m_application.Document as IMxDocument : null;
-            IMap map = doc != null ? doc.FocusMap : null;
-            if (map != null)
-                CollectPointLayers(map, m_layers);
+            m_layers.AddRange(PageLayerLists.GetFeatureLayers(m_application, esriGeometryType.esriGeometryPoint));
 
             // The saved layer, else the first store layer of the project (store setup marks it), else the first point layer.
             int selected = m_layers.Count > 0 ? 0 : -1;
@@ -264,57 +261,11 @@ namespace dalraRa.CommonPages
             }
         }
 
-        private static void CollectPointLayers(IMap map, List<IFeatureLayer> layers)
-        {
-            for (int i = 0; i < map.LayerCount; i++)
-                CollectPointLayers(map.get_Layer(i), layers);
-        }
-
-        private static void CollectPointLayers(ILayer layer, List<IFeatureLayer> layers)
-        {
-            ICompositeLayer group = layer as ICompositeLayer;
-            if (group != null)
-            {
-                for (int i = 0; i < group.Count; i++)
-                    CollectPointLayers(group.get_Layer(i), layers);
-                return;
-            }
-            IFeatureLayer featureLayer = layer as IFeatureLayer;
-            if (featureLayer != null && featureLayer.FeatureClass != null
-                && featureLayer.FeatureClass.ShapeType == esriGeometryType.esriGeometryPoint)
-            {
-                layers.Add(featureLayer);
-            }
-        }
-
         /// <summary>Text and integer fields of the layer can identify a store.</summary>
         private void FillFields()
         {
-            cmbIDField.Items.Clear();
-            IFeatureLayer layer = SelectedLayer;
-            if (layer != null)
-            {
-                IFields fields = layer.FeatureClass.Fields;
-                for (int i = 0; i < fields.FieldCount; i++)
-                {
-                    IField field = fields.get_Field(i);
-                    switch (field.Type)
-                    {
-                        case esriFieldType.esriFieldTypeString:
-                        case esriFieldType.esriFieldTypeInteger:
-                        case esriFieldType.esriFieldTypeSmallInteger:
-                            cmbIDField.Items.Add(field.Name);
-                            break;
-                    }
-                }
-            }
-            int index = cmbIDField.Items.IndexOf(m_idField);
-            if (index < 0)
-                index = cmbIDField.Items.IndexOf("STORE_ID");
-            if (index < 0 && cmbIDField.Items.Count > 0)
-                index = 0;
-            cmbIDField.SelectedIndex = index;
-            if (index < 0)
+            PageLayerLists.FillIDFields(cmbIDField, SelectedLayer, m_idField, "STORE_ID");
+            if (cmbIDField.SelectedIndex < 0)
                 FillSiteIDs();
         }
 

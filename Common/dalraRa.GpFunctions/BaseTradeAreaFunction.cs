@@ -65,6 +65,21 @@ namespace dalraRa.GpFunctions
 				"Store ID", ""));
 		}
 
+		/// <summary>
+		/// Declares the options of rings around the stores (distance units, overlap removal, donut
+		/// rings), then the output.
+		/// </summary>
+		protected void AddRingOptionsAndOutputParameters()
+		{
+			m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(MEASURE_UNITS,
+				"Distance Units", new GPStringTypeClass(), null));
+			m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(REMOVE_OVERLAP,
+				"Remove Overlap", new GPBooleanTypeClass(), false));
+			m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(DONUT,
+				"Donut Rings", new GPBooleanTypeClass(), false));
+			AddOutputParameter();
+		}
+
 		protected void AddOutputParameter()
 		{
 			m_paramsSupport.AddParameter(m_paramsSupport.CreateOutputParam(OUTPUT_FEATURE_CLASS,

@@ -46,13 +46,7 @@ namespace dalraRa.GpFunctions
 					"Value Per Distance Unit", new GPDoubleTypeClass(), 1.0));
 				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(EXP_VALUE,
 					"Exponent", new GPDoubleTypeClass(), 1.0));
-				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(MEASURE_UNITS,
-					"Distance Units", new GPStringTypeClass(), null));
-				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(REMOVE_OVERLAP,
-					"Remove Overlap", new GPBooleanTypeClass(), false));
-				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(DONUT,
-					"Donut Rings", new GPBooleanTypeClass(), false));
-				AddOutputParameter();
+				AddRingOptionsAndOutputParameters();
 				return m_paramsSupport.Parameters;
 			}
 		}

@@ -38,9 +38,7 @@ namespace dalraRa.GpFunctions
 			get
 			{
 				IArray baseParameters = base.ParameterInfo;
-				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(Constants.c_MarketPenetrGeneratedLayer,
-					"Areas", new GPStringTypeClass(), null, false));
-				GPMarketPenetration.AddParameters(m_paramsSupport);
+				GPDistanceDecayByDT.AddDecayParameters(m_paramsSupport);
 				return m_paramsSupport.Parameters;
 			}
 		}
@@ -60,6 +58,17 @@ namespace dalraRa.GpFunctions
 		{
 			base.ExecuteFunction(messages);
 			GPMarketPenetration.Execute(m_paramsSupport, m_areas, m_storeIdFieldName, m_outputPath, m_trackCancel, messages);
+		}
+
+		/// <summary>
+		/// Declares what a distance decay function adds to its areas' parameters: the generated
+		/// areas' path, then the market penetration's parameters.
+		/// </summary>
+		internal static void AddDecayParameters(BaseGPFunction.GPParametersSupport support)
+		{
+			support.AddParameter(support.CreateInputParam(Constants.c_MarketPenetrGeneratedLayer,
+				"Areas", new GPStringTypeClass(), null, false));
+			GPMarketPenetration.AddParameters(support);
 		}
 
 		/// <summary>

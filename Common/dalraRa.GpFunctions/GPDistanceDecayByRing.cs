@@ -32,9 +32,7 @@ namespace dalraRa.GpFunctions
 			get
 			{
 				IArray baseParameters = base.ParameterInfo;
-				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(Constants.c_MarketPenetrGeneratedLayer,
-					"Areas", new GPStringTypeClass(), null, false));
-				GPMarketPenetration.AddParameters(m_paramsSupport);
+				GPDistanceDecayByDT.AddDecayParameters(m_paramsSupport);
 				return m_paramsSupport.Parameters;
 			}
 		}

@@ -41,13 +41,7 @@ namespace dalraRa.GpFunctions
 				AddStoreParameters();
 				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(RINGS_COLLECTION,
 					"Radii", new GPMultiValueTypeClass(), null));
-				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(MEASURE_UNITS,
-					"Distance Units", new GPStringTypeClass(), null));
-				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(REMOVE_OVERLAP,
-					"Remove Overlap", new GPBooleanTypeClass(), false));
-				m_paramsSupport.AddParameter(m_paramsSupport.CreateInputParam(DONUT,
-					"Donut Rings", new GPBooleanTypeClass(), false));
-				AddOutputParameter();
+				AddRingOptionsAndOutputParameters();
 				return m_paramsSupport.Parameters;
 			}
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web.Script.Serialization;
@@ -23,6 +24,47 @@ namespace dalraRa.Reports.ReportTemplates.PortalReports
 				public int id { get; set; }
 				public string name { get; set; }
 			}
+		}
+
+		/// <summary>A portal item as the portal's searches list it.</summary>
+		public class UserItem
+		{
+			public string id { get; set; }
+			public string owner { get; set; }
+			public string title { get; set; }
+			public string type { get; set; }
+			public string url { get; set; }
+		}
+
+		/// <summary>The signed-in user as the portal describes them: their groups.</summary>
+		public class UserInfo
+		{
+			public string username { get; set; }
+			public GroupInfo[] groups { get; set; }
+
+			public class GroupInfo
+			{
+				public string id { get; set; }
+				public string title { get; set; }
+			}
+		}
+
+		/// <summary>The signed-in user (no one is signed in: the task fails).</summary>
+		public Task<UserInfo> SelfInfo()
+		{
+			return dalraRa.Common.Portal.Connection.NotSignedIn<UserInfo>();
+		}
+
+		/// <summary>The statistical data collections shared on the portal (sign-in needed).</summary>
+		public Task<IList<UserItem>> SearchSharedDataCollectionsAsync()
+		{
+			return dalraRa.Common.Portal.Connection.NotSignedIn<IList<UserItem>>();
+		}
+
+		/// <summary>The feature services the search finds (sign-in needed).</summary>
+		public Task<IList<UserItem>> GetSharedFeatureServicesAsync(SearchParameters parameters)
+		{
+			return dalraRa.Common.Portal.Connection.NotSignedIn<IList<UserItem>>();
 		}
 
 		/// <summary>

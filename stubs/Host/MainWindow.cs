@@ -95,6 +95,8 @@ namespace Host
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
+            foreach (DockableWindow window in m_dockableWindows)
+                RecreateWindows(window.Definition as Control);
             m_session.Application.SetInitialized();
         }
 
@@ -111,6 +113,20 @@ namespace Host
             m_dockableWindows.Add(window);
             window.VisibleChanged += (s, e) => ShowDockPanel(control, window.IsVisible());
             ShowDockPanel(control, window.IsVisible());
+        }
+
+        /// <summary>
+        /// A control whose handle was made before it had a parent (a window that measures its text with CreateGraphics
+        /// in its constructor, as the Project Explorer page does) keeps, under Mono, a window outside its parent's,
+        /// so it never shows; the host docks the window's handle, as it would with ChildHWND, and makes it again in
+        /// its place once the frame exists.
+        /// </summary>
+        private static void RecreateWindows(Control control)
+        {
+            if (control == null || !control.IsHandleCreated)
+                return;
+            typeof(Control).GetMethod("RecreateHandle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(control, null);
         }
 
         private void ShowDockPanel(Control control, bool visible)

@@ -5,10 +5,14 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
+using System.Collections;
+using System.Collections.Generic;
 using ESRI.ArcGIS.ArcMapUI;
 using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.DataSourcesFile;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
 using dalraRa.BDSWizard;
 using dalraRa.Common;
 using Host;
@@ -95,7 +99,145 @@ namespace dalraRa.Tests
             return wizard;
         }
 
+        /// <summary>A shapefile of the folder with the given shape type and fields (name, type).</summary>
+        private static IFeatureClass NewShapefile(string folder, string name, esriGeometryType shapeType, params object[] fieldsAndTypes)
+        {
+            IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(folder, 0);
+            IFieldsEdit fields = new FieldsClass();
+            IGeometryDefEdit geometryDef = new GeometryDefClass();
+            geometryDef.GeometryType_2 = shapeType;
+            IFieldEdit shape = new FieldClass();
+            shape.Name_2 = "Shape";
+            shape.Type_2 = esriFieldType.esriFieldTypeGeometry;
+            shape.GeometryDef_2 = geometryDef;
+            fields.AddField(shape);
+            for (int i = 0; i < fieldsAndTypes.Length; i += 2)
+            {
+                IFieldEdit field = new FieldClass();
+                field.Name_2 = (string)fieldsAndTypes[i];
+                field.Type_2 = (esriFieldType)fieldsAndTypes[i + 1];
+                field.Length_2 = 20;
+                fields.AddField(field);
+            }
+            return workspace.CreateFeatureClass(name, (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
+        }
+
+        private static void AddFeature(IFeatureClass featureClass, IGeometry shape, params object[] namesAndValues)
+        {
+            IFeature feature = featureClass.CreateFeature();
+            feature.Shape = shape;
+            for (int i = 0; i < namesAndValues.Length; i += 2)
+                feature.set_Value(featureClass.FindField((string)namesAndValues[i]), namesAndValues[i + 1]);
+            feature.Store();
+        }
+
+        private static IGeometry Square(double x, double y, double size)
+        {
+            IPointCollection ring = new PolygonClass();
+            foreach (double[] c in new[] { new[] { x, y }, new[] { x, y + size }, new[] { x + size, y + size }, new[] { x + size, y }, new[] { x, y } })
+                ring.AddPoint(new PointClass { X = c[0], Y = c[1] });
+            return (IGeometry)ring;
+        }
+
+        private static IGeometry At(double x, double y)
+        {
+            return new PointClass { X = x, Y = y };
+        }
+
+        /// <summary>A variable of the analysis layer: the field of the table and its summarization (SUM).</summary>
+        private static FieldRecord Variable(TableRecord table, string name, string alias)
+        {
+            FieldRecord field = new FieldRecord { Name = name, Alias = alias, Table = table, Category = table.DisplayName };
+            field.Sums.Add(new SumRecord { Name = name, Alias = alias, SummaryType = "SUM", BaseType = "POP", Field = field, Category = table.DisplayName });
+            return field;
+        }
+
+        /// <summary>Runs the action; every message box it shows is closed (and its text kept).</summary>
+        private static List<string> CloseMessages(Action action)
+        {
+            List<string> texts = new List<string>();
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        if (!form.GetType().Name.Contains("MessageBox"))
+                            continue;
+                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
+                        form.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return texts;
+        }
+
         #endregion
+
+        [Fact]
+        public void AnalysisLayerFromOwnDataSummarizesThePointsByArea()
+        {
+            string folder = NewFolder();
+            IFeatureClass tracts = NewShapefile(folder, "tracts", esriGeometryType.esriGeometryPolygon,
+                "TRACT_ID", esriFieldType.esriFieldTypeString, "POP", esriFieldType.esriFieldTypeInteger);
+            AddFeature(tracts, Square(0, 0, 10), "TRACT_ID", "A", "POP", 1200);
+            AddFeature(tracts, Square(10, 0, 10), "TRACT_ID", "B", "POP", 800);
+            IFeatureClass stores = NewShapefile(folder, "stores", esriGeometryType.esriGeometryPoint, "SALES", esriFieldType.esriFieldTypeDouble);
+            AddFeature(stores, At(2, 2), "SALES", 100.0);
+            AddFeature(stores, At(5, 7), "SALES", 50.0);
+            AddFeature(stores, At(15, 5), "SALES", 30.0);
+
+            HostSession session = Start(folder);
+            try
+            {
+                IFeatureLayer tractsLayer = new FeatureLayerClass { FeatureClass = tracts, Name = "tracts" };
+                IFeatureLayer storesLayer = new FeatureLayerClass { FeatureClass = stores, Name = "stores" };
+                string bdsFile = Path.Combine(folder, "tracts.bds");
+
+                // What the wizard's pages hand over for "your own data": the main layer and its ID field,
+                // the store points to summarize by tract, and the variables chosen.
+                IPropertySet results = new PropertySetClass();
+                results.SetProperty("BDS.FileName", bdsFile);
+                results.SetProperty("BDS.MainLayer", tractsLayer);
+                results.SetProperty("BDS.MainLayerIDField", "TRACT_ID");
+                results.SetProperty("BDS.Additional", new ArrayList { storesLayer });
+                results.SetProperty("BDS.AdditionalIDFieldNames", new ArrayList { "TRACT_ID" });
+                results.SetProperty("BDS.AdditionalToSummarize", new List<SelectAdditionalLayersPage.LayerInfo>
+                    { new SelectAdditionalLayersPage.LayerInfo { Dataset = (IDataset)storesLayer, UseSelected = false } });
+                results.SetProperty("BDS.ResultFields", new ArrayList
+                {
+                    Variable(new TableRecord((IDataset)tractsLayer), "POP", "Population"),
+                    Variable(new TableRecord((IDataset)storesLayer), "SALES", "Store sales")
+                });
+                results.SetProperty("BDS.CreateINdex", "False");
+
+                BDSWizardComponent component = new BDSWizardComponent();
+                component.Init(session.Application, new PropertySetClass());
+                CloseMessages(() => component.Execute(results, new PropertySetClass()));
+
+                // The layer's description lists both variables...
+                BDSLib.IBDSReader bds = new BDSLib.BDSReaderProvider().GetBDSReader(bdsFile);
+                Assert.NotNull(bds);
+                Assert.True(((BDSLib.IBDSSummarizations)bds.Summarizations).FindSummarization("POP") >= 0);
+                Assert.True(((BDSLib.IBDSSummarizations)bds.Summarizations).FindSummarization("SALES") >= 0);
+
+                // ...and the store sales were summed by tract into the additional table it reads.
+                ITable summarized = bds.AdditionalTables.GetTable(0).DataSourceInfo.OpenAsTable(folder);
+                Dictionary<string, double> sales = new Dictionary<string, double>();
+                ICursor cursor = summarized.Search(null, false);
+                for (IRow row = cursor.NextRow(); row != null; row = cursor.NextRow())
+                    sales[(string)row.get_Value(summarized.FindField("TRACT_ID"))] = Convert.ToDouble(row.get_Value(summarized.FindField("SALES")));
+                Assert.Equal(150.0, sales["A"], 6);
+                Assert.Equal(30.0, sales["B"], 6);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
 
         [Fact]
         public void AddExcelTableAddsTheSheetWithTheEditedFields()

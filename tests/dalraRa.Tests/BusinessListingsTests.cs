@@ -425,5 +425,61 @@ namespace dalraRa.Tests
         }
 
         #endregion
+    
+        #region Job 20: search business listings
+
+        /// <summary>The custom business listings "Shops" made of the four businesses (names searchable, sales filtered); its metadata file.</summary>
+        private static string CreateShops(string folder)
+        {
+            IFeatureClass businesses = WriteBusinesses(folder);
+            var component = new ABLCustomDataComponent();
+            IPropertySet results = new PropertySetClass();
+            results.SetProperty("MainWay", (int)ItemActions.SelectCreateDataset);
+            results.SetProperty(ParamNames.FeatureClass, businesses);
+            results.SetProperty(ParamNames.CustomDatasetGridRows, GridRows(businesses));
+            results.SetProperty("ItemName", "Shops");
+            IPropertySet wizardParams = new PropertySetClass();
+            wizardParams.SetProperty(ParamNames.SelectedCustomDataType, ABLCustomDataType.CustomBusinessListings);
+            CatchMessages(() => component.Execute(results, wizardParams));
+            var item = (BABLCustomBusinessDataItem)BARepository.Default.ABLCustomDataFolder.CustomBusinessListings.GetItem("Shops");
+            return Path.Combine(item.FullPath, "metadata.xml");
+        }
+
+        [Fact]
+        public void SearchCustomListingsFindsTheRowsAskedAndSavesThemAsALayer()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            string metadata = CreateShops(folder);
+            string output = Path.Combine(folder, "out");
+
+            // As the search form passes them: the words, highest sales first.
+            var options = new SearchOptions { Limit = 100, InitialSorting = new SearchResultSorting { FieldName = "SALES", Descending = true } };
+            IFeatureLayer layer = SearchComponent.Search(metadata, "cafe", options, output);
+
+            Assert.Equal("cafe", layer.Name);
+            Assert.True(File.Exists(Path.Combine(output, "cafe.shp")));
+            Assert.Equal(new[] { "Blue Cafe", "Green Cafe" }, Values(layer.FeatureClass, "CONAME"));
+            Assert.Equal(new[] { "120000", "95000" }, Values(layer.FeatureClass, "SALES"));
+        }
+
+        [Fact]
+        public void SearchKeepsToTheLimitAndExactPhrase()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            string metadata = CreateShops(folder);
+            string output = Path.Combine(folder, "out");
+
+            // No words: every business, cut to the limit; a layer name of the query's own.
+            IFeatureLayer all = SearchComponent.Search(metadata, "", new SearchOptions { Limit = 3 }, output);
+            Assert.Equal(3, Values(all.FeatureClass, "CONAME").Count);
+            // An exact phrase in the wrong order finds nothing; no layer is made.
+            Assert.Null(SearchComponent.Search(metadata, "cafe green", new SearchOptions { Limit = 100, ExactMatch = true }, output));
+            IFeatureLayer green = SearchComponent.Search(metadata, "green cafe", new SearchOptions { Limit = 100, ExactMatch = true }, output);
+            Assert.Equal(new[] { "Green Cafe" }, Values(green.FeatureClass, "CONAME"));
+        }
+
+        #endregion
     }
 }

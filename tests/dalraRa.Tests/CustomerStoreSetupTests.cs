@@ -15,6 +15,7 @@ using dalraRa.Controls.Controls;
 using dalraRa.CustomerStoreSetup;
 using dalraRa.Locators;
 using Xunit;
+using static dalraRa.Tests.TestData;
 
 namespace dalraRa.Tests
 {
@@ -89,15 +90,6 @@ namespace dalraRa.Tests
             IFeatureClass featureClass = DBUtilities.OpenDataset(path) as IFeatureClass;
             Assert.NotNull(featureClass);
             return featureClass;
-        }
-
-        private static List<IFeature> Features(IFeatureClass featureClass)
-        {
-            List<IFeature> features = new List<IFeature>();
-            IFeatureCursor cursor = featureClass.Search(null, false);
-            for (IFeature feature = cursor.NextFeature(); feature != null; feature = cursor.NextFeature())
-                features.Add(feature);
-            return features;
         }
 
         private static object Value(IFeature feature, string field)

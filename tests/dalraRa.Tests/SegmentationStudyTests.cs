@@ -83,26 +83,28 @@ namespace dalraRa.Tests
                 template.SubReports.Add(new SubReport("Intro", "Intro", SourceTypes.RPTFile) { Project = project.ProjectName });
                 template.Serialize(Path.Combine(BARepository.Default.SegStudiesCustomTemplatesFolder.Path, "My template"));
 
+                // The Segmentation Studies command's component, through its wizard: create a new
+                // study, choose the template, keep its chapters, name the book, finish.
                 SegStudyComponent component = new SegStudyComponent();
-                component.IndependentLoadCustomTemplate(session.Application, "My template");
-                Assert.Equal(2, component.Components.Count);
-
-                // The book creation page shows each chapter's settings and takes them back.
-                foreach (IBA9Component chapter in component.Components)
-                {
-                    ISegStudyItem item = (ISegStudyItem)chapter;
-                    Assert.True(item.CustomizeControl.OnLoad());
-                    Assert.True(item.CustomizeControl.OnDeactivate());
-                    item.CustomizeControl.OnUnload();
-                }
-
+                component.Init(session.Application, new PropertySetClass());
                 IPropertySet results = new PropertySetClass();
-                results.SetProperty("MainWay", (int)SSActions.Create);
-                results.SetProperty("SegmentationStudyName", "Book1");
-                results.SetProperty("SegmentationStudyComments", "first book");
-                results.SetProperty("SegmentationStudyPrintBook", false);
-                results.SetProperty("ReportFormats", new[] { "html" });
-                component.Execute(results, new PropertySetClass());
+                using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, session.Application, new PropertySetClass(), results))
+                {
+                    Assert.True(wizard.Start());
+                    Assert.IsType<StudyMainPage>(wizard.CurrentPage);
+                    Assert.True(wizard.Next());
+                    SegStudyTemplateSelectionPage templatePage = Assert.IsType<SegStudyTemplateSelectionPage>(wizard.CurrentPage);
+                    Assert.Equal("My template", templatePage.SelectedItem);
+                    Assert.True(wizard.Next());
+                    Assert.IsType<BookCreationPage>(wizard.CurrentPage);
+                    Assert.Equal(2, component.Components.Count);
+                    Assert.True(wizard.Next());
+                    StudyBookNamePage namePage = Assert.IsType<StudyBookNamePage>(wizard.CurrentPage);
+                    Assert.Equal("My template", namePage.StudyName);
+                    namePage.StudyName = "Book1";
+                    namePage.StudyComments = "first book";
+                    Assert.True(wizard.Finish());
+                }
 
                 string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
                 Assert.True(File.Exists(Path.Combine(book, "Intro", "Report.html")));

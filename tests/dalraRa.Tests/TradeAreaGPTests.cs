@@ -13,6 +13,7 @@ using ESRI.ArcGIS.Geoprocessing;
 using dalraRa.Common;
 using dalraRa.GpFunctions;
 using Xunit;
+using static dalraRa.Tests.TestData;
 
 namespace dalraRa.Tests
 {
@@ -69,7 +70,7 @@ namespace dalraRa.Tests
                 int ring = Convert.ToInt32(area.get_Value(output.FindField("RING")));
                 // 250 people need the third block (3000 m), 700 the seventh (7000 m).
                 double expected = ring == 1 ? 3000 : 7000;
-                Assert.InRange(MaxDistance(area.Shape, store), expected, expected * 1.01);
+                Assert.InRange(MaxDistance(area.Shape, store.X, store.Y), expected, expected * 1.01);
             }
             Assert.Equal(2, output.FeatureCount(null));
         }
@@ -233,24 +234,7 @@ namespace dalraRa.Tests
 
         private IFeatureLayer MakePoints(string name, double[] xy, string idField, string valueField, object[] values, esriFieldType valueType)
         {
-            IFieldsEdit fields = new FieldsClass();
-            IFieldEdit oid = new FieldClass();
-            oid.Name_2 = "FID";
-            oid.Type_2 = esriFieldType.esriFieldTypeOID;
-            fields.AddField(oid);
-            IGeometryDefEdit geometryDef = new GeometryDefClass();
-            geometryDef.GeometryType_2 = esriGeometryType.esriGeometryPoint;
-            geometryDef.SpatialReference_2 = new SpatialReferenceEnvironmentClass().CreateProjectedCoordinateSystem(3857);
-            IFieldEdit shape = new FieldClass();
-            shape.Name_2 = "Shape";
-            shape.Type_2 = esriFieldType.esriFieldTypeGeometry;
-            shape.GeometryDef_2 = geometryDef;
-            fields.AddField(shape);
-            IFieldEdit id = new FieldClass();
-            id.Name_2 = idField;
-            id.Type_2 = esriFieldType.esriFieldTypeString;
-            id.Length_2 = 20;
-            fields.AddField(id);
+            IFieldsEdit fields = ShapefileFields(esriGeometryType.esriGeometryPoint, idField);
             if (valueField != null)
             {
                 IFieldEdit value = new FieldClass();
@@ -279,33 +263,12 @@ namespace dalraRa.Tests
             return layer;
         }
 
-        private static List<IFeature> Features(IFeatureClass featureClass)
-        {
-            List<IFeature> features = new List<IFeature>();
-            IFeatureCursor cursor = featureClass.Search(null, false);
-            for (IFeature feature = cursor.NextFeature(); feature != null; feature = cursor.NextFeature())
-                features.Add(feature);
-            return features;
-        }
-
         private static IPoint StoreLocation(IFeatureLayer stores, string id)
         {
             foreach (IFeature feature in Features(stores.FeatureClass))
                 if (Convert.ToString(feature.get_Value(stores.FeatureClass.FindField("STORE_ID"))) == id)
                     return (IPoint)feature.Shape;
             throw new InvalidOperationException("no store " + id);
-        }
-
-        private static double MaxDistance(IGeometry shape, IPoint center)
-        {
-            IPointCollection points = (IPointCollection)shape;
-            double max = 0;
-            for (int i = 0; i < points.PointCount; i++)
-            {
-                IPoint p = points.get_Point(i);
-                max = Math.Max(max, Math.Sqrt((p.X - center.X) * (p.X - center.X) + (p.Y - center.Y) * (p.Y - center.Y)));
-            }
-            return max;
         }
     }
 }

@@ -16,6 +16,7 @@ using dalraRa.BAInterfaces;
 using dalraRa.Common;
 using dalraRa.TradeArea;
 using Xunit;
+using static dalraRa.Tests.TestData;
 
 namespace dalraRa.Tests
 {
@@ -842,18 +843,6 @@ namespace dalraRa.Tests
             }
         }
 
-        private static double MaxDistance(IGeometry shape, double x, double y)
-        {
-            IPointCollection points = (IPointCollection)shape;
-            double max = 0;
-            for (int i = 0; i < points.PointCount; i++)
-            {
-                IPoint point = points.get_Point(i);
-                max = Math.Max(max, Math.Sqrt((point.X - x) * (point.X - x) + (point.Y - y) * (point.Y - y)));
-            }
-            return max;
-        }
-
         private static string StoreOfPoint(IFeatureClass areas, double x, double y)
         {
             IPoint point = new PointClass();
@@ -915,24 +904,7 @@ namespace dalraRa.Tests
         /// <summary>A shapefile layer (projected, meters) with STORE_ID numbered from 1.</summary>
         private IFeatureLayer MakeLayer(string name, esriGeometryType geometryType, List<IGeometry> shapes)
         {
-            IFieldsEdit fields = new FieldsClass();
-            IFieldEdit oid = new FieldClass();
-            oid.Name_2 = "FID";
-            oid.Type_2 = esriFieldType.esriFieldTypeOID;
-            fields.AddField(oid);
-            IGeometryDefEdit geometryDef = new GeometryDefClass();
-            geometryDef.GeometryType_2 = geometryType;
-            geometryDef.SpatialReference_2 = new SpatialReferenceEnvironmentClass().CreateProjectedCoordinateSystem(3857);
-            IFieldEdit shape = new FieldClass();
-            shape.Name_2 = "Shape";
-            shape.Type_2 = esriFieldType.esriFieldTypeGeometry;
-            shape.GeometryDef_2 = geometryDef;
-            fields.AddField(shape);
-            IFieldEdit id = new FieldClass();
-            id.Name_2 = "STORE_ID";
-            id.Type_2 = esriFieldType.esriFieldTypeString;
-            id.Length_2 = 20;
-            fields.AddField(id);
+            IFieldsEdit fields = ShapefileFields(geometryType, "STORE_ID");
 
             IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(m_folder, 0);
             IFeatureClass featureClass = workspace.CreateFeatureClass(name, (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
@@ -947,15 +919,6 @@ namespace dalraRa.Tests
             layer.FeatureClass = featureClass;
             ((ILayer)layer).Name = name;
             return layer;
-        }
-
-        private static List<IFeature> Features(IFeatureClass featureClass)
-        {
-            List<IFeature> features = new List<IFeature>();
-            IFeatureCursor cursor = featureClass.Search(null, false);
-            for (IFeature feature = cursor.NextFeature(); feature != null; feature = cursor.NextFeature())
-                features.Add(feature);
-            return features;
         }
 
         #endregion

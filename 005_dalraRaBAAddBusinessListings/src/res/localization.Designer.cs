@@ -183,6 +183,48 @@ namespace dalraRa.BAAddBusinessListings.res {
             }
         }
         
+        internal static string IDS_SEARCH_QUERY_LABEL {
+            get {
+                return ResourceManager.GetString("IDS_SEARCH_QUERY_LABEL", resourceCulture);
+            }
+        }
+        
+        internal static string IDS_SEARCH_EXACT_MATCH {
+            get {
+                return ResourceManager.GetString("IDS_SEARCH_EXACT_MATCH", resourceCulture);
+            }
+        }
+        
+        internal static string IDS_SEARCH_COMPANY_NAME_ONLY {
+            get {
+                return ResourceManager.GetString("IDS_SEARCH_COMPANY_NAME_ONLY", resourceCulture);
+            }
+        }
+        
+        internal static string IDS_SEARCH_LIMIT {
+            get {
+                return ResourceManager.GetString("IDS_SEARCH_LIMIT", resourceCulture);
+            }
+        }
+        
+        internal static string IDS_SEARCH_BUTTON {
+            get {
+                return ResourceManager.GetString("IDS_SEARCH_BUTTON", resourceCulture);
+            }
+        }
+        
+        internal static string IDS_CANCEL_BUTTON {
+            get {
+                return ResourceManager.GetString("IDS_CANCEL_BUTTON", resourceCulture);
+            }
+        }
+        
+        internal static string IDS_ABL_SEARCH_CAPTION {
+            get {
+                return ResourceManager.GetString("IDS_ABL_SEARCH_CAPTION", resourceCulture);
+            }
+        }
+        
         internal static string IDS_OTHER {
             get {
                 return ResourceManager.GetString("IDS_OTHER", resourceCulture);

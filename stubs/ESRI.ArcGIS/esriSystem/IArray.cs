@@ -7,6 +7,8 @@ namespace ESRI.ArcGIS.esriSystem
     {
         int Count { get; }
         object get_Element(int index);
+        /// <summary>The elements by index, as Element[i].</summary>
+        IList<object> Element { get; }
         void Add(object unk);
         void Insert(int index, object unk);
         void Remove(int index);
@@ -25,6 +27,11 @@ namespace ESRI.ArcGIS.esriSystem
         public object get_Element(int index)
         {
             return m_items[index];
+        }
+
+        public IList<object> Element
+        {
+            get { return m_items; }
         }
 
         public void Add(object unk)
