@@ -343,7 +343,7 @@ namespace dalraRa.BAAddBusinessListings
 
             public override string GetFieldAlias(int index)
             {
-                var fieldOrigName = Fields.Field[index].Name;
+                var fieldOrigName = Fields.get_Field(index).Name;
                 var field = _engine.GetField(fieldOrigName);
 
                 // Falls back to the raw field name when the engine has no caption for the field.

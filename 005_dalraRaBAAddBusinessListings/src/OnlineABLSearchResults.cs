@@ -37,7 +37,7 @@ namespace dalraRa.BAAddBusinessListings
             // follows the enumeration order of fieldNameToValuesInStorageOrder.Values, not the
             // FieldIndex order of the field infos. Reading a row by FieldIndex is only correct
             // while those two orders match.
-            rowsIndexInStorageOrderToRowValues_ = Utils.zip(fieldNameToValuesInStorageOrder.Values.ToList()).ToList();
+            rowsIndexInStorageOrderToRowValues_ = Utils.zip(fieldNameToValuesInStorageOrder.Values.ToList(), false).ToList();
 
             // Try to find out which field is an OID.
             oidFieldIndex_ = -1;

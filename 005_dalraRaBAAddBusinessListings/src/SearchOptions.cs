@@ -1,3 +1,5 @@
+using dalraRa.GpFunctions;
+
 namespace dalraRa.BAAddBusinessListings
 {
     /// <summary>
@@ -15,13 +17,16 @@ namespace dalraRa.BAAddBusinessListings
 
         public int Limit { get; set; }
 
+        /// <summary>Where to look.</summary>
+        public LocationFilter Locations { get; set; }
+
         /// <summary>The order the results are shown in first; no field = the dataset's default order.</summary>
         public SearchResultSorting InitialSorting { get; set; }
 
-        /// <summary>The options of a search started from the toolbar box: any words, all fields, the default limit.</summary>
+        /// <summary>The options of a search started from the toolbar box: any words, all fields, the whole country, the default limit.</summary>
         public static SearchOptions Default
         {
-            get { return new SearchOptions { Limit = DefaultLimit }; }
+            get { return new SearchOptions { Limit = DefaultLimit, Locations = LocationFilter.WholeCountry }; }
         }
     }
 }

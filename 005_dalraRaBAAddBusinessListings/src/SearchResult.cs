@@ -28,7 +28,7 @@ namespace dalraRa.BAAddBusinessListings
 
         public virtual string GetFieldAlias(int index)
         {
-            return Fields.Field[index].Name;
+            return Fields.get_Field(index).Name;
         }
 
         public abstract int RowCount { get; }

@@ -10,6 +10,13 @@ namespace BABusinessObjectsLib
         bablTOLPolygonalFeatures,
         bablTOLBySpecificLocations,
         bablTOLCompleteStudyArea_NotDefinedInRepository,
+
+        // The names the search options use for the same kinds.
+        CurrentAnayslisExtent = bablTOLCurrentAnalysisExtent,
+        CurrentMapExtent = bablTOLCurrentDataFrameExtent,
+        AreaOfPolygonalFeatures = bablTOLPolygonalFeatures,
+        bablLocationByPolygonLayer = bablTOLPolygonalFeatures,
+        bablLocationByLocation = bablTOLBySpecificLocations,
     }
 
     /// <summary>
@@ -22,5 +29,8 @@ namespace BABusinessObjectsLib
 
         /// <summary>The area of the polygonal features, for bablTOLPolygonalFeatures.</summary>
         IGeometry GeometryOfPolygonalFeatures { get; }
+
+        /// <summary>The places, for bablTOLBySpecificLocations.</summary>
+        ABLSpecificLocations SpecificLocations { get; }
     }
 }

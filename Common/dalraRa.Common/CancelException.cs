@@ -15,5 +15,10 @@ namespace dalraRa.Common
         public CancelException(string message) : base(message)
         {
         }
+
+        /// <summary>The cancellation reported by a lower layer (e.g. a COM error E_ABORT).</summary>
+        public CancelException(Exception innerException) : base("The operation was cancelled.", innerException)
+        {
+        }
     }
 }

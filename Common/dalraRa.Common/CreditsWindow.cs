@@ -52,6 +52,14 @@ namespace dalraRa.Common
 			textLabel.Text = Describe(parameters);
 		}
 
+		/// <summary>Shows a message of its own (e.g. the credits a search consumed).</summary>
+		public void ShowMessageAsync(string message)
+		{
+			textLabel.Text = message;
+			if (!Visible)
+				Show();
+		}
+
 		/// <summary>Shows the figures of the last operation.</summary>
 		public void ShowLastResultsAsync()
 		{

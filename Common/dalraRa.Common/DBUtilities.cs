@@ -50,6 +50,17 @@ namespace dalraRa.Common
             return WorkspaceType.Shape;
         }
 
+        /// <summary>
+        /// The kind of workspace new data is written in: the global property "WorkspaceType"
+        /// (a WorkspaceType name, e.g. FileGdb); shapefiles when it isn't set.
+        /// </summary>
+        public static WorkspaceType GetCurrentWorkspaceType()
+        {
+            WorkspaceType type;
+            string name = BARegistryUtilities.GetGlobalProperty("WorkspaceType") as string;
+            return !string.IsNullOrEmpty(name) && Enum.TryParse(name, true, out type) ? type : WorkspaceType.Shape;
+        }
+
         public static IWorkspaceFactory GetWorkspaceFactory(WorkspaceType type)
         {
             switch (type)

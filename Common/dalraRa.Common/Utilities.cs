@@ -342,6 +342,13 @@ namespace dalraRa.Common
         /// <summary>Description that marks the group layer of the active project's items in the map.</summary>
         public const string ProjectGroupLayerDescription = "Business Analyst project";
 
+        /// <summary>The extension's analysis extent (the area analyses are limited to); null for the full extent.</summary>
+        public static IGeometry GetCurrentAnalysisExtent()
+        {
+            IBAExtension extension = GetBAExtension() as IBAExtension;
+            return extension == null ? null : extension.AnalysisExtent;
+        }
+
         public static IMap GetDocumentFocusMap()
         {
             IMxDocument document = ArcGIS.Document as IMxDocument;

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.esriSystem;
@@ -197,6 +199,16 @@ namespace dalraRa.GpFunctions
 		protected virtual bool Donut
 		{
 			get { return m_paramsSupport.GetBoolValue(DONUT); }
+		}
+
+		/// <summary>
+		/// The values of a multivalue parameter (radii, thresholds, percentages) as positive
+		/// numbers, smallest first; none, or one that isn't a positive number, is an error.
+		/// </summary>
+		protected List<double> GetRadii(string parameterName)
+		{
+			ArrayList values = m_paramsSupport.GetMultiValue(parameterName);
+			return TradeAreaFunctionUtilities.ParseRadii(values == null ? new object[0] : values.Cast<object>());
 		}
 
 		/// <summary>

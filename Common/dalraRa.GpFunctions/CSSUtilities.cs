@@ -138,21 +138,7 @@ namespace dalraRa.GpFunctions
 		/// </summary>
 		public static IFeatureClass CreatePointFeatureClass(string path, IList<IField> attributeFields, ISpatialReference spatialReference)
 		{
-			IFieldsEdit fields = new FieldsClass();
-
-			IFieldEdit oidField = new FieldClass();
-			oidField.Name_2 = "OBJECTID";
-			oidField.Type_2 = esriFieldType.esriFieldTypeOID;
-			fields.AddField(oidField);
-
-			IGeometryDefEdit geometryDef = new GeometryDefClass();
-			geometryDef.GeometryType_2 = esriGeometryType.esriGeometryPoint;
-			geometryDef.SpatialReference_2 = spatialReference;
-			IFieldEdit shapeField = new FieldClass();
-			shapeField.Name_2 = "Shape";
-			shapeField.Type_2 = esriFieldType.esriFieldTypeGeometry;
-			shapeField.GeometryDef_2 = geometryDef;
-			fields.AddField(shapeField);
+			IFieldsEdit fields = TradeAreaFunctionUtilities.OidAndShapeFields(esriGeometryType.esriGeometryPoint, spatialReference);
 
 			foreach (IField field in attributeFields)
 			{
@@ -160,11 +146,7 @@ namespace dalraRa.GpFunctions
 					fields.AddField(field);
 			}
 
-			string name;
-			IFeatureWorkspace workspace = TradeAreaFunctionUtilities.OpenOutputWorkspace(path, out name);
-			if (((IWorkspace2)workspace).get_NameExists(esriDatasetType.esriDTFeatureClass, name))
-				((IDataset)workspace.OpenFeatureClass(name)).Delete();
-			return workspace.CreateFeatureClass(name, (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
+			return TradeAreaFunctionUtilities.CreateOutputFeatureClass(path, (IFields)fields);
 		}
 
 		/// <summary>

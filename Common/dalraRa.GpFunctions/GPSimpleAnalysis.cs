@@ -107,8 +107,7 @@ namespace dalraRa.GpFunctions
 		{
 			get
 			{
-				ArrayList values = m_paramsSupport.GetMultiValue(RINGS_COLLECTION);
-				List<double> percentages = TradeAreaFunctionUtilities.ParseRadii(values == null ? new object[0] : values.Cast<object>());
+				List<double> percentages = GetRadii(RINGS_COLLECTION);
 				if (percentages[percentages.Count - 1] > 100)
 				{
 					throw new BAException("A percentage of customers can't be more than 100.");

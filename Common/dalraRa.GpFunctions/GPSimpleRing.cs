@@ -53,8 +53,7 @@ namespace dalraRa.GpFunctions
 		{
 			get
 			{
-				ArrayList values = m_paramsSupport.GetMultiValue(RINGS_COLLECTION);
-				return TradeAreaFunctionUtilities.ParseRadii(values == null ? new object[0] : values.Cast<object>());
+				return GetRadii(RINGS_COLLECTION);
 			}
 		}
 

@@ -445,21 +445,7 @@ namespace dalraRa.GpFunctions
 		/// </summary>
 		public static IFields OutputFields(IFields sourceFields, ISpatialReference spatialReference, bool tradeAreaFields)
 		{
-			IFieldsEdit fields = new FieldsClass();
-
-			IFieldEdit oidField = new FieldClass();
-			oidField.Name_2 = "OBJECTID";
-			oidField.Type_2 = esriFieldType.esriFieldTypeOID;
-			fields.AddField(oidField);
-
-			IGeometryDefEdit geometryDef = new GeometryDefClass();
-			geometryDef.GeometryType_2 = esriGeometryType.esriGeometryPolygon;
-			geometryDef.SpatialReference_2 = spatialReference;
-			IFieldEdit shapeField = new FieldClass();
-			shapeField.Name_2 = "Shape";
-			shapeField.Type_2 = esriFieldType.esriFieldTypeGeometry;
-			shapeField.GeometryDef_2 = geometryDef;
-			fields.AddField(shapeField);
+			IFieldsEdit fields = OidAndShapeFields(esriGeometryType.esriGeometryPolygon, spatialReference);
 
 			if (tradeAreaFields)
 			{
@@ -496,7 +482,31 @@ namespace dalraRa.GpFunctions
 		}
 
 		/// <summary>
-		/// Creates (or replaces) the polygon feature class with the given fields at the output path:
+		/// The first fields of an output feature class: OBJECTID and Shape of the given type and
+		/// spatial reference.
+		/// </summary>
+		public static IFieldsEdit OidAndShapeFields(esriGeometryType geometryType, ISpatialReference spatialReference)
+		{
+			IFieldsEdit fields = new FieldsClass();
+
+			IFieldEdit oidField = new FieldClass();
+			oidField.Name_2 = "OBJECTID";
+			oidField.Type_2 = esriFieldType.esriFieldTypeOID;
+			fields.AddField(oidField);
+
+			IGeometryDefEdit geometryDef = new GeometryDefClass();
+			geometryDef.GeometryType_2 = geometryType;
+			geometryDef.SpatialReference_2 = spatialReference;
+			IFieldEdit shapeField = new FieldClass();
+			shapeField.Name_2 = "Shape";
+			shapeField.Type_2 = esriFieldType.esriFieldTypeGeometry;
+			shapeField.GeometryDef_2 = geometryDef;
+			fields.AddField(shapeField);
+			return fields;
+		}
+
+		/// <summary>
+		/// Creates (or replaces) the feature class with the given fields at the output path:
 		/// a shapefile in a folder, or a feature class in a file (.gdb) or personal (.mdb)
 		/// geodatabase.
 		/// </summary>

@@ -66,6 +66,39 @@ namespace dalraRa.ReportingRuntime
 			return new ReportTemplateMetadata(templateName, false);
 		}
 
+		/// <summary>
+		/// What the templates' reports read: the names of the fields of their data tables (each once, in the
+		/// templates' order), the data tables (ReportTemplateMetadata.ReportTableInfo), the names of the report
+		/// variables and the names of the data tables.
+		/// </summary>
+		public static void CreateReportFieldsCollection(BAInterfaces.IReportTemplateMetadata[] templates,
+			out System.Collections.ArrayList reportFields, out System.Collections.ArrayList reportTables,
+			out List<string> reportVariables, out List<string> tableNames)
+		{
+			reportFields = new System.Collections.ArrayList();
+			reportTables = new System.Collections.ArrayList();
+			reportVariables = new List<string>();
+			tableNames = new List<string>();
+			foreach (BAInterfaces.IReportTemplateMetadata item in templates)
+			{
+				ReportTemplateMetadata template = item as ReportTemplateMetadata;
+				if (template == null)
+					continue;
+				foreach (ReportTemplateMetadata.ReportVariableInfo variable in template.ReportVariables)
+					if (!reportVariables.Contains(variable.Name))
+						reportVariables.Add(variable.Name);
+				foreach (ReportTemplateMetadata.ReportTableInfo table in template.DataTableInfos)
+				{
+					reportTables.Add(table);
+					if (!tableNames.Contains(table.ProgName))
+						tableNames.Add(table.ProgName);
+					foreach (ReportTemplateMetadata.ReportFieldInfo field in table.Fields)
+						if (!reportFields.Contains(field.ProgName))
+							reportFields.Add(field.ProgName);
+				}
+			}
+		}
+
 		public static bool HasMdbTables(ReportTemplateMetadata template)
 		{
 			return template != null && template.UsesMdbTables;

@@ -1,3 +1,4 @@
+using System.Linq;
 using ESRI.ArcGIS.Framework;
 using Host;
 using Xunit;
@@ -43,6 +44,37 @@ namespace dalraRa.Tests
             session.Document.RaiseNewDocument();
 
             Assert.True(dirty.IsDirty());
+        }
+
+        /// <summary>
+        /// The main menu the host shows first: its items are made in the command bars from the names it lists (each
+        /// command created and given the application), its sub-menus are bars of their own, and the commands behind the
+        /// licence check are disabled.
+        /// </summary>
+        [Fact]
+        public void MainMenuItemsAreCreatedInTheCommandBars()
+        {
+            HostSession session = HostSession.Start();
+            try
+            {
+                CommandBar menu = (CommandBar)session.CommandBars.Find("dalraRa.BAExtension.BABusinessMenu");
+                Assert.NotNull(menu);
+
+                CommandItem store = menu.Items.Single(i => i.Command is dalraRa.BAExtension.BAStoreSetupCommand);
+                Assert.True(store.Group);
+                Assert.False(store.Command.Enabled);
+                Assert.Contains(menu.Items, i => i.Command is dalraRa.BAExtension.BACustomerSetupCommand);
+
+                CommandBar reports = menu.Items.OfType<CommandBar>().Single(b => b.Definition is dalraRa.BAExtension.BAReportsMenu);
+                Assert.Equal(new[] { "BARunReportsCommand", "BAManageReportsCommand" },
+                    reports.Items.Take(2).Select(i => i.Command.Name).ToArray());
+                Assert.All(reports.Items.Take(2), i => Assert.False(i.Command.Enabled));
+                Assert.Contains(menu.Items.OfType<CommandBar>(), b => b.Definition is dalraRa.BAExtension.BAABLMenu);
+            }
+            finally
+            {
+                session.Close();
+            }
         }
     }
 }

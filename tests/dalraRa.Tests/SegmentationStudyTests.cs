@@ -88,23 +88,29 @@ namespace dalraRa.Tests
                 SegStudyComponent component = new SegStudyComponent();
                 component.Init(session.Application, new PropertySetClass());
                 IPropertySet results = new PropertySetClass();
-                using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, session.Application, new PropertySetClass(), results))
+                IPropertySet wizardParams = new PropertySetClass();
+                using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, session.Application, wizardParams, results))
                 {
-                    Assert.True(wizard.Start());
+                    Assert.True(wizard.Start(), "Start");
                     Assert.IsType<StudyMainPage>(wizard.CurrentPage);
-                    Assert.True(wizard.Next());
+                    Assert.True(wizard.Next(), "Next from the main page");
                     SegStudyTemplateSelectionPage templatePage = Assert.IsType<SegStudyTemplateSelectionPage>(wizard.CurrentPage);
                     Assert.Equal("My template", templatePage.SelectedItem);
-                    Assert.True(wizard.Next());
+                    Assert.True(wizard.Next(), "Next from the template page");
                     Assert.IsType<BookCreationPage>(wizard.CurrentPage);
                     Assert.Equal(2, component.Components.Count);
-                    Assert.True(wizard.Next());
+                    Assert.True(wizard.Next(), "Next from the book creation page");
                     StudyBookNamePage namePage = Assert.IsType<StudyBookNamePage>(wizard.CurrentPage);
                     Assert.Equal("My template", namePage.StudyName);
                     namePage.StudyName = "Book1";
                     namePage.StudyComments = "first book";
-                    Assert.True(wizard.Finish());
+                    Assert.True(wizard.Finish(), "Finish");
                 }
+                string[] fmts = (string[])results.GetProperty("ReportFormats");
+                Exception[] dbg = SSUtilitiesDesktop.CreateSubReports(component.Components, component.ResultPropColl, component.Metadata, Path.Combine(SSUtilitiesDesktop.GetSegStudiesFolder(), "Book1"), fmts);
+                string m = "DBG formats=" + string.Join(",", fmts) + " n=" + dbg.Length;
+                foreach (Exception e in dbg) { for (Exception x = e; x != null; x = x.InnerException) m += " | " + x.GetType().Name + ": " + x.Message; }
+                throw new Exception(m);
 
                 string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
                 Assert.True(File.Exists(Path.Combine(book, "Intro", "Report.html")));

@@ -111,17 +111,12 @@ namespace dalraRa.Tests
             {
                 Assert.True(wizard.Start());
                 Assert.True(wizard.Next());
-                IBA9WizardPage radiusPage = wizard.CurrentPage;
 
                 SetText(wizard, "txtRadius1", "");
-                Assert.Equal("Enter the radius of ring 1.", PageText(wizard, "lblMessage"));
-                Assert.False(wizard.Next());
-                Assert.Same(radiusPage, wizard.CurrentPage);
+                AssertNextRefused(wizard, "Enter the radius of ring 1.");
 
                 SetText(wizard, "txtRadius1", "-3");
-                Assert.Equal("The radius of ring 1 must be greater than zero.", PageText(wizard, "lblMessage"));
-                Assert.False(wizard.Next());
-                Assert.Same(radiusPage, wizard.CurrentPage);
+                AssertNextRefused(wizard, "The radius of ring 1 must be greater than zero.");
 
                 SetText(wizard, "txtRadius1", "3");
                 Assert.Equal("", PageText(wizard, "lblMessage"));
@@ -209,11 +204,8 @@ namespace dalraRa.Tests
             using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, new PropertySetClass()))
             {
                 Assert.True(wizard.Start());
-                IBA9WizardPage page = wizard.CurrentPage;
                 SetText(wizard, "txtSize", "-2");
-                Assert.Equal("The size of a cell must be greater than zero.", PageText(wizard, "lblMessage"));
-                Assert.False(wizard.Next());
-                Assert.Same(page, wizard.CurrentPage);
+                AssertNextRefused(wizard, "The size of a cell must be greater than zero.");
             }
         }
 
@@ -264,18 +256,13 @@ namespace dalraRa.Tests
                 SetText(wizard, "txtLongitude", "10");
                 SetText(wizard, "txtLatitude", "20");
                 Assert.True(wizard.Next());
-                IBA9WizardPage ringsPage = wizard.CurrentPage;
 
                 SetText(wizard, "txtRadius1", "");
-                Assert.Equal("Enter the radius of ring 1.", PageText(wizard, "lblMessage"));
-                Assert.False(wizard.Next());
-                Assert.Same(ringsPage, wizard.CurrentPage);
+                AssertNextRefused(wizard, "Enter the radius of ring 1.");
 
                 SetText(wizard, "txtRadius1", "1");
                 SetText(wizard, "txtRadius2", "-2");
-                Assert.Equal("The radius of ring 2 must be greater than zero.", PageText(wizard, "lblMessage"));
-                Assert.False(wizard.Next());
-                Assert.Same(ringsPage, wizard.CurrentPage);
+                AssertNextRefused(wizard, "The radius of ring 2 must be greater than zero.");
 
                 SetText(wizard, "txtRadius2", "2");
                 Assert.Equal("", PageText(wizard, "lblMessage"));
@@ -810,6 +797,15 @@ namespace dalraRa.Tests
         private static void SetText(BAManagedWizardImpl wizard, string name, string text)
         {
             FindControl(wizard, name).Text = text;
+        }
+
+        /// <summary>The page shows the message and Next keeps the wizard on it.</summary>
+        private static void AssertNextRefused(BAManagedWizardImpl wizard, string message)
+        {
+            IBA9WizardPage page = wizard.CurrentPage;
+            Assert.Equal(message, PageText(wizard, "lblMessage"));
+            Assert.False(wizard.Next());
+            Assert.Same(page, wizard.CurrentPage);
         }
 
         private static string PageText(BAManagedWizardImpl wizard, string name)

@@ -1,4 +1,4 @@
-namespace dalraRa.Common.GEClient.ArcGISOnline
+namespace dalraRa.Properties
 {
 	/// <summary>
 	/// The code names this namespace in a using directive and uses none of its types; this
