@@ -47,7 +47,7 @@ namespace dalraRa.BAAddBusinessListings
             if (string.IsNullOrEmpty(metadata) || !File.Exists(metadata))
                 throw new BAUserInfoException(res.localization.IDS_ERROR_METADATA_FILE_DOE_NOT_EXIST);
             string outputDirectory = Utilities.GetActiveProject(ArcGIS.Application).CustomDataFolder.Path;
-            IFeatureLayer layer = Search(metadata, SearchQuery, SearchOptions ?? SearchOptions.Default, outputDirectory);
+            IFeatureLayer layer = Search(SearchFactory.SelectedSearch.Value, metadata, SearchQuery, SearchOptions ?? SearchOptions.Default, outputDirectory);
             if (layer == null)
                 MsgUtilities.ShowMessage(res.localization.IDS_NO_RECORDS_FOUND);
             else
@@ -55,25 +55,20 @@ namespace dalraRa.BAAddBusinessListings
         }
 
         /// <summary>
-        /// Searches the dataset of the metadata file; the businesses found (in the dataset's default
-        /// order, or the options' initial sorting) are written to a new shapefile of the output folder
-        /// named after the query, and a layer of it is returned; null when none was found.
+        /// Searches (BASearch) the dataset of the provider, described by the metadata file; the
+        /// businesses found (in the options' initial sorting, or the dataset's default order) are
+        /// written to a new shapefile of the output folder named after the query, and a layer of
+        /// it is returned; null when none was found.
         /// </summary>
-        public static IFeatureLayer Search(string metadata, string query, SearchOptions options, string outputDirectory)
+        public static IFeatureLayer Search(SearchProvider provider, string metadata, string query, SearchOptions options, string outputDirectory)
         {
-            var engine = new LocalABLEngineAdaptrer(new ABLEngineClass());
-            try
+            if (options.Locations == null)
+                options.Locations = SearchOptions.Default.Locations;
+            using (var search = new BASearch(provider, metadata))
+            using (SearchResult result = search.Invoke(query, options))
             {
-                engine.Init(metadata);
-                IBaseABLSearchResults results = engine.Search(query, options.ExactMatch, options.CompanyNameOnly, null, options.Limit, true);
-                if (results.Count == 0)
+                if (result.RowCount == 0)
                     return null;
-                SearchResultSorting sorting = options.InitialSorting;
-                if (sorting.FieldName == null)
-                    sorting = new SearchResultSorting { FieldName = engine.DefaultFieldForSorting, Descending = true };
-                if (!string.IsNullOrEmpty(sorting.FieldName))
-                    results.SortByField(sorting.FieldName, sorting.Descending);
-
                 string name = string.IsNullOrWhiteSpace(query) ? res.localization.IDS_SHOW_ALL_LAYER_NAME : query;
                 name = IOUtilities.MakeValidFolderName(name);
                 Directory.CreateDirectory(outputDirectory);
@@ -83,11 +78,7 @@ namespace dalraRa.BAAddBusinessListings
                     Name = layerName,
                     WorkspaceName = new WorkspaceNameClass { PathName = outputDirectory, WorkspaceFactoryProgID = "esriDataSourcesFile.ShapefileWorkspaceFactory" }
                 };
-                return results.CreateFeatureLayer(fcName, layerName, null, null, null);
-            }
-            finally
-            {
-                engine.Dispose();
+                return result.CreateFeatureLayer(fcName, layerName, new Set<int>(), new Set<int>(), null);
             }
         }
     }

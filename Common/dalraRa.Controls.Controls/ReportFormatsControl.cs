@@ -27,7 +27,10 @@ namespace dalraRa.Controls.Controls
             this.Size = new Size(200, 100);
         }
 
-        /// <summary>The chosen formats; setting them lists (when new) and checks them.</summary>
+        /// <summary>
+        /// The chosen formats. Setting them checks those reports can be written in (the listed
+        /// ones); when none of them can be, the default formats are checked instead.
+        /// </summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string[] Formats
         {
@@ -44,12 +47,19 @@ namespace dalraRa.Controls.Controls
                     m_formats.SetItemChecked(i, false);
                 if (value == null)
                     return;
+                bool any = false;
                 foreach (string format in value)
                 {
                     int index = m_formats.Items.IndexOf(format);
                     if (index < 0)
-                        index = m_formats.Items.Add(format);
+                        continue;
                     m_formats.SetItemChecked(index, true);
+                    any = true;
+                }
+                if (!any && value.Length > 0)
+                {
+                    foreach (string format in dalraRa.ReportingRuntime.ReportFormatDescriptions.DefaultReportFormats)
+                        m_formats.SetItemChecked(m_formats.Items.IndexOf(format), true);
                 }
             }
         }

@@ -258,6 +258,39 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void AnalysisLayerWhoseMainLayerIsNoLayerIsRefusedAndLeavesNoFile()
+        {
+            string folder = NewFolder();
+            IFeatureClass tracts = NewShapefile(folder, "tracts", esriGeometryType.esriGeometryPolygon, "TRACT_ID", esriFieldType.esriFieldTypeString);
+            AddFeature(tracts, Square(0, 0, 10), "TRACT_ID", "A");
+            HostSession session = Start(folder);
+            try
+            {
+                string bdsFile = Path.Combine(folder, "tracts.bds");
+                IPropertySet results = new PropertySetClass();
+                results.SetProperty("BDS.FileName", bdsFile);
+                results.SetProperty("BDS.MainLayer", "not a layer");
+                results.SetProperty("BDS.MainLayerIDField", "TRACT_ID");
+                results.SetProperty("BDS.Additional", new ArrayList());
+                results.SetProperty("BDS.AdditionalIDFieldNames", new ArrayList());
+                results.SetProperty("BDS.ResultFields", new ArrayList());
+                results.SetProperty("BDS.CreateINdex", "False");
+
+                BDSWizardComponent component = new BDSWizardComponent();
+                InitWithoutPages(component, session.Application);
+                BAUserInfoException refused = null;
+                CloseMessages(() => refused = Assert.Throws<BAUserInfoException>(() => component.Execute(results, new PropertySetClass())));
+
+                Assert.Contains(bdsFile, refused.Message);
+                Assert.False(File.Exists(bdsFile));
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        [Fact]
         public void AddExcelTableAddsTheSheetWithTheEditedFields()
         {
             string folder = NewFolder();

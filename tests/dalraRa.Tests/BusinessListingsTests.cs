@@ -455,7 +455,7 @@ namespace dalraRa.Tests
 
             // As the search form passes them: the words, highest sales first.
             var options = new SearchOptions { Limit = 100, InitialSorting = new SearchResultSorting { FieldName = "SALES", Descending = true } };
-            IFeatureLayer layer = SearchComponent.Search(metadata, "cafe", options, output);
+            IFeatureLayer layer = SearchComponent.Search(new SearchProvider("Shops"), metadata, "cafe", options, output);
 
             Assert.Equal("cafe", layer.Name);
             Assert.True(File.Exists(Path.Combine(output, "cafe.shp")));
@@ -472,11 +472,11 @@ namespace dalraRa.Tests
             string output = Path.Combine(folder, "out");
 
             // No words: every business, cut to the limit; a layer name of the query's own.
-            IFeatureLayer all = SearchComponent.Search(metadata, "", new SearchOptions { Limit = 3 }, output);
+            IFeatureLayer all = SearchComponent.Search(new SearchProvider("Shops"), metadata, "", new SearchOptions { Limit = 3 }, output);
             Assert.Equal(3, Values(all.FeatureClass, "CONAME").Count);
             // An exact phrase in the wrong order finds nothing; no layer is made.
-            Assert.Null(SearchComponent.Search(metadata, "cafe green", new SearchOptions { Limit = 100, ExactMatch = true }, output));
-            IFeatureLayer green = SearchComponent.Search(metadata, "green cafe", new SearchOptions { Limit = 100, ExactMatch = true }, output);
+            Assert.Null(SearchComponent.Search(new SearchProvider("Shops"), metadata, "cafe green", new SearchOptions { Limit = 100, ExactMatch = true }, output));
+            IFeatureLayer green = SearchComponent.Search(new SearchProvider("Shops"), metadata, "green cafe", new SearchOptions { Limit = 100, ExactMatch = true }, output);
             Assert.Equal(new[] { "Green Cafe" }, Values(green.FeatureClass, "CONAME"));
         }
 

@@ -106,11 +106,8 @@ namespace dalraRa.Tests
                     namePage.StudyComments = "first book";
                     Assert.True(wizard.Finish(), "Finish");
                 }
-                string[] fmts = (string[])results.GetProperty("ReportFormats");
-                Exception[] dbg = SSUtilitiesDesktop.CreateSubReports(component.Components, component.ResultPropColl, component.Metadata, Path.Combine(SSUtilitiesDesktop.GetSegStudiesFolder(), "Book1"), fmts);
-                string m = "DBG formats=" + string.Join(",", fmts) + " n=" + dbg.Length;
-                foreach (Exception e in dbg) { for (Exception x = e; x != null; x = x.InnerException) m += " | " + x.GetType().Name + ": " + x.Message; }
-                throw new Exception(m);
+                // What BAManagedWizardImpl.Run does once the wizard finished.
+                component.Execute(results, wizardParams);
 
                 string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
                 Assert.True(File.Exists(Path.Combine(book, "Intro", "Report.html")));
