@@ -160,17 +160,23 @@ namespace dalraRa.BAExtension
                     toolName != BAExtension.c_startUpToolName &&
                     toolName != BAExtension.c_updateToolName)
                 {
-                    BackgroundGPWarningWindow window = new BackgroundGPWarningWindow();
-                    System.Windows.Interop.WindowInteropHelper helper = new System.Windows.Interop.WindowInteropHelper(window);
-                    // Owning the WPF window by the host's main window keeps it above the
-                    // application.
-                    helper.Owner = new IntPtr(Utilities.GetApplicationHWHD());
-
-                    window.Show();
+                    ShowBackgroundGPWarning();
                 }
             }
 
             return result;
+        }
+
+        // A method of its own: a runtime without WPF fails only here, not in every execution.
+        private static void ShowBackgroundGPWarning()
+        {
+            BackgroundGPWarningWindow window = new BackgroundGPWarningWindow();
+            System.Windows.Interop.WindowInteropHelper helper = new System.Windows.Interop.WindowInteropHelper(window);
+            // Owning the WPF window by the host's main window keeps it above the
+            // application.
+            helper.Owner = new IntPtr(Utilities.GetApplicationHWHD());
+
+            window.Show();
         }
 
         private void ToolExecuted(object sender, ToolExecutedEventArgs e)

@@ -195,7 +195,7 @@ namespace dalraRa.Tests
 
         #endregion
 
-        [Fact(Skip = "Under Mono Execute stops at its last step, BAExtension.UpdateDataCollections: 006's BAComponentProcessor.ExecuteInternal names WPF types (BackgroundGPWarningWindow), so Mono can't compile it (FileNotFoundException PresentationFramework); the BDS, the summarized points and the .bdr are written before that.")]
+        [Fact(Skip = "BAExtension.UpdateDataCollections, the last step of Execute, runs the geoprocessing tool UpdateDataCollections, which no file holds yet; the BDS, the summarized points and the .bdr are written before that.")]
         public void AnalysisLayerFromOwnDataSummarizesThePointsByArea()
         {
             string folder = NewFolder();
