@@ -270,5 +270,35 @@ namespace dalraRa.Tests
                     return (IPoint)feature.Shape;
             throw new InvalidOperationException("no store " + id);
         }
+        [Fact]
+        public void OnlineSolverGetsItsDriveTimeAreasFromTheServer()
+        {
+            object oldUrl = BARegistryUtilities.GetGlobalProperty(dalraRa.BAOClient.Bao.SERVER_URL_PROPERTY);
+            using (var server = new OnlineServices.OnlineServer(18471))
+            {
+                server.Start();
+                BARegistryUtilities.SetGlobalProperty(dalraRa.BAOClient.Bao.SERVER_URL_PROPERTY, server.BaseUrl);
+                try
+                {
+                    var solver = new dalraRa.TradeArea.BAOnlineDTEngine.BAOServiceAreaSolver();
+                    solver.CalcMethod = (int)BACommonInterfacesLib.esriBAServiceAreaCalcMethod.esriBASACM_DistanceBased;
+                    solver.Radii = new double[] { 1, 2 };
+                    ISpatialReference sr = new SpatialReferenceEnvironmentClass().CreateSpatialReference(3857);
+                    solver.Facilities = new object[] { new PointClass { X = 0, Y = 0, SpatialReference = sr }, new PointClass { X = 10000, Y = 0, SpatialReference = sr } };
+                    solver.Solve();
+
+                    var areas = (IGeometry[])solver.ResultServiceAreas;
+                    Assert.Equal(4, areas.Length);
+                    // Sorted by store, innermost ring first: 1 and 2 miles around each store.
+                    Assert.InRange(MaxDistance(areas[0], 0, 0), 1609.344 * 0.99, 1609.344 * 1.01);
+                    Assert.InRange(MaxDistance(areas[1], 0, 0), 2 * 1609.344 * 0.99, 2 * 1609.344 * 1.01);
+                    Assert.InRange(MaxDistance(areas[3], 10000, 0), 2 * 1609.344 * 0.99, 2 * 1609.344 * 1.01);
+                }
+                finally
+                {
+                    BARegistryUtilities.SetGlobalProperty(dalraRa.BAOClient.Bao.SERVER_URL_PROPERTY, oldUrl ?? "");
+                }
+            }
+        }
     }
 }
