@@ -27,6 +27,15 @@ namespace dalraRa.TradeArea
 			m_tooltip = "Select Point on Map";
 		}
 
+		/// <summary>
+		/// The same check as the other site prospecting commands: the extension enabled and the
+		/// default licence check succeeded.
+		/// </summary>
+		public override bool Enabled
+		{
+			get { return UtilitiesDesktop.IsBAExtensionEnabled() && LicenseCheckerForRequiredLayers.IsDefaultCheckSucceeded; }
+		}
+
 		public override void OnMouseDown(int button, int shift, int x, int y)
 		{
 			IMxDocument doc = m_App.Document as IMxDocument;

@@ -275,7 +275,7 @@ namespace dalraRa.TradeArea
                 thresholdLayerCombo.UseBDSLayersOnly = m_useBDSLayersOnly;
                 // Without a saved layer, prefer a layer named like "Block Points", then anything
                 // matching "block".
-                if(m_thresholdLayerName != string.Empty)
+                if(!string.IsNullOrEmpty(m_thresholdLayerName))
                     thresholdLayerCombo.SelectedName = m_thresholdLayerName;
                 else if (!thresholdLayerCombo.SelectSimilar("Block Points", true, false))
                     thresholdLayerCombo.SelectSimilar("block", true, false);
@@ -386,6 +386,7 @@ namespace dalraRa.TradeArea
         {
             m_thresholdLayer = thresholdLayerCombo.SelectedDataset as IGeoFeatureLayer;
             UpdateAvailableFields();
+            UpdateEnable();
         }
 
         /// <summary>

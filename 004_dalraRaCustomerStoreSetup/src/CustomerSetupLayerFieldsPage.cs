@@ -186,6 +186,7 @@ namespace dalraRa.CustomerStoreSetup
 
         public override bool OnLoad()
         {
+            m_table = GetResultProperty("BaseDataset") as IDisplayTable;
             bool result = base.OnLoad();
 
               // The combos receive the table's fields before any selection is set, because a field

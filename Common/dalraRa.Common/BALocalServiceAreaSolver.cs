@@ -99,7 +99,7 @@ namespace dalraRa.Common
                     {
                         distance /= METERS_PER_DEGREE;
                     }
-                    IGeometry area = ((ITopologicalOperator)facility).Buffer(distance);
+                    IGeometry area = dalraRa.GpFunctions.TradeAreaFunctionUtilities.Circle(facility, distance);
                     areas.Add(m_donut && inner != null ? ((ITopologicalOperator)area).Difference(inner) : area);
                     inner = area;
                 }

@@ -9,7 +9,7 @@ namespace dalraRa.Controls.Controls
 {
 	/// <summary>
 	/// Picks a dataset on disk: a path box and a Browse button. The chosen path is opened at once;
-	/// SelectedDataset is then a feature layer over the feature class (DatasetType Feature) or a
+	/// SelectedDataset is then a feature layer over the feature class (DatasetType Feature or MultiLayer) or a
 	/// map table over the table (a shapefile's .dbf, a dBASE file, a .csv/.txt text file, a table
 	/// of a .gdb/.mdb geodatabase), and null when the path can't be opened.
 	/// </summary>
@@ -39,7 +39,7 @@ namespace dalraRa.Controls.Controls
 			browseButton.Click += (s, e) => Browse();
 		}
 
-		/// <summary>What kind of dataset to open: feature classes (Feature) or tables.</summary>
+		/// <summary>What kind of dataset to open: feature classes (Feature, MultiLayer) or tables.</summary>
 		public DatasetTypes DatasetType
 		{
 			get { return m_datasetType; }
@@ -72,7 +72,7 @@ namespace dalraRa.Controls.Controls
 
 		private bool WantsFeatures
 		{
-			get { return (m_datasetType & DatasetTypes.Feature) != 0 && (m_datasetType & DatasetTypes.Table) == 0; }
+			get { return (m_datasetType & (DatasetTypes.Feature | DatasetTypes.MultiLayer)) != 0 && (m_datasetType & DatasetTypes.Table) == 0; }
 		}
 
 		private void Browse()

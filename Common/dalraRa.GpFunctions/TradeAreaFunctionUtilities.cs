@@ -198,30 +198,44 @@ namespace dalraRa.GpFunctions
 		}
 
 		/// <summary>
-		/// The circle of the given radius (map units) around a point.
+		/// The circle of the given radius (map units) around a point. In a geographic coordinate
+		/// system the radius is in degrees of latitude; a degree of longitude is shorter on the
+		/// ground by the cosine of the latitude, so the circle is wider in degrees east-west.
 		/// </summary>
 		public static IGeometry Circle(IPoint center, double radius)
 		{
-			return ((ITopologicalOperator)center).Buffer(radius);
+			if (!(center.SpatialReference is IGeographicCoordinateSystem))
+				return ((ITopologicalOperator)center).Buffer(radius);
+			const int vertices = 72;
+			double stretch = 1 / Math.Max(Math.Cos(center.Y * Math.PI / 180), 1e-6);
+			double[] coordinates = new double[2 * vertices];
+			for (int i = 0; i < vertices; i++)
+			{
+				// Clockwise, as an outer ring.
+				double angle = -2 * Math.PI * i / vertices;
+				coordinates[2 * i] = center.X + radius * stretch * Math.Cos(angle);
+				coordinates[2 * i + 1] = center.Y + radius * Math.Sin(angle);
+			}
+			return Polygon(coordinates, center.SpatialReference);
 		}
 
 		/// <summary>
-		/// The part of the plane (within a square of half side 'reach' around the store) that is
-		/// nearer to the store than to any other of the sites: each point of overlapping areas
-		/// goes to its nearest store.
+		/// The parts of the other sites' areas (each site's areas as one shape in 'extents') that
+		/// are nearer to their own site than to this one: where areas overlap, each point goes to
+		/// its nearest store, and what no other site's area covers stays with this one. Null when
+		/// no other site has any.
 		/// </summary>
-		public static IGeometry NearestSiteCell(Site site, IList<Site> sites, double reach)
+		public static IGeometry NearerSitesShare(Site site, IList<Site> sites, IList<IGeometry> extents, double reach)
 		{
-			double sx = site.Location.X;
-			double sy = site.Location.Y;
-			IGeometry cell = Rectangle(sx - reach, sy - reach, sx + reach, sy + reach, site.Location.SpatialReference);
-
-			foreach (Site other in sites)
+			IGeometry taken = null;
+			for (int j = 0; j < sites.Count; j++)
 			{
-				if (ReferenceEquals(other, site))
+				Site other = sites[j];
+				IGeometry extent = extents[j];
+				if (ReferenceEquals(other, site) || extent == null || extent.IsEmpty)
 					continue;
-				double dx = other.Location.X - sx;
-				double dy = other.Location.Y - sy;
+				double dx = site.Location.X - other.Location.X;
+				double dy = site.Location.Y - other.Location.Y;
 				double length = Math.Sqrt(dx * dx + dy * dy);
 				// Stores at one place share the area.
 				if (length == 0)
@@ -229,9 +243,9 @@ namespace dalraRa.GpFunctions
 				dx /= length;
 				dy /= length;
 
-				// The half plane on the store's side of the bisector, as a large rectangle.
-				double mx = (sx + other.Location.X) / 2;
-				double my = (sy + other.Location.Y) / 2;
+				// The half plane on the other store's side of the bisector, as a large rectangle.
+				double mx = (site.Location.X + other.Location.X) / 2;
+				double my = (site.Location.Y + other.Location.Y) / 2;
 				double far = reach * 4 + length;
 				double nx = -dy;
 				double ny = dx;
@@ -243,37 +257,41 @@ namespace dalraRa.GpFunctions
 					mx - nx * far, my - ny * far
 				}, site.Location.SpatialReference);
 
-				cell = ((ITopologicalOperator)cell).Intersect(halfPlane, esriGeometryDimension.esriGeometry2Dimension);
-				if (cell.IsEmpty)
-					break;
+				IGeometry part = ((ITopologicalOperator)extent).Intersect(halfPlane, esriGeometryDimension.esriGeometry2Dimension);
+				taken = taken == null ? part : ((ITopologicalOperator)taken).Union(part);
 			}
-			return cell;
+			return taken;
 		}
 
 		/// <summary>
 		/// Writes the areas of each site (innermost first) into the output feature class. With
-		/// removeOverlap each area keeps only its part nearest to its own site; with donut each
+		/// removeOverlap each area gives up the parts that another site's areas cover and that are
+		/// nearer to that site; with donut each
 		/// area loses the area inside it, so the rings of a site don't overlap either.
 		/// </summary>
 		public static void WriteAreas(IList<Site> sites, IList<IList<IGeometry>> areasOfSites,
 			bool removeOverlap, bool donut, IFeatureClass output, string storeIdFieldName, ITrackCancel trackCancel)
 		{
 			double reach = 0;
+			List<IGeometry> extents = new List<IGeometry>();
 			if (removeOverlap)
 			{
 				double minX = double.MaxValue, minY = double.MaxValue, maxX = double.MinValue, maxY = double.MinValue;
 				foreach (IList<IGeometry> areas in areasOfSites)
 				{
+					IGeometry extent = null;
 					foreach (IGeometry area in areas)
 					{
 						if (area == null || area.IsEmpty)
 							continue;
+						extent = extent == null ? area : ((ITopologicalOperator)extent).Union(area);
 						IEnvelope envelope = area.Envelope;
 						minX = Math.Min(minX, envelope.XMin);
 						minY = Math.Min(minY, envelope.YMin);
 						maxX = Math.Max(maxX, envelope.XMax);
 						maxY = Math.Max(maxY, envelope.YMax);
 					}
+					extents.Add(extent);
 				}
 				reach = (maxX - minX) + (maxY - minY) + 1;
 			}
@@ -291,7 +309,7 @@ namespace dalraRa.GpFunctions
 					}
 					object storeId = storeIdIndex >= 0 ? site.Feature.get_Value(storeIdIndex) : site.ID;
 
-					IGeometry cell = removeOverlap ? NearestSiteCell(site, sites, reach) : null;
+					IGeometry taken = removeOverlap ? NearerSitesShare(site, sites, extents, reach) : null;
 					IGeometry inner = null;
 					IList<IGeometry> areas = areasOfSites[i];
 					for (int ring = 0; ring < areas.Count; ring++)
@@ -300,9 +318,9 @@ namespace dalraRa.GpFunctions
 						IGeometry area = areas[ring];
 						if (area == null)
 							continue;
-						if (cell != null)
+						if (taken != null && !taken.IsEmpty)
 						{
-							area = ((ITopologicalOperator)area).Intersect(cell, esriGeometryDimension.esriGeometry2Dimension);
+							area = ((ITopologicalOperator)area).Difference(taken);
 						}
 						IGeometry shape = area;
 						if (donut && inner != null && !inner.IsEmpty)

@@ -99,16 +99,16 @@ namespace dalraRa.Tests
             return feature.get_Value(index);
         }
 
-        /// <summary>customers.csv: three customers with their store and position.</summary>
+        /// <summary>customers.csv: three customers with their store (number and name) and position.</summary>
         private static string WriteCustomersCsv(string folder)
         {
             string path = Path.Combine(folder, "customers.csv");
             File.WriteAllLines(path, new[]
             {
-                "NAME,STORE_ID,LAT,LON,SALES",
-                "Ann,1,34.0564,-117.1956,120.5",
-                "Bob,2,40.7081,-74.0113,80",
-                "Cid,1,41.8789,-87.6359,55.25"
+                "NAME,STORE_ID,LAT,LON,SALES,STORE",
+                "Ann,1,34.0564,-117.1956,120.5,Main",
+                "Bob,2,40.7081,-74.0113,80,Harbor",
+                "Cid,1,41.8789,-87.6359,55.25,Main"
             });
             return path;
         }
@@ -241,6 +241,9 @@ namespace dalraRa.Tests
                 TypeName(Next<CustomerLayerNamePage>(wizard), "My Customers");
                 Assert.True(wizard.Finish());
             }
+            // The fields page proposes the table's name and store-link text fields.
+            Assert.Equal("NAME", results.GetProperty("CS_NameField"));
+            Assert.Equal("STORE", results.GetProperty("CS_LinkField"));
             component.Execute(results, wizardParams);
 
             IFeatureClass customers = ItemFeatureClass(app, Utilities.GetActiveProject(app).CustomersFolder, "My Customers");
@@ -388,8 +391,8 @@ namespace dalraRa.Tests
         }
 
         /// <summary>
-        /// Store setup from a point layer keeps the layer's points and fields and adds the new
-        /// store ID field chosen on the fields page.
+        /// Store setup from a point shapefile typed on the file page keeps its points and fields and
+        /// adds the new store ID field chosen on the fields page.
         /// </summary>
         [Fact]
         public void StoreLayerFromPointLayer()
@@ -400,13 +403,13 @@ namespace dalraRa.Tests
             component.Init(app, new PropertySetClass());
             IPropertySet wizardParams = new PropertySetClass();
             IPropertySet results = new PropertySetClass();
-            results.SetProperty("BaseDataset", OpenDatasetCtrl.Open(WriteShopsShapefile(folder), true));
             using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, app, wizardParams, results))
             {
                 Assert.True(wizard.Start());
                 Next<StoreSetupSourceTypePage>(wizard).SourceType = (int)LayerCreationBaseDataSource.Layer;
                 Next<DatasetLocationTypePage>(wizard);
-                Next<DatasetFilePage>(wizard);
+                // The shapefile's path typed on the file page.
+                ((OpenDatasetCtrl)Next<DatasetFilePage>(wizard).Controls.Find("openDatasetCtrl", true)[0]).OpenPath(WriteShopsShapefile(folder));
                 StoreSetupLayerFieldsPage fieldsPage = Next<StoreSetupLayerFieldsPage>(wizard);
                 fieldsPage.NameField = "SHOP";
                 fieldsPage.CreateNewIDField = true;

@@ -76,5 +76,26 @@ namespace dalraRa.Tests
                 session.Close();
             }
         }
+
+        /// <summary>Site Prospecting's Point on Map makes the map tool current; the tool is behind the licence check like its siblings.</summary>
+        [Fact]
+        public void PointOnMapToolIsBehindTheLicenceCheck()
+        {
+            HostSession session = HostSession.Start();
+            try
+            {
+                dalraRa.BAExtension.SiteProspectingPointOnMapCommand command = new dalraRa.BAExtension.SiteProspectingPointOnMapCommand();
+                command.OnCreate(session.Application);
+                command.OnClick();
+
+                CommandItem tool = (CommandItem)session.Application.CurrentTool;
+                Assert.IsType<dalraRa.TradeArea.SelectPointOnMapTool>(tool.Command);
+                Assert.False(tool.Command.Enabled);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
     }
 }

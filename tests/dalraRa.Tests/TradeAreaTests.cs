@@ -14,6 +14,7 @@ using ESRI.ArcGIS.Geometry;
 
 using dalraRa.BAInterfaces;
 using dalraRa.Common;
+using dalraRa.Controls.Controls;
 using dalraRa.TradeArea;
 using Xunit;
 using static dalraRa.Tests.TestData;
@@ -127,10 +128,10 @@ namespace dalraRa.Tests
         [Fact]
         public void RemoveOverlappingGivesEachSharedPartToTheNearestStore()
         {
-            // Three stores, each with a 1500 m circle: the circles of stores 1 and 2 overlap.
+            // Three stores with circles of 3000, 1500 and 1500 m: the circles of stores 1 and 2 overlap.
             double[] stores = { 0, 0, 2000, 0, 10000, 0 };
             AddLayer(MakePoints("stores", stores));
-            AddLayer(MakeCircles("areas", stores, 1500));
+            AddLayer(MakeCircles("areas", stores, 3000, 1500));
 
             var component = new RemoveOverlappingComponent();
             IPropertySet wizardParams = new PropertySetClass();
@@ -157,6 +158,8 @@ namespace dalraRa.Tests
             // (900, 0) lies in both first circles and nearer store 1; (1100, 0) nearer store 2.
             Assert.Equal("1", StoreOfPoint(output, 900, 0));
             Assert.Equal("2", StoreOfPoint(output, 1100, 0));
+            // (1500, 2000) is nearer store 2 but only store 1's circle covers it: store 1 keeps it.
+            Assert.Equal("1", StoreOfPoint(output, 1500, 2000));
             // Store 3 overlaps nothing and keeps its whole circle.
             IFeature third = areas.Single(a => Convert.ToString(a.get_Value(output.FindField("STORE_ID"))) == "3");
             Assert.InRange(((IArea)third.Shape).Area, Math.PI * 1500 * 1500 * 0.98, Math.PI * 1500 * 1500 * 1.01);
@@ -238,9 +241,12 @@ namespace dalraRa.Tests
             {
                 int ring = Convert.ToInt32(area.get_Value(output.FindField("RING")));
                 Assert.Equal("Prospect_" + ring, area.get_Value(output.FindField("AREA_ID")));
-                // Miles in degrees of the site's geographic coordinates.
+                // Miles on the ground in every direction: in degrees of latitude north-south, and
+                // wider in degrees of longitude east-west, by the cosine of the latitude.
                 double radius = ring * 1609.344 / 111319.49;
-                Assert.InRange(MaxDistance(area.Shape, 10, 20), radius * 0.995, radius * 1.005);
+                IEnvelope extent = area.Shape.Envelope;
+                Assert.InRange(extent.Height / 2, radius * 0.995, radius * 1.005);
+                Assert.InRange(extent.Width / 2 * Math.Cos(20 * Math.PI / 180), radius * 0.995, radius * 1.005);
             }
         }
 
@@ -361,10 +367,8 @@ namespace dalraRa.Tests
             AddLayer(MakePoints("Block Points", xy.ToArray(), "POP", people.ToArray()));
 
             var component = new ThresholdRingsComponent();
+            // A first run: no layer saved, so the page proposes the block layer.
             IPropertySet wizardParams = new PropertySetClass();
-            // The layer and field saved by an earlier run of the wizard.
-            wizardParams.SetProperty(typeof(ThresholdLayerPage).FullName + ".TAThresholdLayer", "Block Points");
-            wizardParams.SetProperty(typeof(ThresholdLayerPage).FullName + ".TAThresholdPopulationField", "POP");
             IPropertySet results = new PropertySetClass();
             component.Init(m_app, wizardParams);
             using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
@@ -373,6 +377,8 @@ namespace dalraRa.Tests
                 ComboBox storeLayers = (ComboBox)FindControl(wizard, "cmbLayer");
                 storeLayers.SelectedIndex = storeLayers.FindStringExact("stores");
                 Assert.True(wizard.Next());   // stores
+                Assert.Equal("Block Points", ((LayersComboboxCtrl)FindControl(wizard, "thresholdLayerCombo")).SelectedName);
+                ((dalraRa.Controls.GPControls.TVCombobox)FindControl(wizard, "thresholdPopulationField")).SelectedFieldName = "POP";
                 Assert.True(wizard.Next());   // threshold layer "Block Points", field POP
                 ((RadioButton)FindControl(wizard, "optRings2")).Checked = true;
                 SetText(wizard, "txtRadius1", "250");
@@ -394,6 +400,28 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void ThresholdLayerChosenInTheListEnablesNext()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0 }));
+            AddLayer(MakePoints("households", new double[] { 1000, 0, 2000, 0 }, "POP", new double[] { 5, 7 }));
+
+            var component = new ThresholdRingsComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                ComboBox storeLayers = (ComboBox)FindControl(wizard, "cmbLayer");
+                storeLayers.SelectedIndex = storeLayers.FindStringExact("stores");
+                Assert.True(wizard.Next());
+                // No layer is named like a block layer: nothing is proposed and Next waits for a choice.
+                Assert.False(wizard.CanGoNext);
+                ((LayersComboboxCtrl)FindControl(wizard, "thresholdLayerCombo")).SelectedName = "households";
+                Assert.True(wizard.CanGoNext);
+            }
+        }
+
+        [Fact]
         public void DataDrivenRingsTakeTheirRadiusFromTheStoreField()
         {
             AddLayer(MakePoints("stores", new double[] { 0, 0, 50000, 0 }, "SIZE", new double[] { 2, 5 }));
@@ -410,6 +438,7 @@ namespace dalraRa.Tests
                 SetText(wizard, "propValueText", "1");
                 ComboBox units = (ComboBox)FindControl(wizard, "unitsCombo");
                 units.SelectedIndex = units.FindStringExact("Kilometers");
+                Assert.Contains("kilometer", PageText(wizard, "label2"));
                 Assert.True(wizard.Next());   // field SIZE, 1 km per unit of it
                 Assert.True(wizard.Finish());
             }
@@ -507,7 +536,8 @@ namespace dalraRa.Tests
             IFeatureClass output = ResultClass((string)results.GetProperty("ItemName"));
             List<IFeature> rings = Features(output);
             Assert.Equal(3, rings.Count);
-            double outer = rings.Max(r => MaxDistance(r.Shape, -117.1956, 34.0564));
+            // The outer ring reaches 5 miles north and south of the site, in degrees of latitude.
+            double outer = rings.Max(r => r.Shape.Envelope.Height / 2);
             Assert.InRange(outer, 5 * 1609.344 / 111319.49 * 0.995, 5 * 1609.344 / 111319.49 * 1.005);
         }
 
@@ -885,14 +915,15 @@ namespace dalraRa.Tests
             return layer;
         }
 
-        private IFeatureLayer MakeCircles(string name, double[] xy, double radius)
+        /// <summary>Circles around the points, of the radii given in turn (the last for the rest).</summary>
+        private IFeatureLayer MakeCircles(string name, double[] xy, params double[] radii)
         {
             List<IGeometry> shapes = new List<IGeometry>();
             for (int i = 0; i + 1 < xy.Length; i += 2)
             {
                 IPoint point = new PointClass();
                 point.PutCoords(xy[i], xy[i + 1]);
-                shapes.Add(((ITopologicalOperator)point).Buffer(radius));
+                shapes.Add(((ITopologicalOperator)point).Buffer(radii[Math.Min(i / 2, radii.Length - 1)]));
             }
             return MakeLayer(name, esriGeometryType.esriGeometryPolygon, shapes);
         }
