@@ -32,6 +32,9 @@ namespace dalraRa.GpFunctions
 			GPFunctionRegistry.Register(GPDistanceDecayByRing.GPNAME, () => new GPDistanceDecayByRing());
 			GPFunctionRegistry.Register(GPDistanceDecayByDT.GPNAME, () => new GPDistanceDecayByDT());
 			GPFunctionRegistry.Register(GPMarketPenetration.GPNAME, () => new GPMarketPenetration());
+			GPFunctionRegistry.Register(GPSpatialOverlay.GPNAME, () => new GPSpatialOverlay());
+			GPFunctionRegistry.Register(GPThematicMapping.GPNAME, () => new GPThematicMapping());
+			GPFunctionRegistry.Register(GPDissolveByAttribute.GPNAME, () => new GPDissolveByAttribute());
 		}
 	}
 }
