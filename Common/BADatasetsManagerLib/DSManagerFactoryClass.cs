@@ -23,6 +23,12 @@ namespace BADatasetsManagerLib
             }
         }
 
+        /// <summary>Lists the data sets anew at the next use (after data sets were registered).</summary>
+        public static void Refresh()
+        {
+            s_manager = null;
+        }
+
         private class DatasetManager : IDSManager
         {
             private readonly List<IDSDataset> m_datasets = new List<IDSDataset>();
