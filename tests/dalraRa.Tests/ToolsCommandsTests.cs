@@ -198,6 +198,22 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void AFileThatIsNoZipIsRefusedAndNothingRegistered()
+        {
+            string pack = Path.Combine(m_folder, "NotAPack.zip");
+            File.WriteAllText(pack, "ID,SALES\n1,100\n");
+            m_datasetKeys.Add("NotAPack");
+
+            var component = new ImportDataPackComponent();
+            IPropertySet results = new PropertySetClass();
+            results.SetProperty(ImportDataPackPage.DATA_PACK_PATH, pack);
+            BAException refused = Assert.Throws<BAException>(() => component.Execute(results, new PropertySetClass()));
+
+            Assert.Contains("not a data pack", refused.Message);
+            Assert.Null(DatasetUtilities.GetDataset("NotAPack"));
+        }
+
+        [Fact]
         public void PagesRefuseNoFieldNoFileAndAnEmptyName()
         {
             m_map.AddLayer(MakePoints("markets", new double[] { 0, 0, 1, 0 }, new[] { "POP" }, new double[,] { { 5 }, { 20 } }));
