@@ -201,6 +201,8 @@ namespace dalraRa.BA9Segmentation
 							paramValue = (string)resultProperties.GetProperty("SSTargetProfile");
 						}
 						break;
+					default:
+						continue;
 				}
 
 				param.Value.SetAsText(paramValue);

@@ -44,5 +44,11 @@ namespace dalraRa.Common
             using (Stream stream = File.OpenRead(path))
                 return (ProfileDataClass)new XmlSerializer(typeof(ProfileDataClass)).Deserialize(stream);
         }
+
+        public void SerializeToFile(string path)
+        {
+            using (Stream stream = File.Create(path))
+                new XmlSerializer(typeof(ProfileDataClass)).Serialize(stream, this);
+        }
     }
 }

@@ -58,6 +58,12 @@ namespace dalraRa.Common
             using (Stream stream = File.OpenRead(path))
                 return (TargetGroupDataClass)new XmlSerializer(typeof(TargetGroupDataClass)).Deserialize(stream);
         }
+
+        public void SerializeToFile(string path)
+        {
+            using (Stream stream = File.Create(path))
+                new XmlSerializer(typeof(TargetGroupDataClass)).Serialize(stream, this);
+        }
     }
 
     /// <summary>

@@ -38,6 +38,9 @@ namespace dalraRa.CommonPages
             set { m_category = value; }
         }
 
+        /// <summary>Which of the category's components the page lists (null: all).</summary>
+        public Predicate<IBA9Component> Filter { get; set; }
+
         /// <summary>The chosen component, initialised with its pages once the user went on.</summary>
         public IBA9Component SelectedComponent
         {
@@ -155,7 +158,7 @@ namespace dalraRa.CommonPages
             {
                 IBA9Component component = options.get_Element(i) as IBA9Component;
                 IBA9ComponentInfo info = component as IBA9ComponentInfo;
-                if (component == null || info == null || !component.Enabled)
+                if (component == null || info == null || !component.Enabled || (Filter != null && !Filter(component)))
                     continue;
                 TreeNode node = new TreeNode(info.Caption.Replace("&", ""));
                 node.Tag = component;

@@ -6,6 +6,12 @@ namespace dalraRa.GpFunctions
 	/// </summary>
 	public interface ISegmentationProfileCreator
 	{
+		/// <summary>
+		/// Makes the profile of the customers in the table (each coded with its segment in
+		/// segmentField; volumeField, when given, weighs them) and writes it into profileFolder.
+		/// </summary>
+		dalraRa.Common.ProfileDataClass CreateProfile(ESRI.ArcGIS.Geodatabase.ITable customers, string segmentField,
+			string volumeField, string profileBase, string profileFolder);
 	}
 
 	/// <summary>

@@ -19,5 +19,15 @@ namespace dalraRa.BA9Segmentation.Reports
         {
             return (IBAFolder)project.SegmentationAnalysesFolder;
         }
+
+        /// <summary>The report is made in the default formats and opened once made.</summary>
+        protected override void WriteResults(ESRI.ArcGIS.esriSystem.IPropertySet propertySet)
+        {
+            base.WriteResults(propertySet);
+            if (propertySet == null)
+                return;
+            propertySet.SetProperty("ReportFormats", dalraRa.ReportingRuntime.ReportFormatDescriptions.DefaultReportFormats);
+            propertySet.SetProperty("ReportCreationActions", 1);
+        }
     }
 }

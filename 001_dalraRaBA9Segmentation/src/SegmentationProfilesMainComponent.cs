@@ -1,0 +1,195 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+using ESRI.ArcGIS.ArcMapUI;
+using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.esriSystem;
+
+using dalraRa.BAInterfaces;
+using dalraRa.Common;
+using dalraRa.CommonPages;
+using dalraRa.CustomerStoreSetup;
+using dalraRa.GpFunctions;
+
+namespace dalraRa.BA9Segmentation
+{
+    /// <summary>
+    /// The wizard of the Segmentation Profiles command: a segmentation profile made from a layer
+    /// of customers, each coded with its segment. Its pages ask the customer layer and its segment
+    /// field, the profile base and volume field (SegProfilesVolumeInfoAndProfileBasePage) and the
+    /// profile's name; the profile creator writes it as the project's "Segmentation
+    /// Profiles/&lt;name&gt;".
+    /// </summary>
+    [ComVisible(true)]
+    [Guid("A4D6C1E2-3B5F-4A78-9C0D-1E2F3A4B5C61")]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class SegmentationProfilesMainComponent : BaseComponent
+    {
+        public override string Caption
+        {
+            get { return "Segmentation Profiles"; }
+        }
+
+        public override string DefaultItemName
+        {
+            get { return "Customer Profile"; }
+        }
+
+        public override int Init(object Application, IPropertySet propertySet)
+        {
+            base.Init(Application, propertySet);
+            IBA9WizardPage customersPage = AddPage(new SegProfileCustomersPage(), null, Caption);
+            IBA9WizardPage basePage = AddPage(new SegProfileBasePage(), customersPage, Caption);
+            AddPage(new SegProfileNamePage(), basePage, Caption);
+            return 0;
+        }
+
+        public override void Execute(IPropertySet resultProperties, IPropertySet wizardParams)
+        {
+            string name, comments;
+            GetBaseParams(resultProperties, out name, out comments);
+            IFeatureLayer layer = (IFeatureLayer)GetProperty("SegmentationProfilesCustomersLayer", resultProperties);
+            string segmentField = (string)GetProperty("SegmentationProfilesSegmentField", resultProperties);
+            string volumeField = GetProperty("SegmentationProfilesVolumeInfoField", resultProperties) as string;
+            string profileBase = GetProperty("SegmentationProfilesBaseName", resultProperties) as string;
+
+            IBAFolder folder = (IBAFolder)Utilities.GetActiveProject(m_application).SegmentationProfilesFolder;
+            string path = Path.Combine(folder.Path, name);
+            // The name page asked before an existing profile of the name is replaced.
+            if (Directory.Exists(path))
+                Directory.Delete(path, true);
+            ISegmentationProfileCreatorProvider provider = GPCreateByTableBase.SegmentationProfileCreatorProvider;
+            ISegmentationProfileCreator creator = provider != null ? provider.GetSegmentationProfileCreator() : new GPCreateSegProfileByTableGeocoding();
+            creator.CreateProfile((ITable)layer.FeatureClass, segmentField, volumeField, profileBase, path);
+
+            dalraRa.Repository.BAFolderItem item = (dalraRa.Repository.BAFolderItem)folder.GetItem(name, "");
+            item.Comments = comments;
+            item.Save();
+        }
+    }
+
+    /// <summary>
+    /// The customers of a profile: a point layer of the map and its field holding each customer's
+    /// segment code. Results SegmentationProfilesCustomersDataSource (a point layer),
+    /// SegmentationProfilesCustomersLayer, SegmentationProfilesSegmentField, and
+    /// CS_CreateCustomerProfile (the profile base page follows).
+    /// </summary>
+    [ComVisible(false)]
+    public class SegProfileCustomersPage : BaseWizardPage
+    {
+        private ComboBox cmbLayer;
+        private ComboBox cmbSegmentField;
+        private readonly System.Collections.Generic.List<IFeatureLayer> m_layers = new System.Collections.Generic.List<IFeatureLayer>();
+
+        private void InitializeComponent()
+        {
+            this.cmbLayer = new ComboBox { Name = "cmbLayer", DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(8, 28), Size = new Size(380, 21) };
+            this.cmbSegmentField = new ComboBox { Name = "cmbSegmentField", DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(8, 84), Size = new Size(380, 21) };
+            this.cmbLayer.SelectedIndexChanged += delegate { FillFields(); };
+            this.Controls.Add(new Label { Text = "Which layer holds your customers?", Location = new Point(8, 8), Size = new Size(380, 16) });
+            this.Controls.Add(this.cmbLayer);
+            this.Controls.Add(new Label { Text = "Which field holds each customer's segment code?", Location = new Point(8, 64), Size = new Size(380, 16) });
+            this.Controls.Add(this.cmbSegmentField);
+            this.Name = "SegProfileCustomersPage";
+            this.Size = new Size(400, 260);
+        }
+
+        public override void Init(object application, IPropertySet wizardParams, IPropertySet resultProperties)
+        {
+            InitializeComponent();
+            base.Init(application, wizardParams, resultProperties);
+        }
+
+        /// <summary>The point layers of the map.</summary>
+        public override bool OnLoad()
+        {
+            // The layer chosen before stays chosen (going back to the page).
+            string chosen = cmbLayer.SelectedItem as string;
+            cmbLayer.Items.Clear();
+            m_layers.Clear();
+            IMap map = ((IMxDocument)m_application.Document).FocusMap;
+            for (int i = 0; i < map.LayerCount; i++)
+            {
+                IFeatureLayer layer = map.get_Layer(i) as IFeatureLayer;
+                if (layer != null && layer.FeatureClass != null && layer.FeatureClass.ShapeType == ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPoint)
+                {
+                    m_layers.Add(layer);
+                    cmbLayer.Items.Add(layer.Name);
+                }
+            }
+            if (cmbLayer.Items.Count > 0)
+                cmbLayer.SelectedIndex = Math.Max(0, cmbLayer.Items.IndexOf(chosen ?? ""));
+            return base.OnLoad();
+        }
+
+        /// <summary>The text and whole-number fields of the chosen layer.</summary>
+        private void FillFields()
+        {
+            cmbSegmentField.Items.Clear();
+            IFeatureLayer layer = Layer;
+            IFields fields = layer == null ? null : layer.FeatureClass.Fields;
+            for (int i = 0; fields != null && i < fields.FieldCount; i++)
+            {
+                esriFieldType type = fields.get_Field(i).Type;
+                if (type == esriFieldType.esriFieldTypeString || type == esriFieldType.esriFieldTypeInteger || type == esriFieldType.esriFieldTypeSmallInteger)
+                    cmbSegmentField.Items.Add(fields.get_Field(i).Name);
+            }
+        }
+
+        private IFeatureLayer Layer
+        {
+            get { return cmbLayer.SelectedIndex < 0 ? null : m_layers[cmbLayer.SelectedIndex]; }
+        }
+
+        public override bool OnNext()
+        {
+            string error = Layer == null ? "Choose the layer of your customers."
+                : cmbSegmentField.SelectedItem == null ? "Choose the field that holds the customers' segment codes." : null;
+            if (error != null)
+            {
+                MsgUtilities.ShowErrorMessage(m_application, error);
+                return false;
+            }
+            return base.OnNext();
+        }
+
+        protected override void WriteResults(IPropertySet propertySet)
+        {
+            if (propertySet == null)
+                return;
+            propertySet.SetProperty("CS_CreateCustomerProfile", true);
+            propertySet.SetProperty("SegmentationProfilesCustomersDataSource", CustomersDataSource.POINT_LAYER);
+            propertySet.SetProperty("SegmentationProfilesCustomersLayer", Layer);
+            propertySet.SetProperty("SegmentationProfilesSegmentField", cmbSegmentField.SelectedItem as string);
+        }
+    }
+
+    /// <summary>The profile base and volume field page of customer setup, here followed by the profile's name page.</summary>
+    [ComVisible(false)]
+    public class SegProfileBasePage : SegProfilesVolumeInfoAndProfileBasePage
+    {
+        public override bool HasChildPages()
+        {
+            return false;
+        }
+    }
+
+    /// <summary>The name of the profile, an item of the project's segmentation profiles.</summary>
+    [ComVisible(false)]
+    public class SegProfileNamePage : BaseNamePage
+    {
+        protected override void SpecializeDialog()
+        {
+            label1.Text = "What do you want to name the profile?";
+        }
+
+        protected override IBAFolder ItemsFolder(IBAProject project)
+        {
+            return (IBAFolder)project.SegmentationProfilesFolder;
+        }
+    }
+}
