@@ -102,6 +102,11 @@ namespace dalraRa.Tests
                 feature.Store();
             }
             m_session.Document.FocusMap.AddLayer(new FeatureLayerClass { FeatureClass = customers, Name = "Customers" });
+            // The Segmentation menu shows the command (disabled: behind the licence check).
+            ESRI.ArcGIS.Framework.CommandBar menu = (ESRI.ArcGIS.Framework.CommandBar)m_session.CommandBars.Find("dalraRa.BAExtension.SegmentationMenu");
+            Assert.Equal(new[] { "BA9SegmentationProfiles", "BA9SegmentationTGs", "BA9SegmentationAnalyses", "BA9SegmentationStudies" },
+                menu.Items.Select(i => i.Command.Name));
+            Assert.False(menu.Items[0].Command.Enabled);
 
             SegmentationProfilesMainComponent component = new SegmentationProfilesMainComponent();
             IPropertySet wizardParams = new PropertySetClass();
