@@ -198,8 +198,18 @@ namespace dalraRa.Tests
                 Find<TreeView>(wizard, "tvComponents").SelectedNode = nodes.First(n => n.Tag is CustTapestryProfileStudyItem);
                 Assert.True(wizard.Next(), "analysis chosen");
                 Assert.IsType<ProfilesSelectionPage>(wizard.CurrentPage);
+                ErrorProvider errors = (ErrorProvider)typeof(ProfilesSelectionPage)
+                    .GetField("EP", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wizard.CurrentPage);
+                ComboBox target = Find<ComboBox>(wizard, "cmbTargetProfile");
+                target.SelectedIndex = -1;
+                Assert.Equal("Specify a profile.", errors.GetError(target));
+                Assert.False(wizard.Next());
                 // Without segmentation data the profiles page refuses them (a check in force): the
                 // run goes on behind it, with the page's choices as its results.
+                target.SelectedItem = "Shoppers";
+                Find<ComboBox>(wizard, "cmbBaseProfile").SelectedItem = "Market";
+                Assert.Equal("No segmentation data is available to use 'Shoppers' with.", errors.GetError(target));
+                Assert.False(wizard.Next());
             }
             results.SetProperty("SSTargetProfile", "Shoppers");
             results.SetProperty("SSBaseProfile", "Market");
