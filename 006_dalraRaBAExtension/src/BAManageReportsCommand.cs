@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
-using System.IO;
 using System.Runtime.InteropServices;
 
 using BAInterfaces;
@@ -10,8 +8,8 @@ using dalraRa.Common;
 namespace dalraRa.BAExtension
 {
 	/// <summary>
-	/// Manage Reports (Reports menu): opens the active project's reports folder, where the reports
-	/// made by Run Reports and the wizards are kept, to open, rename or delete them.
+	/// Manage Reports (Reports menu): the reports of the active project, made by Run Reports and
+	/// the wizards, to open, rename or delete (BAManageReportsComponent).
 	/// </summary>
 	[Guid("9F3B6A2E-1C4D-4B7E-8A5F-0D2C3E4F5A6B")]
 	[ComVisible(true)]
@@ -45,24 +43,7 @@ namespace dalraRa.BAExtension
 
 		protected override IBA9Component MainComponent
 		{
-			get { return null; }
-		}
-
-		public override void OnClick()
-		{
-			try
-			{
-				IBAProject project = Utilities.GetActiveProject(m_App);
-				if (project == null)
-					throw new BAUserInfoException("There is no active project.");
-				string folder = project.ReportsFolder.Path;
-				Directory.CreateDirectory(folder);
-				Process.Start(new ProcessStartInfo(folder) { UseShellExecute = true });
-			}
-			catch (Exception ex)
-			{
-				MsgUtilities.ShowErrorMessage(m_App, ex.Message);
-			}
+			get { return new BAManageReportsComponent(); }
 		}
 	}
 }
