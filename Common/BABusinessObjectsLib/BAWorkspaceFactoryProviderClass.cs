@@ -22,9 +22,9 @@ namespace BABusinessObjectsLib
                 case esriBAWorkspaceFactoryTypes.esriBAFile:
                     return new BDSFileWorkspaceFactory();
                 case esriBAWorkspaceFactoryTypes.esriAccessFile_Compressed:
-                    return new PackagedDataWorkspaceFactory("{5B1C2F8E-3A6D-4C8B-9E27-1D4F0A6B3C51}", "Compressed Business Analyst Data");
+                    return new PackagedDataWorkspaceFactory("{5B1C2F8E-3A6D-4C8B-9E27-1D4F0A6B3C51}", "Compressed packaged data");
                 default:
-                    return new PackagedDataWorkspaceFactory("{9D3E4A7B-2C5F-4E18-8B06-6A1F7C2D9E40}", "Business Analyst Data");
+                    return new PackagedDataWorkspaceFactory("{9D3E4A7B-2C5F-4E18-8B06-6A1F7C2D9E40}", "Packaged data");
             }
         }
 

@@ -1,7 +1,7 @@
 namespace dalraRa.BAInterfaces
 {
     /// <summary>
-    /// The Business Analyst extension as an extension of the host application (every
+    /// The extension as an extension of the host application (every
     /// IBAExtension is one); it also gives components the processor that runs their tools.
     /// </summary>
     public interface IBA9ApplicationExt : ESRI.ArcGIS.esriSystem.IExtension, IBAComponentManager

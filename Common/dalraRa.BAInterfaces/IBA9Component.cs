@@ -3,7 +3,7 @@ using ESRI.ArcGIS.esriSystem;
 namespace dalraRa.BAInterfaces
 {
     /// <summary>
-    /// A Business Analyst component: a job that a command, a shortcut or a wizard page starts.
+    /// A component of the extension: a job that a command, a shortcut or a wizard page starts.
     /// Init hands it the application and its input properties and returns the number of wizard
     /// pages it added; Execute runs it with the values its wizard pages collected.
     /// </summary>

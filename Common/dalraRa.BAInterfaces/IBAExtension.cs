@@ -1,7 +1,7 @@
 namespace dalraRa.BAInterfaces
 {
     /// <summary>
-    /// The Business Analyst extension as its components see it.
+    /// The extension as its components see it.
     /// </summary>
     public interface IBAExtension : IBA9ApplicationExt
     {

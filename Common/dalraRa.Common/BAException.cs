@@ -3,7 +3,7 @@ using System;
 namespace dalraRa.Common
 {
     /// <summary>
-    /// An error of a Business Analyst operation; the message is shown to the user.
+    /// An error of an operation of the extension; the message is shown to the user.
     /// </summary>
     public class BAException : Exception
     {

@@ -8,7 +8,7 @@ namespace dalraRa.Common
     {
         protected BaseSegmentationCommand()
         {
-            m_category = "Business Analyst Segmentation";
+            m_category = "BA Segmentation";
         }
 
         public override bool Enabled

@@ -5,14 +5,14 @@ namespace dalraRa.Common
 {
     /// <summary>
     /// Context help of pages and dialogs: the topic is the page's full class name, looked up in
-    /// the product's help file (Help\BusinessAnalyst.chm beside the product's assemblies). When
+    /// the product's help file (Help\BAExtension.chm beside the product's assemblies). When
     /// no help is installed the user is told so.
     /// </summary>
     public static class ContextHelpUtilities
     {
         public static string HelpFilePath
         {
-            get { return Path.Combine(Path.GetDirectoryName(typeof(ContextHelpUtilities).Assembly.Location), "Help", "BusinessAnalyst.chm"); }
+            get { return Path.Combine(Path.GetDirectoryName(typeof(ContextHelpUtilities).Assembly.Location), "Help", "BAExtension.chm"); }
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace dalraRa.Common
     /// </summary>
     public static class MsgUtilities
     {
-        public const string Caption = "Business Analyst";
+        public const string Caption = "BA";
 
         private static IWin32Window Owner(IntPtr hWnd)
         {

@@ -26,12 +26,12 @@ namespace dalraRa.Common
         public const string BAExtensionProgID = "dalraRa.BAExtension.BAExtension";
 
         /// <summary>Licence code of the extension in the host's licence manager.</summary>
-        public const string BAExtensionLicenseCode = "BusinessAnalyst";
+        public const string BAExtensionLicenseCode = "BAExtension";
 
         public const string SegmentationExtensionLicenseCode = "Segmentation";
 
         /// <summary>Name of the toolbox of the product's supporting geoprocessing tools.</summary>
-        public const string BASupportingToolboxName = "Business Analyst Supporting Tools";
+        public const string BASupportingToolboxName = "BA Supporting Tools";
 
         /// <summary>Folder of the supporting toolbox: "Toolboxes" beside the product's assemblies.</summary>
         public static string BASupportingToolboxFolderPath
@@ -340,7 +340,7 @@ namespace dalraRa.Common
         }
     
         /// <summary>Description that marks the group layer of the active project's items in the map.</summary>
-        public const string ProjectGroupLayerDescription = "Business Analyst project";
+        public const string ProjectGroupLayerDescription = "BA project";
 
         /// <summary>The extension's analysis extent (the area analyses are limited to); null for the full extent.</summary>
         public static IGeometry GetCurrentAnalysisExtent()
@@ -638,7 +638,7 @@ namespace dalraRa.Common
         /// <summary>The product's folder for temporary files (made when missing).</summary>
         public static string GetTemporaryFolder()
         {
-            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "BusinessAnalyst");
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "BAExtension");
             System.IO.Directory.CreateDirectory(folder);
             return folder;
         }

@@ -111,7 +111,7 @@ namespace dalraRa.Common
         }
     
         /// <summary>Description of the group layer named after the analysis extent in use.</summary>
-        public const string AnalysisGroupLayerDescription = "Business Analyst analysis extent";
+        public const string AnalysisGroupLayerDescription = "BA analysis extent";
 
         public static IMxDocument GetDocument()
         {

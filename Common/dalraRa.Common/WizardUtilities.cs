@@ -13,7 +13,7 @@ namespace dalraRa.Common
     public static class WizardUtilities
     {
         /// <summary>Title of the wizards' message boxes.</summary>
-        public const string BAMessageBoxTitle = "Business Analyst";
+        public const string BAMessageBoxTitle = "BA";
 
         /// <summary>The "none" choice of field lists, as the GP functions read it.</summary>
         public const string NoneStringLowercased = "<none>";

@@ -135,12 +135,12 @@ namespace dalraRa.GpFunctions
 			}
 			if (m_areasLayer == null || m_areasLayer.FeatureClass == null)
 			{
-				// Standard geography levels come with the Business Analyst data.
-				throw new BAException("The areas are not available: standard geography needs the Business Analyst data.");
+				// Standard geography levels come with the extension's data.
+				throw new BAException("The areas are not available: standard geography needs the extension's data.");
 			}
 			if (m_paramsSupport.GetBoolValue(IN_USE_DEMO_DATA))
 			{
-				throw new BAException("Market counts from demographic data need the Business Analyst data, which is not available.");
+				throw new BAException("Market counts from demographic data need the extension's data, which is not available.");
 			}
 			if (Text(OUT_FEATURE_CLASS) == null)
 			{

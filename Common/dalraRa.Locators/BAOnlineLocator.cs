@@ -14,8 +14,8 @@ namespace dalraRa.Locators
 
 		public BAOnlineLocator()
 		{
-			Name = "Business Analyst Online";
-			Description = "Online geocoding service of Business Analyst";
+			Name = "BA Online";
+			Description = "Online geocoding service of the extension";
 		}
 
 		public string Name { get; set; }

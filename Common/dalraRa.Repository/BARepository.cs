@@ -9,7 +9,7 @@ namespace dalraRa.Repository
 {
     /// <summary>
     /// The repository: a root directory (HomePath; the global property "RepositoryPath", else
-    /// "ArcGIS\Business Analyst\Repository" in the user's documents) holding
+    /// "ArcGIS\BA\Repository" in the user's documents) holding
     ///   Projects\&lt;project&gt;\&lt;folder&gt;\&lt;item&gt;\ ... (see BAProject, BAFolder, BAFolderItem),
     /// the business listings folders and the template folders. Everything is read from disk
     /// when asked for, so Refresh has nothing to reread. The default project always exists.
@@ -31,7 +31,7 @@ namespace dalraRa.Repository
             {
                 string path = BARegistryUtilities.GetGlobalProperty("RepositoryPath") as string;
                 if (string.IsNullOrEmpty(path))
-                    path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ArcGIS", "Business Analyst", "Repository");
+                    path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ArcGIS", "BA", "Repository");
                 return path;
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for the online Business Analyst server's drive-time report (/rest/report/DriveTime): for each store
+// Stand-in for the extension's online server's drive-time report (/rest/report/DriveTime): for each store
 // (Stores: a JSON record set of points with the ID field StoreIDField) and radius (Radii: "1;3;5"), the area that
 // is reached along straight lines: the circle of the radius in miles (DistanceUnits esriMiles ...) or of the distance
 // a car at 30 mph covers in the radius in minutes (esriDriveTimeUnitsMinutes). Donut=True leaves the inner area out.

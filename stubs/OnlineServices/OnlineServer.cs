@@ -1,4 +1,4 @@
-// Stand-in for the online Business Analyst server: an HTTP listener on 127.0.0.1 that hands each request to the
+// Stand-in for the extension's online server: an HTTP listener on 127.0.0.1 that hands each request to the
 // service of its path (/rest/report/DriveTime) and writes the service's JSON answer.
 using System;
 using System.Collections.Specialized;

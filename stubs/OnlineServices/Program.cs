@@ -1,4 +1,4 @@
-// Stand-in for the online Business Analyst server: starts the server on 127.0.0.1 (port from the first argument,
+// Stand-in for the extension's online server: starts the server on 127.0.0.1 (port from the first argument,
 // 8471 by default) until the process ends. The product finds it through the global property BAOServerURL.
 using System;
 using System.Threading;

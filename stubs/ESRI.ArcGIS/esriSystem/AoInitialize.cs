@@ -4,7 +4,7 @@ namespace ESRI.ArcGIS.esriSystem
 {
     public interface IAoInitialize
     {
-        /// <summary>Whether the licence of the extension (its product code, e.g. "BusinessAnalyst") is checked out.</summary>
+        /// <summary>Whether the licence of the extension (its product code, e.g. "BAExtension") is checked out.</summary>
         bool IsExtensionCheckedOut(string extensionCode);
     }
 
