@@ -31,6 +31,7 @@ namespace dalraRa.Common
         private void Place()
         {
             Rectangle owner = m_owner.RectangleToScreen(m_owner.ClientRectangle);
+            m_form.StartPosition = FormStartPosition.Manual;
             m_form.Location = new Point(owner.Right, owner.Top);
             m_form.Height = Math.Max(m_form.MinimumSize.Height, owner.Height);
         }
