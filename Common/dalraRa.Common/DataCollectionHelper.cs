@@ -16,6 +16,9 @@ namespace dalraRa.Common
     {
         private static List<Variable> s_variables;
 
+        /// <summary>The names of the data collections, as the update tool listed them last.</summary>
+        public static IList<string> DataCollections { get; internal set; } = new List<string>();
+
         public static string DataCollectionsPath
         {
             get { return Path.Combine(Repository.BARepository.HomePath, "Data Collections"); }

@@ -35,6 +35,9 @@ namespace dalraRa.GpFunctions
 			GPFunctionRegistry.Register(GPSpatialOverlay.GPNAME, () => new GPSpatialOverlay());
 			GPFunctionRegistry.Register(GPThematicMapping.GPNAME, () => new GPThematicMapping());
 			GPFunctionRegistry.Register(GPDissolveByAttribute.GPNAME, () => new GPDissolveByAttribute());
+
+			// Data collections
+			GPFunctionRegistry.Register(GPUpdateDataCollections.GPNAME, () => new GPUpdateDataCollections());
 		}
 	}
 }

@@ -170,7 +170,7 @@ namespace dalraRa.Tests
             call.Invoke(null, new object[] { component, application, new PropertySetClass() });
         }
 
-        /// <summary>Runs the action; every message box it shows is closed (and its text kept).</summary>
+        /// <summary>Runs the action; every message box it shows is answered Yes, or closed (and its text kept).</summary>
         private static List<string> CloseMessages(Action action)
         {
             List<string> texts = new List<string>();
@@ -184,7 +184,11 @@ namespace dalraRa.Tests
                             continue;
                         System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                         texts.Add(text == null ? form.Text : (string)text.GetValue(form));
-                        form.Close();
+                        System.Reflection.FieldInfo buttons = form.GetType().GetField("msgbox_buttons", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                        if (buttons != null && (MessageBoxButtons)buttons.GetValue(form) == MessageBoxButtons.YesNo)
+                            form.DialogResult = DialogResult.Yes;
+                        else
+                            form.Close();
                     }
                 };
                 timer.Start();
@@ -195,7 +199,7 @@ namespace dalraRa.Tests
 
         #endregion
 
-        [Fact(Skip = "BAExtension.UpdateDataCollections, the last step of Execute, runs the geoprocessing tool UpdateDataCollections, which no file holds yet; the BDS, the summarized points and the .bdr are written before that.")]
+        [Fact]
         public void AnalysisLayerFromOwnDataSummarizesThePointsByArea()
         {
             string folder = NewFolder();
@@ -207,6 +211,7 @@ namespace dalraRa.Tests
             AddFeature(stores, At(2, 2), "SALES", 100.0);
             AddFeature(stores, At(5, 7), "SALES", 50.0);
             AddFeature(stores, At(15, 5), "SALES", 30.0);
+            AddFeature(stores, At(12, 8), "SALES", 20.0);
 
             HostSession session = Start(folder);
             try
@@ -234,7 +239,15 @@ namespace dalraRa.Tests
 
                 BDSWizardComponent component = new BDSWizardComponent();
                 InitWithoutPages(component, session.Application);
-                CloseMessages(() => component.Execute(results, new PropertySetClass()));
+                List<string> messages = CloseMessages(() => component.Execute(results, new PropertySetClass()));
+
+                // The data collections were rebuilt with the new layer's, and the layer was offered to the map (and added).
+                Assert.Contains("tracts", dalraRa.Common.DataCollectionHelper.DataCollections);
+                Assert.Contains(dalraRa.Common.DataCollectionHelper.GetVariables(), v => v.Name == "SALES");
+                Assert.Contains(messages, m => m.Contains("tracts.bds"));
+                IMap map = ((IMxDocument)session.Application.Document).FocusMap;
+                Assert.Equal(1, map.LayerCount);
+                Assert.EndsWith("tracts.bds", map.get_Layer(0).Name);
 
                 // The layer's description lists both variables...
                 BDSLib.IBDSReader bds = new BDSLib.BDSReaderProvider().GetBDSReader(bdsFile);
@@ -249,7 +262,7 @@ namespace dalraRa.Tests
                 for (IRow row = cursor.NextRow(); row != null; row = cursor.NextRow())
                     sales[(string)row.get_Value(summarized.FindField("TRACT_ID"))] = Convert.ToDouble(row.get_Value(summarized.FindField("SALES")));
                 Assert.Equal(150.0, sales["A"], 6);
-                Assert.Equal(30.0, sales["B"], 6);
+                Assert.Equal(50.0, sales["B"], 6);
             }
             finally
             {

@@ -150,7 +150,7 @@ namespace ESRI.ArcGIS.Geodatabase
         }
 
         /// <summary>
-        /// The class ID the callers compare with: shapefile {34DAE34F-...} (003 and 005),
+        /// The class ID the callers compare with: shapefile {A06ADB96-...} (003's dBASE; 005 reads it like its shapefile ID),
         /// file geodatabase {71FE75F0-...} (005), personal geodatabase {DD48C96A-...} (003);
         /// the others their class's GUID.
         /// </summary>
@@ -160,7 +160,7 @@ namespace ESRI.ArcGIS.Geodatabase
             switch (Kind)
             {
                 case WorkspaceKind.Shapefile:
-                    uid.Value = "{34DAE34F-DBE2-409C-8F85-DDBB46138011}";
+                    uid.Value = "{A06ADB96-D95C-11D1-AA81-00C04FA33A15}";
                     break;
                 case WorkspaceKind.FileGdb:
                     uid.Value = "{71FE75F0-EA0C-4406-873E-B7D53748AE7E}";
