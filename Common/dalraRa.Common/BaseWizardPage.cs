@@ -32,6 +32,8 @@ namespace dalraRa.Common
         protected IApplication m_application;
         protected IPropertySet m_wizardParams;
         protected IPropertySet m_resultProperties;
+        /// <summary>Whether a page that lists fields shows them as a tree (else as a list).</summary>
+        protected bool m_blIsTreeView = true;
 
         private string m_pageName;
         private string m_caption = "";

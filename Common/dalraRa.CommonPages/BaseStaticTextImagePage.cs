@@ -38,6 +38,12 @@ namespace dalraRa.CommonPages
                 hintLabel.Text = Hint;
         }
 
+        /// <summary>Whether a change of the control updates the page's text; pages leave out controls of their own.</summary>
+        protected virtual bool CheckForUpdateText(Control control)
+        {
+            return true;
+        }
+
         public override bool OnLoad()
         {
             bool result = base.OnLoad();

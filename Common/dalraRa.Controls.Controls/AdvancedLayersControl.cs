@@ -29,6 +29,8 @@ namespace dalraRa.Controls.Controls
         public future1Layers CheckedFilterPart { get; set; }
         public future1Layers UncheckedFilterPart { get; set; }
         public bool UseCheckboxFilter { get; set; }
+        /// <summary>The text of the filter check box (UseCheckboxFilter).</summary>
+        public string FilterCheckboxText { get; set; }
 
         /// <summary>Whether the list starts with a "none" entry.</summary>
         public bool NoneValue

@@ -153,6 +153,12 @@ namespace dalraRa.Controls
             return false;
         }
 
+        /// <summary>Gives the grid the dialogs' font, as the pages' other controls have.</summary>
+        public static void NormalizeC1FlexGrid(Control grid)
+        {
+            grid.Font = System.Drawing.SystemFonts.MessageBoxFont;
+        }
+
         /// <summary>Tells the user that fields of the saved field list are missing from the data.</summary>
         public static void FieldsListControlMessage()
         {
