@@ -271,6 +271,27 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void AdditionalLayerKeptInTheWizardParametersOpensAgain()
+        {
+            string folder = NewFolder();
+            IFeatureClass stores = NewShapefile(folder, "stores", esriGeometryType.esriGeometryPoint, "SALES", esriFieldType.esriFieldTypeDouble);
+            HostSession session = Start(folder);
+            try
+            {
+                // The wizard keeps an additional layer as its workspace factory's class ID and reopens it from that ID.
+                AODatasetWrapper wrapper = new AODatasetWrapper();
+                wrapper.SetDataset((IDataset)stores);
+                IDataset reopened = wrapper.GetDataset();
+                Assert.Equal("stores", reopened.Name);
+                Assert.IsAssignableFrom<IFeatureClass>(reopened);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        [Fact]
         public void AnalysisLayerWhoseMainLayerIsNoLayerIsRefusedAndLeavesNoFile()
         {
             string folder = NewFolder();

@@ -11,7 +11,7 @@ namespace ESRI.ArcGIS.DataSourcesFile
         protected override string Description { get { return "Shapefile Data"; } }
     }
 
-    [Guid("5A3B2C1D-7E8F-4A6B-9C0D-1E2F3A4B5C62")]
+    [Guid("A06ADB96-D95C-11D1-AA81-00C04FA33A15")]
     public class ShapefileWorkspaceFactoryClass : ShapefileWorkspaceFactory
     {
     }

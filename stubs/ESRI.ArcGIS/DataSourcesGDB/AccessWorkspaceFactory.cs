@@ -12,7 +12,7 @@ namespace ESRI.ArcGIS.DataSourcesGDB
         protected override string Description { get { return "Personal Geodatabase"; } }
     }
 
-    [Guid("5A3B2C1D-7E8F-4A6B-9C0D-1E2F3A4B5C66")]
+    [Guid("DD48C96A-D92A-11D1-AA81-00C04FA33A15")]
     public class AccessWorkspaceFactoryClass : AccessWorkspaceFactory
     {
     }

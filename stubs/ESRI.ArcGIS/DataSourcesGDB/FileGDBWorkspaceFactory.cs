@@ -12,7 +12,7 @@ namespace ESRI.ArcGIS.DataSourcesGDB
         protected override string Description { get { return "File Geodatabase"; } }
     }
 
-    [Guid("5A3B2C1D-7E8F-4A6B-9C0D-1E2F3A4B5C64")]
+    [Guid("71FE75F0-EA0C-4406-873E-B7D53748AE7E")]
     public class FileGDBWorkspaceFactoryClass : FileGDBWorkspaceFactory
     {
     }

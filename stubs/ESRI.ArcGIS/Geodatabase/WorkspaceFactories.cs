@@ -152,7 +152,7 @@ namespace ESRI.ArcGIS.Geodatabase
         /// <summary>
         /// The class ID the callers compare with: shapefile {A06ADB96-...} (003's dBASE; 005 reads it like its shapefile ID),
         /// file geodatabase {71FE75F0-...} (005), personal geodatabase {DD48C96A-...} (003);
-        /// the others their class's GUID.
+        /// the others their class's GUID. The factory classes carry these GUIDs, so a stored ID creates its factory again.
         /// </summary>
         public UID GetClassID()
         {
