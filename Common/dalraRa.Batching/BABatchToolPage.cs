@@ -2,13 +2,14 @@ using System.Windows.Forms;
 using ESRI.ArcGIS.esriSystem;
 using dalraRa.BAInterfaces;
 using dalraRa.Common;
+using dalraRa.Repository;
 
 namespace dalraRa.Batching
 {
 	/// <summary>
 	/// The batch tab of the BA window: the tasks that components deferred in the active project
-	/// (their trade areas and analyses) instead of running them at once. The window refreshes it
-	/// while the tab shows.
+	/// (its Tasks folder) instead of running them at once. The list is read again when the tab
+	/// shows.
 	/// </summary>
 	public class BABatchToolPage : TabPage
 	{
@@ -36,11 +37,8 @@ namespace dalraRa.Batching
 			try
 			{
 				IBAProject project = Utilities.GetActiveProject(UtilitiesDesktop.GetApplication());
-				if (project != null)
-				{
-					AddTasks(project.TradeAreasFolder, "Trade areas");
-					AddTasks(project.AnalysesFolder, "Analyses");
-				}
+				foreach (string name in BABatchToolComponent.GetTaskNames(project))
+					m_tasks.Items.Add(new ListViewItem(new[] { name, BADeferredTaskItem.TasksFolderName }));
 			}
 			catch (System.Exception ex)
 			{
@@ -52,17 +50,12 @@ namespace dalraRa.Batching
 			}
 		}
 
-		private void AddTasks(IBAFolder folder, string folderCaption)
+		/// <summary>The list is read again each time the tab is shown.</summary>
+		protected override void OnVisibleChanged(System.EventArgs e)
 		{
-			if (folder == null)
-				return;
-			IArray names = folder.GetItemsNames(null);
-			for (int i = 0; i < names.Count; i++)
-			{
-				string name = names.get_Element(i) as string;
-				if (folder.GetItem(name, null) is IBADeferredTaskItem)
-					m_tasks.Items.Add(new ListViewItem(new[] { name, folderCaption }));
-			}
+			base.OnVisibleChanged(e);
+			if (Visible)
+				RefreshList();
 		}
 	}
 }

@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+
+using ESRI.ArcGIS.ArcMapUI;
+using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.DataSourcesFile;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Framework;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+
+using dalraRa.BAInterfaces;
+using dalraRa.Batching;
+using dalraRa.Common;
+using dalraRa.TradeArea;
+using Xunit;
+using static dalraRa.Tests.TestData;
+
+namespace dalraRa.Tests
+{
+    /// <summary>
+    /// The extension window's project jobs in the started program, behind the licence check: batch tasks,
+    /// preferences and study area setup, each component through its pages and Execute. The stores
+    /// and polygons are made here, in a temporary project repository.
+    /// </summary>
+    [Collection("Repository")]
+    public class ProjectJobsTests : IDisposable
+    {
+        private readonly string m_folder;
+        private readonly Host.HostSession m_session;
+        private readonly AppRef m_app;
+        private readonly IMap m_map;
+
+        public ProjectJobsTests()
+        {
+            m_folder = Path.Combine(Path.GetTempPath(), "pjtest_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_folder);
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(m_folder, "Repository"));
+            m_session = Host.HostSession.Start();
+            m_app = m_session.Application;
+            m_map = ((IMxDocument)m_app.Document).FocusMap;
+        }
+
+        public void Dispose()
+        {
+            m_session.Close();
+            try { Directory.Delete(m_folder, true); } catch { }
+        }
+
+        [Fact]
+        public void SimpleRingsSavedAsATaskAreListedAndRunMakeTheWizardsRings()
+        {
+            m_map.AddLayer(MakeLayer("stores", esriGeometryType.esriGeometryPoint, Point(0, 0), Point(20000, 0)));
+            string direct = RunSimpleRings(null);
+            string deferred = RunSimpleRings("Rings task");
+            IBAProject project = Utilities.GetActiveProject(m_app);
+            // Saved as a task: the trade area has no rings yet.
+            Assert.Null(ItemClass(project.TradeAreasFolder, deferred));
+
+            // The Batch tab lists the task.
+            var tab = new BABatchToolPage();
+            tab.RefreshList();
+            Assert.Equal(new[] { "Rings task" }, tab.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>().Select(i => i.Text));
+
+            var batch = new BABatchToolComponent();
+            IPropertySet wizardParams = new PropertySetClass(), results = new PropertySetClass();
+            batch.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(batch, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                CheckedListBox tasks = (CheckedListBox)Find(wizard, "lstTasks");
+                // Nothing checked: the page says so and goes no further.
+                Assert.False(wizard.Finish());
+                Assert.Equal(BABatchTasksPage.MSG_NO_TASK, Find(wizard, "lblMessage").Text);
+                tasks.SetItemChecked(tasks.Items.IndexOf("Rings task"), true);
+                Assert.True(wizard.Finish());
+            }
+            batch.Execute(results, wizardParams);
+
+            Func<string, string[]> rings = name => Features(ItemClass(project.TradeAreasFolder, name))
+                .Select(f => f.get_Value(f.Fields.FindField("AREA_ID")) + ":" + Math.Round(((IArea)f.Shape).Area)).OrderBy(s => s).ToArray();
+            Assert.Equal(4, rings(deferred).Length);
+            Assert.Equal(rings(direct), rings(deferred));
+            Assert.NotNull(Utilities.FindLayerInMapByName(deferred, m_map));
+        }
+
+        #region Helpers
+
+        /// <summary>
+        /// Simple rings of 1 and 2 km around all stores through the trade-area wizard; with a task
+        /// name the job is saved as that task (as a caller that defers it sets the name page's
+        /// results). Returns the trade area's name.
+        /// </summary>
+        private string RunSimpleRings(string taskName)
+        {
+            var component = new SimpleRingsComponent();
+            IPropertySet wizardParams = new PropertySetClass(), results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());
+                ((RadioButton)Find(wizard, "optRings2")).Checked = true;
+                Find(wizard, "txtRadius1").Text = "1";
+                Find(wizard, "txtRadius2").Text = "2";
+                Assert.True(wizard.Next());
+                Assert.True(wizard.Finish());
+            }
+            if (taskName != null)
+            {
+                results.SetProperty(TANamePage.DEFER_TASK, true);
+                results.SetProperty(TANamePage.DEFER_TASK_NAME, taskName);
+            }
+            CatchMessages(() => component.Execute(results, wizardParams));
+            return (string)results.GetProperty("ItemName");
+        }
+
+        private static IFeatureClass ItemClass(IBAFolder folder, string name)
+        {
+            IBAMultiLayerItem item = (IBAMultiLayerItem)folder.GetItem(name, "");
+            return DBUtilities.OpenDataset(DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(item.MainLayerPath)) as IFeatureClass;
+        }
+
+        private static IGeometry Point(double x, double y)
+        {
+            IPoint point = new PointClass();
+            point.PutCoords(x, y);
+            return point;
+        }
+
+        /// <summary>A shapefile layer (projected, meters) with STORE_ID numbered from 1.</summary>
+        private IFeatureLayer MakeLayer(string name, esriGeometryType geometryType, params IGeometry[] shapes)
+        {
+            IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(m_folder, 0);
+            IFeatureClass featureClass = workspace.CreateFeatureClass(name, (IFields)ShapefileFields(geometryType, "STORE_ID"), null, null, esriFeatureType.esriFTSimple, "Shape", "");
+            for (int i = 0; i < shapes.Length; i++)
+            {
+                IFeature feature = featureClass.CreateFeature();
+                feature.Shape = shapes[i];
+                feature.set_Value(featureClass.FindField("STORE_ID"), (i + 1).ToString());
+                feature.Store();
+            }
+            IFeatureLayer layer = new FeatureLayerClass();
+            layer.FeatureClass = featureClass;
+            ((ILayer)layer).Name = name;
+            return layer;
+        }
+
+        private static Control Find(BAManagedWizardImpl wizard, string name)
+        {
+            Control page = (Control)(wizard.CurrentPage is BaseWizardPage.LightWeightPageDelegate
+                ? ((BaseWizardPage.LightWeightPageDelegate)wizard.CurrentPage).RealPageInstance
+                : wizard.CurrentPage);
+            return page.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>Runs the action; every message box it shows is read and closed. Returns the texts.</summary>
+        private static List<string> CatchMessages(Action action)
+        {
+            List<string> texts = new List<string>();
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
+                    {
+                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
+                        form.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return texts;
+        }
+
+        #endregion
+    }
+}
