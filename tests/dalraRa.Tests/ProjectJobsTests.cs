@@ -13,6 +13,7 @@ using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 
 using dalraRa.BAInterfaces;
+using dalraRa.BAPreferences;
 using dalraRa.Batching;
 using dalraRa.Common;
 using dalraRa.TradeArea;
@@ -85,6 +86,41 @@ namespace dalraRa.Tests
             Assert.Equal(4, rings(deferred).Length);
             Assert.Equal(rings(direct), rings(deferred));
             Assert.NotNull(Utilities.FindLayerInMapByName(deferred, m_map));
+        }
+
+        [Fact]
+        public void APreferenceChangedOnThePageIsWhatItsReaderReads()
+        {
+            object scenarios = BARegistryUtilities.GetGlobalProperty("EnableScenarios");
+            object country = BARegistryUtilities.GetGlobalProperty("DefaultGeoenrichmentCountry");
+            try
+            {
+                var component = new BAPreferencesComponent();
+                IPropertySet wizardParams = new PropertySetClass(), results = new PropertySetClass();
+                component.Init(m_app, wizardParams);
+                using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+                {
+                    Assert.True(wizard.Start());
+                    ((CheckBox)Find(wizard, "chkEnableScenarios")).Checked = true;
+                    Find(wizard, "txtDefaultGeoenrichmentCountry").Text = "USA";
+                    Assert.False(wizard.Finish());
+                    Assert.Equal(BAPreferencesPage.MSG_COUNTRY, Find(wizard, "lblMessage").Text);
+                    Find(wizard, "txtDefaultGeoenrichmentCountry").Text = "CA";
+                    Assert.True(wizard.Finish());
+                }
+                component.Execute(results, wizardParams);
+
+                Assert.Equal("CA", GlobalProperties.DefaultGeoenrichmentCountry);
+                // The main menu now offers the scenario player.
+                Assert.True(GlobalProperties.EnableScenarios);
+                CommandBar menu = (CommandBar)m_session.CommandBars.Find("dalraRa.BAExtension.BABusinessMenu");
+                Assert.Contains(menu.Items, i => i.Command is dalraRa.BAExtension.ScenarioPlayer.ShowPlayerCommand);
+            }
+            finally
+            {
+                BARegistryUtilities.SetGlobalProperty("EnableScenarios", scenarios ?? "False");
+                BARegistryUtilities.SetGlobalProperty("DefaultGeoenrichmentCountry", country ?? "US");
+            }
         }
 
         #region Helpers
