@@ -123,6 +123,51 @@ namespace dalraRa.Tests
             }
         }
 
+        [Fact]
+        public void AStudyAreaSavedFromASelectedPolygonBecomesTheAnalysisExtent()
+        {
+            IFeatureLayer districts = MakeLayer("districts", esriGeometryType.esriGeometryPolygon, Square(0, 0, 1000), Square(5000, 0, 2000));
+            m_map.AddLayer(districts);
+            IBAProject project = Utilities.GetActiveProject(m_app);
+            project.StudyAreasFolder.CreateItem("Downtown", "");
+            // The main menu's first item is Study Area Setup, behind the licence check.
+            CommandItem first = ((CommandBar)m_session.CommandBars.Find("dalraRa.BAExtension.BABusinessMenu")).Items.First();
+            Assert.IsType<dalraRa.BAExtension.BAStudyAreaSetupCommand>(first.Command);
+            Assert.False(first.Command.Enabled);
+
+            var component = new dalraRa.BAExtension.StudyAreaSetupComponent();
+            IPropertySet wizardParams = new PropertySetClass(), results = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                ((RadioButton)Find(wizard, "optSelected")).Checked = true;
+                Assert.False(wizard.Next());
+                Assert.Equal(dalraRa.BAExtension.StudyAreaSourcePage.MSG_NO_SELECTION, Find(wizard, "lblMessage").Text);
+                ((IFeatureSelection)districts).Add(districts.FeatureClass.GetFeature(1));
+                Assert.True(wizard.Next());
+                // A name in use: the page says so and goes no further.
+                Control name = Find(wizard, "tbName");
+                name.Text = "Downtown";
+                ErrorProvider errors = (ErrorProvider)typeof(dalraRa.CommonPages.BaseNamePage).GetField("errorProvider",
+                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(name.Parent);
+                Assert.Equal(dalraRa.BAExtension.StudyAreaNamePage.MSG_NAME_IN_USE, errors.GetError(name));
+                Assert.False(wizard.Finish());
+                name.Text = "Center";
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            // Set Analysis Extent lists it; chosen, it is the analysis extent.
+            var extentMenu = new dalraRa.BAExtension.BAActiveExtentMultiItem();
+            Assert.Equal(3, extentMenu.OnPopup(m_app));
+            Assert.Equal("Center", extentMenu.get_ItemCaption(2));
+            extentMenu.OnItemClick(2);
+            IGeometry extent = ((IBAExtension)m_session.Extension).AnalysisExtent;
+            Assert.Equal(2000.0 * 2000.0, ((IArea)extent).Area, 0);
+            Assert.Equal(6000.0, extent.Envelope.XMin + extent.Envelope.Width / 2, 0);
+        }
+
         #region Helpers
 
         /// <summary>
@@ -158,6 +203,15 @@ namespace dalraRa.Tests
         {
             IBAMultiLayerItem item = (IBAMultiLayerItem)folder.GetItem(name, "");
             return DBUtilities.OpenDataset(DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(item.MainLayerPath)) as IFeatureClass;
+        }
+
+        private static IGeometry Square(double x, double y, double size)
+        {
+            IPointCollection ring = new PolygonClass();
+            object missing = Type.Missing;
+            foreach (double[] corner in new[] { new[] { x, y }, new[] { x, y + size }, new[] { x + size, y + size }, new[] { x + size, y } })
+                ring.AddPoint((IPoint)Point(corner[0], corner[1]), ref missing, ref missing);
+            return (IGeometry)ring;
         }
 
         private static IGeometry Point(double x, double y)
