@@ -13,6 +13,7 @@ using ESRI.ArcGIS.Geoprocessing;
 
 using dalraRa.BAInterfaces;
 using dalraRa.Common;
+using dalraRa.Reports;
 using dalraRa.Repository;
 
 namespace dalraRa.Batching
@@ -21,8 +22,9 @@ namespace dalraRa.Batching
 	/// Runs the deferred tasks of the active project (`Tasks/&lt;name&gt;/task.xml`, written by
 	/// BADeferredTaskItem): for each task chosen on its page, every tool's GP function is created
 	/// by name and given its saved parameter values, the tools run in the order of their
-	/// dependencies (a dependency hands a tool's output value on to a later tool's input), and the
-	/// outputs to display are added to the map through the project item the task makes.
+	/// dependencies (a dependency hands a tool's output value on to a later tool's input), the
+	/// report tool makes its report, and the outputs to display are added to the map through the
+	/// project item the task makes.
 	/// </summary>
 	[ComVisible(true)]
 	[Guid("6B1D2E47-8C3A-4F59-9E21-3A7C5D0B8F64")]
@@ -74,7 +76,8 @@ namespace dalraRa.Batching
 			XElement task = XDocument.Load(path).Root;
 			List<XElement> tools = task.Elements("Tool").ToList();
 			List<XElement> dependencies = task.Elements("Dependency").ToList();
-			Dictionary<string, IArray> done = new Dictionary<string, IArray>();
+			// The parameter values of the tools that have run, as text.
+			Dictionary<string, Dictionary<string, string>> done = new Dictionary<string, Dictionary<string, string>>();
 			while (done.Count < tools.Count)
 			{
 				// The next tool whose source tools have all run.
@@ -84,28 +87,57 @@ namespace dalraRa.Batching
 				if (tool == null)
 					throw new BAException("The tools of the task " + taskName + " depend on each other in a circle.");
 				string toolName = (string)tool.Attribute("Name");
-				dalraRa.GpFunctions.GPFunctionsRegistration.RegisterAll();
-				IGPFunction function = GPFunctionRegistry.Create((string)tool.Attribute("Function"));
-				if (function == null)
-					throw new BAException("The task " + taskName + " names the unknown function " + (string)tool.Attribute("Function") + ".");
-				IArray parameters = function.ParameterInfo;
-				foreach (XElement parameter in tool.Elements("Parameter"))
-					SetValue(parameters, (string)parameter.Attribute("Name"), parameter.Value);
+				Dictionary<string, string> values = tool.Elements("Parameter").ToDictionary(p => (string)p.Attribute("Name"), p => p.Value);
 				foreach (XElement dependency in dependencies.Where(d => (string)d.Attribute("TargetTool") == toolName && d.Attribute("TargetParameter") != null))
 				{
-					IGPValue source = Find(done[(string)dependency.Attribute("SourceTool")], (string)dependency.Attribute("SourceParameter"))?.Value;
-					SetValue(parameters, (string)dependency.Attribute("TargetParameter"), source == null ? "" : source.GetAsText());
+					string value;
+					done[(string)dependency.Attribute("SourceTool")].TryGetValue((string)dependency.Attribute("SourceParameter"), out value);
+					values[(string)dependency.Attribute("TargetParameter")] = value ?? "";
 				}
-				ExecuteGPFunction(null, function, parameters);
-				done[toolName] = parameters;
+				done[toolName] = RunTool(tool, values, taskName);
 			}
 			foreach (XElement output in task.Elements("Output"))
 			{
-				IArray parameters;
-				IGPParameter parameter = done.TryGetValue((string)output.Attribute("Tool"), out parameters) ? Find(parameters, (string)output.Attribute("Parameter")) : null;
-				if (parameter != null && parameter.Value != null)
-					ShowOutput(project, (string)task.Attribute("Item"), parameter.Value.GetAsText());
+				Dictionary<string, string> values;
+				string value = null;
+				if (done.TryGetValue((string)output.Attribute("Tool"), out values))
+					values.TryGetValue((string)output.Attribute("Parameter"), out value);
+				if (!string.IsNullOrEmpty(value))
+					ShowOutput(project, (string)task.Attribute("Item"), value);
 			}
+		}
+
+		/// <summary>
+		/// Runs a tool with the parameter values; returns the values after the run. The report of
+		/// the trade areas (a TAReportsComponent tool) is made as its component makes it, named
+		/// after the task.
+		/// </summary>
+		private Dictionary<string, string> RunTool(XElement tool, Dictionary<string, string> values, string taskName)
+		{
+			if ((string)tool.Attribute("Type") == typeof(TAReportsComponent).FullName)
+			{
+				string value;
+				TAReportsComponent report = new TAReportsComponent(true) { Application = m_application, ReportName = taskName, ReportTitle = taskName };
+				report.InPath = values.TryGetValue("InputFeatureLayer", out value) ? value : null;
+				report.StoreIDTag = values.TryGetValue("IDField", out value) ? value : null;
+				report.Execute(null, null);
+				return values;
+			}
+			GpFunctions.GPFunctionsRegistration.RegisterAll();
+			IGPFunction function = GPFunctionRegistry.Create((string)tool.Attribute("Function"));
+			if (function == null)
+				throw new BAException("The task " + taskName + " names the unknown function " + (string)tool.Attribute("Function") + ".");
+			IArray parameters = function.ParameterInfo;
+			foreach (KeyValuePair<string, string> value in values)
+				SetValue(parameters, value.Key, value.Value);
+			ExecuteGPFunction(null, function, parameters);
+			Dictionary<string, string> result = new Dictionary<string, string>();
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				IGPParameter parameter = (IGPParameter)parameters.get_Element(i);
+				result[parameter.Name] = parameter.Value == null ? "" : parameter.Value.GetAsText();
+			}
+			return result;
 		}
 
 		private static IGPParameter Find(IArray parameters, string name)

@@ -86,6 +86,9 @@ namespace dalraRa.Tests
             Assert.Equal(4, rings(deferred).Length);
             Assert.Equal(rings(direct), rings(deferred));
             Assert.NotNull(Utilities.FindLayerInMapByName(deferred, m_map));
+            // The task's report tool made the report on the rings, named after the task.
+            string report = Path.Combine(project.ReportsFolder.Path, "Rings task", dalraRa.Reports.TAReportsComponent.REPORT_FILE_NAME);
+            Assert.Equal(6, File.ReadAllLines(report).Length); // title, header and the 4 rings
         }
 
         [Fact]
@@ -172,8 +175,8 @@ namespace dalraRa.Tests
 
         /// <summary>
         /// Simple rings of 1 and 2 km around all stores through the trade-area wizard; with a task
-        /// name the job is saved as that task (as a caller that defers it sets the name page's
-        /// results). Returns the trade area's name.
+        /// name the job, with its report, is saved as that task (as a caller that defers it sets
+        /// the name page's results). Returns the trade area's name.
         /// </summary>
         private string RunSimpleRings(string taskName)
         {
@@ -188,6 +191,7 @@ namespace dalraRa.Tests
                 Find(wizard, "txtRadius1").Text = "1";
                 Find(wizard, "txtRadius2").Text = "2";
                 Assert.True(wizard.Next());
+                ((CheckBox)Find(wizard, "chbCreateReport")).Checked = taskName != null;
                 Assert.True(wizard.Finish());
             }
             if (taskName != null)
