@@ -14,9 +14,11 @@ namespace dalraRa.Batching
 	public class BABatchToolPage : TabPage
 	{
 		private readonly ListView m_tasks = new ListView();
+		private static BABatchToolPage s_page;
 
 		public BABatchToolPage()
 		{
+			s_page = this;
 			m_tasks.Dock = DockStyle.Fill;
 			m_tasks.View = View.Details;
 			m_tasks.FullRowSelect = true;
@@ -48,6 +50,13 @@ namespace dalraRa.Batching
 			{
 				m_tasks.EndUpdate();
 			}
+		}
+
+		/// <summary>Lists the tasks again after one was saved, when the window's batch tab shows.</summary>
+		public static void RefreshShown()
+		{
+			if (s_page != null && s_page.Visible)
+				s_page.RefreshList();
 		}
 
 		/// <summary>The list is read again each time the tab is shown.</summary>

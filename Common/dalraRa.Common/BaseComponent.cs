@@ -313,6 +313,7 @@ namespace dalraRa.Common
             task.ItemName = itemName;
             task.AddTool(function, parameters, "CommonFunctionTool");
             task.Save();
+            dalraRa.Batching.BABatchToolPage.RefreshShown();
             return task;
         }
 
