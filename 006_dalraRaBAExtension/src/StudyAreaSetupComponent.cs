@@ -53,8 +53,6 @@ namespace dalraRa.BAExtension
             IGeometry polygon = StudyAreaSourcePage.GetPolygon(m_application, resultProperties);
 
             IBAFolder folder = project.StudyAreasFolder;
-            if (folder.ItemExists(name, ""))
-                folder.DeleteItem(name, "");
             IBAMultiLayerItem item = (IBAMultiLayerItem)folder.CreateItem(name, "");
             IFeatureClass featureClass = TradeAreaFunctionUtilities.CreateOutputFeatureClass(
                 DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(item.MainLayerPath),
