@@ -1,17 +1,20 @@
 using System;
 using System.IO;
-using BABusinessObjectsLib;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
 using dalraRa.Common;
-using dalraRa.Repository;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Geodatabase;
+
+[assembly: InternalsVisibleTo("dalraRa.Tests")]
 
 namespace dalraRa.BAAddBusinessListings
 {
     /// <summary>
-    /// Runs a business search of the selected search (the installed listings or a custom
-    /// business-listings dataset) and adds the businesses found to the map as a layer, written
-    /// into the active project's custom data folder.
+    /// Runs a business search of the selected search (installed, custom or online listings, or the
+    /// web search) and shows what it found in the results form (SearchResultsForm), where the user
+    /// pages, filters, sorts and removes rows and names the layer; on Finish the rows kept are
+    /// written into the active project's custom data folder and added to the map as a layer.
     /// </summary>
     public class SearchComponent
     {
@@ -19,67 +22,72 @@ namespace dalraRa.BAAddBusinessListings
 
         public SearchOptions SearchOptions { get; set; }
 
-        /// <summary>The description (metadata.xml) of the dataset the selected search looks in.</summary>
-        public static string MetadataOfSelectedSearch
-        {
-            get
-            {
-                SearchProvider? selected = SearchFactory.SelectedSearch;
-                if (!selected.HasValue)
-                    return null;
-                switch (selected.Value.Type)
-                {
-                    case SearchType.StandardLocal:
-                        return SearchFactory.StandardSearchMetadata;
-                    case SearchType.Custom:
-                        var item = BARepository.Default.ABLCustomDataFolder.CustomBusinessListings.GetItem(selected.Value.CustomDataName) as BABLCustomBusinessDataItem;
-                        return item == null ? null : item.DatasetMetadataPath;
-                    default:
-                        // The online and Bing searches need their services, which can't be reached.
-                        return null;
-                }
-            }
-        }
-
         public void Execute()
         {
-            string metadata = MetadataOfSelectedSearch;
-            if (string.IsNullOrEmpty(metadata) || !File.Exists(metadata))
-                throw new BAUserInfoException(res.localization.IDS_ERROR_METADATA_FILE_DOE_NOT_EXIST);
-            string outputDirectory = Utilities.GetActiveProject(ArcGIS.Application).CustomDataFolder.Path;
-            IFeatureLayer layer = Search(SearchFactory.SelectedSearch.Value, metadata, SearchQuery, SearchOptions ?? SearchOptions.Default, outputDirectory);
-            if (layer == null)
-                MsgUtilities.ShowMessage(res.localization.IDS_NO_RECORDS_FOUND);
+            SearchOptions options = SearchOptions ?? SearchOptions.Default;
+            if (options.Locations == null)
+                options.Locations = SearchOptions.Default.Locations;
+            Search search = SearchFactory.CreateSearch();
+            SearchResult result = Find(search, SearchQuery, options);
+            if (result == null)
+                search.Dispose();
             else
-                Utilities.AddLayerToDocument(layer);
+                ShowResults(search, result, options);
         }
 
         /// <summary>
-        /// Searches (BASearch) the dataset of the provider, described by the metadata file; the
-        /// businesses found (in the options' initial sorting, or the dataset's default order) are
-        /// written to a new shapefile of the output folder named after the query, and a layer of
-        /// it is returned; null when none was found.
+        /// Runs the search; when it finds nothing (the web search takes no empty query), the
+        /// code's message says so and null is returned.
         /// </summary>
-        public static IFeatureLayer Search(SearchProvider provider, string metadata, string query, SearchOptions options, string outputDirectory)
+        internal static SearchResult Find(Search search, string query, SearchOptions options)
         {
-            if (options.Locations == null)
-                options.Locations = SearchOptions.Default.Locations;
-            using (var search = new BASearch(provider, metadata))
-            using (SearchResult result = search.Invoke(query, options))
+            SearchResult result = search.Invoke(query, options);
+            if (result != null && result.RowCount > 0)
+                return result;
+            if (result != null)
+                result.Dispose();
+            MsgUtilities.ShowMessage(res.localization.IDS_NO_RECORDS_FOUND);
+            return null;
+        }
+
+        /// <summary>The results form, as the search left it; Finish makes the layer of the rows kept.</summary>
+        private void ShowResults(Search search, SearchResult result, SearchOptions options)
+        {
+            var form = new SearchResultsForm();
+            try
             {
-                if (result.RowCount == 0)
-                    return null;
-                string name = string.IsNullOrWhiteSpace(query) ? res.localization.IDS_SHOW_ALL_LAYER_NAME : query;
-                name = IOUtilities.MakeValidFolderName(name);
-                Directory.CreateDirectory(outputDirectory);
-                string layerName = Path.GetFileName(IOUtilities.GetFreeFilenameNoExtension(outputDirectory, name, new[] { ".shp", ".lyr" }, " "));
-                IFeatureClassName fcName = new FeatureClassNameClass
-                {
-                    Name = layerName,
-                    WorkspaceName = new WorkspaceNameClass { PathName = outputDirectory, WorkspaceFactoryProgID = "esriDataSourcesFile.ShapefileWorkspaceFactory" }
-                };
-                return result.CreateFeatureLayer(fcName, layerName, new Set<int>(), new Set<int>(), null);
+                form.SearchQuery = SearchQuery;
+                form.SearchOptions = options;
+                form.Search = search;
+                form.Result = result;
+                if (form.ShowDialog(ArcGIS.Window) != DialogResult.OK || form.Result == null)
+                    return;
+                string outputDirectory = Utilities.GetActiveProject(ArcGIS.Application).CustomDataFolder.Path;
+                IFeatureLayer layer = CreateLayer(form.Result, outputDirectory, form.LayerName, form.RemovedTemporary, form.RemovedPermanently);
+                if (layer != null)
+                    Utilities.AddLayerToDocument(layer);
             }
+            finally
+            {
+                form.Result = null;
+                form.Search = null;
+                form.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Writes the rows of the result but those removed (for now or for good) to a new shapefile
+        /// of the output folder under the layer's name; the layer of it.
+        /// </summary>
+        internal static IFeatureLayer CreateLayer(SearchResult result, string outputDirectory, string layerName, Set<int> removedTemporary, Set<int> removedPermanently)
+        {
+            Directory.CreateDirectory(outputDirectory);
+            IFeatureClassName fcName = new FeatureClassNameClass
+            {
+                Name = layerName,
+                WorkspaceName = new WorkspaceNameClass { PathName = outputDirectory, WorkspaceFactoryProgID = "esriDataSourcesFile.ShapefileWorkspaceFactory" }
+            };
+            return result.CreateFeatureLayer(fcName, layerName, removedTemporary, removedPermanently, null);
         }
     }
 }

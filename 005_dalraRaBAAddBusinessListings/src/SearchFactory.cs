@@ -40,6 +40,85 @@ namespace dalraRa.BAAddBusinessListings
             get { return AGOUtilities.SignedInWithOrganizationalLevel2Account; }
         }
 
+        /// <summary>
+        /// The description (metadata.xml) of the dataset the selected search looks in: the
+        /// installed listings' or the custom listings'; null for the online and web searches,
+        /// which have none.
+        /// </summary>
+        public static string MetadataFilePathOfSelectedData
+        {
+            get
+            {
+                SearchProvider? selected = SelectedSearch;
+                if (!selected.HasValue)
+                    return null;
+                switch (selected.Value.Type)
+                {
+                    case SearchType.StandardLocal:
+                        return StandardSearchMetadata;
+                    case SearchType.Custom:
+                        var item = BARepository.Default.ABLCustomDataFolder.CustomBusinessListings.GetItem(selected.Value.CustomDataName) as BABLCustomBusinessDataItem;
+                        return item == null ? null : item.DatasetMetadataPath;
+                    default:
+                        return null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Where the installed listings' description lay before they had a folder of their own
+        /// (metadata.xml of the preset data folder); null for the other searches.
+        /// </summary>
+        public static string MetadataFilePathOfSelectedData_Old
+        {
+            get
+            {
+                BACommonInterfacesLib.IDSDataset dataset = DatasetUtilities.CurrentDataset;
+                if (SelectedSearchType != SearchType.StandardLocal || dataset == null || string.IsNullOrEmpty(dataset.PresetDataDir))
+                    return null;
+                return Path.Combine(dataset.PresetDataDir, "metadata.xml");
+            }
+        }
+
+        /// <summary>
+        /// A new search of the selected provider: the web search, or the business-listings search
+        /// of the online data or of the local dataset (whose description must exist).
+        /// </summary>
+        internal static Search CreateSearch()
+        {
+            SearchProvider provider = SelectedSearch.Value;
+            if (provider.Type == SearchType.Bing)
+                return new BingSearch();
+            if (provider.Type == SearchType.Online)
+                return new BASearch(provider, null);
+            string metadata = MetadataFilePathOfSelectedData;
+            if (string.IsNullOrEmpty(metadata) || !File.Exists(metadata))
+                metadata = MetadataFilePathOfSelectedData_Old;
+            if (string.IsNullOrEmpty(metadata) || !File.Exists(metadata))
+                throw new BAUserInfoException(res.localization.IDS_ERROR_METADATA_FILE_DOE_NOT_EXIST);
+            return new BASearch(provider, metadata);
+        }
+
+        /// <summary>
+        /// What the provider's search can do: the local searches all of it (custom listings have
+        /// neither places to name nor exclude lists), the online search no show-all nor permanent
+        /// removal, the web search none of the options.
+        /// </summary>
+        internal static SearchOptionFlags GetSupportedOptions(SearchProvider provider)
+        {
+            switch (provider.Type)
+            {
+                case SearchType.StandardLocal:
+                    return SearchOptionFlags.All;
+                case SearchType.Custom:
+                    return SearchOptionFlags.All & ~SearchOptionFlags.SpecificLocations & ~SearchOptionFlags.RemovePermanently;
+                case SearchType.Online:
+                    return SearchOptionFlags.CompanyNameOnly | SearchOptionFlags.ExactMatch | SearchOptionFlags.Limit | SearchOptionFlags.Locations | SearchOptionFlags.SpecificLocations;
+                default:
+                    return SearchOptionFlags.None;
+            }
+        }
+
         /// <summary>The search chosen last; the standard local search when none was chosen.</summary>
         public static SearchProvider? SelectedSearch
         {

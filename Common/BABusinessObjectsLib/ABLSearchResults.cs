@@ -27,7 +27,7 @@ namespace BABusinessObjectsLib
 
         /// <summary>
         /// Writes the results into a new feature class named by featureClassName (in its workspace)
-        /// and returns a layer of it. excludeList = indices (in the shown order) of rows left out;
+        /// and returns a layer of it. excludeList = OIDs of the rows left out;
         /// or includeList = the only rows kept. A page size above 0 writes that page only.
         /// </summary>
         IFeatureLayer CreateFeatureLayer(IFeatureClassName featureClassName, string layerName, int[] excludeList, int[] includeList,
@@ -201,12 +201,12 @@ namespace BABusinessObjectsLib
             if (includeList != null)
             {
                 var kept = new HashSet<int>(includeList);
-                indices = indices.Where(kept.Contains);
+                indices = indices.Where(i => kept.Contains(m_oids[i]));
             }
             else if (excludeList != null)
             {
                 var removed = new HashSet<int>(excludeList);
-                indices = indices.Where(i => !removed.Contains(i));
+                indices = indices.Where(i => !removed.Contains(m_oids[i]));
             }
 
             var workspace = (IFeatureWorkspace)((IName)featureClassName.WorkspaceName).Open();

@@ -13,7 +13,7 @@ namespace BABusinessObjectsLib
         int MasterMaxRange { get; set; }
     }
 
-    public class PartialProgressorClass : IPartialProgressor, ITrackCancel
+    public class PartialProgressorClass : IPartialProgressor, ITrackCancel, IStepProgressor
     {
         private ITrackCancel m_master;
         private readonly PartialStepProgressor m_progressor;
@@ -77,6 +77,17 @@ namespace BABusinessObjectsLib
         }
 
         /// <summary>Maps its position onto the master's step progressor.</summary>
+        // The progressor's own range, as the step progressor it also is.
+        string IProgressor.Message { get { return m_progressor.Message; } set { m_progressor.Message = value; } }
+        int IStepProgressor.MinRange { get { return m_progressor.MinRange; } set { m_progressor.MinRange = value; } }
+        int IStepProgressor.MaxRange { get { return m_progressor.MaxRange; } set { m_progressor.MaxRange = value; } }
+        int IStepProgressor.Position { get { return m_progressor.Position; } set { m_progressor.Position = value; } }
+        int IStepProgressor.StepValue { get { return m_progressor.StepValue; } set { m_progressor.StepValue = value; } }
+        int IStepProgressor.OffsetPosition(int offsetValue) { return m_progressor.OffsetPosition(offsetValue); }
+        void IProgressor.Show() { m_progressor.Show(); }
+        void IProgressor.Hide() { m_progressor.Hide(); }
+        void IProgressor.Step() { m_progressor.Step(); }
+
         private class PartialStepProgressor : IStepProgressor
         {
             private readonly PartialProgressorClass m_owner;

@@ -273,7 +273,7 @@ namespace dalraRa.Common
 
         /// <summary>
         /// Creates a simple feature class with the fields given (they must include the geometry
-        /// field); fields gets the fields the feature class has.
+        /// field); fields gets the input fields one for one, as the class holds them.
         /// </summary>
         public static IFeatureClass CreateFeatureClass(IFeatureWorkspace workspace, string name, IFields inputFields, out IFields fields)
         {
@@ -282,7 +282,17 @@ namespace dalraRa.Common
                 if (inputFields.get_Field(i).Type == esriFieldType.esriFieldTypeGeometry)
                     shapeFieldName = inputFields.get_Field(i).Name;
             IFeatureClass featureClass = workspace.CreateFeatureClass(name, inputFields, null, null, esriFeatureType.esriFTSimple, shapeFieldName, "");
-            fields = featureClass.Fields;
+            // The input fields one for one, as the class holds them (its shape and OID fields).
+            IFieldsEdit fixedFields = new FieldsClass();
+            for (int i = 0; i < inputFields.FieldCount; i++)
+            {
+                IField input = inputFields.get_Field(i);
+                string held = input.Type == esriFieldType.esriFieldTypeGeometry ? featureClass.ShapeFieldName
+                    : input.Type == esriFieldType.esriFieldTypeOID ? featureClass.OIDFieldName : input.Name;
+                int index = featureClass.FindField(held);
+                fixedFields.AddField(index < 0 ? input : featureClass.Fields.get_Field(index));
+            }
+            fields = fixedFields;
             return featureClass;
         }
     

@@ -26,5 +26,11 @@ namespace dalraRa.Common
                 return value;
             return null;
         }
+
+        /// <summary>Whether any feature of the layer is selected.</summary>
+        public static bool AnyFeatures(this IFeatureSelection selection)
+        {
+            return selection.SelectionSet != null && selection.SelectionSet.Count > 0;
+        }
     }
 }

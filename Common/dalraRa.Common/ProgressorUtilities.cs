@@ -76,6 +76,12 @@ namespace dalraRa.Common
                 progressor.Step();
         }
 
+        /// <summary>A partial progressor (both a cancel tracker and a step progressor) steps its own range.</summary>
+        public static void DoStep(BABusinessObjectsLib.PartialProgressorClass progressor)
+        {
+            DoStep((IStepProgressor)progressor);
+        }
+
         /// <summary>Throws CancelException when the user has cancelled.</summary>
         public static void CheckCancel(ITrackCancel trackCancel)
         {

@@ -804,9 +804,32 @@ namespace dalraRa.Common
             return new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(value);
         }
 
+        /// <summary>The JSON's value; objects come as dictionaries, arrays as lists of objects (object[]).</summary>
         public static T DeserializeFromJson<T>(string json)
         {
-            return new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<T>(json);
+            var serializer = new System.Web.Script.Serialization.JavaScriptSerializer { MaxJsonLength = int.MaxValue };
+            object value = serializer.DeserializeObject(json);
+            return value is T ? (T)value : serializer.Deserialize<T>(json);
+        }
+        /// <summary>
+        /// Lays the control's children out from right to left (for right-to-left cultures): each
+        /// child keeps its distance from the other side.
+        /// </summary>
+        public static void Mirroring(Control control)
+        {
+            int width = control.ClientSize.Width;
+            foreach (Control child in control.Controls)
+                child.Left = width - child.Right;
+        }
+
+        /// <summary>Whether the dataset lies in the product's compressed data (its compressed workspace factory).</summary>
+        public static bool IsCompressedFGDBDataset(IDataset dataset)
+        {
+            if (dataset == null || dataset.Workspace == null || dataset.Workspace.WorkspaceFactory == null)
+                return false;
+            IWorkspaceFactory compressed = new BABusinessObjectsLib.BAWorkspaceFactoryProviderClass().GetWorkspaceFactory(
+                BACommonInterfacesLib.esriBAWorkspaceFactoryTypes.esriAccessFile_Compressed);
+            return ((IUID)dataset.Workspace.WorkspaceFactory.GetClassID()).Compare(compressed.GetClassID());
         }
     }
 }

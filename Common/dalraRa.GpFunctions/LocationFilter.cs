@@ -1,3 +1,4 @@
+using System.Linq;
 using BABusinessObjectsLib;
 using dalraRa.Common;
 using ESRI.ArcGIS.Carto;
@@ -53,6 +54,26 @@ namespace dalraRa.GpFunctions
         {
             var filter = new LocationFilter(bablTypeOfLocation.bablTOLPolygonalFeatures, layerName);
             filter.Filter.PutPolygonalLayerName(layerName, selectedFeaturesOnly);
+            return filter;
+        }
+
+        /// <summary>
+        /// The places named (as the load-by-location dialog gives them): a ZIP code where the data
+        /// has ZIP codes and the name is one, otherwise a locality.
+        /// </summary>
+        public static LocationFilter SpecificLocations(string[] locations, bool states, bool cities, bool zips)
+        {
+            locations = locations ?? new string[0];
+            var filter = new LocationFilter(bablTypeOfLocation.bablTOLBySpecificLocations, string.Join(", ", locations));
+            foreach (string location in locations)
+            {
+                bool zip = zips && location.Trim().Length > 0 && location.Trim().All(char.IsDigit);
+                filter.Filter.SpecificLocations.Add(new ABLSpecificLocationItem
+                {
+                    Type = zip ? bablSpecificLocationType.bablSpecificLocationZipCode : bablSpecificLocationType.bablSpecificLocationLocality,
+                    Value = location.Trim()
+                });
+            }
             return filter;
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the online Business Analyst server: an HTTP listener on 127.0.0.1 that hands each request to the
-// service of its path (/rest/report/DriveTime) and writes the service's JSON answer.
+// service of its path (/rest/report/DriveTime; the online business listings' .../SelectBusinesses/execute and
+// .../ExportBusinesses/execute; the web search's SOAP service) and writes the service's answer.
 using System;
 using System.Collections.Specialized;
 using System.IO;
@@ -21,7 +22,11 @@ namespace OnlineServices
         {
             BaseUrl = "http://127.0.0.1:" + port;
             m_listener.Prefixes.Add(BaseUrl + "/");
+            BusinessesFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "businesses.csv");
         }
+
+        /// <summary>The table of businesses that the business searches answer from (BusinessListings).</summary>
+        public string BusinessesFile { get; set; }
 
         /// <summary>The address to put in the product's BAOServerURL setting.</summary>
         public string BaseUrl { get; private set; }
@@ -61,10 +66,11 @@ namespace OnlineServices
             }
         }
 
-        private static void Answer(HttpListenerContext context)
+        private void Answer(HttpListenerContext context)
         {
             int status = 200;
             string answer;
+            string contentType = "application/json";
             try
             {
                 string body;
@@ -81,6 +87,19 @@ namespace OnlineServices
                 {
                     answer = DriveTimeService.Answer(form);
                 }
+                else if (path.EndsWith("/SelectBusinesses/execute", StringComparison.OrdinalIgnoreCase))
+                {
+                    answer = SelectBusinessesService.Answer(form, BusinessListings.Load(BusinessesFile));
+                }
+                else if (path.EndsWith("/ExportBusinesses/execute", StringComparison.OrdinalIgnoreCase))
+                {
+                    answer = "{\"results\":[]}";
+                }
+                else if (string.Equals(path, WebSearchService.PATH, StringComparison.OrdinalIgnoreCase))
+                {
+                    answer = WebSearchService.Answer(body, BusinessListings.Load(BusinessesFile));
+                    contentType = "text/xml; charset=utf-8";
+                }
                 else
                 {
                     status = 404;
@@ -95,7 +114,7 @@ namespace OnlineServices
 
             byte[] bytes = Encoding.UTF8.GetBytes(answer);
             context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json";
+            context.Response.ContentType = contentType;
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.OutputStream.Close();

@@ -445,22 +445,52 @@ namespace dalraRa.Tests
             return Path.Combine(item.FullPath, "metadata.xml");
         }
 
+        /// <summary>
+        /// The results form's part, which Mono can't open (its filters are WPF): the user removes the
+        /// rows of these names for now and keeps the rest. The OIDs of the rows removed.
+        /// </summary>
+        private static Set<int> RemoveRows(SearchResult result, int nameField, params string[] names)
+        {
+            var rows = new SearchResultRow[result.RowCount];
+            result.GetRows(0, rows.Length, rows, 0);
+            var removed = new Set<int>();
+            foreach (SearchResultRow row in rows.Where(r => names.Contains(r.GetValue(nameField))))
+                removed.Add(row.Oid);
+            return removed;
+        }
+
+        /// <summary>A server stand-in on this machine answering from the table of businesses (name, city, x, y) of the test.</summary>
+        private static OnlineServices.OnlineServer StartListingsServer(string folder, int port, params object[][] businesses)
+        {
+            string table = Path.Combine(folder, "listings.csv");
+            File.WriteAllLines(table, new[] { "ID,NAME,CATEGORY,ADDRESS,CITY,STATE,ZIP,PHONE,LONGITUDE,LATITUDE" }.Concat(businesses.Select((b, i) =>
+                string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},Shop,{0} Main St,{2},CA,9237{0},555-01{0},{3},{4}", i + 1, b[0], b[1], b[2], b[3]))));
+            var server = new OnlineServices.OnlineServer(port) { BusinessesFile = table };
+            server.Start();
+            return server;
+        }
+
         [Fact]
-        public void SearchCustomListingsFindsTheRowsAskedAndSavesThemAsALayer()
+        public void SearchCustomListingsMakesALayerOfTheRowsKeptInTheResultsForm()
         {
             string folder = NewFolder();
             IApplication app = NewApplication(folder);
-            string metadata = CreateShops(folder);
+            CreateShops(folder);
             string output = Path.Combine(folder, "out");
 
-            // As the search form passes them: the words, highest sales first.
-            var options = new SearchOptions { Limit = 100, InitialSorting = new SearchResultSorting { FieldName = "SALES", Descending = true } };
-            IFeatureLayer layer = SearchComponent.Search(new SearchProvider("Shops"), metadata, "cafe", options, output);
+            // Making the listings selected them as the search; the options as the form passes them.
+            var options = new SearchOptions { Limit = 100, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry, InitialSorting = new SearchResultSorting { FieldName = "SALES", Descending = true } };
+            using (Search search = SearchFactory.CreateSearch())
+            using (SearchResult result = SearchComponent.Find(search, "cafe", options))
+            {
+                Assert.Equal(2, result.RowCount);
+                int name = result.Fields.FindField("CONAME");
+                IFeatureLayer layer = SearchComponent.CreateLayer(result, output, "Cafes kept", RemoveRows(result, name, "Blue Cafe"), new Set<int>());
 
-            Assert.Equal("cafe", layer.Name);
-            Assert.True(File.Exists(Path.Combine(output, "cafe.shp")));
-            Assert.Equal(new[] { "Blue Cafe", "Green Cafe" }, Values(layer.FeatureClass, "CONAME"));
-            Assert.Equal(new[] { "120000", "95000" }, Values(layer.FeatureClass, "SALES"));
+                Assert.Equal("Cafes kept", layer.Name);
+                Assert.True(File.Exists(Path.Combine(output, "Cafes kept.shp")));
+                Assert.Equal(new[] { "Green Cafe" }, Values(layer.FeatureClass, "CONAME"));
+            }
         }
 
         [Fact]
@@ -468,16 +498,80 @@ namespace dalraRa.Tests
         {
             string folder = NewFolder();
             IApplication app = NewApplication(folder);
-            string metadata = CreateShops(folder);
-            string output = Path.Combine(folder, "out");
+            CreateShops(folder);
 
-            // No words: every business, cut to the limit; a layer name of the query's own.
-            IFeatureLayer all = SearchComponent.Search(new SearchProvider("Shops"), metadata, "", new SearchOptions { Limit = 3 }, output);
-            Assert.Equal(3, Values(all.FeatureClass, "CONAME").Count);
-            // An exact phrase in the wrong order finds nothing; no layer is made.
-            Assert.Null(SearchComponent.Search(new SearchProvider("Shops"), metadata, "cafe green", new SearchOptions { Limit = 100, ExactMatch = true }, output));
-            IFeatureLayer green = SearchComponent.Search(new SearchProvider("Shops"), metadata, "green cafe", new SearchOptions { Limit = 100, ExactMatch = true }, output);
-            Assert.Equal(new[] { "Green Cafe" }, Values(green.FeatureClass, "CONAME"));
+            using (Search search = SearchFactory.CreateSearch())
+            {
+                // No words: every business (show all), cut to the limit.
+                using (SearchResult all = SearchComponent.Find(search, "", new SearchOptions { Limit = 3, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry }))
+                    Assert.Equal(3, all.RowCount);
+                // An exact phrase in the wrong order finds nothing: the code's message, no result.
+                List<string> messages = CatchMessages(() => Assert.Null(SearchComponent.Find(search, "cafe green", new SearchOptions { Limit = 100, ExactMatch = true, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry })));
+                Assert.Equal(new[] { dalraRa.BAAddBusinessListings.res.localization.IDS_NO_RECORDS_FOUND }, messages);
+                using (SearchResult green = SearchComponent.Find(search, "green cafe", new SearchOptions { Limit = 100, ExactMatch = true, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry }))
+                    Assert.Equal(1, green.RowCount);
+            }
+        }
+
+        [Fact]
+        public void OnlineSearchFindsTheServersListingsAndMakesALayerOfTheRowsKept()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            using (StartListingsServer(folder, 18473,
+                new object[] { "Blue Cafe", "Redlands", -117.18, 34.05 }, new object[] { "Corner Bakery", "Riverside", -117.39, 33.95 },
+                new object[] { "Green Cafe", "Redlands", -117.17, 34.06 }, new object[] { "Harbor Cafe", "Venice", -118.47, 33.99 }))
+            {
+                BARegistryUtilities.SetGlobalProperty(dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName, "http://127.0.0.1:18473/GeoEnrichment");
+                // The online search needs an organizational account; the sign-in answers "not
+                // signed in", so it is offered nowhere: the try begins behind that check.
+                Assert.False(SearchFactory.IsOnlineSearchAvailable);
+                SearchFactory.SelectedSearch = new SearchProvider(SearchType.Online);
+
+                using (Search search = SearchFactory.CreateSearch())
+                using (SearchResult result = SearchComponent.Find(search, "cafe", SearchOptions.Default))
+                {
+                    Assert.Equal(3, result.RowCount);
+                    int name = result.Fields.FindField("CONAME");
+                    IFeatureLayer layer = SearchComponent.CreateLayer(result, Path.Combine(folder, "out"), "Online cafes", RemoveRows(result, name, "Harbor Cafe"), new Set<int>());
+
+                    Assert.Equal("Online cafes", layer.Name);
+                    Assert.Equal(new[] { "Blue Cafe", "Green Cafe" }, Values(layer.FeatureClass, "CONAME").OrderBy(n => n));
+                }
+            }
+        }
+
+        [Fact]
+        public void WebSearchPagesThroughTheServersListingsAndMakesALayerOfTheRowsKept()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            // More cafes than a page of the service holds (25), and a shop that isn't one.
+            object[][] businesses = Enumerable.Range(1, 27).Select(i => new object[] { "Cafe " + i, "Redlands", -117.18 + i * 0.001, 34.05 })
+                .Concat(new[] { new object[] { "Book Store", "Redlands", -117.17, 34.06 } }).ToArray();
+            using (StartListingsServer(folder, 18474, businesses))
+            {
+                BARegistryUtilities.SetGlobalProperty(dalraRa.BAAddBusinessListings.BingService.BingSearchService.ServiceUrlPropertyName, "http://127.0.0.1:18474" + OnlineServices.WebSearchService.PATH);
+                SearchFactory.SelectedSearch = new SearchProvider(SearchType.Bing);
+
+                using (Search search = SearchFactory.CreateSearch())
+                {
+                    // An empty query: the code's message, and no further.
+                    Assert.Equal(new[] { dalraRa.BAAddBusinessListings.res.localization.IDS_NO_RECORDS_FOUND }, CatchMessages(() => Assert.Null(SearchComponent.Find(search, "", SearchOptions.Default))));
+
+                    using (SearchResult result = SearchComponent.Find(search, "cafe", SearchOptions.Default))
+                    {
+                        Assert.Equal(27, result.RowCount);
+                        int name = result.Fields.FindField(dalraRa.BAAddBusinessListings.res.localization.IDS_VECOLUMNNAMENAME);
+                        IFeatureLayer layer = SearchComponent.CreateLayer(result, Path.Combine(folder, "out"), "Web cafes", new Set<int>(), RemoveRows(result, name, "Cafe 3"));
+
+                        Assert.Equal("Web cafes", layer.Name);
+                        List<string> kept = Values(layer.FeatureClass, dalraRa.BAAddBusinessListings.res.localization.IDS_VECOLUMNNAMENAME);
+                        Assert.Equal(26, kept.Count);
+                        Assert.DoesNotContain("Cafe 3", kept);
+                    }
+                }
+            }
         }
 
         #endregion

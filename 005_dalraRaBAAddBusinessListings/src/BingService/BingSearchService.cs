@@ -17,15 +17,21 @@ namespace dalraRa.BAAddBusinessListings.BingService
 {
     class BingSearchService
     {
+        /// <summary>The global property that holds the service's address, when it isn't the usual one.</summary>
+        public const string ServiceUrlPropertyName = "BingSearchServiceUrl";
+
         #region Public Functions
         public BABusinessObjectsLib.VESearchResults Search(BingSearchQuery q, ITrackCancel trackCancel)
         {
             SearchService client = new BAAddBusinessListings.BingService.SearchService();
+            // The service's address may be set (e.g. to a replacement on this machine).
+            if (BARegistryUtilities.GetGlobalProperty(ServiceUrlPropertyName) is string url && url.Length > 0)
+                client.Url = url;
 
             SearchRequest request = new SearchRequest();
 
             IDSDataset DSDataset = DatasetUtilities.CurrentDataset;
-            IDSTasks DSTasks = DSDataset.Tasks;
+            IDSTasks DSTasks = DSDataset == null ? null : DSDataset.Tasks;
 
             if (DSTasks != null)
             {
