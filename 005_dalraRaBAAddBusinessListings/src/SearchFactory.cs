@@ -143,7 +143,8 @@ namespace dalraRa.BAAddBusinessListings
 
         /// <summary>
         /// The searches that come with the product: the local search of the installed listings
-        /// (when the current data set has them) and the online search (when signed in).
+        /// (when the current data set has them), the online search (when signed in) and the web
+        /// search.
         /// </summary>
         public static List<SearchProvider> PreinstalledSearches
         {
@@ -155,6 +156,7 @@ namespace dalraRa.BAAddBusinessListings
                     searches.Add(new SearchProvider(SearchType.StandardLocal));
                 if (IsOnlineSearchAvailable)
                     searches.Add(new SearchProvider(SearchType.Online));
+                searches.Add(new SearchProvider(SearchType.Bing));
                 return searches;
             }
         }

@@ -7,7 +7,8 @@ namespace dalraRa.LoadData
 {
     /// <summary>
     /// Adds business listings to the map: it has no wizard pages; running it opens the search form
-    /// (SearchQueryForm), which searches and adds the businesses found as a layer.
+    /// (SearchQueryForm), which searches, shows what it found in the results form and adds the rows
+    /// kept there as a layer.
     /// </summary>
     public class LoadDataComponent : BaseComponent
     {
