@@ -60,12 +60,8 @@ namespace dalraRa.BAAddBusinessListings
                 form.SearchOptions = options;
                 form.Search = search;
                 form.Result = result;
-                if (form.ShowDialog(ArcGIS.Window) != DialogResult.OK || form.Result == null)
-                    return;
-                string outputDirectory = Utilities.GetActiveProject(ArcGIS.Application).CustomDataFolder.Path;
-                IFeatureLayer layer = CreateLayer(form.Result, outputDirectory, form.LayerName, form.RemovedTemporary, form.RemovedPermanently);
-                if (layer != null)
-                    Utilities.AddLayerToDocument(layer);
+                if (form.ShowDialog(ArcGIS.Window) == DialogResult.OK && form.Result != null)
+                    AddLayer(form.Result, form.LayerName, form.RemovedTemporary, form.RemovedPermanently);
             }
             finally
             {
@@ -76,18 +72,23 @@ namespace dalraRa.BAAddBusinessListings
         }
 
         /// <summary>
-        /// Writes the rows of the result but those removed (for now or for good) to a new shapefile
-        /// of the output folder under the layer's name; the layer of it.
+        /// What Finish does: writes the rows of the result but those removed (for now or for good)
+        /// to a new shapefile of the active project's custom data folder under the layer's name, and
+        /// adds the layer of it to the map; the layer.
         /// </summary>
-        internal static IFeatureLayer CreateLayer(SearchResult result, string outputDirectory, string layerName, Set<int> removedTemporary, Set<int> removedPermanently)
+        internal static IFeatureLayer AddLayer(SearchResult result, string layerName, Set<int> removedTemporary, Set<int> removedPermanently)
         {
+            string outputDirectory = Utilities.GetActiveProject(ArcGIS.Application).CustomDataFolder.Path;
             Directory.CreateDirectory(outputDirectory);
             IFeatureClassName fcName = new FeatureClassNameClass
             {
                 Name = layerName,
                 WorkspaceName = new WorkspaceNameClass { PathName = outputDirectory, WorkspaceFactoryProgID = "esriDataSourcesFile.ShapefileWorkspaceFactory" }
             };
-            return result.CreateFeatureLayer(fcName, layerName, removedTemporary, removedPermanently, null);
+            IFeatureLayer layer = result.CreateFeatureLayer(fcName, layerName, removedTemporary, removedPermanently, null);
+            if (layer != null)
+                Utilities.AddLayerToDocument(layer);
+            return layer;
         }
     }
 }

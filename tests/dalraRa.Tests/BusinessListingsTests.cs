@@ -476,7 +476,6 @@ namespace dalraRa.Tests
             string folder = NewFolder();
             IApplication app = NewApplication(folder);
             CreateShops(folder);
-            string output = Path.Combine(folder, "out");
 
             // Making the listings selected them as the search; the options as the form passes them.
             var options = new SearchOptions { Limit = 100, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry, InitialSorting = new SearchResultSorting { FieldName = "SALES", Descending = true } };
@@ -485,10 +484,13 @@ namespace dalraRa.Tests
             {
                 Assert.Equal(2, result.RowCount);
                 int name = result.Fields.FindField("CONAME");
-                IFeatureLayer layer = SearchComponent.CreateLayer(result, output, "Cafes kept", RemoveRows(result, name, "Blue Cafe"), new Set<int>());
+                IFeatureLayer layer = SearchComponent.AddLayer(result, "Cafes kept", RemoveRows(result, name, "Blue Cafe"), new Set<int>());
 
+                // In the project's custom data and on the map, under the name given.
                 Assert.Equal("Cafes kept", layer.Name);
-                Assert.True(File.Exists(Path.Combine(output, "Cafes kept.shp")));
+                Assert.True(File.Exists(Path.Combine(Utilities.GetActiveProject(app).CustomDataFolder.Path, "Cafes kept.shp")));
+                IMap map = ((IMxDocument)app.Document).FocusMap;
+                Assert.Contains(layer, Enumerable.Range(0, map.LayerCount).Select(i => map.get_Layer(i)));
                 Assert.Equal(new[] { "Green Cafe" }, Values(layer.FeatureClass, "CONAME"));
             }
         }
@@ -533,7 +535,7 @@ namespace dalraRa.Tests
                 {
                     Assert.Equal(3, result.RowCount);
                     int name = result.Fields.FindField("CONAME");
-                    IFeatureLayer layer = SearchComponent.CreateLayer(result, Path.Combine(folder, "out"), "Online cafes", RemoveRows(result, name, "Harbor Cafe"), new Set<int>());
+                    IFeatureLayer layer = SearchComponent.AddLayer(result, "Online cafes", RemoveRows(result, name, "Harbor Cafe"), new Set<int>());
 
                     Assert.Equal("Online cafes", layer.Name);
                     Assert.Equal(new[] { "Blue Cafe", "Green Cafe" }, Values(layer.FeatureClass, "CONAME").OrderBy(n => n));
@@ -563,7 +565,7 @@ namespace dalraRa.Tests
                     {
                         Assert.Equal(27, result.RowCount);
                         int name = result.Fields.FindField(dalraRa.BAAddBusinessListings.res.localization.IDS_VECOLUMNNAMENAME);
-                        IFeatureLayer layer = SearchComponent.CreateLayer(result, Path.Combine(folder, "out"), "Web cafes", new Set<int>(), RemoveRows(result, name, "Cafe 3"));
+                        IFeatureLayer layer = SearchComponent.AddLayer(result, "Web cafes", new Set<int>(), RemoveRows(result, name, "Cafe 3"));
 
                         Assert.Equal("Web cafes", layer.Name);
                         List<string> kept = Values(layer.FeatureClass, dalraRa.BAAddBusinessListings.res.localization.IDS_VECOLUMNNAMENAME);
