@@ -516,6 +516,25 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void AnEmptyWebQueryShowsTheCodesMessageAndGoesNoFurther()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            using (var form = new SearchQueryForm())
+            {
+                // The search form of the menu command, as the user leaves it: the web search, no words.
+                form.Controls.OfType<ComboBox>().Single().SelectedItem = dalraRa.BAAddBusinessListings.res.localization.IDS_BING_BUSINESS_SEARCH;
+                form.SearchQuery = "";
+                form.Show();
+                List<string> messages = CatchMessages(() => ((Button)form.AcceptButton).PerformClick());
+
+                Assert.Equal(new[] { dalraRa.BAAddBusinessListings.res.localization.IDS_NO_RECORDS_FOUND }, messages);
+                Assert.Equal(SearchType.Bing, SearchFactory.SelectedSearchType);
+                Assert.Equal(0, ((IMxDocument)app.Document).FocusMap.LayerCount);
+            }
+        }
+
+        [Fact]
         public void OnlineSearchFindsTheServersListingsAndMakesALayerOfTheRowsKept()
         {
             string folder = NewFolder();
@@ -558,9 +577,6 @@ namespace dalraRa.Tests
 
                 using (Search search = SearchFactory.CreateSearch())
                 {
-                    // An empty query: the code's message, and no further.
-                    Assert.Equal(new[] { dalraRa.BAAddBusinessListings.res.localization.IDS_NO_RECORDS_FOUND }, CatchMessages(() => Assert.Null(SearchComponent.Find(search, "", SearchOptions.Default))));
-
                     using (SearchResult result = SearchComponent.Find(search, "cafe", SearchOptions.Default))
                     {
                         Assert.Equal(27, result.RowCount);
