@@ -1,10 +1,8 @@
-// The web search service's message types (SOAP, document/literal, XmlSerializer), the part of the
+// The web search service's message types (SOAP, document/literal, XmlSerializer): the part of the
 // service's generated proxy that Reference.cs and BingSearchService.cs use but don't hold.
 namespace dalraRa.BAAddBusinessListings.BingService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class SearchCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         
         private object[] results;
@@ -24,79 +22,31 @@ namespace dalraRa.BAAddBusinessListings.BingService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
     public partial class Credentials {
-        
-        private string applicationIdField;
-        
-        private string tokenField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string ApplicationId {
-            get {
-                return this.applicationIdField;
-            }
-            set {
-                this.applicationIdField = value;
-            }
-        }
-        
+        public string ApplicationId { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Token {
-            get {
-                return this.tokenField;
-            }
-            set {
-                this.tokenField = value;
-            }
-        }
+        public string Token { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
     public partial class ExecutionOptions {
-        
-        private bool suppressFaultsField;
-        
-        public bool SuppressFaults {
-            get {
-                return this.suppressFaultsField;
-            }
-            set {
-                this.suppressFaultsField = value;
-            }
-        }
+        public bool SuppressFaults { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
     public partial class UserProfile {
-        
-        private ShapeBase mapViewField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public ShapeBase MapView {
-            get {
-                return this.mapViewField;
-            }
-            set {
-                this.mapViewField = value;
-            }
-        }
+        public ShapeBase MapView { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(Rectangle))]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
     public partial class ShapeBase {
@@ -104,1067 +54,283 @@ namespace dalraRa.BAAddBusinessListings.BingService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
     public partial class Rectangle : ShapeBase {
-        
-        private Location northeastField;
-        
-        private Location southwestField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public Location Northeast {
-            get {
-                return this.northeastField;
-            }
-            set {
-                this.northeastField = value;
-            }
-        }
-        
+        public Location Northeast { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public Location Southwest {
-            get {
-                return this.southwestField;
-            }
-            set {
-                this.southwestField = value;
-            }
-        }
+        public Location Southwest { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(GeocodeLocation))]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
     public partial class Location {
-        
-        private double altitudeField;
-        
-        private bool altitudeFieldSpecified;
-        
-        private double latitudeField;
-        
-        private bool latitudeFieldSpecified;
-        
-        private double longitudeField;
-        
-        private bool longitudeFieldSpecified;
-        
-        public double Altitude {
-            get {
-                return this.altitudeField;
-            }
-            set {
-                this.altitudeField = value;
-            }
-        }
-        
+        public double Altitude { get; set; }
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool AltitudeSpecified {
-            get {
-                return this.altitudeFieldSpecified;
-            }
-            set {
-                this.altitudeFieldSpecified = value;
-            }
-        }
-        
-        public double Latitude {
-            get {
-                return this.latitudeField;
-            }
-            set {
-                this.latitudeField = value;
-            }
-        }
-        
+        public bool AltitudeSpecified { get; set; }
+        public double Latitude { get; set; }
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool LatitudeSpecified {
-            get {
-                return this.latitudeFieldSpecified;
-            }
-            set {
-                this.latitudeFieldSpecified = value;
-            }
-        }
-        
-        public double Longitude {
-            get {
-                return this.longitudeField;
-            }
-            set {
-                this.longitudeField = value;
-            }
-        }
-        
+        public bool LatitudeSpecified { get; set; }
+        public double Longitude { get; set; }
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool LongitudeSpecified {
-            get {
-                return this.longitudeFieldSpecified;
-            }
-            set {
-                this.longitudeFieldSpecified = value;
-            }
-        }
+        public bool LongitudeSpecified { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
     public partial class GeocodeLocation : Location {
-        
-        private string calculationMethodField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string CalculationMethod {
-            get {
-                return this.calculationMethodField;
-            }
-            set {
-                this.calculationMethodField = value;
-            }
-        }
+        public string CalculationMethod { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
     public partial class Address {
-        
-        private string addressLineField;
-        
-        private string adminDistrictField;
-        
-        private string countryRegionField;
-        
-        private string districtField;
-        
-        private string formattedAddressField;
-        
-        private string localityField;
-        
-        private string postalCodeField;
-        
-        private string postalTownField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string AddressLine {
-            get {
-                return this.addressLineField;
-            }
-            set {
-                this.addressLineField = value;
-            }
-        }
-        
+        public string AddressLine { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string AdminDistrict {
-            get {
-                return this.adminDistrictField;
-            }
-            set {
-                this.adminDistrictField = value;
-            }
-        }
-        
+        public string AdminDistrict { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string CountryRegion {
-            get {
-                return this.countryRegionField;
-            }
-            set {
-                this.countryRegionField = value;
-            }
-        }
-        
+        public string CountryRegion { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string District {
-            get {
-                return this.districtField;
-            }
-            set {
-                this.districtField = value;
-            }
-        }
-        
+        public string District { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string FormattedAddress {
-            get {
-                return this.formattedAddressField;
-            }
-            set {
-                this.formattedAddressField = value;
-            }
-        }
-        
+        public string FormattedAddress { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Locality {
-            get {
-                return this.localityField;
-            }
-            set {
-                this.localityField = value;
-            }
-        }
-        
+        public string Locality { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string PostalCode {
-            get {
-                return this.postalCodeField;
-            }
-            set {
-                this.postalCodeField = value;
-            }
-        }
-        
+        public string PostalCode { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string PostalTown {
-            get {
-                return this.postalTownField;
-            }
-            set {
-                this.postalTownField = value;
-            }
-        }
+        public string PostalTown { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
     public partial class GeocodeResult {
-        
-        private Address addressField;
-        
-        private Rectangle bestViewField;
-        
-        private Confidence confidenceField;
-        
-        private string displayNameField;
-        
-        private string entityTypeField;
-        
-        private GeocodeLocation[] locationsField;
-        
-        private string[] matchCodesField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public Address Address {
-            get {
-                return this.addressField;
-            }
-            set {
-                this.addressField = value;
-            }
-        }
-        
+        public Address Address { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public Rectangle BestView {
-            get {
-                return this.bestViewField;
-            }
-            set {
-                this.bestViewField = value;
-            }
-        }
-        
-        public Confidence Confidence {
-            get {
-                return this.confidenceField;
-            }
-            set {
-                this.confidenceField = value;
-            }
-        }
-        
+        public Rectangle BestView { get; set; }
+        public Confidence Confidence { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string DisplayName {
-            get {
-                return this.displayNameField;
-            }
-            set {
-                this.displayNameField = value;
-            }
-        }
-        
+        public string DisplayName { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string EntityType {
-            get {
-                return this.entityTypeField;
-            }
-            set {
-                this.entityTypeField = value;
-            }
-        }
-        
+        public string EntityType { get; set; }
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
-        public GeocodeLocation[] Locations {
-            get {
-                return this.locationsField;
-            }
-            set {
-                this.locationsField = value;
-            }
-        }
-        
+        public GeocodeLocation[] Locations { get; set; }
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute("string", Namespace="http://schemas.microsoft.com/2003/10/Serialization/Arrays")]
-        public string[] MatchCodes {
-            get {
-                return this.matchCodesField;
-            }
-            set {
-                this.matchCodesField = value;
-            }
-        }
+        public string[] MatchCodes { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(SearchResponse))]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/common")]
     public partial class ResponseBase {
-        
-        private string brandLogoUriField;
-        
-        private string copyrightField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string BrandLogoUri {
-            get {
-                return this.brandLogoUriField;
-            }
-            set {
-                this.brandLogoUriField = value;
-            }
-        }
-        
+        public string BrandLogoUri { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Copyright {
-            get {
-                return this.copyrightField;
-            }
-            set {
-                this.copyrightField = value;
-            }
-        }
+        public string Copyright { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class SearchOptions {
-        
-        private int countField;
-        
-        private bool countFieldSpecified;
-        
-        private ListingType listingTypeField;
-        
-        private bool listingTypeFieldSpecified;
-        
-        private int startingIndexField;
-        
-        private bool startingIndexFieldSpecified;
-        
-        public int Count {
-            get {
-                return this.countField;
-            }
-            set {
-                this.countField = value;
-            }
-        }
-        
+        public int Count { get; set; }
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool CountSpecified {
-            get {
-                return this.countFieldSpecified;
-            }
-            set {
-                this.countFieldSpecified = value;
-            }
-        }
-        
-        public ListingType ListingType {
-            get {
-                return this.listingTypeField;
-            }
-            set {
-                this.listingTypeField = value;
-            }
-        }
-        
+        public bool CountSpecified { get; set; }
+        public ListingType ListingType { get; set; }
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool ListingTypeSpecified {
-            get {
-                return this.listingTypeFieldSpecified;
-            }
-            set {
-                this.listingTypeFieldSpecified = value;
-            }
-        }
-        
-        public int StartingIndex {
-            get {
-                return this.startingIndexField;
-            }
-            set {
-                this.startingIndexField = value;
-            }
-        }
-        
+        public bool ListingTypeSpecified { get; set; }
+        public int StartingIndex { get; set; }
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool StartingIndexSpecified {
-            get {
-                return this.startingIndexFieldSpecified;
-            }
-            set {
-                this.startingIndexFieldSpecified = value;
-            }
-        }
+        public bool StartingIndexSpecified { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class StructuredSearchQuery {
-        
-        private string keywordField;
-        
-        private string locationField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Keyword {
-            get {
-                return this.keywordField;
-            }
-            set {
-                this.keywordField = value;
-            }
-        }
-        
+        public string Keyword { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Location {
-            get {
-                return this.locationField;
-            }
-            set {
-                this.locationField = value;
-            }
-        }
+        public string Location { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class FilterValue {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class SearchResponse : ResponseBase {
-        
-        private SearchResultSet[] resultSetsField;
-        
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
-        public SearchResultSet[] ResultSets {
-            get {
-                return this.resultSetsField;
-            }
-            set {
-                this.resultSetsField = value;
-            }
-        }
+        public SearchResultSet[] ResultSets { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class SearchResultSet {
-        
-        private SearchRegion[] alternateSearchRegionsField;
-        
-        private int estimatedMatchesField;
-        
-        private Parse parseField;
-        
-        private SearchResultBase[] resultsField;
-        
-        private SearchRegion searchRegionField;
-        
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
-        public SearchRegion[] AlternateSearchRegions {
-            get {
-                return this.alternateSearchRegionsField;
-            }
-            set {
-                this.alternateSearchRegionsField = value;
-            }
-        }
-        
-        public int EstimatedMatches {
-            get {
-                return this.estimatedMatchesField;
-            }
-            set {
-                this.estimatedMatchesField = value;
-            }
-        }
-        
+        public SearchRegion[] AlternateSearchRegions { get; set; }
+        public int EstimatedMatches { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public Parse Parse {
-            get {
-                return this.parseField;
-            }
-            set {
-                this.parseField = value;
-            }
-        }
-        
+        public Parse Parse { get; set; }
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
-        public SearchResultBase[] Results {
-            get {
-                return this.resultsField;
-            }
-            set {
-                this.resultsField = value;
-            }
-        }
-        
+        public SearchResultBase[] Results { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public SearchRegion SearchRegion {
-            get {
-                return this.searchRegionField;
-            }
-            set {
-                this.searchRegionField = value;
-            }
-        }
+        public SearchRegion SearchRegion { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class Parse {
-        
-        private Address addressField;
-        
-        private string keywordField;
-        
-        private string locationSeparatorField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public Address Address {
-            get {
-                return this.addressField;
-            }
-            set {
-                this.addressField = value;
-            }
-        }
-        
+        public Address Address { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Keyword {
-            get {
-                return this.keywordField;
-            }
-            set {
-                this.keywordField = value;
-            }
-        }
-        
+        public string Keyword { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string LocationSeparator {
-            get {
-                return this.locationSeparatorField;
-            }
-            set {
-                this.locationSeparatorField = value;
-            }
-        }
+        public string LocationSeparator { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class SearchRegion {
-        
-        private GeocodeResult geocodeLocationField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public GeocodeResult GeocodeLocation {
-            get {
-                return this.geocodeLocationField;
-            }
-            set {
-                this.geocodeLocationField = value;
-            }
-        }
+        public GeocodeResult GeocodeLocation { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class LocationData {
-        
-        private Confidence confidenceField;
-        
-        private GeocodeLocation[] locationsField;
-        
-        private string[] matchCodesField;
-        
-        public Confidence Confidence {
-            get {
-                return this.confidenceField;
-            }
-            set {
-                this.confidenceField = value;
-            }
-        }
-        
+        public Confidence Confidence { get; set; }
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
-        public GeocodeLocation[] Locations {
-            get {
-                return this.locationsField;
-            }
-            set {
-                this.locationsField = value;
-            }
-        }
-        
+        public GeocodeLocation[] Locations { get; set; }
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute("string", Namespace="http://schemas.microsoft.com/2003/10/Serialization/Arrays")]
-        public string[] MatchCodes {
-            get {
-                return this.matchCodesField;
-            }
-            set {
-                this.matchCodesField = value;
-            }
-        }
+        public string[] MatchCodes { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(BusinessSearchResult))]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(PersonSearchResult))]
     [System.Xml.Serialization.XmlIncludeAttribute(typeof(CommunityContentSearchResult))]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class SearchResultBase {
-        
-        private double distanceField;
-        
-        private string idField;
-        
-        private LocationData locationDataField;
-        
-        private string nameField;
-        
-        public double Distance {
-            get {
-                return this.distanceField;
-            }
-            set {
-                this.distanceField = value;
-            }
-        }
-        
+        public double Distance { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Id {
-            get {
-                return this.idField;
-            }
-            set {
-                this.idField = value;
-            }
-        }
-        
+        public string Id { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public LocationData LocationData {
-            get {
-                return this.locationDataField;
-            }
-            set {
-                this.locationDataField = value;
-            }
-        }
-        
+        public LocationData LocationData { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Name {
-            get {
-                return this.nameField;
-            }
-            set {
-                this.nameField = value;
-            }
-        }
+        public string Name { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class PersonSearchResult : SearchResultBase {
-        
-        private Address addressField;
-        
-        private string phoneNumberField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public Address Address {
-            get {
-                return this.addressField;
-            }
-            set {
-                this.addressField = value;
-            }
-        }
-        
+        public Address Address { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string PhoneNumber {
-            get {
-                return this.phoneNumberField;
-            }
-            set {
-                this.phoneNumberField = value;
-            }
-        }
+        public string PhoneNumber { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class CommunityContentSearchResult : SearchResultBase {
-        
-        private ArrayOfKeyValueOfstringanyTypeKeyValueOfstringanyType[] additionalPropertiesField;
-        
-        private string descriptionField;
-        
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute("KeyValueOf", Namespace="http://schemas.microsoft.com/2003/10/Serialization/Arrays")]
-        public ArrayOfKeyValueOfstringanyTypeKeyValueOfstringanyType[] AdditionalProperties {
-            get {
-                return this.additionalPropertiesField;
-            }
-            set {
-                this.additionalPropertiesField = value;
-            }
-        }
-        
+        public ArrayOfKeyValueOfstringanyTypeKeyValueOfstringanyType[] AdditionalProperties { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Description {
-            get {
-                return this.descriptionField;
-            }
-            set {
-                this.descriptionField = value;
-            }
-        }
+        public string Description { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class BusinessSearchResult : SearchResultBase {
-        
-        private Address addressField;
-        
-        private ArrayOfKeyValueOfstringanyTypeKeyValueOfstringanyType[] additionalPropertiesField;
-        
-        private Category[] categoriesField;
-        
-        private ArrayOfKeyValueOfintCategorySpecificPropertySetn6Q9q_P9sKeyValueOfintCategorySpecificPropertySetn6Q9q_P9s[] categorySpecificPropertiesField;
-        
-        private Neighborhood[] neighborhoodsField;
-        
-        private string phoneNumberField;
-        
-        private int ratingCountField;
-        
-        private int reviewCountField;
-        
-        private double userRatingField;
-        
-        private string websiteField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public Address Address {
-            get {
-                return this.addressField;
-            }
-            set {
-                this.addressField = value;
-            }
-        }
-        
+        public Address Address { get; set; }
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute("KeyValueOf", Namespace="http://schemas.microsoft.com/2003/10/Serialization/Arrays")]
-        public ArrayOfKeyValueOfstringanyTypeKeyValueOfstringanyType[] AdditionalProperties {
-            get {
-                return this.additionalPropertiesField;
-            }
-            set {
-                this.additionalPropertiesField = value;
-            }
-        }
-        
+        public ArrayOfKeyValueOfstringanyTypeKeyValueOfstringanyType[] AdditionalProperties { get; set; }
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
-        public Category[] Categories {
-            get {
-                return this.categoriesField;
-            }
-            set {
-                this.categoriesField = value;
-            }
-        }
-        
+        public Category[] Categories { get; set; }
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute("KeyValueOf", Namespace="http://schemas.microsoft.com/2003/10/Serialization/Arrays")]
-        public ArrayOfKeyValueOfintCategorySpecificPropertySetn6Q9q_P9sKeyValueOfintCategorySpecificPropertySetn6Q9q_P9s[] CategorySpecificProperties {
-            get {
-                return this.categorySpecificPropertiesField;
-            }
-            set {
-                this.categorySpecificPropertiesField = value;
-            }
-        }
-        
+        public ArrayOfKeyValueOfintCategorySpecificPropertySetn6Q9q_P9sKeyValueOfintCategorySpecificPropertySetn6Q9q_P9s[] CategorySpecificProperties { get; set; }
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
-        public Neighborhood[] Neighborhoods {
-            get {
-                return this.neighborhoodsField;
-            }
-            set {
-                this.neighborhoodsField = value;
-            }
-        }
-        
+        public Neighborhood[] Neighborhoods { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string PhoneNumber {
-            get {
-                return this.phoneNumberField;
-            }
-            set {
-                this.phoneNumberField = value;
-            }
-        }
-        
-        public int RatingCount {
-            get {
-                return this.ratingCountField;
-            }
-            set {
-                this.ratingCountField = value;
-            }
-        }
-        
-        public int ReviewCount {
-            get {
-                return this.reviewCountField;
-            }
-            set {
-                this.reviewCountField = value;
-            }
-        }
-        
-        public double UserRating {
-            get {
-                return this.userRatingField;
-            }
-            set {
-                this.userRatingField = value;
-            }
-        }
-        
+        public string PhoneNumber { get; set; }
+        public int RatingCount { get; set; }
+        public int ReviewCount { get; set; }
+        public double UserRating { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Website {
-            get {
-                return this.websiteField;
-            }
-            set {
-                this.websiteField = value;
-            }
-        }
+        public string Website { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class Category {
-        
-        private int idField;
-        
-        private string nameField;
-        
-        public int Id {
-            get {
-                return this.idField;
-            }
-            set {
-                this.idField = value;
-            }
-        }
-        
+        public int Id { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Name {
-            get {
-                return this.nameField;
-            }
-            set {
-                this.nameField = value;
-            }
-        }
+        public string Name { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://dev.virtualearth.net/webservices/v1/search")]
     public partial class Neighborhood {
-        
-        private string cityField;
-        
-        private int idField;
-        
-        private string nameField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string City {
-            get {
-                return this.cityField;
-            }
-            set {
-                this.cityField = value;
-            }
-        }
-        
-        public int Id {
-            get {
-                return this.idField;
-            }
-            set {
-                this.idField = value;
-            }
-        }
-        
+        public string City { get; set; }
+        public int Id { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Name {
-            get {
-                return this.nameField;
-            }
-            set {
-                this.nameField = value;
-            }
-        }
+        public string Name { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/2003/10/Serialization/Arrays")]
     public partial class ArrayOfKeyValueOfstringanyTypeKeyValueOfstringanyType {
-        
-        private string keyField;
-        
-        private object valueField;
-        
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Key {
-            get {
-                return this.keyField;
-            }
-            set {
-                this.keyField = value;
-            }
-        }
-        
+        public string Key { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public object Value {
-            get {
-                return this.valueField;
-            }
-            set {
-                this.valueField = value;
-            }
-        }
+        public object Value { get; set; }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/2003/10/Serialization/Arrays")]
     public partial class ArrayOfKeyValueOfintCategorySpecificPropertySetn6Q9q_P9sKeyValueOfintCategorySpecificPropertySetn6Q9q_P9s {
-        
-        private int keyField;
-        
-        private string valueField;
-        
-        public int Key {
-            get {
-                return this.keyField;
-            }
-            set {
-                this.keyField = value;
-            }
-        }
-        
+        public int Key { get; set; }
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-        public string Value {
-            get {
-                return this.valueField;
-            }
-            set {
-                this.valueField = value;
-            }
-        }
+        public string Value { get; set; }
     }
     
 }
