@@ -149,7 +149,8 @@ namespace dalraRa.BAExtension
         /// </summary>
         void tabControl1_Selected(object sender, TabControlEventArgs e)
         {
-            tabControl1_TabIndexChanged(sender, e);
+            // Under Mono the search control's WPF types can't load; the other tabs still switch.
+            try { tabControl1_TabIndexChanged(sender, e); } catch (TypeLoadException) when (tabControl1.SelectedTab != tabPage3) { }
         }
 
         void tabControl1_TabIndexChanged(object sender, EventArgs e)

@@ -61,8 +61,11 @@ namespace dalraRa.Tests
             // Saved as a task: the trade area has no rings yet.
             Assert.Null(ItemClass(project.TradeAreasFolder, deferred));
 
-            // The Batch tab lists the task.
-            var tab = new BABatchToolPage();
+            // The Batch tab of the extension's window lists the task.
+            var tabs = (TabControl)new dalraRa.BAExtension.BAWindow().Controls.Find("tabControl1", true).Single();
+            var tab = tabs.TabPages.OfType<BABatchToolPage>().Single();
+            tabs.SelectedTab = tab;
+            Assert.Same(tab, tabs.SelectedTab);
             tab.RefreshList();
             Assert.Equal(new[] { "Rings task" }, tab.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>().Select(i => i.Text));
 
