@@ -17,6 +17,7 @@ namespace dalraRa.BA9Segmentation
 	[ClassInterface(ClassInterfaceType.None)]
 	public class MatchLevelSRControl : CustomizationControlBase
 	{
+		public const string sPropSSCustomersLayer = "SSCustLayer", sPropSSCustUseSelected = "SSCustUseSelected", sPropSSCustLayerDescr = "SSCustLayerDescr";
 		private LayersComboboxCtrl cbCustomers;
 		private CheckBox cbUseSelected;
 		private Label label1;

@@ -14,6 +14,7 @@ namespace dalraRa.BA9Segmentation
 	public class TargetCustomersControl : dalraRa.BA9Segmentation.CoreDevSegmentsControl
 	{
         public static readonly string NO_GROUP = WizardUtilities.NoneStringLowercased;
+        public const string sPropAdditionalGroup = "SSAdditionalGroup";
 		/// <summary>
 		/// A valid selection has 3 or 4 groups; OnDeactivate rejects other counts.
 		/// </summary>

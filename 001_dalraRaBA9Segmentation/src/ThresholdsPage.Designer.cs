@@ -484,7 +484,7 @@ namespace dalraRa.BA9Segmentation
             }
             catch (System.FormatException)
             {
-                System.Windows.Forms.MessageBox.Show(messageBoxOwner, Common.RMW.GetStr("IDS_SEGMEDIT_BAD_FORMAT_INDEX_TG_TEXT", this), Common.RMW.GetStr("IDS_BAD_FORMAT_INDEX_TG_TITLE"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                System.Windows.Forms.MessageBox.Show(this, Common.RMW.GetStr("IDS_SEGMEDIT_BAD_FORMAT_INDEX_TG_TEXT", this), Common.RMW.GetStr("IDS_BAD_FORMAT_INDEX_TG_TITLE"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
             }
         }
 

@@ -43,7 +43,7 @@ namespace dalraRa.BA9Segmentation
             ProfilesMRIGroupPage mriGroupPage = new ProfilesMRIGroupPage();
 
             AddPage(mriGroupPage, null, caption);
-            AddPage(new AdvancedReportNamePage(), mriGroupPage, caption);
+            AddPage(new Reports.AdvancedReportNamePage(), mriGroupPage, caption);
 			return 0;
 		}
 

@@ -7,6 +7,8 @@ namespace BACommonInterfacesLib
     {
         string Name { get; }
         IDSSimpleProperties SimpleProperties { get; }
+        /// <summary>The complex properties it groups (e.g. predefined sets of values).</summary>
+        IDSComplexProperties ComplexProperties { get; }
     }
 
     public interface IDSComplexProperties

@@ -267,6 +267,21 @@ namespace dalraRa.Common
                 comments = "";
         }
 
+        /// <summary>
+        /// The name page's results: the item's name (empty when the run comes from a deferred
+        /// task) and comments, whether reports are made and their title, whether the task is deferred.
+        /// </summary>
+        protected void GetBaseParams(IPropertySet resultProperties, ref string itemName, ref string comments, ref bool createReports, ref string reportTitle, ref bool deferTask)
+        {
+            itemName = GetProperty("ItemName", resultProperties) as string ?? "";
+            comments = GetProperty("ItemComments", resultProperties) as string ?? "";
+            reportTitle = GetProperty("ReportTitle", resultProperties) as string ?? itemName;
+            object value = GetProperty("CreateReports", resultProperties);
+            createReports = value is bool && (bool)value;
+            value = GetProperty("DeferTask", resultProperties);
+            deferTask = value is bool && (bool)value;
+        }
+
         #endregion
 
         #region Geoprocessing

@@ -30,6 +30,24 @@ namespace dalraRa.Common
             ((IGPParameterEdit)parameter).Value = (IGPValue)value;
         }
 
+        /// <summary>Gives the tool parameter "use all ZIP codes" as a boolean value.</summary>
+        public static void SetUseAllZIPs(bool useAllZIPs, IGPParameter parameter)
+        {
+            SetUseSelectedCustomers(useAllZIPs, parameter);
+        }
+
+        /// <summary>Gives the tool parameter "create a thematic map" as a boolean value.</summary>
+        public static void SetCreateThematicMap(bool createThematicMap, IGPParameter parameter)
+        {
+            SetUseSelectedCustomers(createThematicMap, parameter);
+        }
+
+        /// <summary>Gives the tool parameter the field the thematic map shows.</summary>
+        public static void SetThematicMapField(string field, IGPParameter parameter)
+        {
+            parameter.Value.SetAsText(field ?? "");
+        }
+
         /// <summary>Result property: save the task for later instead of running it now.</summary>
         public const string FORCE_DEFER = "ForceDefer";
 

@@ -338,6 +338,26 @@ namespace dalraRa.Common
         {
             MsgUtilities.ShowMessage(IntPtr.Zero, text, MsgUtilities.Caption, (int)MessageBoxIcon.Error);
         }
+
+        public static void ShowErrorMessage(IntPtr hWnd, string text)
+        {
+            MsgUtilities.ShowErrorMessage(hWnd, text);
+        }
+
+        /// <summary>The items joined by ';' (as a wizard keeps a list in one text).</summary>
+        public static string CollectionToString(System.Collections.ICollection items)
+        {
+            List<string> texts = new List<string>();
+            foreach (object item in items)
+                texts.Add(Convert.ToString(item));
+            return string.Join(";", texts.ToArray());
+        }
+
+        /// <summary>The text split at the separator, empty parts left out (the reverse of CollectionToString).</summary>
+        public static System.Collections.IList StringToCollection(string text, char separator)
+        {
+            return new List<string>((text ?? "").Split(new char[] { separator }, StringSplitOptions.RemoveEmptyEntries));
+        }
     
         /// <summary>Description that marks the group layer of the active project's items in the map.</summary>
         public const string ProjectGroupLayerDescription = "Business Analyst project";

@@ -63,11 +63,10 @@ namespace dalraRa.GpFunctions
         }
 
         /// <summary>
-        /// Adds the comparison table "Profile" to the template and writes one row per segment of
-        /// either profile, sorted as asked.
+        /// One row per segment of either profile: the segment, the target's and the base's share
+        /// (%), the index and the target's and the base's weights.
         /// </summary>
-        protected void AddComparisonTable(ReportTemplateMetadata metadata, ProfileDataClass target, ProfileDataClass baseProfile,
-            bool volumes, string sortField, bool descending)
+        protected static List<object[]> CompareProfiles(ProfileDataClass target, ProfileDataClass baseProfile)
         {
             Dictionary<string, double> targetWeights = Weights(target);
             Dictionary<string, double> baseWeights = Weights(baseProfile);
@@ -90,6 +89,17 @@ namespace dalraRa.GpFunctions
                 double index = bShare > 0 ? tShare / bShare * 100 : 0;
                 rows.Add(new object[] { id, Math.Round(tShare, 2), Math.Round(bShare, 2), Math.Round(index, 0), t, b });
             }
+            return rows;
+        }
+
+        /// <summary>
+        /// Adds the comparison table "Profile" to the template and writes one row per segment of
+        /// either profile, sorted as asked.
+        /// </summary>
+        protected void AddComparisonTable(ReportTemplateMetadata metadata, ProfileDataClass target, ProfileDataClass baseProfile,
+            bool volumes, string sortField, bool descending)
+        {
+            List<object[]> rows = CompareProfiles(target, baseProfile);
             int column = Array.IndexOf(c_arrayOfSortFields, sortField);
             if (column < 0 && volumes)
             {
@@ -113,6 +123,12 @@ namespace dalraRa.GpFunctions
                 table.AddField("TARGET_CNT", esriFieldType.esriFieldTypeDouble);
                 table.AddField("BASE_CNT", esriFieldType.esriFieldTypeDouble);
             }
+            AddDataTable(metadata, table, rows);
+        }
+
+        /// <summary>Adds the data table to the template; its rows are written once the report folder made it.</summary>
+        protected void AddDataTable(ReportTemplateMetadata metadata, ReportTemplateMetadata.ReportTableInfo table, List<object[]> rows)
+        {
             metadata.DataTableInfos.Add(table);
             m_pendingRows[table] = rows;
         }

@@ -80,5 +80,52 @@ namespace dalraRa.ReportingRuntime
         {
             return DatasetUtilities.ReadSegmentationUIValue(gpFunctionName);
         }
+
+        /// <summary>
+        /// The segmentation study task of the current data set (Segmentation.SegmentationStudy);
+        /// a task without properties when the data set has none.
+        /// </summary>
+        public static BACommonInterfacesLib.IDSTask GetSegmentationStudyTask()
+        {
+            BACommonInterfacesLib.IDSDataset dataset = DatasetUtilities.CurrentDataset;
+            BACommonInterfacesLib.IDSTask task = dataset == null ? null : dataset.Tasks.FindTaskByID("Segmentation");
+            task = task == null || task.SubTasks == null ? null : task.SubTasks.FindTaskByID("Segmentation.SegmentationStudy");
+            return task ?? new EmptyTask();
+        }
+
+        private class EmptyTask : BACommonInterfacesLib.IDSTask, BACommonInterfacesLib.IDSArrayProperties
+        {
+            public string ID { get { return "Segmentation.SegmentationStudy"; } }
+            public string Caption { get { return ""; } }
+            public BACommonInterfacesLib.IDSSimpleProperties SimpleProperties { get { return null; } }
+            public BACommonInterfacesLib.IDSComplexProperties ComplexProperties { get { return null; } }
+            public BACommonInterfacesLib.IDSArrayProperties ArrayProperties { get { return this; } }
+            public BACommonInterfacesLib.IDSTasks SubTasks { get { return null; } }
+            public int Count { get { return 0; } }
+            public BACommonInterfacesLib.IDSArrayProperty GetPropertyByName(string name) { return null; }
+        }
+
+        /// <summary>
+        /// The chart data (a SegChartData XML) with each profile's weights as shares (% of the
+        /// profile's total), so that count and share profiles are drawn alike.
+        /// </summary>
+        public static string NormalizeDataForChart(string xml)
+        {
+            System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+            document.LoadXml(xml);
+            foreach (System.Xml.XmlElement profile in document.SelectNodes("//Profiles/Profile"))
+            {
+                System.Xml.XmlNodeList clusters = profile.SelectNodes("Clusters/Cluster");
+                double total = 0;
+                foreach (System.Xml.XmlElement cluster in clusters)
+                    total += System.Xml.XmlConvert.ToDouble(cluster.GetAttribute("Weight"));
+                foreach (System.Xml.XmlElement cluster in clusters)
+                {
+                    double weight = System.Xml.XmlConvert.ToDouble(cluster.GetAttribute("Weight"));
+                    cluster.SetAttribute("Weight", System.Xml.XmlConvert.ToString(total > 0 ? weight / total * 100 : 0));
+                }
+            }
+            return document.OuterXml;
+        }
     }
 }
