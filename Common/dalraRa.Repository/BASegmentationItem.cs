@@ -10,5 +10,11 @@ namespace dalraRa.Repository
         public BASegmentationItem(string fullPath, BA9GxObject parent) : base(fullPath, parent)
         {
         }
+
+        /// <summary>A profile's metadata (SegProfileMetadataClass) where the item holds profile data.</summary>
+        protected override BAItemMetadata CreateMetadata()
+        {
+            return (BAItemMetadata)dalraRa.Common.SegProfileMetadataClass.Deserialize(FullPath) ?? new BAItemMetadata();
+        }
     }
 }

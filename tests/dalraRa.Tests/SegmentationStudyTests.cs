@@ -134,6 +134,62 @@ namespace dalraRa.Tests
                 session.Close();
             }
         }
+        /// <summary>A segmentation profile item of the project: its weight (e.g. count) per segment.</summary>
+        private static void MakeProfile(IBAProject project, string name, params object[] segmentsAndWeights)
+        {
+            IBAFolderItem item = ((IBAFolder)project.SegmentationProfilesFolder).CreateItem(name, "");
+            ProfileDataClass profile = new ProfileDataClass { Base = "Households", HasVolumetricData = true };
+            for (int i = 0; i < segmentsAndWeights.Length; i += 2)
+                profile.Clusters.Add(new ProfileDataClass.ClusterDataClass { ID = (string)segmentsAndWeights[i], Weight = (int)segmentsAndWeights[i + 1] });
+            using (Stream stream = File.Create(Path.Combine(item.FullPath, SegProfileMetadataClass.ProfileFileName)))
+                new System.Xml.Serialization.XmlSerializer(typeof(ProfileDataClass)).Serialize(stream, profile);
+        }
+
+        /// <summary>
+        /// The core and developmental segments chapter of a book, run as the book runs its chapters
+        /// (the book's settings page refuses profiles while no data set has segmentation data, so
+        /// the run starts behind it): its report compares the two profiles of the project.
+        /// </summary>
+        [Fact]
+        public void CoreAndDevelopmentalSegmentsChapterFindsTheSegmentsFromTheProfiles()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                IBAProject project = Utilities.GetActiveProject();
+                // Customers 30/40/20/10 % of the target, households 10/20/10/60 % of the base:
+                // indexes 300, 200, 200, 17.
+                MakeProfile(project, "Customers", "01", 30, "02", 40, "03", 20, "04", 10);
+                MakeProfile(project, "Households", "01", 1000, "02", 2000, "03", 1000, "04", 6000);
+
+                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("CoreDevSegmentsStudyItem");
+                SubReport metadata = new SubReport("CoreDev", "CoreDevSegmentsStudyItem", SourceTypes.Component) { Project = project.ProjectName };
+                IPropertySet results = new PropertySetClass();
+                chapter.OnCreate(session.Application, metadata, results, new PropertySetClass());
+                results.SetProperty("SSTargetProfile", "Customers");
+                results.SetProperty("SSBaseProfile", "Households");
+                results.SetProperty("SegmentationStudyPenetrationThreshold", "25");
+                results.SetProperty("SegmentationStudyIndexThreshold", "120");
+                results.SetProperty("SegAnalysisSegMethod", "Use Threshold Values");
+                string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
+                Assert.Null(SSUtilitiesDesktop.ExecuteComponent(metadata, results, (IBA9Component)chapter, book));
+
+                Assert.True(metadata.GeneratedSuccessfully);
+                string text = File.ReadAllText(Path.Combine(book, "CoreDev", "Report.html"));
+                // Core: at least 25 % of the customers and index 120; developmental: index only.
+                Assert.Contains("<tr><td>01</td><td>Core</td><td>30</td><td>10</td><td>300</td></tr>", text);
+                Assert.Contains("<tr><td>02</td><td>Core</td><td>40</td><td>20</td><td>200</td></tr>", text);
+                Assert.Contains("<tr><td>03</td><td>Developmental</td><td>20</td><td>10</td><td>200</td></tr>", text);
+                Assert.DoesNotContain("<td>04</td>", text);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         /// <summary>A wizard holding only the study book name page (as in the manage branch).</summary>
         public class StudyNameComponent : BaseComponent
         {
