@@ -190,6 +190,51 @@ namespace dalraRa.Tests
             }
         }
 
+        /// <summary>A wizard holding only the thresholds page of the comparison chapters.</summary>
+        public class ThresholdsComponent : BaseComponent
+        {
+            public ThresholdsPage Page;
+
+            public override int Init(object Application, IPropertySet propertySet)
+            {
+                base.Init(Application, propertySet);
+                Page = (ThresholdsPage)AddPage(new ThresholdsPage(), null, "Test");
+                return 0;
+            }
+        }
+
+        [Fact]
+        public void ThresholdsPageRefusesAPenetrationThresholdOutsideZeroToHundred()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                ThresholdsComponent component = new ThresholdsComponent();
+                component.Init(session.Application, new PropertySetClass());
+                using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, session.Application, new PropertySetClass(), new PropertySetClass()))
+                {
+                    Assert.True(wizard.Start());
+                    System.Windows.Forms.ErrorProvider ep = (System.Windows.Forms.ErrorProvider)typeof(ThresholdsPage)
+                        .GetField("errorProvider1", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(component.Page);
+                    System.Windows.Forms.Control box = component.Page.Controls.Find("tbPenetrationThreshold", true)[0];
+
+                    component.Page.TxtPenetrationThreshold = "150";
+                    Assert.Equal("The value must be greater than 0 and not greater than 100.", ep.GetError(box));
+                    Assert.False(wizard.CanFinish);
+
+                    component.Page.TxtPenetrationThreshold = "25";
+                    Assert.Equal("", ep.GetError(box));
+                    Assert.True(wizard.CanFinish);
+                }
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         /// <summary>A wizard holding only the study book name page (as in the manage branch).</summary>
         public class StudyNameComponent : BaseComponent
         {
