@@ -35,7 +35,7 @@ namespace dalraRa.ReportingRuntime
             }
         }
 
-        private static string s_dataFile = Path.Combine(Path.GetDirectoryName(typeof(MRISurveyData).Assembly.Location), "Survey", "MRISurvey.txt");
+        private static readonly string s_dataFile = Path.Combine(Path.GetDirectoryName(new Uri(typeof(MRISurveyData).Assembly.CodeBase).LocalPath), "Survey", "MRISurvey.txt");
 
         private readonly List<string> m_groups = new List<string>();
         private readonly List<Question> m_questions = new List<Question>();
@@ -44,7 +44,6 @@ namespace dalraRa.ReportingRuntime
         public static string DataFile
         {
             get { return s_dataFile; }
-            set { s_dataFile = value; }
         }
 
         public MRISurveyData() : this(false)

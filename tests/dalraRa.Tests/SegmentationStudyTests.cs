@@ -190,6 +190,46 @@ namespace dalraRa.Tests
             }
         }
 
+        /// <summary>
+        /// The target customers chapter (run as the book runs it): the survey answers of the core
+        /// and developmental segments, weighted by the customers' profile.
+        /// </summary>
+        [Fact]
+        public void TargetCustomersChapterWeighsTheSurveyAnswersOfTheCoreSegmentsByTheProfile()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                IBAProject project = Utilities.GetActiveProject();
+                MakeProfile(project, "Customers", "01", 30, "02", 40, "03", 20, "04", 10);
+                MakeProfile(project, "Households", "01", 1000, "02", 2000, "03", 1000, "04", 6000);
+
+                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("TargetCustomersStudyItem");
+                SubReport metadata = new SubReport("Target", "TargetCustomersStudyItem", SourceTypes.Component) { Project = project.ProjectName };
+                IPropertySet results = new PropertySetClass();
+                chapter.OnCreate(session.Application, metadata, results, new PropertySetClass());
+                results.SetProperty("SSTargetProfile", "Customers");
+                results.SetProperty("SSBaseProfile", "Households");
+                results.SetProperty("SegmentationStudyPenetrationThreshold", "25");
+                results.SetProperty("SegmentationStudyIndexThreshold", "120");
+                results.SetProperty("SSAdditionalGroup", "Sports");
+                string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
+                Assert.Null(SSUtilitiesDesktop.ExecuteComponent(metadata, results, (IBA9Component)chapter, book));
+
+                string text = File.ReadAllText(Path.Combine(book, "Target", "Report.html"));
+                // Golf: 9 % of all adults; core (01: 17 %, 02: 13 %, 30 and 40 % of the customers)
+                // 14.71 %, index 163; developmental (03) 11 %, index 122.
+                Assert.Contains("<tr><td>Sports</td><td>Played golf in the last 12 months</td><td>14.71</td><td>163</td><td>11</td><td>122</td></tr>", text);
+                Assert.DoesNotContain("Travel", text);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         /// <summary>A wizard holding only the thresholds page of the comparison chapters.</summary>
         public class ThresholdsComponent : BaseComponent
         {
