@@ -230,6 +230,52 @@ namespace dalraRa.Tests
             }
         }
 
+        /// <summary>The match level summary chapter (run as the book runs it): the customers by the level they were matched at.</summary>
+        [Fact]
+        public void MatchLevelChapterCountsTheCustomersByTheirMatchLevel()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                IFeatureWorkspace workspace = (IFeatureWorkspace)new ESRI.ArcGIS.DataSourcesFile.ShapefileWorkspaceFactoryClass().OpenFromFile(folder, 0);
+                IFeatureClass customers = workspace.CreateFeatureClass("customers", (IFields)TestData.ShapefileFields(ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPoint, "LOC_NAME"),
+                    null, null, esriFeatureType.esriFTSimple, "Shape", "");
+                foreach (string level in new string[] { "Street", "ZIP", "Street", "Street", "ZIP" })
+                {
+                    IFeature feature = customers.CreateFeature();
+                    ESRI.ArcGIS.Geometry.IPoint point = new ESRI.ArcGIS.Geometry.PointClass();
+                    point.PutCoords(100, 200);
+                    feature.Shape = point;
+                    feature.set_Value(customers.FindField("LOC_NAME"), level);
+                    feature.Store();
+                }
+                ESRI.ArcGIS.Carto.IFeatureLayer layer = new ESRI.ArcGIS.Carto.FeatureLayerClass();
+                layer.FeatureClass = customers;
+                ((ESRI.ArcGIS.Carto.ILayer)layer).Name = "customers";
+
+                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("MatchLevelSummaryReport");
+                SubReport metadata = new SubReport("Match", "MatchLevelSummaryReport", SourceTypes.Component);
+                IPropertySet results = new PropertySetClass();
+                chapter.OnCreate(session.Application, metadata, results, new PropertySetClass());
+                results.SetProperty("SSCustLayer", layer);
+                results.SetProperty("SSCustUseSelected", false);
+                results.SetProperty("SSCustLayerDescr", "Shoppers");
+                string book = Path.Combine(folder, "Book1");
+                Assert.Null(SSUtilitiesDesktop.ExecuteComponent(metadata, results, (IBA9Component)chapter, book));
+
+                string text = File.ReadAllText(Path.Combine(book, "Match", "Report.html"));
+                Assert.Contains("Shoppers", text);
+                Assert.Contains("<tr><td>Street</td><td>3</td><td>60</td></tr>", text);
+                Assert.Contains("<tr><td>ZIP</td><td>2</td><td>40</td></tr>", text);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         /// <summary>A wizard holding only the thresholds page of the comparison chapters.</summary>
         public class ThresholdsComponent : BaseComponent
         {
