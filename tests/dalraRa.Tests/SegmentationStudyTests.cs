@@ -230,6 +230,49 @@ namespace dalraRa.Tests
             }
         }
 
+        /// <summary>
+        /// The understanding the market chapter (run as the book runs it): the survey answers of
+        /// the customers and of the base, by the profiles' segment shares, the questions by index.
+        /// </summary>
+        [Fact]
+        public void UnderstandingTheMarketChapterComparesTheSurveyAnswersOfTheProfiles()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                IBAProject project = Utilities.GetActiveProject();
+                MakeProfile(project, "Customers", "01", 30, "02", 40, "03", 20, "04", 10);
+                MakeProfile(project, "Households", "01", 1000, "02", 2000, "03", 1000, "04", 6000);
+
+                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("UnderstandingMarketStudyItem");
+                SubReport metadata = new SubReport("Market", "UnderstandingMarketStudyItem", SourceTypes.Component);
+                IPropertySet results = new PropertySetClass();
+                chapter.OnCreate(session.Application, metadata, results, new PropertySetClass());
+                results.SetProperty("SSTargetProfile", "Customers");
+                results.SetProperty("SSBaseProfile", "Households");
+                results.SetProperty("SSAdditionalGroup", "Travel");
+                results.SetProperty("SSSortSegments", true);
+                results.SetProperty("SSSortWay", "1");
+                results.SetProperty("SSSortField", "Index");
+                string book = Path.Combine(folder, "Book1");
+                Assert.Null(SSUtilitiesDesktop.ExecuteComponent(metadata, results, (IBA9Component)chapter, book));
+
+                string text = File.ReadAllText(Path.Combine(book, "Market", "Report.html"));
+                // Cruise: 15/12/9/7 % in segments 01-04: customers 11.8 %, base 9 %, index 131.
+                string cruise = "<tr><td>Took a cruise in the last 3 years</td><td>11.8</td><td>9</td><td>131</td></tr>";
+                string abroad = "<tr><td>Took a foreign trip in the last 3 years</td><td>41.8</td><td>33.7</td><td>124</td></tr>";
+                string hotel = "<tr><td>Stayed in a hotel on a vacation in the last 12 months</td><td>47.8</td><td>41.5</td><td>115</td></tr>";
+                Assert.True(text.IndexOf(cruise) >= 0 && text.IndexOf(cruise) < text.IndexOf(abroad) && text.IndexOf(abroad) < text.IndexOf(hotel), text);
+                Assert.DoesNotContain("golf", text);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         /// <summary>The match level summary chapter (run as the book runs it): the customers by the level they were matched at.</summary>
         [Fact]
         public void MatchLevelChapterCountsTheCustomersByTheirMatchLevel()
