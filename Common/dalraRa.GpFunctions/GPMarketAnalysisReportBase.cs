@@ -273,6 +273,12 @@ namespace dalraRa.GpFunctions
             return "";
         }
 
+        /// <summary>The check in front of the run: the data set's segmentation data must be licensed.</summary>
+        protected virtual void CheckLicence()
+        {
+            SegmentationDataLicence.Check();
+        }
+
         /// <summary>
         /// Refuses the run unless the current data set's segmentation data is licensed: the
         /// segmentation and demographic data the report reads belong to it.
@@ -281,7 +287,7 @@ namespace dalraRa.GpFunctions
         {
             if (!base.InitFunction(messages))
                 return false;
-            SegmentationDataLicence.Check();
+            CheckLicence();
             m_geography = m_paramsSupport.GetFeatureClass(GPCustDemoProfile.GEOGRAPHY_LEVEL_PARAMETER);
             m_customers = m_paramsSupport.GetFeatureLayer(GPCustDemoProfile.CUSTOMER_LAYER_PARAMETER);
             m_useSelected = m_paramsSupport.GetBoolValue(GPCustDemoProfile.USE_SELECTED_PARAMETER);

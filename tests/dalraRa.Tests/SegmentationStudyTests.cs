@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
 using dalraRa.BA9Segmentation;
 using dalraRa.BAInterfaces;
 using dalraRa.Common;
+using dalraRa.GpFunctions;
 using dalraRa.Repository;
 using Host;
 using Xunit;
@@ -266,6 +268,76 @@ namespace dalraRa.Tests
                 string hotel = "<tr><td>Stayed in a hotel on a vacation in the last 12 months</td><td>47.8</td><td>41.5</td><td>115</td></tr>";
                 Assert.True(text.IndexOf(cruise) >= 0 && text.IndexOf(cruise) < text.IndexOf(abroad) && text.IndexOf(abroad) < text.IndexOf(hotel), text);
                 Assert.DoesNotContain("golf", text);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        /// <summary>The market potential report function, run behind its check of the segmentation data licence.</summary>
+        private class MarketPotentialBehindLicence : GPMarketPotentialReport
+        {
+            protected override void CheckLicence()
+            {
+            }
+        }
+
+        /// <summary>
+        /// The market potential chapter's function: each geography unit's households times the
+        /// customers per household of its segment (from the profiles).
+        /// </summary>
+        [Fact]
+        public void MarketPotentialExpectsTheCustomersOfEachUnitFromItsSegment()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                IBAProject project = Utilities.GetActiveProject();
+                MakeProfile(project, "Customers", "01", 30, "02", 40, "03", 20, "04", 10);
+                MakeProfile(project, "Households", "01", 1000, "02", 2000, "03", 1000, "04", 6000);
+                IFieldsEdit fields = TestData.ShapefileFields(ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPolygon, "ID");
+                IFieldEdit count = new FieldClass { Name_2 = "TOTHH", Type_2 = esriFieldType.esriFieldTypeDouble };
+                fields.AddField(count);
+                IFieldEdit segment = new FieldClass { Name_2 = "SEGMENT", Type_2 = esriFieldType.esriFieldTypeString, Length_2 = 10 };
+                fields.AddField(segment);
+                IFeatureWorkspace workspace = (IFeatureWorkspace)new ESRI.ArcGIS.DataSourcesFile.ShapefileWorkspaceFactoryClass().OpenFromFile(folder, 0);
+                IFeatureClass units = workspace.CreateFeatureClass("units", (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
+                object[] rows = { "A", 500.0, "01", "B", 1200.0, "04" };
+                for (int i = 0; i < rows.Length; i += 3)
+                {
+                    IFeature unit = units.CreateFeature();
+                    unit.Shape = TradeAreaFunctionUtilities.Rectangle(i * 100, 0, i * 100 + 100, 100, ((IGeoDataset)units).SpatialReference);
+                    unit.set_Value(units.FindField("ID"), rows[i]);
+                    unit.set_Value(units.FindField("TOTHH"), rows[i + 1]);
+                    unit.set_Value(units.FindField("SEGMENT"), rows[i + 2]);
+                    unit.Store();
+                }
+                ESRI.ArcGIS.Carto.IFeatureLayer layer = new ESRI.ArcGIS.Carto.FeatureLayerClass();
+                layer.FeatureClass = units;
+
+                string profiles = ((IBAFolder)project.SegmentationProfilesFolder).Path;
+                MarketPotentialBehindLicence function = new MarketPotentialBehindLicence();
+                IArray parameters = function.ParameterInfo;
+                function.ParamsSupport.SetFeatureLayer("InputGeographyLevel", layer);
+                function.ParamsSupport.SetValueAsText("BaseProfile", Path.Combine(profiles, "Households"));
+                function.ParamsSupport.SetValueAsText("TargetProfile", Path.Combine(profiles, "Customers"));
+                function.ParamsSupport.SetValueAsText("SegmentationBase", "TOTHH");
+                function.ParamsSupport.SetValueAsText("OutputFeatureClass", Path.Combine(folder, "potential"));
+                function.ParamsSupport.SetValueAsText("OutputDirectoryParameterName", Path.Combine(folder, "Report"));
+                IGPMessages messages = new GPMessagesClass();
+                function.Execute(parameters, null, null, messages);
+                Assert.Equal(0, messages.Count);
+
+                // A: 500 households of segment 01, 30 customers per 1000 households there: 15
+                // expected, 3 % penetration, index 300. B: 1200 of 04 (10 per 6000): 2.
+                string text = File.ReadAllText(Path.Combine(folder, "Report", "Report.html"));
+                Assert.Contains("<tr><td>A</td><td>15</td><td>3</td><td>300</td></tr>", text);
+                Assert.Contains("<tr><td>B</td><td>2</td><td>0.17</td><td>17</td></tr>", text);
+                List<IFeature> written = TestData.Features((IFeatureClass)DBUtilities.OpenDataset(Path.Combine(folder, "potential.shp")));
+                Assert.Equal(15.0, (double)written[0].get_Value(written[0].Fields.FindField("EXPECTED")), 6);
             }
             finally
             {
