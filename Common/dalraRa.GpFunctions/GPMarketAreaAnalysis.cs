@@ -1,7 +1,8 @@
 namespace dalraRa.GpFunctions
 {
     /// <summary>
-    /// The market area gap analysis: the customers found in each geography unit against those expected from the segment profiles (see GPMarketAnalysisReportBase).
+    /// The market area gap analysis: the customers found in each geography unit against those
+    /// expected from the segment profiles (see GPMarketAnalysisReportBase).
     /// </summary>
     public class GPMarketAreaAnalysis : GPMarketAnalysisReportBase
     {

@@ -1,7 +1,8 @@
 namespace dalraRa.GpFunctions
 {
     /// <summary>
-    /// The market potential report: the customers expected in each geography unit from the segment profiles (see GPMarketAnalysisReportBase).
+    /// The market potential report: the customers expected in each geography unit from the segment
+    /// profiles (see GPMarketAnalysisReportBase).
     /// </summary>
     public class GPMarketPotentialReport : GPMarketAnalysisReportBase
     {

@@ -1,7 +1,8 @@
 namespace dalraRa.GpFunctions
 {
     /// <summary>
-    /// The market potential report with volumes: the customers and the volume expected in each geography unit from the segment profiles (see GPMarketAnalysisReportBase).
+    /// The market potential report with volumes: the customers and the volume expected in each
+    /// geography unit from the segment profiles (see GPMarketAnalysisReportBase).
     /// </summary>
     public class GPMarketPotentialVolumeReport : GPMarketAnalysisReportBase
     {
