@@ -283,6 +283,72 @@ namespace dalraRa.Tests
             }
         }
 
+        /// <summary>The gap analysis report function, run behind its check of the segmentation data licence.</summary>
+        private class GapAnalysisBehindLicence : GPMarketAreaAnalysis
+        {
+            protected override void CheckLicence()
+            {
+            }
+        }
+
+        /// <summary>A shapefile layer of the folder: points (x, y, ...) or 100 m squares in a row, with the text field and values.</summary>
+        private static ESRI.ArcGIS.Carto.IFeatureLayer MakeLayer(string folder, string name, bool squares, string textField, params object[] values)
+        {
+            IFieldsEdit fields = TestData.ShapefileFields(squares ? ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPolygon : ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPoint, textField);
+            fields.AddField(new FieldClass { Name_2 = "TOTHH", Type_2 = esriFieldType.esriFieldTypeDouble });
+            fields.AddField(new FieldClass { Name_2 = "SEGMENT", Type_2 = esriFieldType.esriFieldTypeString, Length_2 = 10 });
+            IFeatureWorkspace workspace = (IFeatureWorkspace)new ESRI.ArcGIS.DataSourcesFile.ShapefileWorkspaceFactoryClass().OpenFromFile(folder, 0);
+            IFeatureClass featureClass = workspace.CreateFeatureClass(name, (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
+            for (int i = 0; i < values.Length; i += 3)
+            {
+                IFeature feature = featureClass.CreateFeature();
+                if (squares)
+                {
+                    feature.Shape = TradeAreaFunctionUtilities.Rectangle(i * 100, 0, i * 100 + 100, 100, ((IGeoDataset)featureClass).SpatialReference);
+                    feature.set_Value(featureClass.FindField("TOTHH"), values[i + 1]);
+                    feature.set_Value(featureClass.FindField("SEGMENT"), values[i + 2]);
+                }
+                else
+                {
+                    ESRI.ArcGIS.Geometry.IPoint point = new ESRI.ArcGIS.Geometry.PointClass();
+                    point.PutCoords(Convert.ToDouble(values[i + 1]), Convert.ToDouble(values[i + 2]));
+                    feature.Shape = point;
+                }
+                feature.set_Value(featureClass.FindField(textField), values[i]);
+                feature.Store();
+            }
+            ESRI.ArcGIS.Carto.IFeatureLayer layer = new ESRI.ArcGIS.Carto.FeatureLayerClass();
+            layer.FeatureClass = featureClass;
+            ((ESRI.ArcGIS.Carto.ILayer)layer).Name = name;
+            return layer;
+        }
+
+        /// <summary>
+        /// Runs the market report function on the project's profiles (Customers against
+        /// Households) and geography units A (500 households of segment 01) and B (1200 of 04);
+        /// returns its report.
+        /// </summary>
+        private static string RunMarketReport(GPMarketAnalysisReportBase function, string folder, IBAProject project, ESRI.ArcGIS.Carto.IFeatureLayer customers)
+        {
+            MakeProfile(project, "Customers", "01", 30, "02", 40, "03", 20, "04", 10);
+            MakeProfile(project, "Households", "01", 1000, "02", 2000, "03", 1000, "04", 6000);
+            string profiles = ((IBAFolder)project.SegmentationProfilesFolder).Path;
+            IArray parameters = function.ParameterInfo;
+            function.ParamsSupport.SetFeatureLayer("InputGeographyLevel", MakeLayer(folder, "units", true, "ID", "A", 500.0, "01", "B", 1200.0, "04"));
+            function.ParamsSupport.SetFeatureLayer("CustomerLayer", customers);
+            function.ParamsSupport.SetValueAsText("BaseProfile", Path.Combine(profiles, "Households"));
+            function.ParamsSupport.SetValueAsText("TargetProfile", Path.Combine(profiles, "Customers"));
+            function.ParamsSupport.SetValueAsText("PenetrationThreshold", "25");
+            function.ParamsSupport.SetValueAsText("IndexThreshold", "120");
+            function.ParamsSupport.SetValueAsText("SegmentationBase", "TOTHH");
+            function.ParamsSupport.SetValueAsText("OutputFeatureClass", Path.Combine(folder, "market"));
+            function.ParamsSupport.SetValueAsText("OutputDirectoryParameterName", Path.Combine(folder, "Report"));
+            IGPMessages messages = new GPMessagesClass();
+            function.Execute(parameters, null, null, messages);
+            Assert.Equal(0, messages.Count);
+            return File.ReadAllText(Path.Combine(folder, "Report", "Report.html"));
+        }
+
         /// <summary>
         /// The market potential chapter's function: each geography unit's households times the
         /// customers per household of its segment (from the profiles).
@@ -295,49 +361,38 @@ namespace dalraRa.Tests
             HostSession session = HostSession.Start();
             try
             {
-                IBAProject project = Utilities.GetActiveProject();
-                MakeProfile(project, "Customers", "01", 30, "02", 40, "03", 20, "04", 10);
-                MakeProfile(project, "Households", "01", 1000, "02", 2000, "03", 1000, "04", 6000);
-                IFieldsEdit fields = TestData.ShapefileFields(ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPolygon, "ID");
-                IFieldEdit count = new FieldClass { Name_2 = "TOTHH", Type_2 = esriFieldType.esriFieldTypeDouble };
-                fields.AddField(count);
-                IFieldEdit segment = new FieldClass { Name_2 = "SEGMENT", Type_2 = esriFieldType.esriFieldTypeString, Length_2 = 10 };
-                fields.AddField(segment);
-                IFeatureWorkspace workspace = (IFeatureWorkspace)new ESRI.ArcGIS.DataSourcesFile.ShapefileWorkspaceFactoryClass().OpenFromFile(folder, 0);
-                IFeatureClass units = workspace.CreateFeatureClass("units", (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
-                object[] rows = { "A", 500.0, "01", "B", 1200.0, "04" };
-                for (int i = 0; i < rows.Length; i += 3)
-                {
-                    IFeature unit = units.CreateFeature();
-                    unit.Shape = TradeAreaFunctionUtilities.Rectangle(i * 100, 0, i * 100 + 100, 100, ((IGeoDataset)units).SpatialReference);
-                    unit.set_Value(units.FindField("ID"), rows[i]);
-                    unit.set_Value(units.FindField("TOTHH"), rows[i + 1]);
-                    unit.set_Value(units.FindField("SEGMENT"), rows[i + 2]);
-                    unit.Store();
-                }
-                ESRI.ArcGIS.Carto.IFeatureLayer layer = new ESRI.ArcGIS.Carto.FeatureLayerClass();
-                layer.FeatureClass = units;
-
-                string profiles = ((IBAFolder)project.SegmentationProfilesFolder).Path;
-                MarketPotentialBehindLicence function = new MarketPotentialBehindLicence();
-                IArray parameters = function.ParameterInfo;
-                function.ParamsSupport.SetFeatureLayer("InputGeographyLevel", layer);
-                function.ParamsSupport.SetValueAsText("BaseProfile", Path.Combine(profiles, "Households"));
-                function.ParamsSupport.SetValueAsText("TargetProfile", Path.Combine(profiles, "Customers"));
-                function.ParamsSupport.SetValueAsText("SegmentationBase", "TOTHH");
-                function.ParamsSupport.SetValueAsText("OutputFeatureClass", Path.Combine(folder, "potential"));
-                function.ParamsSupport.SetValueAsText("OutputDirectoryParameterName", Path.Combine(folder, "Report"));
-                IGPMessages messages = new GPMessagesClass();
-                function.Execute(parameters, null, null, messages);
-                Assert.Equal(0, messages.Count);
-
-                // A: 500 households of segment 01, 30 customers per 1000 households there: 15
-                // expected, 3 % penetration, index 300. B: 1200 of 04 (10 per 6000): 2.
-                string text = File.ReadAllText(Path.Combine(folder, "Report", "Report.html"));
+                string text = RunMarketReport(new MarketPotentialBehindLicence(), folder, Utilities.GetActiveProject(), null);
+                // A: 30 customers per 1000 households in segment 01: 15 expected, 3 % penetration,
+                // index 300. B: 10 per 6000 in 04: 2.
                 Assert.Contains("<tr><td>A</td><td>15</td><td>3</td><td>300</td></tr>", text);
                 Assert.Contains("<tr><td>B</td><td>2</td><td>0.17</td><td>17</td></tr>", text);
-                List<IFeature> written = TestData.Features((IFeatureClass)DBUtilities.OpenDataset(Path.Combine(folder, "potential.shp")));
+                List<IFeature> written = TestData.Features((IFeatureClass)DBUtilities.OpenDataset(Path.Combine(folder, "market.shp")));
                 Assert.Equal(15.0, (double)written[0].get_Value(written[0].Fields.FindField("EXPECTED")), 6);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        /// <summary>
+        /// The gap analysis function: the customers found in each unit against the expected ones,
+        /// scaled to the customers found, with the unit's core share.
+        /// </summary>
+        [Fact]
+        public void GapAnalysisSetsTheCustomersFoundAgainstTheExpected()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                ESRI.ArcGIS.Carto.IFeatureLayer customers = MakeLayer(folder, "customers", false, "NAME", "c1", 10, 50, "c2", 20, 50, "c3", 30, 50, "c4", 310, 50);
+                string text = RunMarketReport(new GapAnalysisBehindLicence(), folder, Utilities.GetActiveProject(), customers);
+                // Expected 15 and 2 scaled to the 4 customers found: 3.53 and 0.47; A holds 3
+                // customers (0.6 % of its households) and is of core segment 01.
+                Assert.Contains("<tr><td>A</td><td>3.53</td><td>3</td><td>300</td><td>3</td><td>0.53</td><td>0.6</td><td>100</td><td>0</td></tr>", text);
+                Assert.Contains("<tr><td>B</td><td>0.47</td><td>0.17</td><td>17</td><td>1</td><td>-0.53</td><td>0.08</td><td>0</td><td>0</td></tr>", text);
             }
             finally
             {
