@@ -446,6 +446,58 @@ namespace dalraRa.Tests
             }
         }
 
+        /// <summary>A wizard holding only the survey groups page of the target customers chapter.</summary>
+        public class SurveyGroupsComponent : BaseComponent
+        {
+            public override int Init(object Application, IPropertySet propertySet)
+            {
+                base.Init(Application, propertySet);
+                AddPage(new AddMRIGroupPage(), null, "Test");
+                return 0;
+            }
+        }
+
+        [Fact]
+        public void SurveyGroupsPageWithoutTheSurveyDataSaysSoAndHoldsTheWizard()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            string survey = dalraRa.ReportingRuntime.MRISurveyData.DataFile;
+            File.Move(survey, survey + ".away");
+            try
+            {
+                SurveyGroupsComponent component = new SurveyGroupsComponent();
+                component.Init(session.Application, new PropertySetClass());
+                List<string> messages = new List<string>();
+                using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, session.Application, new PropertySetClass(), new PropertySetClass()))
+                using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
+                {
+                    timer.Tick += (s, e) =>
+                    {
+                        foreach (System.Windows.Forms.Form form in new List<System.Windows.Forms.Form>(System.Linq.Enumerable.Cast<System.Windows.Forms.Form>(System.Windows.Forms.Application.OpenForms)))
+                        {
+                            if (!form.GetType().Name.Contains("MessageBox"))
+                                continue;
+                            System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                            messages.Add(text == null ? form.Text : (string)text.GetValue(form));
+                            form.Close();
+                        }
+                    };
+                    timer.Start();
+                    Assert.True(wizard.Start());
+                    Assert.False(wizard.CanFinish);
+                }
+                Assert.Single(messages);
+                Assert.StartsWith("The survey data can't be opened.\r\nCause: The survey data " + survey + " can't be read", messages[0]);
+            }
+            finally
+            {
+                File.Move(survey + ".away", survey);
+                session.Close();
+            }
+        }
+
         /// <summary>A wizard holding only the thresholds page of the comparison chapters.</summary>
         public class ThresholdsComponent : BaseComponent
         {
