@@ -74,6 +74,7 @@ namespace dalraRa.BAExtension
 
             // The most recently built window wins; Instance returns whatever this holds.
             m_instance = this;
+            UtilitiesDesktop.ProjectExplorer = tabPage1;
             // This is the command's static hook, so the command's OnCreate must run before this
             // window is built. IDockableWindowDef.OnCreate later replaces it with the hook passed
             // to the window.

@@ -3,7 +3,7 @@ namespace dalraRa.BAInterfaces
     /// <summary>
     /// The project's network barriers folder; barriers are feature classes of its workspace.
     /// </summary>
-    public interface IBABarriersFolder : IBAFolder
+    public interface IBABarriersFolder : IBASimpleFolder
     {
         ESRI.ArcGIS.Geodatabase.IWorkspace BarriersWorkspace { get; }
     }

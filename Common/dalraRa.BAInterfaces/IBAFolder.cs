@@ -20,4 +20,14 @@ namespace dalraRa.BAInterfaces
         /// <summary>Names (strings) of the items in the folder.</summary>
         IArray GetItemsNames(string ext);
     }
+
+    /// <summary>
+    /// A plain folder of a project (custom data, network barriers): what it holds are the files and
+    /// workspaces in it, not items.
+    /// </summary>
+    public interface IBASimpleFolder
+    {
+        /// <summary>Full path of the folder on disk.</summary>
+        string Path { get; }
+    }
 }

@@ -13,7 +13,7 @@ namespace dalraRa.BAInterfaces
         IBAFolder StudyAreasFolder { get; }
         IBAFolder AnalysesFolder { get; }
         IBAReportsFolder ReportsFolder { get; }
-        IBAFolder CustomDataFolder { get; }
+        IBASimpleFolder CustomDataFolder { get; }
         IBAFolder ModelsResultsFolder { get; }
         IBAFolder ModelsParametersFolder { get; }
         IBASegmentationAnalysesFolder SegmentationAnalysesFolder { get; }

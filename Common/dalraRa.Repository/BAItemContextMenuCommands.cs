@@ -64,7 +64,7 @@ namespace dalraRa.Repository
         }
 
         /// <summary>
-        /// The project items selected in the project explorer (an item's parent directory is its
+        /// The project item right-clicked in the project explorer (an item's parent directory is its
         /// folder).
         /// </summary>
         private static List<KeyValuePair<IBAFolder, IBAMultiLayerItem>> SelectedItems()
@@ -73,14 +73,9 @@ namespace dalraRa.Repository
             IProjectExplorer2 explorer = UtilitiesDesktop.ProjectExplorer as IProjectExplorer2;
             if (explorer == null)
                 return items;
-            foreach (string path in explorer.GetSelectesItemsPaths())
-            {
-                string itemDirectory = File.Exists(path) ? Path.GetDirectoryName(path) : path;
-                BAFolder folder = new BAFolder(Path.GetDirectoryName(itemDirectory), null);
-                IBAMultiLayerItem item = folder.GetItem(Path.GetFileName(itemDirectory), "") as IBAMultiLayerItem;
-                if (item != null)
-                    items.Add(new KeyValuePair<IBAFolder, IBAMultiLayerItem>(folder, item));
-            }
+            IBAMultiLayerItem item = explorer.GetFirstItem();
+            if (item != null)
+                items.Add(new KeyValuePair<IBAFolder, IBAMultiLayerItem>(new BAFolder(Path.GetDirectoryName(((BA9GxObject)item).FullPath), null), item));
             return items;
         }
 

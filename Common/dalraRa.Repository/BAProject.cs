@@ -56,7 +56,7 @@ namespace dalraRa.Repository
         public IBAFolder StudyAreasFolder { get { return Folder("Study Areas"); } }
         public IBAFolder AnalysesFolder { get { return Folder("Analyses"); } }
         public IBAReportsFolder ReportsFolder { get { return new BAReportsFolder(System.IO.Path.Combine(FullPath, "Reports"), this); } }
-        public IBAFolder CustomDataFolder { get { return Folder("Custom Data"); } }
+        public IBASimpleFolder CustomDataFolder { get { return new BAGxFolder(System.IO.Path.Combine(FullPath, "Custom Data"), this); } }
         public IBAFolder ModelsResultsFolder { get { return Folder("Models Results"); } }
         public IBAFolder ModelsParametersFolder { get { return Folder("Models Parameters"); } }
         public IBAFolder SegmentationStudiesFolder

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+using ESRI.ArcGIS.DataSourcesFile;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
+using ESRI.ArcGIS.SystemUI;
+using dalraRa.BAExtension;
+using dalraRa.BAExtension.ProjectExplorer;
+using dalraRa.BAInterfaces;
+using dalraRa.Common;
+using dalraRa.Repository;
+using Host;
+using Xunit;
+using static dalraRa.Tests.TestData;
+
+namespace dalraRa.Tests
+{
+    /// <summary>
+    /// The jobs of the extension's window in the host stand-in, over a repository of the test's own:
+    /// the project explorer's tree, its item and barrier menus, its buttons and saved views; the
+    /// toolbar, copy map and report designer commands; the extension's services.
+    /// </summary>
+    [Collection("Repository")]
+    public class ExplorerWindowTests : IDisposable
+    {
+        private readonly string m_folder;
+        private readonly HostSession m_session;
+        private Form m_host;
+
+        public ExplorerWindowTests()
+        {
+            m_folder = Path.Combine(Path.GetTempPath(), "explorer_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_folder);
+            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(m_folder, "Repository"));
+            m_session = HostSession.Start();
+        }
+
+        public void Dispose()
+        {
+            if (m_host != null)
+                m_host.Dispose();
+            m_session.Close();
+            try { Directory.Delete(m_folder, true); } catch { }
+        }
+
+        #region Helpers
+
+        /// <summary>The extension's window shown by its command in a form of the host, and its Project Explorer page.</summary>
+        private ProjectExplorerPage ShowExplorer()
+        {
+            m_session.CreateDockableWindows();
+            m_session.CommandBars.Find(HostSession.WindowCommand).Execute();
+            BAWindow window = m_session.Application.DockableWindows.Select(w => w.Definition).OfType<BAWindow>().Single();
+            m_host = new Form { Width = 400, Height = 700 };
+            window.Dock = DockStyle.Fill;
+            m_host.Controls.Add(window);
+            m_host.Show();
+            Application.DoEvents();
+            return (ProjectExplorerPage)window.ProjectExplorer;
+        }
+
+        private static TriStateTreeView Tree(ProjectExplorerPage page)
+        {
+            return page.Controls.OfType<TriStateTreeView>().Single();
+        }
+
+        private static TreeNode Node(ProjectExplorerPage page, string text)
+        {
+            TriStateTreeView tree = Tree(page);
+            tree.ExpandAll();
+            Application.DoEvents();
+            return tree.Nodes[0].Nodes.Cast<TreeNode>().SelectMany(g => g.Nodes.Cast<TreeNode>()).SingleOrDefault(n => n.Text == text);
+        }
+
+        /// <summary>A barrier drawn as a square, written the way the graphic-element command writes it.</summary>
+        private static void AddBarrier(string name)
+        {
+            BABarrierWriter writer = new BABarrierWriter { BarrierName = name };
+            writer.StartBarrierWriting(esriGeometryType.esriGeometryPolygon, new SpatialReferenceEnvironmentClass().CreateProjectedCoordinateSystem(3857));
+            IPolygon square = new PolygonClass();
+            IPointCollection points = (IPointCollection)square;
+            foreach (double[] xy in new[] { new double[] { 0, 0 }, new double[] { 0, 10 }, new double[] { 10, 10 }, new double[] { 10, 0 } })
+                points.AddPoint(new PointClass { X = xy[0], Y = xy[1] });
+            writer.AddGeometry(square);
+            writer.FinishBarrierWriting();
+        }
+
+        /// <summary>
+        /// Right-clicks the node and runs the command of an item of the menu that opens (its body: the item menus are
+        /// behind the licence check), answering Yes to what it asks.
+        /// </summary>
+        private static void RunFromMenu(ProjectExplorerPage page, TreeNode node, Func<ICommand, bool> item)
+        {
+            TriStateTreeView tree = Tree(page);
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree,
+                new object[] { new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + node.Bounds.Height / 2, 0) });
+            ContextMenuStrip menu = (ContextMenuStrip)typeof(BAWindow).Assembly.GetType("dalraRa.BAExtension.ProjectExplorer.ContextMenus").GetField("contextMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            ICommand command = menu.Items.OfType<ToolStripMenuItem>().Select(i => (ICommand)i.Tag).Single(item);
+            menu.Close();
+            Answer(DialogResult.Yes, command.OnClick);
+        }
+
+        /// <summary>Runs the action; every dialog it opens is closed with the answer given. Returns the dialogs' texts.</summary>
+        private static List<string> Answer(DialogResult answer, Action action)
+        {
+            List<string> texts = new List<string>();
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
+                        form.DialogResult = answer;
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return texts;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The tree lists a barrier and a shapefile of the project's Custom Data folder beside a trade area, and
+        /// refreshes from the map without failing on the barriers group.
+        /// </summary>
+        [Fact]
+        public void TreeListsBarriersAndCustomData()
+        {
+            ProjectExplorerPage page = ShowExplorer();
+            IBAProject2 project = (IBAProject2)BARepository.Default.GetDefaultProject();
+            AddBarrier("Road works");
+            IFeatureWorkspace custom = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(project.CustomDataFolder.Path, 0);
+            custom.CreateFeatureClass("parcels", ShapefileFields(esriGeometryType.esriGeometryPolygon, "PARCEL"), null, null, esriFeatureType.esriFTSimple, "Shape", "");
+
+            page.ReloadTree();
+
+            Assert.NotNull(Node(page, "Road works.shp"));
+            Assert.NotNull(Node(page, "parcels.shp"));
+        }
+
+        /// <summary>The trade area's and the barrier's context menus delete them from the project.</summary>
+        [Fact]
+        public void ItemAndBarrierMenusDeleteThem()
+        {
+            ProjectExplorerPage page = ShowExplorer();
+            IBAProject2 project = (IBAProject2)BARepository.Default.GetDefaultProject();
+            project.TradeAreasFolder.CreateItem("Rings", "");
+            AddBarrier("Road works");
+            page.ReloadTree();
+
+            RunFromMenu(page, Node(page, "Rings"), c => c.Name == "BAItemDelete");
+            RunFromMenu(page, Node(page, "Road works.shp"), c => c.Caption == RMW.GetStr("IDS_NETWORK_BARRIERS_CONTEXT_MENU_DELETE", typeof(BAWindow)));
+
+            Assert.False(project.TradeAreasFolder.ItemExists("Rings", ""));
+            Assert.False(File.Exists(Path.Combine(project.BarriersFolder.Path, "Road works.shp")));
+            Assert.Null(Node(page, "Rings"));
+            Assert.Null(Node(page, "Road works.shp"));
+        }
+    }
+}
