@@ -5,7 +5,7 @@ namespace dalraRa.Repository
 {
     /// <summary>
     /// A project: a directory under the repository's Projects directory with one folder per
-    /// kind of item (Stores, Customers, Trade Areas, ...) and its own item.xml for comments.
+    /// kind of item (StoreLayers, Customers, Trade Areas, ...) and its own item.xml for comments.
     /// </summary>
     public class BAProject : BAFolderItem, IBAProject7
     {
@@ -43,7 +43,7 @@ namespace dalraRa.Repository
 
         public IBAFolder StoresFolder
         {
-            get { return new BAItemsFolder<BAStoreItem>(System.IO.Path.Combine(FullPath, "Stores"), this, (path, parent) => new BAStoreItem(path, parent)); }
+            get { return new BAItemsFolder<BAStoreItem>(System.IO.Path.Combine(FullPath, "StoreLayers"), this, (path, parent) => new BAStoreItem(path, parent)); }
         }
         public IBAFolder CustomersFolder
         {

@@ -106,6 +106,23 @@ namespace dalraRa.Tests
             Answer(DialogResult.Yes, command.OnClick);
         }
 
+        /// <summary>Runs the action; each dialog it opens is handed, once, to the handler (run from the dialog's loop).</summary>
+        private static void RunDialogs(Action action, Action<Form> handler)
+        {
+            HashSet<Form> handled = new HashSet<Form>();
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    if (form != null && handled.Add(form))
+                        form.BeginInvoke(handler, form);
+                };
+                timer.Start();
+                action();
+            }
+        }
+
         /// <summary>Runs the action; every dialog it opens is closed with the answer given. Returns the dialogs' texts.</summary>
         private static List<string> Answer(DialogResult answer, Action action)
         {
@@ -127,6 +144,30 @@ namespace dalraRa.Tests
             return texts;
         }
 
+        /// <summary>A shapefile of polygons in the project's Custom Data folder, listed by the reloaded tree.</summary>
+        private static TreeNode AddCustomData(ProjectExplorerPage page, string name)
+        {
+            IBAProject project = BARepository.Default.GetDefaultProject();
+            IFeatureWorkspace custom = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(project.CustomDataFolder.Path, 0);
+            custom.CreateFeatureClass(name, ShapefileFields(esriGeometryType.esriGeometryPolygon, "PARCEL"), null, null, esriFeatureType.esriFTSimple, "Shape", "");
+            page.ReloadTree();
+            return Node(page, name + ".shp");
+        }
+
+        private List<string> LayerNames()
+        {
+            List<string> names = new List<string>();
+            ESRI.ArcGIS.Carto.IEnumLayer layers = m_session.Document.FocusMap.get_Layers(null, true);
+            for (ESRI.ArcGIS.Carto.ILayer layer = layers.Next(); layer != null; layer = layers.Next())
+                names.Add(layer.Name);
+            return names;
+        }
+
+        private static Button Button(ProjectExplorerPage page, string text)
+        {
+            return page.Controls.OfType<Button>().Single(b => b.Text == text);
+        }
+
         #endregion
 
         /// <summary>
@@ -139,13 +180,9 @@ namespace dalraRa.Tests
             ProjectExplorerPage page = ShowExplorer();
             IBAProject2 project = (IBAProject2)BARepository.Default.GetDefaultProject();
             AddBarrier("Road works");
-            IFeatureWorkspace custom = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(project.CustomDataFolder.Path, 0);
-            custom.CreateFeatureClass("parcels", ShapefileFields(esriGeometryType.esriGeometryPolygon, "PARCEL"), null, null, esriFeatureType.esriFTSimple, "Shape", "");
 
-            page.ReloadTree();
-
+            Assert.NotNull(AddCustomData(page, "parcels"));
             Assert.NotNull(Node(page, "Road works.shp"));
-            Assert.NotNull(Node(page, "parcels.shp"));
         }
 
         /// <summary>The trade area's and the barrier's context menus delete them from the project.</summary>
@@ -165,6 +202,53 @@ namespace dalraRa.Tests
             Assert.False(File.Exists(Path.Combine(project.BarriersFolder.Path, "Road works.shp")));
             Assert.Null(Node(page, "Rings"));
             Assert.Null(Node(page, "Road works.shp"));
+        }
+    
+        /// <summary>The button labelled Apply puts the checked items on the map; the one labelled Clear sets the checks back to what the map shows.</summary>
+        [Fact]
+        public void ApplyPutsTheCheckedItemsOnTheMap()
+        {
+            ProjectExplorerPage page = ShowExplorer();
+            TreeNode parcels = AddCustomData(page, "parcels");
+            Tree(page).SetChecked(parcels, TriStateTreeView.CheckState.Checked);
+
+            Button(page, "Apply").PerformClick();
+
+            Assert.Contains("parcels", LayerNames());
+            Tree(page).SetChecked(parcels, TriStateTreeView.CheckState.Unchecked);
+            Button(page, "Clear").PerformClick();
+            Assert.Equal(TriStateTreeView.CheckState.Checked, Tree(page).GetChecked(parcels));
+        }
+
+        /// <summary>A view of the checked items saved from the views dialog and opened again later checks them again.</summary>
+        [Fact]
+        public void SavedViewOpensAgain()
+        {
+            ProjectExplorerPage page = ShowExplorer();
+            TreeNode parcels = AddCustomData(page, "parcels");
+            Tree(page).SetChecked(parcels, TriStateTreeView.CheckState.Checked);
+            Button views = Button(page, "V");
+
+            // New, named "Parcels", then Close.
+            RunDialogs(views.PerformClick, form =>
+            {
+                if (form is ViewNameDialog)
+                {
+                    form.Controls.OfType<TextBox>().Single().Text = "Parcels";
+                    form.DialogResult = DialogResult.OK;
+                }
+                else
+                {
+                    ((Button)form.Controls["btNew"]).PerformClick();
+                    form.DialogResult = DialogResult.Cancel;
+                }
+            });
+            Tree(page).UncheckAllNodes(Tree(page).Nodes[0]);
+
+            // The view chosen and applied.
+            RunDialogs(views.PerformClick, form => form.DialogResult = DialogResult.OK);
+
+            Assert.Equal(TriStateTreeView.CheckState.Checked, Tree(page).GetChecked(parcels));
         }
     }
 }
