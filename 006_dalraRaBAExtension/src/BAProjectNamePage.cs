@@ -229,8 +229,12 @@ namespace dalraRa.BAExtension
 				bool prjExists = theRepository.ProjectExists(nameTextBox.Text);
 
                 BAInterfaces.IBAProject curProject = theRepository.GetProject(m_PrjName);
+                // A new project's name is not made yet; the component creates it when finished.
+                if (curProject != null)
+                {
                 ((BAInterfaces.IBAPersistentItem)curProject).Metadata.Comments	= commentsTextBox.Text;
 				((BAInterfaces.IBAPersistentItem)curProject).Save();
+                }
 
                 // Rejects a typed name that belongs to a different existing project. Keeping the
                 // loaded name is allowed.

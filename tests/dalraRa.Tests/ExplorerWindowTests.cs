@@ -250,5 +250,32 @@ namespace dalraRa.Tests
 
             Assert.Equal(TriStateTreeView.CheckState.Checked, Tree(page).GetChecked(parcels));
         }
+    
+        /// <summary>New Project takes a name not made yet and refuses one that a project has, with the page's message.</summary>
+        [Fact]
+        public void NewProjectTakesAFreeNameAndRefusesAUsedOne()
+        {
+            BARepository.Default.CreateProject("Lakeside");
+            BANewProjectComponent component = new BANewProjectComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_session.Application, wizardParams);
+            using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, m_session.Application, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Control page = (Control)wizard.CurrentPage;
+                TextBox name = (TextBox)page.Controls.Find("nameTextBox", true).Single();
+
+                name.Text = "Lakeside";
+                List<string> messages = Answer(DialogResult.OK, () => Assert.False(wizard.Finish()));
+                Assert.Equal(RMW.GetStr("IDS_PROJECT_WITH_THIS_NAME", page) + "\r\n" + RMW.GetStr("IDS_CHOOSE_ANOTHER_NAME", page), messages.Single());
+
+                name.Text = "Lakeside 2025";
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            Assert.Equal("Lakeside 2025", Utilities.GetActiveProject(m_session.Application).ProjectName);
+        }
     }
 }
