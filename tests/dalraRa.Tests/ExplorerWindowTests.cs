@@ -277,5 +277,22 @@ namespace dalraRa.Tests
 
             Assert.Equal("Lakeside 2025", Utilities.GetActiveProject(m_session.Application).ProjectName);
         }
+    
+        /// <summary>A custom field list is written to the repository's folder and read back from it.</summary>
+        [Fact]
+        public void FieldListIsWrittenAndReadBack()
+        {
+            IArray fields = new ArrayClass();
+            fields.Add("TOTPOP");
+            fields.Add("TOTHH");
+            BARepository.Default.GetDefaultProject();
+
+            Assert.True(FieldListManager.Instance.AddCustomFieldList("Totals", fields));
+
+            Assert.True(File.Exists(Path.Combine(BARepository.HomePath, FieldListManager.cFileXMLName_CustomFildsLists)));
+            FieldListManager.Instance.Update();
+            IArray read = FieldListManager.Instance.GetList(FieldList.FieldListCategory.Custom, "Totals").ListVisibleFields;
+            Assert.Equal(new[] { "TOTPOP", "TOTHH" }, Enumerable.Range(0, read.Count).Select(i => read.get_Element(i)).ToArray());
+        }
     }
 }
