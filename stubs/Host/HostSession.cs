@@ -77,6 +77,9 @@ namespace Host
                     assemblies.Add(Assembly.Load(name));
             foreach (Assembly assembly in assemblies)
                 commandBars.RegisterAssembly(assembly);
+            // Like the host, the toolbars are made (hidden until shown) before the extensions start.
+            foreach (string id in Toolbars)
+                commandBars.Find(id);
 
             // Like the host, the extension is created from its registered class and started with the application.
             IExtension extension = null;

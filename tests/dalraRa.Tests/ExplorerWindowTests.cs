@@ -7,6 +7,7 @@ using System.Windows.Forms;
 
 using ESRI.ArcGIS.DataSourcesFile;
 using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.SystemUI;
@@ -16,6 +17,7 @@ using dalraRa.BAInterfaces;
 using dalraRa.Common;
 using dalraRa.Repository;
 using Host;
+using Extension = dalraRa.BAExtension.BAExtension;
 using Xunit;
 using static dalraRa.Tests.TestData;
 
@@ -293,6 +295,22 @@ namespace dalraRa.Tests
             FieldListManager.Instance.Update();
             IArray read = FieldListManager.Instance.GetList(FieldList.FieldListCategory.Custom, "Totals").ListVisibleFields;
             Assert.Equal(new[] { "TOTPOP", "TOTHH" }, Enumerable.Range(0, read.Count).Select(i => read.get_Element(i)).ToArray());
+        }
+    
+        /// <summary>Show BA Toolbar shows the toolbar the host made; the window's Tools hide it again.</summary>
+        [Fact]
+        public void ToolbarIsShownAndHiddenAgain()
+        {
+            ICommandBar toolbar = (ICommandBar)m_session.CommandBars.Find(HostSession.Toolbars[0], false, true);
+            Assert.NotNull(toolbar);
+
+            ShowBACommand show = new ShowBACommand();
+            show.OnCreate(m_session.Application);
+            show.OnClick();
+            Assert.True(Extension.IsToolbarVisible());
+
+            Extension.HideToolbar(m_session.Application, true);
+            Assert.False(toolbar.IsVisible());
         }
     }
 }
