@@ -6,5 +6,7 @@ namespace BAInterfaces
     /// </summary>
     public interface IBANetworkBarriers
     {
+        /// <summary>The layer of the network barriers shown in the map; null when none is shown.</summary>
+        ESRI.ArcGIS.Carto.ICompositeLayer NetworkBarriers { get; }
     }
 }

@@ -11,12 +11,21 @@ namespace dalraRa.BAInterfaces
         ESRI.ArcGIS.Geometry.IGeometry AnalysisExtent { get; }
     }
 
+    /// <summary>
+    /// Adds the reload of the project explorer and the field aliases of a layer.
+    /// </summary>
     public interface IBAExtension2 : IBAExtension
     {
+        void ReloadProjectExplorer();
+        void UpdateAliases(ESRI.ArcGIS.Carto.ILayer pLayer);
     }
 
+    /// <summary>
+    /// Adds whether the start-up tasks have finished.
+    /// </summary>
     public interface IBAExtension3 : IBAExtension2
     {
+        bool AreStartUpActionsFinished { get; }
     }
 
     /// <summary>

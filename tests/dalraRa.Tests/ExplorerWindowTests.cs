@@ -312,5 +312,20 @@ namespace dalraRa.Tests
             Extension.HideToolbar(m_session.Application, true);
             Assert.False(toolbar.IsVisible());
         }
+    
+        /// <summary>A caller reaches the extension's services through the interfaces that declare them.</summary>
+        [Fact]
+        public void ServicesAreReachedThroughTheirInterfaces()
+        {
+            ProjectExplorerPage page = ShowExplorer();
+            AddBarrier("Road works");
+
+            ((IBAExtension2)m_session.Extension).ReloadProjectExplorer();
+
+            Assert.NotNull(Node(page, "Road works.shp"));
+            Assert.True(((IBAExtension3)m_session.Extension).AreStartUpActionsFinished);
+            // No barriers layer is shown in the map yet.
+            Assert.Null(((global::BAInterfaces.IBANetworkBarriers)m_session.Extension).NetworkBarriers);
+        }
     }
 }
