@@ -165,6 +165,11 @@ namespace dalraRa.Tests
             return names;
         }
 
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
         private static Button Button(ProjectExplorerPage page, string text)
         {
             return page.Controls.OfType<Button>().Single(b => b.Text == text);
@@ -326,6 +331,23 @@ namespace dalraRa.Tests
             Assert.True(((IBAExtension3)m_session.Extension).AreStartUpActionsFinished);
             // No barriers layer is shown in the map yet.
             Assert.Null(((global::BAInterfaces.IBANetworkBarriers)m_session.Extension).NetworkBarriers);
+        }
+    
+        /// <summary>Copy Map of the window's Tools puts the map's picture on the clipboard.</summary>
+        [Fact]
+        public void CopyMapPutsTheMapsPictureOnTheClipboard()
+        {
+            ShowExplorer();
+            AddBarrier("Road works");
+            IFeatureWorkspace workspace = (IFeatureWorkspace)((IBAProject2)BARepository.Default.GetDefaultProject()).BarriersFolder.BarriersWorkspace;
+            m_session.Document.FocusMap.AddLayer(new ESRI.ArcGIS.Carto.FeatureLayerClass { FeatureClass = workspace.OpenFeatureClass("Road works"), Name = "Road works" });
+            Clipboard.Clear();
+
+            ToolStripItem copy = Descendants(m_host).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Name == "copyMapBtn");
+            copy.PerformClick();
+
+            // (Mono reads a picture back from its clipboard as nothing, so only its presence is checked.)
+            Assert.True(Clipboard.ContainsImage());
         }
     }
 }
