@@ -349,5 +349,25 @@ namespace dalraRa.Tests
             // (Mono reads a picture back from its clipboard as nothing, so only its presence is checked.)
             Assert.True(Clipboard.ContainsImage());
         }
+    
+        /// <summary>Open Report Designer (behind its licence check) starts the designer program that lies beside the extension.</summary>
+        [Fact]
+        public void ReportDesignerStarts()
+        {
+            BAOpenReportDesignerCommand command = new BAOpenReportDesignerCommand();
+            command.OnCreate(m_session.Application);
+            command.OnClick();
+
+            System.Diagnostics.Process designer = (System.Diagnostics.Process)typeof(BAOpenReportDesignerCommand)
+                .GetField("editorProcess", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            try
+            {
+                Assert.False(designer.WaitForExit(3000));
+            }
+            finally
+            {
+                designer.Kill();
+            }
+        }
     }
 }
