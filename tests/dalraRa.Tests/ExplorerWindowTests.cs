@@ -47,6 +47,9 @@ namespace dalraRa.Tests
         {
             if (m_host != null)
                 m_host.Dispose();
+            // the window is gone: nothing after this test reaches it
+            UtilitiesDesktop.ProjectExplorer = null;
+            UtilitiesDesktop.DockableBAWindow = null;
             m_session.Close();
             try { Directory.Delete(m_folder, true); } catch { }
         }
