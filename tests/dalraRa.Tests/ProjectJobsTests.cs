@@ -31,7 +31,7 @@ namespace dalraRa.Tests
     public class ProjectJobsTests : IDisposable
     {
         private readonly string m_folder;
-        private readonly Host.HostSession m_session;
+        private Host.HostSession m_session;
         private readonly AppRef m_app;
         private readonly IMap m_map;
 
@@ -117,8 +117,10 @@ namespace dalraRa.Tests
                 component.Execute(results, wizardParams);
 
                 Assert.Equal("CA", GlobalProperties.DefaultGeoenrichmentCountry);
-                // The main menu now offers the scenario player.
+                // The main menu, made anew at the next start, now offers the scenario player.
                 Assert.True(GlobalProperties.EnableScenarios);
+                m_session.Close();
+                m_session = Host.HostSession.Start();
                 CommandBar menu = (CommandBar)m_session.CommandBars.Find("dalraRa.BAExtension.BABusinessMenu");
                 Assert.Contains(menu.Items, i => i.Command is dalraRa.BAExtension.ScenarioPlayer.ShowPlayerCommand);
             }
