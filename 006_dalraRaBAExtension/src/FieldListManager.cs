@@ -191,7 +191,7 @@ namespace dalraRa.BAExtension
 
 		/// <summary>
 		/// Preset lists resolve against the dataset-specific folder, which is looked up once and
-		/// cached. All other categories use the repository's folder. If the lookup
+		/// cached. All other categories use the global RepositoryFolder property. If the lookup
 		/// throws, the bare file name is returned, so it resolves relative to the working
 		/// directory.
 		/// </summary>
@@ -211,7 +211,8 @@ namespace dalraRa.BAExtension
 				}
 				else
 				{
-					strFullPath = Repository.BARepository.HomePath;
+					IBA9PropertySet pSet = BAPropertiesUtilities.GetBAGlobalProperties();
+					strFullPath = (string)pSet.GetProperty("RepositoryFolder");
 				}
 			}
 			catch

@@ -8,7 +8,7 @@ using ESRI.ArcGIS.esriSystem;
 namespace dalraRa.Repository
 {
     /// <summary>
-    /// The repository: a root directory (HomePath; the global property "RepositoryPath", else
+    /// The repository: a root directory (HomePath; the global property "RepositoryFolder", which the field lists read too; else
     /// "ArcGIS\BA\Repository" in the user's documents) holding
     ///   Projects\&lt;project&gt;\&lt;folder&gt;\&lt;item&gt;\ ... (see BAProject, BAFolder, BAFolderItem),
     /// the business listings folders and the template folders. Everything is read from disk
@@ -29,9 +29,12 @@ namespace dalraRa.Repository
         {
             get
             {
-                string path = BARegistryUtilities.GetGlobalProperty("RepositoryPath") as string;
+                string path = BARegistryUtilities.GetGlobalProperty("RepositoryFolder") as string;
                 if (string.IsNullOrEmpty(path))
+                {
                     path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ArcGIS", "BA", "Repository");
+                    BARegistryUtilities.SetGlobalProperty("RepositoryFolder", path);
+                }
                 return path;
             }
         }

@@ -39,7 +39,7 @@ namespace dalraRa.Tests
         /// <summary>The program started over a repository of its own.</summary>
         private static HostSession Start(string folder)
         {
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             BARegistryUtilities.SetGlobalProperty("ExcelUseFirstLineAsFieldNames", "True");
             return HostSession.Start();
         }

@@ -124,7 +124,7 @@ namespace dalraRa.Tests
         /// <summary>A new application over a repository of its own.</summary>
         private static IApplication NewApplication(string folder)
         {
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             return new AppRef();
         }
 

@@ -39,7 +39,7 @@ namespace dalraRa.Tests
         {
             m_folder = Path.Combine(Path.GetTempPath(), "pjtest_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_folder);
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(m_folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(m_folder, "Repository"));
             m_session = Host.HostSession.Start();
             m_app = m_session.Application;
             m_map = ((IMxDocument)m_app.Document).FocusMap;

@@ -67,7 +67,7 @@ namespace dalraRa.Tests
         public void BookFromTemplateMakesItsChaptersAndJoinsThemIntoTheBook()
         {
             string folder = NewFolder();
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             string opened = InstallViewer(folder);
             HostSession session = HostSession.Start();
             try
@@ -156,7 +156,7 @@ namespace dalraRa.Tests
         public void CoreAndDevelopmentalSegmentsChapterFindsTheSegmentsFromTheProfiles()
         {
             string folder = NewFolder();
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             HostSession session = HostSession.Start();
             try
             {
@@ -200,7 +200,7 @@ namespace dalraRa.Tests
         public void TargetCustomersChapterWeighsTheSurveyAnswersOfTheCoreSegmentsByTheProfile()
         {
             string folder = NewFolder();
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             HostSession session = HostSession.Start();
             try
             {
@@ -240,7 +240,7 @@ namespace dalraRa.Tests
         public void UnderstandingTheMarketChapterComparesTheSurveyAnswersOfTheProfiles()
         {
             string folder = NewFolder();
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             HostSession session = HostSession.Start();
             try
             {
@@ -357,7 +357,7 @@ namespace dalraRa.Tests
         public void MarketPotentialExpectsTheCustomersOfEachUnitFromItsSegment()
         {
             string folder = NewFolder();
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             HostSession session = HostSession.Start();
             try
             {
@@ -383,7 +383,7 @@ namespace dalraRa.Tests
         public void GapAnalysisSetsTheCustomersFoundAgainstTheExpected()
         {
             string folder = NewFolder();
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             HostSession session = HostSession.Start();
             try
             {
@@ -405,7 +405,7 @@ namespace dalraRa.Tests
         public void MatchLevelChapterCountsTheCustomersByTheirMatchLevel()
         {
             string folder = NewFolder();
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             HostSession session = HostSession.Start();
             try
             {
@@ -461,7 +461,7 @@ namespace dalraRa.Tests
         public void SurveyGroupsPageWithoutTheSurveyDataSaysSoAndHoldsTheWizard()
         {
             string folder = NewFolder();
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             HostSession session = HostSession.Start();
             string survey = dalraRa.ReportingRuntime.MRISurveyData.DataFile;
             File.Move(survey, survey + ".away");
@@ -515,7 +515,7 @@ namespace dalraRa.Tests
         public void ThresholdsPageRefusesAPenetrationThresholdOutsideZeroToHundred()
         {
             string folder = NewFolder();
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             HostSession session = HostSession.Start();
             try
             {
@@ -568,7 +568,7 @@ namespace dalraRa.Tests
         public void NamePageRefusesTheNameOfAnExistingStudyUnlessRenaming()
         {
             string folder = NewFolder();
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             HostSession session = HostSession.Start();
             try
             {

@@ -45,7 +45,7 @@ namespace dalraRa.Tests
         {
             m_folder = Path.Combine(Path.GetTempPath(), "tooltest_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(m_folder);
-            BARegistryUtilities.SetGlobalProperty("RepositoryPath", Path.Combine(m_folder, "Repository"));
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(m_folder, "Repository"));
             m_app = new AppRef();
             m_map = ((IMxDocument)m_app.Document).FocusMap;
         }
