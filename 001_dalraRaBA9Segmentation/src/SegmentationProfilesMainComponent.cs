@@ -19,7 +19,8 @@ namespace dalraRa.BA9Segmentation
 {
     /// <summary>
     /// The wizard of the Segmentation Profiles command: a segmentation profile made from a layer
-    /// of customers, each coded with its segment. Its pages ask the customer layer and its segment
+    /// of customers, each coded with its segment, or the project's profiles managed (renamed,
+    /// deleted: SegProfilesManagePage). Its pages for a new profile ask the customer layer and its segment
     /// field, the profile base and volume field (SegProfilesVolumeInfoAndProfileBasePage) and the
     /// profile's name; the profile creator writes it as the project's "Segmentation
     /// Profiles/&lt;name&gt;".
@@ -42,7 +43,10 @@ namespace dalraRa.BA9Segmentation
         public override int Init(object Application, IPropertySet propertySet)
         {
             base.Init(Application, propertySet);
-            IBA9WizardPage customersPage = AddPage(new SegProfileCustomersPage(), null, Caption);
+            SegProfilesMainPage mainPage = new SegProfilesMainPage();
+            AddPage(mainPage, null, Caption);
+            AddPage(new SegProfilesManagePage(), mainPage, Caption, mainPage.PageName + ".Way", ItemActions.ManageExistingItems);
+            IBA9WizardPage customersPage = AddPage(new SegProfileCustomersPage(), mainPage, Caption, mainPage.PageName + ".Way", ItemActions.CreateNewItem);
             IBA9WizardPage basePage = AddPage(new SegProfileBasePage(), customersPage, Caption);
             AddPage(new SegProfileNamePage(), basePage, Caption);
             return 0;
@@ -69,6 +73,72 @@ namespace dalraRa.BA9Segmentation
             dalraRa.Repository.BAFolderItem item = (dalraRa.Repository.BAFolderItem)folder.GetItem(name, "");
             item.Comments = comments;
             item.Save();
+        }
+    }
+
+    /// <summary>The first choice: a new profile, or the project's profiles managed.</summary>
+    [ComVisible(false)]
+    public class SegProfilesMainPage : BaseMainPage
+    {
+        protected override void SpecializeDialog()
+        {
+            Label1 = "Make a segmentation profile from your customers, or manage the profiles of the project.";
+            OptCreate = "Create a new profile";
+            OptManage = "Manage existing profiles";
+            // A profile has nothing to open: its list and choice are left out.
+            Controls["optView"].Visible = false;
+            Controls["lbItems"].Visible = false;
+        }
+
+        protected override IBAFolder ItemsFolder
+        {
+            get { return (IBAFolder)Utilities.GetActiveProject(m_application).SegmentationProfilesFolder; }
+        }
+    }
+
+    /// <summary>
+    /// The profiles of a project, renamed (the profile's folder, where the profile pages and the
+    /// study book find it) or deleted at once; an empty name or the name of another profile is
+    /// refused with a message.
+    /// </summary>
+    [ComVisible(false)]
+    public class SegProfilesManagePage : BaseManagePage
+    {
+        public const string MSG_EMPTY_NAME = "The profile name can't be empty.";
+        public const string MSG_NAME_IN_USE = "A profile with this name already exists. Choose another name.";
+
+        protected override void SpecializeDialog()
+        {
+            groupBox1.Text = "Segmentation profiles";
+            label1.Text = "Choose the profiles to rename or delete.";
+            MSG_ALL_ITEMS_WILL_BE_DELETED = "The selected profiles will be deleted. Do you want to continue?";
+        }
+
+        protected override IBAFolder Folder(IBAProject project)
+        {
+            return (IBAFolder)project.SegmentationProfilesFolder;
+        }
+
+        /// <summary>Renaming and deleting are the page's buttons.</summary>
+        protected override ManageActionClass[] ItemsActions
+        {
+            get { return new ManageActionClass[0]; }
+        }
+
+        protected override DialogResult ShowRenameDialog(string name, string comments, IBAFolder folder, out string newName, out string newComments)
+        {
+            DialogResult result = base.ShowRenameDialog(name, comments, folder, out newName, out newComments);
+            string message = newName == "" ? MSG_EMPTY_NAME : newName != name && folder.ItemExists(newName, "") ? MSG_NAME_IN_USE : null;
+            if (result != DialogResult.OK || message == null)
+                return result;
+            MsgUtilities.ShowErrorMessage(m_application, message);
+            return DialogResult.Cancel;
+        }
+
+        protected override void RenameItem(string itemName, string newName, string newComments, string projectName)
+        {
+            Folder(dalraRa.Repository.BARepository.Default.GetProject(projectName)).GetItem(itemName, "").Name = newName;
+            base.RenameItem(itemName, newName, newComments, projectName);
         }
     }
 

@@ -47,8 +47,11 @@ namespace dalraRa.Tests
             get { return Utilities.GetActiveProject(m_session.Application); }
         }
 
-        /// <summary>Runs the action; every message box it shows is read and closed. Returns the texts.</summary>
-        private static List<string> CatchMessages(Action action)
+        /// <summary>
+        /// Runs the action; every message box it shows is read and answered (closed by default), a
+        /// name dialog it shows is given the name. Returns the texts.
+        /// </summary>
+        private static List<string> CatchMessages(Action action, DialogResult answer = DialogResult.Cancel, string name = null)
         {
             List<string> texts = new List<string>();
             using (Timer timer = new Timer { Interval = 50 })
@@ -57,11 +60,17 @@ namespace dalraRa.Tests
                 {
                     foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     {
-                        if (!form.GetType().Name.Contains("MessageBox"))
+                        if (!form.Modal || form.DialogResult != DialogResult.None)
                             continue;
+                        if (!form.GetType().Name.Contains("MessageBox"))
+                        {
+                            form.Controls.OfType<TextBox>().First().Text = name;
+                            form.DialogResult = DialogResult.OK;
+                            continue;
+                        }
                         System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                         texts.Add(text == null ? form.Text : (string)text.GetValue(form));
-                        form.Close();
+                        form.DialogResult = answer;
                     }
                 };
                 timer.Start();
@@ -115,6 +124,7 @@ namespace dalraRa.Tests
             using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, m_session.Application, wizardParams, results))
             {
                 Assert.True(wizard.Start());
+                Assert.True(wizard.Next(), "new profile");
                 Assert.Equal("Customers", Find<ComboBox>(wizard, "cmbLayer").SelectedItem);
                 // No segment field chosen: the page says so and stays.
                 List<string> messages = CatchMessages(() => Assert.False(wizard.Next()));
@@ -134,6 +144,45 @@ namespace dalraRa.Tests
             Assert.False(profile.HasVolumetricData);
             Assert.Equal(new[] { "04", "12", "31" }, profile.Clusters.Select(c => c.ID));
             Assert.Equal(new[] { 60.0, 20.0, 20.0 }, profile.Clusters.Select(c => Math.Round(c.Weight, 6)));
+        }
+
+        [Fact]
+        public void ProfilesAreRenamedAndDeletedOnTheManagePage()
+        {
+            WriteProfile("Shoppers", "04", 60, "12", 40);
+            WriteProfile("Market", "04", 30, "12", 70);
+            WriteProfile("Old", "31", 100);
+
+            SegmentationProfilesMainComponent component = new SegmentationProfilesMainComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            component.Init(m_session.Application, wizardParams);
+            using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, m_session.Application, wizardParams, new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                Find<RadioButton>(wizard, "optManage").Checked = true;
+                Assert.True(wizard.Next(), "manage");
+                ListBox profiles = Find<ListBox>(wizard, "lbItems");
+                Assert.Equal(new[] { "Market", "Old", "Shoppers" }, profiles.Items.Cast<string>().OrderBy(n => n));
+                MethodInfo click = typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic);
+
+                // The name of another profile is refused; then "Shoppers" is renamed.
+                profiles.SetSelected(profiles.Items.IndexOf("Shoppers"), true);
+                Assert.Equal(new[] { SegProfilesManagePage.MSG_NAME_IN_USE },
+                    CatchMessages(() => click.Invoke(Find<Button>(wizard, "btnRename"), new object[] { EventArgs.Empty }), name: "Market"));
+                Assert.True(((IBAFolder)Project.SegmentationProfilesFolder).ItemExists("Shoppers", ""));
+                Assert.Empty(CatchMessages(() => click.Invoke(Find<Button>(wizard, "btnRename"), new object[] { EventArgs.Empty }), name: "Loyal shoppers"));
+
+                // "Old" is deleted once the question is answered Yes.
+                profiles.ClearSelected();
+                profiles.SetSelected(profiles.Items.IndexOf("Old"), true);
+                Assert.Equal(new[] { "The selected profiles will be deleted. Do you want to continue?" },
+                    CatchMessages(() => click.Invoke(Find<Button>(wizard, "btnDelete"), new object[] { EventArgs.Empty }), DialogResult.Yes));
+                Assert.Equal(new[] { "Loyal shoppers", "Market" }, profiles.Items.Cast<string>().OrderBy(n => n));
+            }
+            // The profile pages and the study book find the renamed profile with its data.
+            IBASegmentationProfileItem item = (IBASegmentationProfileItem)((IBAFolder)Project.SegmentationProfilesFolder).GetItem("Loyal shoppers", "");
+            Assert.Equal(new[] { "04", "12" }, ((SegProfileMetadataClass)item.Metadata).ProfileData.Clusters.Select(c => c.ID));
+            Assert.False(((IBAFolder)Project.SegmentationProfilesFolder).ItemExists("Old", ""));
         }
 
         [Fact]
