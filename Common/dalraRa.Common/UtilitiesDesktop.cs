@@ -436,23 +436,28 @@ namespace dalraRa.Common
         }
 
         /// <summary>
-        /// The layer of the network barriers in the focus map: a layer showing one of the
-        /// barrier feature classes (or the group holding them); null when none is shown.
+        /// The group layer of the network barriers in the focus map, which holds the barrier layers shown:
+        /// the map's group named as the barriers, made when the project has barriers and the map has none;
+        /// null without a document or barriers.
         /// </summary>
         public static ILayer GetBarrierLayer(IApplication application)
         {
             IMxDocument document = application == null ? null : application.Document as IMxDocument;
-            if (document == null)
+            if (document == null || GetAllBarrierFeatureClasses().Length == 0)
                 return null;
-            foreach (IFeatureClass featureClass in GetAllBarrierFeatureClasses())
+            string name = GetBarriersTaskCaption();
+            if (name.Length == 0)
+                name = dalraRa.Common.DataAccess.FolderTypes.GetDisplayName("Network Barriers");
+            IMap map = document.FocusMap;
+            for (int i = 0; i < map.LayerCount; i++)
             {
-                IFeatureLayer layer = new FeatureLayerClass();
-                layer.FeatureClass = featureClass;
-                ILayer found = FindLayerInDoc(layer, document, document.FocusMap, false);
-                if (found != null)
-                    return found;
+                if (map.get_Layer(i) is IGroupLayer && map.get_Layer(i).Name == name)
+                    return map.get_Layer(i);
             }
-            return null;
+            IGroupLayer group = new GroupLayerClass();
+            group.Name = name;
+            map.AddLayer(group);
+            return group;
         }
 
         /// <summary>

@@ -220,11 +220,19 @@ namespace dalraRa.Tests
         {
             ProjectExplorerPage page = ShowExplorer();
             TreeNode parcels = AddCustomData(page, "parcels");
+            AddBarrier("Road works");
+            page.ReloadTree();
+            parcels = Node(page, "parcels.shp");
             Tree(page).SetChecked(parcels, TriStateTreeView.CheckState.Checked);
+            Tree(page).SetChecked(Node(page, "Road works.shp"), TriStateTreeView.CheckState.Checked);
 
             Button(page, "Apply").PerformClick();
 
             Assert.Contains("parcels", LayerNames());
+            // The barrier is shown in the barriers group, which the extension's barriers service gives.
+            ESRI.ArcGIS.Carto.ICompositeLayer barriers = ((global::BAInterfaces.IBANetworkBarriers)m_session.Extension).NetworkBarriers;
+            Assert.Equal(1, barriers.Count);
+            Assert.Equal("Road works", barriers.get_Layer(0).Name);
             Tree(page).SetChecked(parcels, TriStateTreeView.CheckState.Unchecked);
             Button(page, "Clear").PerformClick();
             Assert.Equal(TriStateTreeView.CheckState.Checked, Tree(page).GetChecked(parcels));
@@ -332,8 +340,7 @@ namespace dalraRa.Tests
 
             Assert.NotNull(Node(page, "Road works.shp"));
             Assert.True(((IBAExtension3)m_session.Extension).AreStartUpActionsFinished);
-            // No barriers layer is shown in the map yet.
-            Assert.Null(((global::BAInterfaces.IBANetworkBarriers)m_session.Extension).NetworkBarriers);
+            Assert.IsAssignableFrom<ESRI.ArcGIS.Carto.IGroupLayer>(((global::BAInterfaces.IBANetworkBarriers)m_session.Extension).NetworkBarriers);
         }
     
         /// <summary>Copy Map of the window's Tools puts the map's picture on the clipboard.</summary>
