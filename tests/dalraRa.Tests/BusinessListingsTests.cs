@@ -16,6 +16,7 @@ using dalraRa.BAInterfaces;
 using dalraRa.Common;
 using dalraRa.Repository;
 using Xunit;
+using static dalraRa.Tests.TestData;
 using BusinessIndexBuilderClass = dalraRa.BAAddBusinessListings.BusinessIndexBuilder.BusinessIndexBuilder;
 
 namespace dalraRa.Tests
@@ -126,31 +127,6 @@ namespace dalraRa.Tests
         {
             BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
             return new AppRef();
-        }
-
-        /// <summary>
-        /// Runs the action; every message box it shows is read and closed. Returns the texts.
-        /// </summary>
-        private static List<string> CatchMessages(Action action)
-        {
-            List<string> texts = new List<string>();
-            using (Timer timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        if (!form.GetType().Name.Contains("MessageBox"))
-                            continue;
-                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
-                        form.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return texts;
         }
 
         /// <summary>The rows the business dataset page's grid offers for the feature class.</summary>

@@ -43,31 +43,6 @@ namespace dalraRa.Tests
             return new AppRef();
         }
 
-        /// <summary>
-        /// Runs the action; every message box it shows is read and closed. Returns the texts.
-        /// </summary>
-        private static List<string> CatchMessages(Action action)
-        {
-            List<string> texts = new List<string>();
-            using (Timer timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        if (!form.GetType().Name.Contains("MessageBox"))
-                            continue;
-                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
-                        form.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return texts;
-        }
-
         /// <summary>Goes on to the next page, which must be of the type given.</summary>
         private static T Next<T>(BAManagedWizardImpl wizard) where T : class
         {

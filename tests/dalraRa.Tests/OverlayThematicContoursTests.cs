@@ -209,43 +209,6 @@ namespace dalraRa.Tests
             Assert.Equal(new[] { message }, messages);
         }
 
-        /// <summary>Runs the action; every message box it shows is read and closed. Returns the texts.</summary>
-        private static List<string> CatchMessages(Action action)
-        {
-            List<string> texts = new List<string>();
-            using (Timer timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        if (!form.GetType().Name.Contains("MessageBox"))
-                            continue;
-                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
-                        form.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return texts;
-        }
-
-        private static Control CurrentPage(BAManagedWizardImpl wizard)
-        {
-            return (Control)(wizard.CurrentPage is BaseWizardPage.LightWeightPageDelegate
-                ? ((BaseWizardPage.LightWeightPageDelegate)wizard.CurrentPage).RealPageInstance
-                : wizard.CurrentPage);
-        }
-
-        private static Control FindControl(BAManagedWizardImpl wizard, string name)
-        {
-            Control[] found = CurrentPage(wizard).Controls.Find(name, true);
-            Assert.NotEmpty(found);
-            return found[0];
-        }
-
         private static IEnumerable<Control> Descendants(Control control)
         {
             foreach (Control child in control.Controls)

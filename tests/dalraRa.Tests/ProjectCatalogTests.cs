@@ -16,6 +16,7 @@ using dalraRa.Common;
 using dalraRa.Controls;
 using dalraRa.Repository;
 using Xunit;
+using static dalraRa.Tests.TestData;
 
 namespace dalraRa.Tests
 {
@@ -138,14 +139,6 @@ namespace dalraRa.Tests
             ArcGisShare.ShareResult result = await new ArcGisShare().ShareProjectServiceAsync(items, parameters);
             Assert.False(result.IsSucceeded);
             Assert.Contains("Sign in", result.Error);
-        }
-
-        private static Control FindControl(BAManagedWizardImpl wizard, string name)
-        {
-            Control page = (Control)(wizard.CurrentPage is BaseWizardPage.LightWeightPageDelegate
-                ? ((BaseWizardPage.LightWeightPageDelegate)wizard.CurrentPage).RealPageInstance
-                : wizard.CurrentPage);
-            return page.Controls.Find(name, true)[0];
         }
 
         private static IEnumerable<string> Names(IBAFolder folder)

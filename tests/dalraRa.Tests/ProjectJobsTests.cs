@@ -250,31 +250,7 @@ namespace dalraRa.Tests
 
         private static Control Find(BAManagedWizardImpl wizard, string name)
         {
-            Control page = (Control)(wizard.CurrentPage is BaseWizardPage.LightWeightPageDelegate
-                ? ((BaseWizardPage.LightWeightPageDelegate)wizard.CurrentPage).RealPageInstance
-                : wizard.CurrentPage);
-            return page.Controls.Find(name, true).Single();
-        }
-
-        /// <summary>Runs the action; every message box it shows is read and closed. Returns the texts.</summary>
-        private static List<string> CatchMessages(Action action)
-        {
-            List<string> texts = new List<string>();
-            using (Timer timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
-                    {
-                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
-                        form.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return texts;
+            return CurrentPage(wizard).Controls.Find(name, true).Single();
         }
 
         #endregion

@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
 
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
+using dalraRa.BAInterfaces;
+using dalraRa.Common;
+using Xunit;
 
 namespace dalraRa.Tests
 {
@@ -56,6 +61,57 @@ namespace dalraRa.Tests
                 max = Math.Max(max, Math.Sqrt((point.X - x) * (point.X - x) + (point.Y - y) * (point.Y - y)));
             }
             return max;
+        }
+
+        /// <summary>The control of the wizard's current page (a light-weight page's real page).</summary>
+        public static Control CurrentPage(BAManagedWizardImpl wizard)
+        {
+            return (Control)(wizard.CurrentPage is BaseWizardPage.LightWeightPageDelegate
+                ? ((BaseWizardPage.LightWeightPageDelegate)wizard.CurrentPage).RealPageInstance
+                : wizard.CurrentPage);
+        }
+
+        /// <summary>The control of that name on the wizard's current page.</summary>
+        public static Control FindControl(BAManagedWizardImpl wizard, string name)
+        {
+            Control[] found = CurrentPage(wizard).Controls.Find(name, true);
+            Assert.NotEmpty(found);
+            return found[0];
+        }
+
+        public static void SetText(BAManagedWizardImpl wizard, string name, string text)
+        {
+            FindControl(wizard, name).Text = text;
+        }
+
+        /// <summary>The page shows the message and Next keeps the wizard on it.</summary>
+        public static void AssertNextRefused(BAManagedWizardImpl wizard, string message)
+        {
+            IBA9WizardPage page = wizard.CurrentPage;
+            Assert.Equal(message, FindControl(wizard, "lblMessage").Text);
+            Assert.False(wizard.Next());
+            Assert.Same(page, wizard.CurrentPage);
+        }
+
+        /// <summary>Runs the action; every message box it shows is read and closed. Returns the texts.</summary>
+        public static List<string> CatchMessages(Action action)
+        {
+            List<string> texts = new List<string>();
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
+                    {
+                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
+                        form.Close();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return texts;
         }
     }
 }

@@ -333,34 +333,6 @@ namespace dalraRa.Tests
                 .Select(a => Convert.ToString(a.get_Value(areas.FindField("STORE_ID")))).Single();
         }
 
-        private static Control CurrentPage(BAManagedWizardImpl wizard)
-        {
-            return (Control)(wizard.CurrentPage is BaseWizardPage.LightWeightPageDelegate
-                ? ((BaseWizardPage.LightWeightPageDelegate)wizard.CurrentPage).RealPageInstance
-                : wizard.CurrentPage);
-        }
-
-        private static Control FindControl(BAManagedWizardImpl wizard, string name)
-        {
-            Control[] found = CurrentPage(wizard).Controls.Find(name, true);
-            Assert.NotEmpty(found);
-            return found[0];
-        }
-
-        private static void SetText(BAManagedWizardImpl wizard, string name, string text)
-        {
-            FindControl(wizard, name).Text = text;
-        }
-
-        /// <summary>The page shows the message and Next keeps the wizard on it.</summary>
-        private static void AssertNextRefused(BAManagedWizardImpl wizard, string message)
-        {
-            IBA9WizardPage page = wizard.CurrentPage;
-            Assert.Equal(message, FindControl(wizard, "lblMessage").Text);
-            Assert.False(wizard.Next());
-            Assert.Same(page, wizard.CurrentPage);
-        }
-
         private static IEnumerable<Control> Descendants(Control control)
         {
             foreach (Control child in control.Controls)
