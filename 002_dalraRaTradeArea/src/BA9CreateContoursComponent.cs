@@ -74,7 +74,7 @@ namespace dalraRa.Modeling
 				gp.SetDEFeatureClassValue(GPDissolveByAttribute.OUTPUT_FEATURE_CLASS, fcPath);
 				ExecuteGPFunction(function, parameters);
 
-				SaveTAItem(item, folder, wizardParams, comments, "Failed to create the contours");
+				SaveItem(item, folder, wizardParams, comments, "Failed to create the contours");
 			});
 		}
 	}

@@ -76,20 +76,7 @@ namespace dalraRa.Analysis
 			gp.SetDEFeatureClassValue(GPSpatialOverlay.OUTPUT_FEATURE_CLASS, fcPath);
 			ExecuteGPFunction(function, parameters);
 
-			try
-			{
-				item.Parameters = wizardParams;
-			}
-			catch { }
-			((IBACategorizedItem)item).ItemTypeCategory = SUBCATEGORY;
-			((IBACategorizedItem)item).ItemTypeName = NAME;
-			item.Comments = comments;
-			((IBAPersistentItem)item).Save();
-			if (!MultiLayerItemUtilities.AddItemToMap(item, m_application))
-			{
-				MultiLayerItemUtilities.DeleteItem(name, folder, m_application);
-				throw new BAException("Failed to create the spatial overlay");
-			}
+			SaveItem(item, folder, wizardParams, comments, "Failed to create the spatial overlay");
 		}
 	}
 }

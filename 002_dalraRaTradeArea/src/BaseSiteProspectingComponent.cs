@@ -109,7 +109,7 @@ namespace dalraRa.TradeArea
 				TradeAreaFunctionUtilities.WriteAreas(new TradeAreaFunctionUtilities.Site[] { site },
 					new IList<IGeometry>[] { areas }, false, donut, output, null, null);
 
-				SaveTAItem(item, folder, wizardParams, comments, "Failed to create Trade Area");
+				SaveItem(item, folder, wizardParams, comments, "Failed to create Trade Area");
 			});
 		}
 

@@ -107,30 +107,6 @@ namespace dalraRa.TradeArea
 		}
 
 		/// <summary>
-		/// The new trade-area item keeps the wizard's values, the component's category and name and
-		/// the comments, is saved and added to the map; an item that can't be added is removed.
-		/// </summary>
-		protected void SaveTAItem(IBAFolderItem item, IBAFolder folder, IPropertySet wizardParams,
-			string comments, string failureMessage)
-		{
-			try
-			{
-				item.Parameters = wizardParams;
-			}
-			catch { }
-			((IBACategorizedItem)item).ItemTypeCategory = Subcategory;
-			((IBACategorizedItem)item).ItemTypeName = Name;
-			item.Comments = comments;
-			((IBAPersistentItem)item).Save();
-
-			if (!MultiLayerItemUtilities.AddItemToMap(item, m_application))
-			{
-				MultiLayerItemUtilities.DeleteItem(item.Name, folder, m_application);
-				throw new BAException(failureMessage);
-			}
-		}
-
-		/// <summary>
 		/// Hands the report choices of the name page to the trade-area report component: report
 		/// name and title and what to do with the report once it is made.
 		/// </summary>

@@ -111,7 +111,7 @@ namespace dalraRa.TradeArea
 				return;
 			}
 
-			SaveTAItem(item, project.TradeAreasFolder, wizardParams, comments, "Failed to create Trade Area");
+			SaveItem(item, project.TradeAreasFolder, wizardParams, comments, "Failed to create Trade Area");
 
 			if (createRep)
 			{

@@ -79,7 +79,7 @@ namespace dalraRa.TradeArea
 
 				CreateGrid(fcPath, layer.AreaOfInterest, cellSize, units);
 
-				SaveTAItem(item, folder, wizardParams, comments, "Failed to create the grid");
+				SaveItem(item, folder, wizardParams, comments, "Failed to create the grid");
 			});
 		}
 

@@ -97,7 +97,7 @@ namespace dalraRa.TradeArea
 					TradeAreaFunctionUtilities.OutputFields(storeClass.Fields, ((IGeoDataset)areaLayer.FeatureClass).SpatialReference));
 				TradeAreaFunctionUtilities.WriteAreas(sites, areasOfSites, true, false, output, storeIdField, null);
 
-				SaveTAItem(item, folder, wizardParams, comments, "Failed to create Trade Area");
+				SaveItem(item, folder, wizardParams, comments, "Failed to create Trade Area");
 			});
 		}
 

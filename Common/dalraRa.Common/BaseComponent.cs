@@ -333,6 +333,30 @@ namespace dalraRa.Common
         }
 
         /// <summary>
+        /// The new item keeps the wizard's values, the component's category and name and the
+        /// comments, is saved and added to the map; an item that can't be added is removed.
+        /// </summary>
+        protected void SaveItem(IBAFolderItem item, IBAFolder folder, IPropertySet wizardParams,
+            string comments, string failureMessage)
+        {
+            try
+            {
+                item.Parameters = wizardParams;
+            }
+            catch { }
+            ((IBACategorizedItem)item).ItemTypeCategory = Subcategory;
+            ((IBACategorizedItem)item).ItemTypeName = Name;
+            item.Comments = comments;
+            ((IBAPersistentItem)item).Save();
+
+            if (!MultiLayerItemUtilities.AddItemToMap(item, m_application))
+            {
+                MultiLayerItemUtilities.DeleteItem(item.Name, folder, m_application);
+                throw new BAException(failureMessage);
+            }
+        }
+
+        /// <summary>
         /// Writes the extension's analysis extent (the area analyses are limited to) as a polygon
         /// feature class "AnalysisExtent" into the item's workspace, for the tools that take it;
         /// with no analysis extent (the full extent) the feature class is empty.

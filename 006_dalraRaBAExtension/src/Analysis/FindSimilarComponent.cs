@@ -97,20 +97,7 @@ namespace dalraRa.Analysis
 				throw;
 			}
 
-			try
-			{
-				item.Parameters = wizardParams;
-			}
-			catch { }
-			((IBACategorizedItem)item).ItemTypeCategory = Subcategory;
-			((IBACategorizedItem)item).ItemTypeName = Name;
-			item.Comments = comments;
-			((IBAPersistentItem)item).Save();
-			if (!MultiLayerItemUtilities.AddItemToMap(item, m_application))
-			{
-				MultiLayerItemUtilities.DeleteItem(name, folder, m_application);
-				throw new BAException("Failed to create " + Caption);
-			}
+			SaveItem(item, folder, wizardParams, comments, "Failed to create " + Caption);
 		}
 	}
 }
