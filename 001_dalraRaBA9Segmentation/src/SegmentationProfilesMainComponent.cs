@@ -151,15 +151,14 @@ namespace dalraRa.BA9Segmentation
     [ComVisible(false)]
     public class SegProfileCustomersPage : BaseWizardPage
     {
-        private ComboBox cmbLayer;
+        private dalraRa.Controls.Controls.LayersComboboxCtrl cmbLayer;
         private ComboBox cmbSegmentField;
-        private readonly System.Collections.Generic.List<IFeatureLayer> m_layers = new System.Collections.Generic.List<IFeatureLayer>();
 
         private void InitializeComponent()
         {
-            this.cmbLayer = new ComboBox { Name = "cmbLayer", DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(8, 28), Size = new Size(380, 21) };
+            this.cmbLayer = new dalraRa.Controls.Controls.LayersComboboxCtrl { Name = "cmbLayer", Location = new Point(8, 28), Size = new Size(380, 21) };
             this.cmbSegmentField = new ComboBox { Name = "cmbSegmentField", DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(8, 84), Size = new Size(380, 21) };
-            this.cmbLayer.SelectedIndexChanged += delegate { FillFields(); };
+            this.cmbLayer.OnSelectedDatasetChanged += delegate { FillFields(); };
             this.Controls.Add(new Label { Text = "Which layer holds your customers?", Location = new Point(8, 8), Size = new Size(380, 16) });
             this.Controls.Add(this.cmbLayer);
             this.Controls.Add(new Label { Text = "Which field holds each customer's segment code?", Location = new Point(8, 64), Size = new Size(380, 16) });
@@ -178,21 +177,12 @@ namespace dalraRa.BA9Segmentation
         public override bool OnLoad()
         {
             // The layer chosen before stays chosen (going back to the page).
-            string chosen = cmbLayer.SelectedItem as string;
-            cmbLayer.Items.Clear();
-            m_layers.Clear();
-            IMap map = ((IMxDocument)m_application.Document).FocusMap;
-            for (int i = 0; i < map.LayerCount; i++)
-            {
-                IFeatureLayer layer = map.get_Layer(i) as IFeatureLayer;
-                if (layer != null && layer.FeatureClass != null && layer.FeatureClass.ShapeType == ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPoint)
-                {
-                    m_layers.Add(layer);
-                    cmbLayer.Items.Add(layer.Name);
-                }
-            }
-            if (cmbLayer.Items.Count > 0)
-                cmbLayer.SelectedIndex = Math.Max(0, cmbLayer.Items.IndexOf(chosen ?? ""));
+            string chosen = cmbLayer.SelectedName;
+            cmbLayer.Filter = dalraRa.Controls.Controls.LayersComboboxCtrl.LayersComboboxFilter.FeaturePoints;
+            cmbLayer.Application = m_application;
+            cmbLayer.SelectedName = chosen;
+            if (cmbLayer.SelectedLayer == null && cmbLayer.ListCount > 0)
+                cmbLayer.SelectedIndex = 0;
             return base.OnLoad();
         }
 
@@ -212,7 +202,7 @@ namespace dalraRa.BA9Segmentation
 
         private IFeatureLayer Layer
         {
-            get { return cmbLayer.SelectedIndex < 0 ? null : m_layers[cmbLayer.SelectedIndex]; }
+            get { return cmbLayer.SelectedLayer as IFeatureLayer; }
         }
 
         public override bool OnNext()

@@ -125,7 +125,7 @@ namespace dalraRa.Tests
             {
                 Assert.True(wizard.Start());
                 Assert.True(wizard.Next(), "new profile");
-                Assert.Equal("Customers", Find<ComboBox>(wizard, "cmbLayer").SelectedItem);
+                Assert.Equal("Customers", Find<dalraRa.Controls.Controls.LayersComboboxCtrl>(wizard, "cmbLayer").SelectedName);
                 // No segment field chosen: the page says so and stays.
                 List<string> messages = CatchMessages(() => Assert.False(wizard.Next()));
                 Assert.Equal(new[] { "Choose the field that holds the customers' segment codes." }, messages);
