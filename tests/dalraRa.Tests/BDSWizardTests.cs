@@ -17,6 +17,7 @@ using dalraRa.BDSWizard;
 using dalraRa.Common;
 using Host;
 using Xunit;
+using static dalraRa.Tests.TestData;
 
 namespace dalraRa.Tests
 {
@@ -182,8 +183,7 @@ namespace dalraRa.Tests
                     {
                         if (!form.GetType().Name.Contains("MessageBox"))
                             continue;
-                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
+                        texts.Add(MessageText(form));
                         System.Reflection.FieldInfo buttons = form.GetType().GetField("msgbox_buttons", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                         if (buttons != null && (MessageBoxButtons)buttons.GetValue(form) == MessageBoxButtons.YesNo)
                             form.DialogResult = DialogResult.Yes;

@@ -138,8 +138,7 @@ namespace dalraRa.Tests
                 {
                     foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
-                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
+                        texts.Add(MessageText(form));
                         form.DialogResult = answer;
                     }
                 };

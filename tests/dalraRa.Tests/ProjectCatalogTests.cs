@@ -172,8 +172,7 @@ namespace dalraRa.Tests
                     {
                         if (!answered.Add(form))
                             continue;
-                        FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
+                        texts.Add(MessageText(form));
                         form.DialogResult = answer;
                     }
                 };

@@ -15,6 +15,7 @@ using dalraRa.BAInterfaces;
 using dalraRa.Common;
 using Host;
 using Xunit;
+using static dalraRa.Tests.TestData;
 
 namespace dalraRa.Tests
 {
@@ -68,8 +69,7 @@ namespace dalraRa.Tests
                             form.DialogResult = DialogResult.OK;
                             continue;
                         }
-                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
+                        texts.Add(MessageText(form));
                         form.DialogResult = answer;
                     }
                 };

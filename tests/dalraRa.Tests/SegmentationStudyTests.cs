@@ -10,6 +10,7 @@ using dalraRa.GpFunctions;
 using dalraRa.Repository;
 using Host;
 using Xunit;
+using static dalraRa.Tests.TestData;
 
 namespace dalraRa.Tests
 {
@@ -469,24 +470,14 @@ namespace dalraRa.Tests
             {
                 SurveyGroupsComponent component = new SurveyGroupsComponent();
                 component.Init(session.Application, new PropertySetClass());
-                List<string> messages = new List<string>();
+                List<string> messages;
                 using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, session.Application, new PropertySetClass(), new PropertySetClass()))
-                using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
                 {
-                    timer.Tick += (s, e) =>
+                    messages = CatchMessages(() =>
                     {
-                        foreach (System.Windows.Forms.Form form in new List<System.Windows.Forms.Form>(System.Linq.Enumerable.Cast<System.Windows.Forms.Form>(System.Windows.Forms.Application.OpenForms)))
-                        {
-                            if (!form.GetType().Name.Contains("MessageBox"))
-                                continue;
-                            System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                            messages.Add(text == null ? form.Text : (string)text.GetValue(form));
-                            form.Close();
-                        }
-                    };
-                    timer.Start();
-                    Assert.True(wizard.Start());
-                    Assert.False(wizard.CanFinish);
+                        Assert.True(wizard.Start());
+                        Assert.False(wizard.CanFinish);
+                    });
                 }
                 Assert.Single(messages);
                 Assert.StartsWith("The survey data can't be opened.\r\nCause: The survey data " + survey + " can't be read", messages[0]);

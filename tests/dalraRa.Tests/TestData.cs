@@ -93,6 +93,13 @@ namespace dalraRa.Tests
             Assert.Same(page, wizard.CurrentPage);
         }
 
+        /// <summary>The text of a message box (Mono keeps it in a private field), else the form's title.</summary>
+        public static string MessageText(Form form)
+        {
+            System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            return text == null ? form.Text : (string)text.GetValue(form);
+        }
+
         /// <summary>Runs the action; every message box it shows is read and closed. Returns the texts.</summary>
         public static List<string> CatchMessages(Action action)
         {
@@ -103,8 +110,7 @@ namespace dalraRa.Tests
                 {
                     foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
                     {
-                        System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                        texts.Add(text == null ? form.Text : (string)text.GetValue(form));
+                        texts.Add(MessageText(form));
                         form.Close();
                     }
                 };
