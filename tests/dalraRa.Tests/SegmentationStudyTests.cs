@@ -149,6 +149,25 @@ namespace dalraRa.Tests
         }
 
         /// <summary>
+        /// Runs the chapter as the book runs it after its settings page, with the settings given (names and values),
+        /// into Book1 of the active project's studies; returns the chapter's report.
+        /// </summary>
+        private static string RunChapter(HostSession session, string type, string name, params object[] settings)
+        {
+            ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent(type);
+            IBAProject project = Utilities.GetActiveProject();
+            SubReport metadata = new SubReport(name, type, SourceTypes.Component) { Project = project.ProjectName };
+            IPropertySet results = new PropertySetClass();
+            chapter.OnCreate(session.Application, metadata, results, new PropertySetClass());
+            for (int i = 0; i < settings.Length; i += 2)
+                results.SetProperty((string)settings[i], settings[i + 1]);
+            string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
+            Assert.Null(SSUtilitiesDesktop.ExecuteComponent(metadata, results, (IBA9Component)chapter, book));
+            Assert.True(metadata.GeneratedSuccessfully);
+            return File.ReadAllText(Path.Combine(book, name, "Report.html"));
+        }
+
+        /// <summary>
         /// The core and developmental segments chapter of a book, run as the book runs its chapters
         /// (the book's settings page refuses profiles while no data set has segmentation data, so
         /// the run starts behind it): its report compares the two profiles of the project.
@@ -167,20 +186,8 @@ namespace dalraRa.Tests
                 MakeProfile(project, "Customers", "01", 30, "02", 40, "03", 20, "04", 10);
                 MakeProfile(project, "Households", "01", 1000, "02", 2000, "03", 1000, "04", 6000);
 
-                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("CoreDevSegmentsStudyItem");
-                SubReport metadata = new SubReport("CoreDev", "CoreDevSegmentsStudyItem", SourceTypes.Component) { Project = project.ProjectName };
-                IPropertySet results = new PropertySetClass();
-                chapter.OnCreate(session.Application, metadata, results, new PropertySetClass());
-                results.SetProperty("SSTargetProfile", "Customers");
-                results.SetProperty("SSBaseProfile", "Households");
-                results.SetProperty("SegmentationStudyPenetrationThreshold", "25");
-                results.SetProperty("SegmentationStudyIndexThreshold", "120");
-                results.SetProperty("SegAnalysisSegMethod", "Use Threshold Values");
-                string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
-                Assert.Null(SSUtilitiesDesktop.ExecuteComponent(metadata, results, (IBA9Component)chapter, book));
-
-                Assert.True(metadata.GeneratedSuccessfully);
-                string text = File.ReadAllText(Path.Combine(book, "CoreDev", "Report.html"));
+                string text = RunChapter(session, "CoreDevSegmentsStudyItem", "CoreDev", "SSTargetProfile", "Customers", "SSBaseProfile", "Households",
+                    "SegmentationStudyPenetrationThreshold", "25", "SegmentationStudyIndexThreshold", "120", "SegAnalysisSegMethod", "Use Threshold Values");
                 // Core: at least 25 % of the customers and index 120; developmental: index only.
                 Assert.Contains("<tr><td>01</td><td>Core</td><td>30</td><td>10</td><td>300</td></tr>", text);
                 Assert.Contains("<tr><td>02</td><td>Core</td><td>40</td><td>20</td><td>200</td></tr>", text);
@@ -209,19 +216,8 @@ namespace dalraRa.Tests
                 MakeProfile(project, "Customers", "01", 30, "02", 40, "03", 20, "04", 10);
                 MakeProfile(project, "Households", "01", 1000, "02", 2000, "03", 1000, "04", 6000);
 
-                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("TargetCustomersStudyItem");
-                SubReport metadata = new SubReport("Target", "TargetCustomersStudyItem", SourceTypes.Component) { Project = project.ProjectName };
-                IPropertySet results = new PropertySetClass();
-                chapter.OnCreate(session.Application, metadata, results, new PropertySetClass());
-                results.SetProperty("SSTargetProfile", "Customers");
-                results.SetProperty("SSBaseProfile", "Households");
-                results.SetProperty("SegmentationStudyPenetrationThreshold", "25");
-                results.SetProperty("SegmentationStudyIndexThreshold", "120");
-                results.SetProperty("SSAdditionalGroup", "Sports");
-                string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
-                Assert.Null(SSUtilitiesDesktop.ExecuteComponent(metadata, results, (IBA9Component)chapter, book));
-
-                string text = File.ReadAllText(Path.Combine(book, "Target", "Report.html"));
+                string text = RunChapter(session, "TargetCustomersStudyItem", "Target", "SSTargetProfile", "Customers", "SSBaseProfile", "Households",
+                    "SegmentationStudyPenetrationThreshold", "25", "SegmentationStudyIndexThreshold", "120", "SSAdditionalGroup", "Sports");
                 // Golf: 9 % of all adults; core (01: 17 %, 02: 13 %, 30 and 40 % of the customers)
                 // 14.71 %, index 163; developmental (03) 11 %, index 122.
                 Assert.Contains("<tr><td>Sports</td><td>Played golf in the last 12 months</td><td>14.71</td><td>163</td><td>11</td><td>122</td></tr>", text);
@@ -249,20 +245,8 @@ namespace dalraRa.Tests
                 MakeProfile(project, "Customers", "01", 30, "02", 40, "03", 20, "04", 10);
                 MakeProfile(project, "Households", "01", 1000, "02", 2000, "03", 1000, "04", 6000);
 
-                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("UnderstandingMarketStudyItem");
-                SubReport metadata = new SubReport("Market", "UnderstandingMarketStudyItem", SourceTypes.Component);
-                IPropertySet results = new PropertySetClass();
-                chapter.OnCreate(session.Application, metadata, results, new PropertySetClass());
-                results.SetProperty("SSTargetProfile", "Customers");
-                results.SetProperty("SSBaseProfile", "Households");
-                results.SetProperty("SSAdditionalGroup", "Travel");
-                results.SetProperty("SSSortSegments", true);
-                results.SetProperty("SSSortWay", "1");
-                results.SetProperty("SSSortField", "Index");
-                string book = Path.Combine(folder, "Book1");
-                Assert.Null(SSUtilitiesDesktop.ExecuteComponent(metadata, results, (IBA9Component)chapter, book));
-
-                string text = File.ReadAllText(Path.Combine(book, "Market", "Report.html"));
+                string text = RunChapter(session, "UnderstandingMarketStudyItem", "Market", "SSTargetProfile", "Customers", "SSBaseProfile", "Households",
+                    "SSAdditionalGroup", "Travel", "SSSortSegments", true, "SSSortWay", "1", "SSSortField", "Index");
                 // Cruise: 15/12/9/7 % in segments 01-04: customers 11.8 %, base 9 %, index 131.
                 string cruise = "<tr><td>Took a cruise in the last 3 years</td><td>11.8</td><td>9</td><td>131</td></tr>";
                 string abroad = "<tr><td>Took a foreign trip in the last 3 years</td><td>41.8</td><td>33.7</td><td>124</td></tr>";
@@ -426,17 +410,7 @@ namespace dalraRa.Tests
                 layer.FeatureClass = customers;
                 ((ESRI.ArcGIS.Carto.ILayer)layer).Name = "customers";
 
-                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("MatchLevelSummaryReport");
-                SubReport metadata = new SubReport("Match", "MatchLevelSummaryReport", SourceTypes.Component);
-                IPropertySet results = new PropertySetClass();
-                chapter.OnCreate(session.Application, metadata, results, new PropertySetClass());
-                results.SetProperty("SSCustLayer", layer);
-                results.SetProperty("SSCustUseSelected", false);
-                results.SetProperty("SSCustLayerDescr", "Shoppers");
-                string book = Path.Combine(folder, "Book1");
-                Assert.Null(SSUtilitiesDesktop.ExecuteComponent(metadata, results, (IBA9Component)chapter, book));
-
-                string text = File.ReadAllText(Path.Combine(book, "Match", "Report.html"));
+                string text = RunChapter(session, "MatchLevelSummaryReport", "Match", "SSCustLayer", layer, "SSCustUseSelected", false, "SSCustLayerDescr", "Shoppers");
                 Assert.Contains("Shoppers", text);
                 Assert.Contains("<tr><td>Street</td><td>3</td><td>60</td></tr>", text);
                 Assert.Contains("<tr><td>ZIP</td><td>2</td><td>40</td></tr>", text);
