@@ -275,6 +275,15 @@ namespace dalraRa.BAAddBusinessListings
             var folder = (BAFolder)GetProperty("Folder");
             IBAFolderItem item = folder.GetItem(manageItems[0]);
             item.Name = (string)m_resultProperties.GetProperty("ItemName");
+            // Renamed custom listings are described, and searched, under the new name.
+            var listings = item as BABLCustomBusinessDataItem;
+            if (listings != null)
+            {
+                listings.Metadata.Name = listings.Metadata.Title = item.Name;
+                listings.Save();
+                if (SearchFactory.SelectedSearch == new SearchProvider(manageItems[0]))
+                    SearchFactory.SelectedSearch = new SearchProvider(item.Name);
+            }
         }
 
         #endregion

@@ -73,8 +73,9 @@ namespace dalraRa.BAAddBusinessListings
 
         /// <summary>
         /// What Finish does: writes the rows of the result but those removed (for now or for good)
-        /// to a new shapefile of the active project's custom data folder under the layer's name, and
-        /// adds the layer of it to the map; the layer.
+        /// to a new shapefile of the active project's custom data folder under the layer's name, with
+        /// the layer file (.lyr) that the results form's name checks, and adds the layer of it to the
+        /// map; the layer.
         /// </summary>
         internal static IFeatureLayer AddLayer(SearchResult result, string layerName, Set<int> removedTemporary, Set<int> removedPermanently)
         {
@@ -87,7 +88,10 @@ namespace dalraRa.BAAddBusinessListings
             };
             IFeatureLayer layer = result.CreateFeatureLayer(fcName, layerName, removedTemporary, removedPermanently, null);
             if (layer != null)
+            {
+                DBUtilities.SaveLayerFile(layer, Path.Combine(outputDirectory, layerName + ".lyr"));
                 Utilities.AddLayerToDocument(layer);
+            }
             return layer;
         }
     }

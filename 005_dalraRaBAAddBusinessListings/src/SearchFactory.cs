@@ -82,13 +82,15 @@ namespace dalraRa.BAAddBusinessListings
 
         /// <summary>
         /// A new search of the selected provider: the web search, or the business-listings search
-        /// of the online data or of the local dataset (whose description must exist).
+        /// of the online data (when signed in) or of the local dataset (whose description must exist).
         /// </summary>
         internal static Search CreateSearch()
         {
             SearchProvider provider = SelectedSearch.Value;
             if (provider.Type == SearchType.Bing)
                 return new BingSearch();
+            if (provider.Type == SearchType.Online && !IsOnlineSearchAvailable)
+                throw new BAUserInfoException(res.localization.IDS_ONLINE_SEARCH_NEEDS_SIGN_IN);
             if (provider.Type == SearchType.Online)
                 return new BASearch(provider, null);
             string metadata = MetadataFilePathOfSelectedData;

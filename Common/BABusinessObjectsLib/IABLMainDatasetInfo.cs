@@ -165,9 +165,10 @@ namespace BABusinessObjectsLib
             root.SetAttribute("Name", Name ?? "");
             root.SetAttribute("Title", Title ?? "");
             root.SetAttribute("DefaultFieldForSorting", DefaultFieldForSorting ?? "");
-            root.SetAttribute("FeatureClass", m_featureClassPath ?? "");
-            root.SetAttribute("BusinessIndexPath", BusinessIndexPath ?? "");
-            root.SetAttribute("LuceneIndexPath", m_luceneIndexPath ?? "");
+            string folder = Path.GetDirectoryName(Path.GetFullPath(metadataFilePath));
+            root.SetAttribute("FeatureClass", RelativePath(folder, m_featureClassPath));
+            root.SetAttribute("BusinessIndexPath", RelativePath(folder, BusinessIndexPath));
+            root.SetAttribute("LuceneIndexPath", RelativePath(folder, m_luceneIndexPath));
 
             for (int i = 0; i < m_fieldInfos.Count; i++)
             {
@@ -210,10 +211,20 @@ namespace BABusinessObjectsLib
                 }
             }
 
-            string folder = Path.GetDirectoryName(Path.GetFullPath(metadataFilePath));
             if (!Directory.Exists(folder))
                 Directory.CreateDirectory(folder);
             doc.Save(metadataFilePath);
+        }
+
+        /// <summary>The path as written: relative to the file's folder when it lies in it, so that the folder can move.</summary>
+        private static string RelativePath(string folder, string path)
+        {
+            if (string.IsNullOrEmpty(path))
+                return "";
+            string full = Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar);
+            if (full == folder)
+                return ".";
+            return full.StartsWith(folder + Path.DirectorySeparatorChar) ? full.Substring(folder.Length + 1) : path;
         }
 
         private static string ResolvePath(string folder, string path)

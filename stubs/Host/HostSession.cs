@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Net;
 using System.Reflection;
 using ESRI.ArcGIS.ArcMapUI;
 using ESRI.ArcGIS.esriSystem;
@@ -95,6 +96,33 @@ namespace Host
             HostSession session = new HostSession(application, commandBars, extension, assemblies);
             session.Document.RaiseNewDocument();
             return session;
+        }
+
+        /// <summary>Starts the online server stand-in on this machine, as the program does before the host starts, and
+        /// points the online drive times, the online listings and the web search at it where no setting gives their
+        /// address; null when the port is taken (by another start's server).</summary>
+        public static OnlineServices.OnlineServer StartOnlineServices(int port)
+        {
+            OnlineServices.OnlineServer server = new OnlineServices.OnlineServer(port);
+            string[][] settings =
+            {
+                new[] { dalraRa.BAOClient.Bao.SERVER_URL_PROPERTY, server.BaseUrl },
+                new[] { dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName, server.BaseUrl + "/GeoEnrichment" },
+                new[] { "BingSearchServiceUrl", server.BaseUrl + OnlineServices.WebSearchService.PATH },
+            };
+            foreach (string[] setting in settings)
+                if (string.IsNullOrEmpty(dalraRa.Common.BARegistryUtilities.GetGlobalProperty(setting[0]) as string))
+                    dalraRa.Common.BARegistryUtilities.SetGlobalProperty(setting[0], setting[1]);
+            try
+            {
+                server.Start();
+                return server;
+            }
+            catch (Exception e) when (e is HttpListenerException || e is System.Net.Sockets.SocketException)
+            {
+                server.Dispose();
+                return null;
+            }
         }
 
         /// <summary>Creates the dockable windows of the extension's assemblies, as the host does before it shows its

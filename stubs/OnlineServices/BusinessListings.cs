@@ -14,7 +14,7 @@ namespace OnlineServices
     public class Business
     {
         public int Id;
-        public string Name, Category, Address, City, State, Zip, Phone;
+        public string Name, Category, Address, City, State, Zip, Phone, Country;
         public double Longitude, Latitude;
 
         public string FormattedAddress
@@ -25,7 +25,8 @@ namespace OnlineServices
 
     public static class BusinessListings
     {
-        /// <summary>The businesses of the file (a header line, then ID,NAME,CATEGORY,ADDRESS,CITY,STATE,ZIP,PHONE,LONGITUDE,LATITUDE).</summary>
+        /// <summary>The businesses of the file (a header line, then ID,NAME,CATEGORY,ADDRESS,CITY,STATE,ZIP,PHONE,LONGITUDE,LATITUDE
+        /// and, when the file has it, COUNTRY).</summary>
         public static List<Business> Load(string file)
         {
             return File.ReadAllLines(file).Skip(1).Where(l => l.Trim().Length > 0).Select(l =>
@@ -34,7 +35,7 @@ namespace OnlineServices
                 return new Business
                 {
                     Id = int.Parse(v[0], CultureInfo.InvariantCulture), Name = v[1], Category = v[2], Address = v[3], City = v[4],
-                    State = v[5], Zip = v[6], Phone = v[7],
+                    State = v[5], Zip = v[6], Phone = v[7], Country = v.Length > 10 ? v[10] : "",
                     Longitude = double.Parse(v[8], CultureInfo.InvariantCulture), Latitude = double.Parse(v[9], CultureInfo.InvariantCulture)
                 };
             }).ToList();

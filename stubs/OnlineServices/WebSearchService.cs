@@ -1,7 +1,10 @@
 // Stand-in for the web search service (SOAP 1.1, one operation: Search): reads the request's query (or keyword and
 // location), map view and paging, finds the businesses in the listings' table (BusinessListings) and answers one
 // result set: the page asked for (StartingIndex, Count), EstimatedMatches = every business found, every array sent
-// (empty where there is nothing); a page past the last one has no results.
+// (empty where there is nothing); a page past the last one has no results. Each business's distance (km) is measured
+// from the query's place, the centre of its map view (0 without one); one with its street address in the table is
+// located well (match code Good, confidence High), one without only to its town (UpHierarchy, Medium); its country is
+// the table's, or empty.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -39,14 +42,16 @@ namespace OnlineServices
             int count = int.Parse(text("SearchOptions/Count") ?? "10", CultureInfo.InvariantCulture);
 
             List<Business> found = BusinessListings.Find(businesses, query, false, false, text("StructuredQuery/Location"), extent);
+            double[] place = extent == null ? null : new[] { (extent[0] + extent[2]) / 2, (extent[1] + extent[3]) / 2 };
             StringBuilder results = new StringBuilder();
             foreach (Business b in found.Skip(start).Take(count))
             {
+                bool located = b.Address.Length > 0;
                 results.Append("<s:SearchResultBase xsi:type=\"s:BusinessSearchResult\">")
-                    .Append("<s:Distance>0</s:Distance><s:Id>" + b.Id + "</s:Id>")
-                    .Append("<s:LocationData><s:Confidence>High</s:Confidence><s:Locations><s:GeocodeLocation>")
+                    .Append("<s:Distance>" + Number(place == null ? 0 : Kilometers(place, b)) + "</s:Distance><s:Id>" + b.Id + "</s:Id>")
+                    .Append("<s:LocationData><s:Confidence>" + (located ? "High" : "Medium") + "</s:Confidence><s:Locations><s:GeocodeLocation>")
                     .Append(Element("Altitude", "0") + Element("Latitude", Number(b.Latitude)) + Element("Longitude", Number(b.Longitude)) + Element("CalculationMethod", "Rooftop"))
-                    .Append("</s:GeocodeLocation></s:Locations><s:MatchCodes><r:string>Good</r:string></s:MatchCodes></s:LocationData>")
+                    .Append("</s:GeocodeLocation></s:Locations><s:MatchCodes><r:string>" + (located ? "Good" : "UpHierarchy") + "</r:string></s:MatchCodes></s:LocationData>")
                     .Append("<s:Name>" + SecurityElement.Escape(b.Name) + "</s:Name>")
                     .Append("<s:Address>" + Address(b) + "</s:Address>")
                     .Append("<s:AdditionalProperties/>")
@@ -75,9 +80,17 @@ namespace OnlineServices
             return value.ToString("R", CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The great-circle distance in kilometres from the place (longitude, latitude) to the business.</summary>
+        private static double Kilometers(double[] place, Business b)
+        {
+            double rad = Math.PI / 180, dLat = (b.Latitude - place[1]) * rad, dLon = (b.Longitude - place[0]) * rad;
+            double h = Math.Pow(Math.Sin(dLat / 2), 2) + Math.Cos(place[1] * rad) * Math.Cos(b.Latitude * rad) * Math.Pow(Math.Sin(dLon / 2), 2);
+            return 2 * 6371 * Math.Asin(Math.Sqrt(h));
+        }
+
         private static string Address(Business b)
         {
-            return Element("AddressLine", b.Address) + Element("AdminDistrict", b.State) + Element("CountryRegion", "United States")
+            return Element("AddressLine", b.Address) + Element("AdminDistrict", b.State) + Element("CountryRegion", b.Country)
                 + Element("District", "") + Element("FormattedAddress", b.FormattedAddress) + Element("Locality", b.City)
                 + Element("PostalCode", b.Zip) + Element("PostalTown", b.City);
         }

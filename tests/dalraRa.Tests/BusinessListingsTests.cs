@@ -166,6 +166,21 @@ namespace dalraRa.Tests
             return oids;
         }
 
+        /// <summary>Runs the test's body, then puts back the user's global properties of these names as they were.</summary>
+        private static void KeepingGlobalProperties(string[] names, Action body)
+        {
+            object[] values = names.Select(n => BARegistryUtilities.GetValue(RegistryRoots.CurrentUser, BARegistryUtilities.GlobalPropertiesKeyPath, n)).ToArray();
+            try
+            {
+                body();
+            }
+            finally
+            {
+                for (int i = 0; i < names.Length; i++)
+                    BARegistryUtilities.SetGlobalProperty(names[i], values[i]);
+            }
+        }
+
         /// <summary>
         /// The component's create branch up to the layer page: the main page and the page that
         /// chooses the data (the business dataset page after it is WPF, which Mono can't load).
@@ -252,6 +267,46 @@ namespace dalraRa.Tests
 
             Assert.False(listings.ItemExists("Shops"));
             Assert.True(listings.ItemExists("Corner Shops"));
+        }
+
+        [Fact]
+        public void RenamedCustomListingsAreSearchedUnderTheNewName()
+        {
+            string folder = NewFolder();
+            KeepingGlobalProperties(new[] { "RepositoryFolder", "ABLSelectedSearch" }, () =>
+            {
+                IApplication app = NewApplication(folder);
+                CreateShops(folder);
+                BAFolder listings = BARepository.Default.ABLCustomDataFolder.CustomBusinessListings;
+                var component = new ABLCustomDataComponent();
+                IPropertySet results = new PropertySetClass();
+                component.ResultProperties = results;
+                results.SetProperty("Folder", listings);
+                results.SetProperty("MainWay", (int)ItemActions.SelectManageDatasets);
+                results.SetProperty("ManageAction", (int)DatasetActions.Rename);
+                results.SetProperty("ManageItems", new[] { "Shops" });
+                results.SetProperty("ItemName", "Waterfront shops");
+                component.Execute(results, new PropertySetClass());
+
+                // The selected search and the description follow the new name; "cafe" still finds both cafes.
+                Assert.Equal("Waterfront shops", SearchFactory.SelectedSearch.Value.CustomDataName);
+                Assert.Equal("Waterfront shops", ((BABLCustomBusinessDataItem)listings.GetItem("Waterfront shops")).Metadata.Name);
+                int found = 0;
+                using (Search search = SearchFactory.CreateSearch())
+                    CatchMessages(() => { using (SearchResult result = SearchComponent.Find(search, "cafe", new SearchOptions { Limit = 100, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry })) found = result == null ? 0 : result.RowCount; });
+                Assert.Equal(2, found);
+            });
+        }
+
+        [Fact]
+        public void TheGridSearchesTheListingsCompanyNameField()
+        {
+            // The business dataset page's grid (WPF, which Mono can't load) makes the text field named as these
+            // the one searched, else the last text field (here the city): the company name of the listings, the
+            // name of the web search's results.
+            IFeatureClass businesses = WriteBusinesses(NewFolder());
+            Assert.Equal(businesses.FindField("CONAME"), businesses.FindField(dalraRa.BAAddBusinessListings.res.localization.IDS_CUSTOM_ABL_DEFAULT_COMPANY_NAME_FIELD));
+            Assert.Equal(dalraRa.BAAddBusinessListings.res.localization.IDS_VECOLUMNNAMENAME, dalraRa.BAAddBusinessListings.res.localization.IDS_CUSTOM_ABL_NAME_FIELD);
         }
 
         [Fact]
@@ -525,7 +580,7 @@ namespace dalraRa.Tests
                 Assert.False(SearchFactory.IsOnlineSearchAvailable);
                 SearchFactory.SelectedSearch = new SearchProvider(SearchType.Online);
 
-                using (Search search = SearchFactory.CreateSearch())
+                using (Search search = new BASearch(SearchFactory.SelectedSearch.Value, null))
                 using (SearchResult result = SearchComponent.Find(search, "cafe", SearchOptions.Default))
                 {
                     Assert.Equal(3, result.RowCount);
@@ -568,6 +623,88 @@ namespace dalraRa.Tests
             }
         }
 
+
+        [Fact]
+        public void AnOnlineSearchSavedAsSelectedDoesntRunSignedOut()
+        {
+            string folder = NewFolder();
+            KeepingGlobalProperties(new[] { "RepositoryFolder", "ABLSelectedSearch", dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName }, () =>
+            {
+                IApplication app = NewApplication(folder);
+                using (StartListingsServer(folder, 18475, new object[] { "Blue Cafe", "Redlands", -117.18, 34.05 }))
+                {
+                    BARegistryUtilities.SetGlobalProperty(dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName, "http://127.0.0.1:18475/GeoEnrichment");
+                    // The online search kept as the selected one, which the form doesn't offer signed out.
+                    SearchFactory.SelectedSearch = new SearchProvider(SearchType.Online);
+                    using (var form = new SearchQueryForm())
+                    {
+                        form.SearchQuery = "cafe";
+                        form.Show();
+                        List<string> messages = CatchMessages(() => ((Button)form.AcceptButton).PerformClick());
+
+                        Assert.Equal(new[] { dalraRa.BAAddBusinessListings.res.localization.IDS_ONLINE_SEARCH_NEEDS_SIGN_IN }, messages);
+                    }
+                }
+            });
+        }
+
+        [Fact]
+        public void TwoSearchesWithTheSameWordsEachMakeTheirLayer()
+        {
+            string folder = NewFolder();
+            KeepingGlobalProperties(new[] { "RepositoryFolder", "ABLSelectedSearch" }, () =>
+            {
+                IApplication app = NewApplication(folder);
+                CreateShops(folder);
+                string customData = Utilities.GetActiveProject(app).CustomDataFolder.Path;
+                var layers = new List<string>();
+                for (int i = 0; i < 2; i++)
+                {
+                    using (Search search = SearchFactory.CreateSearch())
+                    using (SearchResult result = SearchComponent.Find(search, "cafe", new SearchOptions { Limit = 100, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry }))
+                    {
+                        // The name the results form proposes: the words, free of the folder's layer files.
+                        string name = Path.GetFileName(IOUtilities.GetFreeFilenameNoExtension(customData, "cafe", new[] { ".lyr" }, " "));
+                        layers.Add(SearchComponent.AddLayer(result, name, new Set<int>(), new Set<int>()).Name);
+                    }
+                }
+                Assert.Equal(new[] { "cafe", "cafe 1" }, layers);
+            });
+        }
+
+        [Fact]
+        public void TheProgramStartsTheServerThatTheWebSearchReachesAndAnswersFromItsTable()
+        {
+            string folder = NewFolder();
+            string urlName = dalraRa.BAAddBusinessListings.BingService.BingSearchService.ServiceUrlPropertyName;
+            string onlineName = dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName;
+            KeepingGlobalProperties(new[] { urlName, onlineName, dalraRa.BAOClient.Bao.SERVER_URL_PROPERTY }, () =>
+            {
+                // No address set for the web search; the online listings' address is set by hand.
+                BARegistryUtilities.SetGlobalProperty(urlName, null);
+                BARegistryUtilities.SetGlobalProperty(onlineName, "http://127.0.0.1:18477/GeoEnrichment");
+                using (OnlineServices.OnlineServer server = Host.HostSession.StartOnlineServices(18476))
+                {
+                    Assert.Equal(server.BaseUrl + OnlineServices.WebSearchService.PATH, BARegistryUtilities.GetGlobalProperty(urlName));
+                    Assert.Equal("http://127.0.0.1:18477/GeoEnrichment", BARegistryUtilities.GetGlobalProperty(onlineName));
+                    server.BusinessesFile = Path.Combine(folder, "listings.csv");
+                    File.WriteAllLines(server.BusinessesFile, new[] { "ID,NAME,CATEGORY,ADDRESS,CITY,STATE,ZIP,PHONE,LONGITUDE,LATITUDE,COUNTRY",
+                        "1,Blue Cafe,Cafe,101 Orange St,Redlands,CA,92373,555-0101,-117.18,34.05,United States", "2,Harbor Cafe,Cafe,,Venice,CA,90291,555-0102,-118.47,33.99," });
+                    // The map view, centred on the Blue Cafe, is the query's place.
+                    IEnvelope view = new EnvelopeClass();
+                    view.PutCoords(-118.6, 33.9, -115.76, 34.2);
+                    var query = new dalraRa.BAAddBusinessListings.BingService.BingSearchQuery { Query = "cafe", Boundary = view };
+                    VESearchResults found = new dalraRa.BAAddBusinessListings.BingService.BingSearchService().Search(query, null);
+
+                    Assert.Equal(new[] { "Blue Cafe", "Harbor Cafe" }, new[] { found[0].Name, found[1].Name });
+                    Assert.InRange(found[0].Distance, 0, 0.01);
+                    Assert.InRange(found[1].Distance, 115, 125);
+                    Assert.Equal(new[] { "United States", "" }, new[] { found[0].Address.CountryRegion, found[1].Address.CountryRegion });
+                    Assert.Equal(new[] { "Good", "UpHierarchy" }, new[] { found[0].LocationData.MatchCodes.get_Element(0), found[1].LocationData.MatchCodes.get_Element(0) });
+                    Assert.Equal(new[] { "High", "Medium" }, new[] { found[0].LocationData.Confidence, found[1].LocationData.Confidence });
+                }
+            });
+        }
         #endregion
     }
 }

@@ -183,6 +183,12 @@ namespace dalraRa.BAAddBusinessListings.res {
             }
         }
         
+        internal static string IDS_ONLINE_SEARCH_NEEDS_SIGN_IN {
+            get {
+                return ResourceManager.GetString("IDS_ONLINE_SEARCH_NEEDS_SIGN_IN", resourceCulture);
+            }
+        }
+        
         internal static string IDS_SEARCH_QUERY_LABEL {
             get {
                 return ResourceManager.GetString("IDS_SEARCH_QUERY_LABEL", resourceCulture);
