@@ -116,8 +116,8 @@ namespace dalraRa.BA9Segmentation
 				IGPParameter param = gpParams.get_Element(i) as IGPParameter;
 				string paramValue = "";
 
-				// Every parameter gets a SetAsText call below. A name with no case here is set to
-				// an empty string, so it overwrites whatever value the base class put there.
+				// Each parameter with a case here gets a SetAsText call below. A name with no case
+				// keeps the value the base class put there.
 				switch (param.Name)
 				{
 					case "BaseProfile":

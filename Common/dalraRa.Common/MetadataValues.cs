@@ -59,12 +59,14 @@ namespace dalraRa.Common
 
         /// <summary>
         /// What a layer holds: the kind of project item it comes from, or its geometry for plain
-        /// layers.
+        /// layers. Polygon and Point are also filter bits of the layers combo (the polygon bit and
+        /// the feature layers bit), so that DatasetTypes.Feature (the point bit) + Polygon + Point
+        /// lists the point and polygon feature layers; the other kinds are numbered past them.
         /// </summary>
         public enum LayerTypes
         {
             Undefined,
-            Analysis,
+            Analysis = 16,
             CustomData,
             Customer,
             Customers,
@@ -73,9 +75,9 @@ namespace dalraRa.Common
             Displacement,
             Model,
             NetworkBarriers,
-            Point,
-            Polygon,
-            SegmentationAnalysis,
+            Point = 8,
+            Polygon = 4,
+            SegmentationAnalysis = 25,
             Store,
             StorePoints,
             StudyArea,

@@ -377,10 +377,12 @@ namespace dalraRa.Controls.Controls
         private const int KindBits = LayerFilter.FeatureLayers | LayerFilter.TableLayers | LayerFilter.BAOpenDataTables
             | DatasetCBFilter.FCTypePoint | DatasetCBFilter.FCTypePoly | DatasetCBFilter.FCTypeLine;
 
+        private const int GeometryBits = DatasetCBFilter.FCTypePoint | DatasetCBFilter.FCTypePoly | DatasetCBFilter.FCTypeLine;
+
         /// <summary>
-        /// Without kind bits in the Filter the DatasetType decides; with them, the bits do: any
-        /// feature layer, or point / line / polygon ones. The field bits (FilterTypes) then ask for
-        /// a LOC_NAME or GEOLEVEL field.
+        /// Without kind bits in the Filter the DatasetType decides; with them, the bits do: point /
+        /// line / polygon ones, else (no geometry bit) any feature layer. The field bits
+        /// (FilterTypes) then ask for a LOC_NAME or GEOLEVEL field.
         /// </summary>
         private bool AcceptsFeatureLayer(IFeatureLayer layer)
         {
@@ -388,10 +390,8 @@ namespace dalraRa.Controls.Controls
             IFeatureClass fc = layer.FeatureClass;
             if (!Has(m_filter, KindBits))
                 accepts = (m_datasetType & (DatasetTypes.Feature | DatasetTypes.File)) != 0;
-            else if (Has(m_filter, LayerFilter.FeatureLayers))
-                accepts = true;
-            else if (fc == null)
-                accepts = false;
+            else if (fc == null || !Has(m_filter, GeometryBits))
+                accepts = Has(m_filter, LayerFilter.FeatureLayers);
             else
             {
                 esriGeometryType shape = fc.ShapeType;

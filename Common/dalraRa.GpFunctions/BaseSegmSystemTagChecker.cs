@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Windows.Forms;
 using dalraRa.Common;
 
@@ -7,6 +8,8 @@ namespace dalraRa.GpFunctions
     /// Checks that the profile or target group chosen in a combo box was made with the
     /// segmentation system of the current data set, and marks the combo with an error when not
     /// (or when there is no segmentation data to compare with: the data is licensed per data set).
+    /// Without an error provider of its own it marks the combo in the owner's (its first one), so
+    /// that the owner refuses the item as with one.
     /// </summary>
     public abstract class BaseSegmSystemTagChecker
     {
@@ -19,7 +22,16 @@ namespace dalraRa.GpFunctions
         {
             m_comboBox = comboBox;
             m_owner = owner;
-            m_errorProvider = errorProvider;
+            m_errorProvider = errorProvider ?? OwnersErrorProvider(owner);
+        }
+
+        private static ErrorProvider OwnersErrorProvider(Control owner)
+        {
+            for (System.Type type = owner == null ? null : owner.GetType(); type != null; type = type.BaseType)
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (typeof(ErrorProvider).IsAssignableFrom(field.FieldType) && field.GetValue(owner) != null)
+                        return (ErrorProvider)field.GetValue(owner);
+            return null;
         }
 
         protected ComboBox ComboBox

@@ -13,7 +13,7 @@ namespace dalraRa.GpFunctions
         {
         }
 
-        /// <summary>A checker that marks nothing (the owner shows the result itself).</summary>
+        /// <summary>A checker that marks the combo in the owner's error provider.</summary>
         public TGSegmSystemTagChecker(ComboBox comboBox, Control owner)
             : base(comboBox, owner, null)
         {

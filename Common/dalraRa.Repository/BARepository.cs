@@ -167,7 +167,22 @@ namespace dalraRa.Repository
         {
             get { return new BAItemsFolder<BASegRepTemplatesItem>(System.IO.Path.Combine(FullPath, "Templates", "Segmentation Reports"), this, (path, parent) => new BASegRepTemplatesItem(path, parent)); }
         }
-        public IBAFolder SegStudiesTemplatesFolder { get { return new BASegStudiesFolder(System.IO.Path.Combine(FullPath, "Templates", "Segmentation Studies"), this); } }
+
+        /// <summary>
+        /// The standard study templates; a new repository gets those that ship beside the assembly
+        /// (Templates\Segmentation Studies).
+        /// </summary>
+        public IBAFolder SegStudiesTemplatesFolder
+        {
+            get
+            {
+                string path = System.IO.Path.Combine(FullPath, "Templates", "Segmentation Studies");
+                string shipped = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(new Uri(typeof(BARepository).Assembly.CodeBase).LocalPath), "Templates", "Segmentation Studies");
+                if (!Directory.Exists(path) && Directory.Exists(shipped))
+                    IOUtilities.CopyDirectory(shipped, path, null);
+                return new BASegStudiesFolder(path, this);
+            }
+        }
         public IBASegStudiesTemplatesFolder SegStudiesCustomTemplatesFolder { get { return new BASegStudiesFolder(System.IO.Path.Combine(FullPath, "Templates", "Custom Segmentation Studies"), this); } }
         public IBAFolder ReportTemplatesFolder { get { return TemplatesFolder("Reports"); } }
 

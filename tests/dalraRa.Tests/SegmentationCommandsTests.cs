@@ -225,6 +225,38 @@ namespace dalraRa.Tests
             Assert.Equal(new[] { "12" }, group.TargetGroupData.Targets[1].Clusters.Select(c => c.ClusterCode));
         }
 
+        /// <summary>
+        /// The match level analysis's customer layer page lists the map's point and polygon feature
+        /// layers (not lines), and takes the point layer of customers.
+        /// </summary>
+        [Fact]
+        public void MatchLevelCustomerPageOffersPointAndPolygonLayers()
+        {
+            IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(m_folder, 0);
+            foreach (var layer in new[] { Tuple.Create("Customers", esriGeometryType.esriGeometryPoint), Tuple.Create("Roads", esriGeometryType.esriGeometryPolyline), Tuple.Create("Units", esriGeometryType.esriGeometryPolygon) })
+            {
+                IFeatureClass featureClass = workspace.CreateFeatureClass(layer.Item1, TestData.ShapefileFields(layer.Item2, "LOC_NAME"), null, null, esriFeatureType.esriFTSimple, "Shape", "");
+                m_session.Document.FocusMap.AddLayer(new FeatureLayerClass { FeatureClass = featureClass, Name = layer.Item1 });
+            }
+
+            SegmentationAnalysesMainComponent component = new SegmentationAnalysesMainComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            component.Init(m_session.Application, wizardParams);
+            using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, m_session.Application, wizardParams, new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                TreeView tree = Find<TreeView>(wizard, "tvComponents");
+                tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => n.Tag is MatchLevelSRStudyItem);
+                Assert.True(wizard.Next(), "analysis chosen");
+                Assert.IsType<CustomerLayerSelectionPage>(wizard.CurrentPage);
+                dalraRa.Controls.Controls.LayersComboboxCtrl layers = Find<dalraRa.Controls.Controls.LayersComboboxCtrl>(wizard, "cbCustomers");
+                Assert.Equal(new[] { "Units", "Customers" }, layers.DatasetsList.Cast<ILayer>().Select(l => l.Name));
+                layers.SelectedName = "Customers";
+                SetText(wizard, "txtDescr", "Shoppers");
+                Assert.True(wizard.Next(), "customer layer");
+            }
+        }
+
         [Fact]
         public void AnalysisRunFromTheWizardIsOfferedAsAStudyBookChapter()
         {

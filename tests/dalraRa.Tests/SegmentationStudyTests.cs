@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
 using dalraRa.BA9Segmentation;
@@ -97,8 +98,9 @@ namespace dalraRa.Tests
                     Assert.True(wizard.Start(), "Start");
                     Assert.IsType<StudyMainPage>(wizard.CurrentPage);
                     Assert.True(wizard.Next(), "Next from the main page");
-                    SegStudyTemplateSelectionPage templatePage = Assert.IsType<SegStudyTemplateSelectionPage>(wizard.CurrentPage);
-                    Assert.Equal("My template", templatePage.SelectedItem);
+                    Assert.IsType<SegStudyTemplateSelectionPage>(wizard.CurrentPage);
+                    System.Windows.Forms.ListBox templates = (System.Windows.Forms.ListBox)FindControl(wizard, "lbStudies");
+                    templates.SelectedIndex = templates.FindStringExact("My template");
                     Assert.True(wizard.Next(), "Next from the template page");
                     Assert.IsType<BookCreationPage>(wizard.CurrentPage);
                     Assert.Equal(2, component.Components.Count);
@@ -137,6 +139,89 @@ namespace dalraRa.Tests
                 session.Close();
             }
         }
+
+        /// <summary>
+        /// A new repository offers the standard template that ships with the program; a book is
+        /// made from it once its title chapter is filled in.
+        /// </summary>
+        [Fact]
+        public void NewRepositoryOffersTheStandardTemplateAndABookIsMadeFromIt()
+        {
+            string folder = NewFolder();
+            object repository = BARegistryUtilities.GetGlobalProperty("RepositoryFolder");
+            object viewer = BARegistryUtilities.GetGlobalProperty("ReportViewer");
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
+            InstallViewer(folder);
+            HostSession session = HostSession.Start();
+            try
+            {
+                SegStudyComponent component = new SegStudyComponent();
+                component.Init(session.Application, new PropertySetClass());
+                IPropertySet results = new PropertySetClass();
+                IPropertySet wizardParams = new PropertySetClass();
+                using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, session.Application, wizardParams, results))
+                {
+                    Assert.True(wizard.Start(), "Start");
+                    Assert.True(wizard.Next(), "Next from the main page");
+                    Assert.Equal("Standard Study", Assert.IsType<SegStudyTemplateSelectionPage>(wizard.CurrentPage).SelectedItem);
+                    Assert.True(wizard.Next(), "Next from the template page");
+                    ((System.Windows.Forms.ListBox)FindControl(wizard, "lbReports")).SelectedIndex = 0;
+                    SetText(wizard, "txtCompName", "Acme Stores");
+                    SetText(wizard, "txtTitle", "Know our shoppers");
+                    Assert.True(wizard.Next(), "Next from the book creation page");
+                    Assert.IsType<StudyBookNamePage>(wizard.CurrentPage).StudyName = "Book1";
+                    Assert.True(wizard.Finish(), "Finish");
+                }
+                component.Execute(results, wizardParams);
+
+                string book = Path.Combine(((IBAFolder)Utilities.GetActiveProject().SegmentationStudiesFolder).Path, "Book1");
+                string bookText = File.ReadAllText(Path.Combine(book, "SegStudy.html"));
+                Assert.Contains("Know our shoppers", bookText);
+                Assert.True(SegStudyMetadata.Deserialize(book).SubReports.All(c => c.GeneratedSuccessfully));
+            }
+            finally
+            {
+                BARegistryUtilities.SetGlobalProperty("ReportViewer", viewer);
+                BARegistryUtilities.SetGlobalProperty("RepositoryFolder", repository);
+                session.Close();
+            }
+        }
+
+        /// <summary>
+        /// The customer segment profile chapter, loaded as the book loads it with two profiles of
+        /// the project: without segmentation data it refuses them, as the other chapters do.
+        /// </summary>
+        [Fact]
+        public void CustomerSegmentProfileChapterRefusesProfilesWithoutSegmentationData()
+        {
+            string folder = NewFolder();
+            object repository = BARegistryUtilities.GetGlobalProperty("RepositoryFolder");
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                IBAProject project = Utilities.GetActiveProject();
+                MakeProfile(project, "Customers", "01", 30, "02", 70);
+                MakeProfile(project, "Households", "01", 1000, "02", 2000);
+                IPropertySet common = new PropertySetClass();
+                common.SetProperty("SSTargetProfile", "Customers");
+                common.SetProperty("SSBaseProfile", "Households");
+                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("CustTapestryProfileReport");
+                chapter.OnCreate(session.Application, new SubReport("Profile", "CustTapestryProfileReport", SourceTypes.Component), new PropertySetClass(), common);
+
+                Assert.True(chapter.CustomizeControl.OnLoad());
+                Assert.False(chapter.CustomizeControl.OnDeactivate());
+                System.Windows.Forms.ErrorProvider ep = (System.Windows.Forms.ErrorProvider)typeof(TapestryProfileControlBase)
+                    .GetField("EP", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(chapter.CustomizeControl);
+                Assert.Equal("No segmentation data is available to use 'Customers' with.", ep.GetError(chapter.CustomizeControl.Controls.Find("cmbTargetProfile", true)[0]));
+            }
+            finally
+            {
+                BARegistryUtilities.SetGlobalProperty("RepositoryFolder", repository);
+                session.Close();
+            }
+        }
+
         /// <summary>A segmentation profile item of the project: its weight (e.g. count) per segment.</summary>
         private static void MakeProfile(IBAProject project, string name, params object[] segmentsAndWeights)
         {
