@@ -72,7 +72,15 @@ namespace dalraRa.Modeling
 				gp.SetStringValue(GPThematicMapping.CLASS_FIELD, ((string[])GetProperty("FieldNames", resultProperties))[0]);
 				gp.SetDoubleValue(GPThematicMapping.CLASS_COUNT, (int)GetProperty("ClassCount", resultProperties));
 				gp.SetDEFeatureClassValue(GPDissolveByAttribute.OUTPUT_FEATURE_CLASS, fcPath);
-				ExecuteGPFunction(function, parameters);
+				try
+				{
+					ExecuteGPFunction(function, parameters);
+				}
+				catch
+				{
+					MultiLayerItemUtilities.DeleteItem(name, folder, m_application);
+					throw;
+				}
 
 				SaveItem(item, folder, wizardParams, comments, "Failed to create the contours");
 			});

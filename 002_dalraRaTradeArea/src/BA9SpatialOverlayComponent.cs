@@ -74,7 +74,15 @@ namespace dalraRa.Analysis
 			gp.SetFeatureLayer(GPSpatialOverlay.INPUT_OVERLAY_LAYER, (IFeatureLayer)GetProperty("FieldsLayer", resultProperties));
 			gp.SetStringValue(GPSpatialOverlay.OVERLAY_FIELDS, string.Join(";", (string[])GetProperty("FieldNames", resultProperties)));
 			gp.SetDEFeatureClassValue(GPSpatialOverlay.OUTPUT_FEATURE_CLASS, fcPath);
-			ExecuteGPFunction(function, parameters);
+			try
+			{
+				ExecuteGPFunction(function, parameters);
+			}
+			catch
+			{
+				MultiLayerItemUtilities.DeleteItem(name, folder, m_application);
+				throw;
+			}
 
 			SaveItem(item, folder, wizardParams, comments, "Failed to create the spatial overlay");
 		}

@@ -22,6 +22,12 @@ namespace dalraRa.Analysis
 			get { return "Analysis"; }
 		}
 
+		/// <summary>Every analysis makes an item of the project's Analyses folder.</summary>
+		public override IBAFolder ItemsFolder(IBAProject project)
+		{
+			return project.AnalysesFolder;
+		}
+
 		/// <summary>
 		/// Adds the name page after the given page. Every analysis makes a project item, so the
 		/// page always asks for its name (createsItem is true for all of them).

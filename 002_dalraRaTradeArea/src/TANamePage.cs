@@ -13,9 +13,10 @@ using dalraRa.Reports;
 namespace dalraRa.TradeArea
 {
 	/// <summary>
-	/// Last page of the trade-area wizards: the name and comments of the new trade-area item
-	/// and, where the component allows them, a report on the new areas (with what to do with it)
-	/// and deferring the job as a task.
+	/// Last page of the trade-area wizards: the name and comments of the new trade-area item (or
+	/// of the item of the owner's folder, where it names one: an analysis, a model) and, where the
+	/// component allows them, a report on the new areas (with what to do with it) and deferring
+	/// the job as a task.
 	/// </summary>
 	[ComVisible(true)]
 	[Guid("0B7E1C8A-3E44-4B5D-8E0B-5C7C9A1F2D11")]
@@ -76,6 +77,13 @@ namespace dalraRa.TradeArea
 			set { m_allowTaskDeferring = value; }
 		}
 
+		/// <summary>Offered only for an owner that makes reports.</summary>
+		public override bool AllowCreatingReport
+		{
+			get { return base.AllowCreatingReport && !(Owner is BaseComponent && !((BaseComponent)Owner).MakesReports); }
+			set { base.AllowCreatingReport = value; }
+		}
+
 		/// <summary>Offers to view the report once it is made.</summary>
 		public bool AllowReportActions
 		{
@@ -86,13 +94,15 @@ namespace dalraRa.TradeArea
 		protected override void SpecializeDialog()
 		{
 			base.SpecializeDialog();
+			if (base.ItemsFolder(CurrentProject) != null)
+				return; // an analysis or a model: the base page's question
 			label1.Text = "What do you want to name the trade area?";
 			MSG_ITEM_ALLREADY_EXISTS = "A trade area named \"{0}\" already exists. Do you want to replace it?";
 		}
 
 		protected override IBAFolder ItemsFolder(IBAProject project)
 		{
-			return project.TradeAreasFolder;
+			return base.ItemsFolder(project) ?? project.TradeAreasFolder;
 		}
 
 		/// <summary>The component's DefaultItemName, else its caption.</summary>

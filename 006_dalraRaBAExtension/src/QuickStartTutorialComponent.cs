@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace dalraRa.BAExtension
 {
@@ -24,8 +25,11 @@ namespace dalraRa.BAExtension
 			}
 		}
 
+		/// <summary>Closes the tutorial, if it is open.</summary>
 		public void Dispose()
 		{
+			foreach (QuickStartTutorialDialog dialog in System.Windows.Forms.Application.OpenForms.OfType<QuickStartTutorialDialog>().ToList())
+				dialog.Close();
 			if (m_instance == this)
 				m_instance = null;
 		}

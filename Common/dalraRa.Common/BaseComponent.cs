@@ -172,6 +172,21 @@ namespace dalraRa.Common
             set { m_resultProperties = value; }
         }
 
+        /// <summary>
+        /// The project folder the component's output item goes to: its name page proposes a free
+        /// name there and asks before replacing an item (null: the name page's own folder).
+        /// </summary>
+        public virtual IBAFolder ItemsFolder(IBAProject project)
+        {
+            return null;
+        }
+
+        /// <summary>Whether the component makes a report on its output (its name page offers one).</summary>
+        public virtual bool MakesReports
+        {
+            get { return true; }
+        }
+
         #region Pages
 
         /// <summary>Adds a page that always follows parentPage (the first page when parentPage is null).</summary>

@@ -106,7 +106,8 @@ namespace dalraRa.CommonPages
         /// <summary>The folder the item is made in; the active project's folder of the owner's kind by default (null: no check).</summary>
         protected virtual IBAFolder ItemsFolder(IBAProject project)
         {
-            return null;
+            BaseComponent owner = Owner as BaseComponent;
+            return owner != null && project != null ? owner.ItemsFolder(project) : null;
         }
 
         /// <summary>Base of the proposed name: the owner component's DefaultItemName, else "item".</summary>

@@ -36,6 +36,9 @@ namespace dalraRa.GpFunctions
 			GPFunctionRegistry.Register(GPThematicMapping.GPNAME, () => new GPThematicMapping());
 			GPFunctionRegistry.Register(GPDissolveByAttribute.GPNAME, () => new GPDissolveByAttribute());
 
+			// Modeling
+			GPFunctionRegistry.Register(GPSaveHuffModel.GPNAME, () => new GPSaveHuffModel());
+
 			// Data collections
 			GPFunctionRegistry.Register(GPUpdateDataCollections.GPNAME, () => new GPUpdateDataCollections());
 		}

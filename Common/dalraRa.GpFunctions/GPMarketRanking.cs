@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 using ESRI.ArcGIS.Carto;
@@ -75,8 +76,7 @@ namespace dalraRa.GpFunctions
 				Marshal.ReleaseComObject(cursor);
 			}
 			// Largest first; the sort is stable, so equal values keep the layer's order.
-			List<KeyValuePair<IFeature, double>> ranked = new List<KeyValuePair<IFeature, double>>(values);
-			ranked.Sort((a, b) => b.Value.CompareTo(a.Value));
+			List<KeyValuePair<IFeature, double>> ranked = values.OrderByDescending(v => v.Value).ToList();
 
 			string path = m_paramsSupport.GetGPValueAsText(OUTPUT_FEATURE_CLASS);
 			WriteRanked(input, ranked, null, path, m_trackCancel);

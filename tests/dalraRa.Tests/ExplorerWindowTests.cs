@@ -295,14 +295,13 @@ namespace dalraRa.Tests
             Assert.Equal("Lakeside 2025", Utilities.GetActiveProject(m_session.Application).ProjectName);
         }
     
-        /// <summary>A custom field list is written to the repository's folder and read back from it.</summary>
+        /// <summary>A custom field list is written to the repository's folder, before any project is made, and read back from it.</summary>
         [Fact]
         public void FieldListIsWrittenAndReadBack()
         {
             IArray fields = new ArrayClass();
             fields.Add("TOTPOP");
             fields.Add("TOTHH");
-            BARepository.Default.GetDefaultProject();
 
             Assert.True(FieldListManager.Instance.AddCustomFieldList("Totals", fields));
 

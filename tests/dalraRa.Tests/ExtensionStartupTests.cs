@@ -1,6 +1,12 @@
 using System.Linq;
+using System.Windows.Forms;
+using BADatasetsManagerLib;
 using ESRI.ArcGIS.Framework;
+using ESRI.ArcGIS.Location;
+using ESRI.ArcGIS.LocationUI;
+using dalraRa.Common;
 using Host;
+using Microsoft.Win32;
 using Xunit;
 
 namespace dalraRa.Tests
@@ -44,6 +50,57 @@ namespace dalraRa.Tests
             session.Document.RaiseNewDocument();
 
             Assert.True(dirty.IsDirty());
+        }
+
+        /// <summary>Closing the document closes the quick-start tutorial that is open.</summary>
+        [Fact]
+        public void ClosingTheDocumentClosesAnOpenTutorial()
+        {
+            HostSession session = HostSession.Start();
+            using (Form main = new Form())
+            {
+                main.Show();
+                dalraRa.BAExtension.QuickStartTutorialDialog tutorial = dalraRa.BAExtension.QuickStartTutorialDialog.Instance(session.Application);
+                try
+                {
+                    tutorial.Show(main);
+                    Assert.True(tutorial.Visible);
+                }
+                finally
+                {
+                    session.Close();
+                }
+                Assert.True(tutorial.IsDisposed);
+            }
+        }
+
+        /// <summary>
+        /// The step of opening a document (behind the licence check) adds the data set's locator to
+        /// the application's list of address locators, once.
+        /// </summary>
+        [Fact]
+        public void OpeningADocumentAddsTheDatasetsLocator()
+        {
+            string key = BARegistryUtilities.BA_KEY_PATH + "\\" + BARegistryUtilities.BA_DATASETS_KEY_NAME + "\\LocatorTest";
+            Registry.LocalMachine.CreateSubKey(key).SetValue("Caption", "Locator test");
+            DSManagerFactoryClass.Refresh();
+            HostSession session = HostSession.Start();
+            try
+            {
+                dalraRa.BAExtension.BAExtension extension = (dalraRa.BAExtension.BAExtension)session.Extension;
+                extension.AddLocatorToDocument();
+                extension.AddLocatorToDocument();
+
+                ILocatorExtension locators = session.Application.Extensions.OfType<ILocatorExtension>().Single();
+                Assert.Equal(1, locators.get_LocatorCount("Address"));
+                Assert.Equal(AddressLocator.DefaultName, locators.get_Locator("Address", 0).Name);
+            }
+            finally
+            {
+                session.Close();
+                Registry.LocalMachine.DeleteSubKeyTree(key, false);
+                DSManagerFactoryClass.Refresh();
+            }
         }
 
         /// <summary>

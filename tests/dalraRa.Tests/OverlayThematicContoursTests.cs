@@ -166,6 +166,39 @@ namespace dalraRa.Tests
             Assert.Equal(10.0, Value(high, "MAX_VALUE"));
         }
 
+        /// <summary>
+        /// A contour run that fails (its field has no values) or an overlay run that fails (the
+        /// trade areas have no such ID field) leaves no item behind.
+        /// </summary>
+        [Fact]
+        public void AFailedContourOrOverlayRunLeavesNoItem()
+        {
+            IFeatureLayer blocks = MakeSquares("blocks", new double[] { 0, 0, 1000, 0 }, "PROB", new double[] { 1, 2 }, null, null);
+            foreach (IFeature feature in Features(blocks.FeatureClass))
+            {
+                feature.set_Value(feature.Fields.FindField("PROB"), DBNull.Value);
+                feature.Store();
+            }
+            IPropertySet results = new PropertySetClass();
+            results.SetProperty("FieldsLayer", blocks);
+            results.SetProperty("FieldNames", new[] { "PROB" });
+            results.SetProperty("ClassCount", 2);
+            results.SetProperty("TradeAreaLayer", blocks);
+            results.SetProperty("TradeAreaLayerIDField", "AREA_ID");
+            results.SetProperty("ItemName", "Blank");
+
+            var contours = new BA9CreateContoursComponent { FromWizard = false };
+            contours.Init(m_app, new PropertySetClass());
+            Assert.Contains("Field 'PROB' has no values.", Assert.Throws<BAException>(() => contours.Execute(results, new PropertySetClass())).InnerException.Message);
+            var overlay = new BA9SpatialOverlayComponent { FromWizard = false };
+            overlay.Init(m_app, new PropertySetClass());
+            Assert.Contains("Field 'AREA_ID' is not found", Assert.Throws<BAException>(() => overlay.Execute(results, new PropertySetClass())).Message);
+
+            IBAProject project = Utilities.GetActiveProject(m_app);
+            Assert.Empty(ItemNames(project.TradeAreasFolder));
+            Assert.Empty(ItemNames(project.AnalysesFolder));
+        }
+
         [Fact]
         public void PagesRefuseNoFieldAndAnEmptyNameWithTheirMessages()
         {

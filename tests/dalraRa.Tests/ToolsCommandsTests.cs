@@ -18,6 +18,7 @@ using BACommonInterfacesLib;
 using BADatasetsManagerLib;
 using dalraRa.Analysis;
 using dalraRa.BAInterfaces;
+using dalraRa.Batching;
 using dalraRa.Common;
 using dalraRa.LoadData;
 using dalraRa.Modeling;
@@ -66,10 +67,7 @@ namespace dalraRa.Tests
             // The model: attraction SIZE with exponent 1, distance exponent -2, saved as "Size model".
             var modeling = new ModelingMainComponent();
             IPropertySet wizardParams = new PropertySetClass();
-            HuffModelVariables variables = new HuffModelVariables();
-            variables.Distance.Exponent = -2;
-            variables.Attractions.Add(new HuffModelVariables.AttractionVariable { Name = "SIZE", Exponent = 1 });
-            wizardParams.SetProperty(typeof(PredictorVariablesPage).FullName + ".HMVariablesAsText", variables.GetAsText());
+            wizardParams.SetProperty(typeof(PredictorVariablesPage).FullName + ".HMVariablesAsText", SizeModel());
             IPropertySet results = new PropertySetClass();
             modeling.Init(m_app, wizardParams);
             using (var wizard = new BAManagedWizardImpl(modeling, m_app, wizardParams, results))
@@ -163,6 +161,109 @@ namespace dalraRa.Tests
             Dictionary<string, int> ranks = Features(output).ToDictionary(f => Convert.ToString(f.get_Value(output.FindField("STORE_ID"))),
                 f => Convert.ToInt32(f.get_Value(output.FindField("RANK"))));
             Assert.Equal(new Dictionary<string, int> { { "2", 1 }, { "3", 1 }, { "5", 3 }, { "1", 4 }, { "4", 5 } }, ranks);
+        }
+
+        [Fact]
+        public void EqualRankingValuesKeepTheLayersOrder()
+        {
+            double[] xy = new double[40];
+            double[,] values = new double[20, 1];
+            for (int i = 0; i < 20; i++)
+            {
+                xy[2 * i] = i;
+                values[i, 0] = 7;
+            }
+            IFeatureLayer towns = MakePoints("towns", xy, new[] { "POP" }, values);
+
+            var component = new MarketRankingComponent { FromWizard = false };
+            component.Init(m_app, new PropertySetClass());
+            IPropertySet results = new PropertySetClass();
+            results.SetProperty("RankingLayer", towns);
+            results.SetProperty("RankingFields", new[] { "POP" });
+            results.SetProperty("ItemName", "Towns");
+            component.Execute(results, new PropertySetClass());
+
+            IFeatureClass output = ItemClass(Utilities.GetActiveProject(m_app).AnalysesFolder, "Towns");
+            Assert.Equal(Enumerable.Range(1, 20).Select(i => i.ToString()), Features(output).Select(f => Convert.ToString(f.get_Value(output.FindField("STORE_ID")))));
+        }
+
+        /// <summary>
+        /// An analysis and a model end on the name page of their own folder: it proposes a name no
+        /// item there has and asks before an item of that folder is replaced.
+        /// </summary>
+        [Fact]
+        public void NamePageProposesAFreeNameInTheItemsFolderAndAsksBeforeReplacing()
+        {
+            m_map.AddLayer(MakePoints("markets", new double[] { 0, 0, 1, 0 }, new[] { "POP" }, new double[,] { { 5 }, { 20 } }));
+            IBAProject project = Utilities.GetActiveProject(m_app);
+            project.AnalysesFolder.CreateItem("Market Ranking", "");
+            project.ModelsParametersFolder.CreateItem("Huff Model", "");
+
+            var ranking = new MarketRankingComponent { FromWizard = false };
+            ranking.Init(m_app, new PropertySetClass());
+            using (var wizard = new BAManagedWizardImpl(ranking, m_app, new PropertySetClass(), new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                ComboBox field = (ComboBox)FindControl(wizard, "cmbField");
+                field.SelectedIndex = field.FindStringExact("POP");
+                Assert.True(wizard.Next(), "layer");
+                Assert.Equal("Market Ranking 1", FindControl(wizard, "tbName").Text);
+                SetText(wizard, "tbName", "Market Ranking");
+                bool finished = true;
+                List<string> messages = CatchMessages(() => finished = wizard.Finish());
+                Assert.False(finished);
+                Assert.Equal(new[] { "An item named \"Market Ranking\" already exists. Do you want to replace it?" }, messages);
+            }
+
+            var modeling = new ModelingMainComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            wizardParams.SetProperty(typeof(PredictorVariablesPage).FullName + ".HMVariablesAsText", SizeModel());
+            modeling.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(modeling, m_app, wizardParams, new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next(), "stores");
+                Assert.True(wizard.Next(), "variables");
+                Assert.Equal("Huff Model 1", FindControl(wizard, "tbName").Text);
+            }
+        }
+
+        /// <summary>A model deferred as a task is saved when the task runs; the model offers no report.</summary>
+        [Fact]
+        public void ModelDeferredAsATaskIsSavedWhenTheTaskRuns()
+        {
+            m_map.AddLayer(MakePoints("stores", new double[] { 0, 0, 10000, 0 }, new[] { "SIZE" }, new double[,] { { 1 }, { 4 } }));
+
+            var modeling = new ModelingMainComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            wizardParams.SetProperty(typeof(PredictorVariablesPage).FullName + ".HMVariablesAsText", SizeModel());
+            IPropertySet results = new PropertySetClass();
+            modeling.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(modeling, m_app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next(), "stores");
+                Assert.True(wizard.Next(), "variables");
+                SetText(wizard, "tbName", "Size model");
+                ((CheckBox)FindControl(wizard, "chkDefer")).Checked = true;
+                SetText(wizard, "txtTaskName", "Model task");
+                ((CheckBox)FindControl(wizard, "chbCreateReport")).Checked = true;
+                Assert.True(wizard.Finish(), "name");
+            }
+            Assert.NotEqual(true, WizardUtilities.GetPropertyOrNull(results, "CreateReports"));
+            modeling.Execute(results, wizardParams);
+            IBAProject project = Utilities.GetActiveProject(m_app);
+            Assert.False(project.ModelsParametersFolder.ItemExists("Size model", ""));
+
+            var batch = new BABatchToolComponent();
+            batch.Init(m_app, new PropertySetClass());
+            IPropertySet batchResults = new PropertySetClass();
+            batchResults.SetProperty(BABatchToolComponent.TASKS, new[] { "Model task" });
+            batch.Execute(batchResults, new PropertySetClass());
+
+            HuffModelVariables saved = HuffModelUtilities.GetHuffModelVariables("Size model");
+            Assert.Equal(-2, saved.Distance.Exponent);
+            Assert.Equal("SIZE", saved.Attractions.Single().Name);
         }
 
         [Fact]
@@ -281,6 +382,15 @@ namespace dalraRa.Tests
         }
 
         #region Helpers
+
+        /// <summary>The variables of a model: attraction SIZE with exponent 1, distance exponent -2.</summary>
+        private static string SizeModel()
+        {
+            HuffModelVariables variables = new HuffModelVariables();
+            variables.Distance.Exponent = -2;
+            variables.Attractions.Add(new HuffModelVariables.AttractionVariable { Name = "SIZE", Exponent = 1 });
+            return variables.GetAsText();
+        }
 
         private static void AddEntry(ZipArchive archive, string name, string text)
         {

@@ -6,6 +6,7 @@ using ESRI.ArcGIS.esriSystem;
 
 using dalraRa.Common;
 using dalraRa.CommonPages;
+using dalraRa.GpFunctions;
 using dalraRa.TradeArea;
 
 namespace dalraRa.Modeling
@@ -13,8 +14,9 @@ namespace dalraRa.Modeling
 	/// <summary>
 	/// Modeling (ModelingCommand): saves the parameters of a Huff model, as the predictor
 	/// variables page gives them for a store layer, under a name as an item of the project's Models
-	/// Parameters folder (item parameter HuffModelVariables). The Huff trade areas list the saved
-	/// models and take their parameters from the one chosen.
+	/// Parameters folder (item parameter HuffModelVariables), at once or when the task it is
+	/// deferred as runs. The Huff trade areas list the saved models and take their parameters
+	/// from the one chosen.
 	/// </summary>
 	[ComVisible(true)]
 	[Guid("E5A7C9B1-3D2F-4E86-A0B4-6C8D1F3A5E72")]
@@ -54,26 +56,36 @@ namespace dalraRa.Modeling
 			return 0;
 		}
 
+		/// <summary>A model is an item of the project's Models Parameters folder.</summary>
+		public override IBAFolder ItemsFolder(IBAProject project)
+		{
+			return project.ModelsParametersFolder;
+		}
+
+		/// <summary>A model has no report.</summary>
+		public override bool MakesReports
+		{
+			get { return false; }
+		}
+
+		/// <summary>Saves the model (GPSaveHuffModel) now or, deferred, as a task that saves it when it runs.</summary>
 		public override void Execute(IPropertySet resultProperties, IPropertySet wizardParams)
 		{
 			string name, comments;
 			GetBaseParams(resultProperties, out name, out comments);
 			HuffModelVariables variables = (HuffModelVariables)GetProperty("PredictorVariables", resultProperties);
 
-			IBAFolder folder = Utilities.GetActiveProject(m_application).ModelsParametersFolder;
-			if (folder.ItemExists(name, ""))
-				folder.DeleteItem(name, "");
-			IBAFolderItem item = folder.CreateItem(name, "");
-			if (item == null)
-				throw new BAException("Failed to create the model " + name);
-
-			IPropertySet parameters = new PropertySetClass();
-			parameters.SetProperty(HuffModelUtilities.VariablesParameter, variables.GetAsText());
-			item.Parameters = parameters;
-			((IBACategorizedItem)item).ItemTypeCategory = Category;
-			((IBACategorizedItem)item).ItemTypeName = Name;
-			item.Comments = comments;
-			((IBAPersistentItem)item).Save();
+			GPSaveHuffModel function = new GPSaveHuffModel();
+			IArray parameters = function.ParameterInfo;
+			function.ParamsSupport.SetStringValue(GPSaveHuffModel.MODEL_NAME, name);
+			function.ParamsSupport.SetStringValue(GPSaveHuffModel.COMMENTS, comments);
+			function.ParamsSupport.SetStringValue(GPSaveHuffModel.VARIABLES, variables.GetAsText());
+			object defer = GetProperty(TANamePage.DEFER_TASK, resultProperties);
+			if (defer is bool && (bool)defer)
+				DeferTask(Utilities.GetActiveProject(m_application), GetProperty(TANamePage.DEFER_TASK_NAME, resultProperties) as string,
+					name, TaskTypes.BAExecuteFunction, GetType().GUID.ToString(), function, parameters, true);
+			else
+				ExecuteGPFunction(function, parameters);
 		}
 	}
 }

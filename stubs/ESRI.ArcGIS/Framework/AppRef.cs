@@ -33,6 +33,8 @@ namespace ESRI.ArcGIS.Framework
             startEditing.Value = "esriEditor.StartEditingCommand";
             object last = null;
             bars.AddBar("esriEditor.EditingToolbarNew", "Editor", esriCmdBarType.esriCmdBarTypeToolbar).Add(startEditing, ref last);
+            // the list of address locators offered for finding places
+            AddExtension(new ESRI.ArcGIS.LocationUI.LocatorExtension());
             // the application's Copy (the map's picture to the clipboard)
             bars.Register(typeof(ESRI.ArcGIS.Controls.ControlsCopyCommand));
             Document = new ESRI.ArcGIS.ArcMapUI.MxDocument(this);

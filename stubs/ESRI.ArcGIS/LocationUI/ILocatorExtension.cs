@@ -1,6 +1,7 @@
 // Stand-in for the host GIS application's API (LocationUI): the application's list of address locators offered for
-// finding places, kept per tag ("Address").
+// finding places, kept per tag ("Address"). The application holds it as one of its extensions.
 using System.Collections.Generic;
+using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
 
 namespace ESRI.ArcGIS.LocationUI
@@ -13,9 +14,22 @@ namespace ESRI.ArcGIS.LocationUI
     }
 
     /// <summary>Locators added by name; AddLocator files a locator under the tag "Address".</summary>
-    public class LocatorExtension : ILocatorExtension
+    public class LocatorExtension : ILocatorExtension, IExtension
     {
         public const string AddressTag = "Address";
+
+        public string Name
+        {
+            get { return "Locator Extension"; }
+        }
+
+        public void Startup(ref object initializationData)
+        {
+        }
+
+        public void Shutdown()
+        {
+        }
 
         private readonly Dictionary<string, List<ILocator>> m_locators = new Dictionary<string, List<ILocator>>();
 
