@@ -1,7 +1,7 @@
 namespace dalraRa.BAAddBusinessListings
 {
     /// <summary>
-    /// A search of business listings: the standard (installed) data, Bing, the online data,
+    /// A search of business listings: the standard (installed) data, the web search, the online data,
     /// or a custom business-listings dataset of the repository, named by CustomDataName.
     /// </summary>
     public struct SearchProvider

@@ -6,7 +6,7 @@ namespace BADatasetsManagerLib
 {
     /// <summary>
     /// Creates the data set manager. The manager lists the data sets that the data installer
-    /// registered under HKLM\SOFTWARE\ESRI\BusinessAnalyst\Datasets (one subkey per data set,
+    /// registered under the datasets key of BARegistryUtilities.BA_KEY_PATH in HKLM (one subkey per data set,
     /// with the values Caption and PresetDataDir); with no data installed it lists none.
     /// </summary>
     public class DSManagerFactoryClass : IDSManagerFactory

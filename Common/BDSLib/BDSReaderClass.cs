@@ -114,14 +114,6 @@ namespace BDSLib
             new XDocument(root).Save(GetFileName(fileName));
         }
 
-        /// <summary>Adds a summarization at the end and returns it.</summary>
-        public BDSSummarizationClass AddSummarization(string name)
-        {
-            BDSSummarizationClass sum = new BDSSummarizationClass { Name = name };
-            m_summarizations.Add(sum);
-            return sum;
-        }
-
         int IBDSSummarizations.Count { get { return m_summarizations.Count; } }
 
         public BDSSummarization GetSum(int index)

@@ -18,7 +18,7 @@ namespace dalraRa.Common.GEClient
 
         public string Name
         {
-            get { return "ArcGIS Online drive times"; }
+            get { return "Online drive times"; }
         }
 
         public bool SupportNonOverlappedAreas

@@ -3,8 +3,8 @@ using System.Net;
 namespace dalraRa.Common.GEClient
 {
     /// <summary>
-    /// Requests to the online GeoEnrichment service. Its address is the global property
-    /// "GeoEnrichmentServiceUrl" (e.g. a local replacement: http://127.0.0.1:port/GeoEnrichment).
+    /// Requests to the online data service. Its address is the global property
+    /// "GeoEnrichmentServiceUrl" (e.g. a local replacement: http://127.0.0.1:port).
     /// </summary>
     public static class ArcGISOnline
     {
@@ -19,7 +19,7 @@ namespace dalraRa.Common.GEClient
                 {
                     string url = BARegistryUtilities.GetGlobalProperty(GEDomainPropertyName) as string;
                     if (string.IsNullOrEmpty(url))
-                        throw new BAUserInfoException("The GeoEnrichment service is not set up (global property " + GEDomainPropertyName + ").");
+                        throw new BAUserInfoException("The online data service is not set up (global property " + GEDomainPropertyName + ").");
                     return url.TrimEnd('/');
                 }
             }

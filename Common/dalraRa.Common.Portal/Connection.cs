@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 namespace dalraRa.Common.Portal
 {
     /// <summary>
-    /// The connection to the user's portal (ArcGIS Online or an on-premises portal). The product
+    /// The connection to the user's portal (the online server or an on-premises portal). The product
     /// signs in to none here (AGOUtilities: not signed in), so every call fails with a message
     /// that asks the user to sign in.
     /// </summary>
@@ -26,7 +26,7 @@ namespace dalraRa.Common.Portal
         internal static Task<T> NotSignedIn<T>()
         {
             TaskCompletionSource<T> result = new TaskCompletionSource<T>();
-            result.SetException(new BAUserInfoException("Sign in to ArcGIS Online or your portal to share projects."));
+            result.SetException(new BAUserInfoException("Sign in to the online server or your portal to share projects."));
             return result.Task;
         }
     }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace dalraRa.Common
 {
     /// <summary>
-    /// The user's sign-in to an organizational (ArcGIS Online / Portal) account. An
+    /// The user's sign-in to an organizational account of the online server or a portal. An
     /// organizational account is a paid subscription; this installation has none, so the user is
     /// not signed in and a sign-in attempt fails.
     /// </summary>

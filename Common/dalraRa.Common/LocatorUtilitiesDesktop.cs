@@ -8,7 +8,7 @@ namespace dalraRa.Common
     /// </summary>
     public static class LocatorUtilitiesDesktop
     {
-        public const string LocatorExtensionName = "ESRI Locator Extension";
+        public const string LocatorExtensionName = "Address Locator Extension";
 
         /// <summary>The application's locator extension, or null when it has none.</summary>
         public static ILocatorExtension GetLocatorExtension(IApplication application)

@@ -101,12 +101,6 @@ namespace dalraRa.CommonPages
             set { ChoiceOf(ItemActions.ManageExistingItems).Button.Text = value; }
         }
 
-        public string OptAssign
-        {
-            get { return ChoiceOf(ItemActions.Assign).Button.Text; }
-            set { ChoiceOf(ItemActions.Assign).Button.Text = value; }
-        }
-
         public bool OptAssignVisible
         {
             get { return ChoiceOf(ItemActions.Assign).Button.Visible; }

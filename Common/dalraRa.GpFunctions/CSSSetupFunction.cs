@@ -147,15 +147,6 @@ namespace dalraRa.GpFunctions
 			messages.AddError(1, text);
 		}
 
-		/// <summary>An error when the named parameter is empty.</summary>
-		protected bool CheckRequired(IGPMessages messages, string name, string what)
-		{
-			if (Text(name).Trim().Length > 0)
-				return true;
-			Error(messages, what + " is not set.");
-			return false;
-		}
-
 		/// <summary>An error when the field given by the parameter is missing from the fields.</summary>
 		protected void CheckField(IGPMessages messages, IFields fields, string name, string what, bool required)
 		{

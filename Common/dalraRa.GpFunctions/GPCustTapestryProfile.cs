@@ -9,7 +9,7 @@ using dalraRa.ReportingRuntime;
 namespace dalraRa.GpFunctions
 {
     /// <summary>
-    /// The customer segment (tapestry) profile report: the target profile (e.g. the customers')
+    /// The customer segment profile report: the target profile (e.g. the customers')
     /// compared with the base profile segment by segment (see GPTapestryReportBase).
     /// </summary>
     public class GPCustTapestryProfile : GPTapestryReportBase

@@ -33,8 +33,6 @@ namespace dalraRa.GpFunctions
 		public const string BARRIER_FEATURE_CLASSES = "BarrierFeatureClasses";
 		public const string OUT_TRAVERSED_FEATURE_CLASS = "OutTraveseFeatureClass";
 
-		private const double METERS_PER_MILE = 1609.344;
-
 		public GPDriveTime()
 		{
 			m_name = GPNAME;
@@ -128,7 +126,7 @@ namespace dalraRa.GpFunctions
 			List<double> cutOffs = CutOffs;
 			bool isTime;
 			esriUnits units = ParseDriveTimeUnits(m_paramsSupport.GetStringValue(MEASURE_UNITS), out isTime);
-			double[] radii = cutOffs.Select(c => isTime ? c : c * TradeAreaFunctionUtilities.MetersPerUnit(units) / METERS_PER_MILE).ToArray();
+			double[] radii = cutOffs.Select(c => isTime ? c : new UnitConverterClass().ConvertUnits(c, units, esriUnits.esriMiles)).ToArray();
 
 			IBAServiceAreaSolver3 solver = CreateSolver();
 			solver.CalcMethod = (int)(isTime

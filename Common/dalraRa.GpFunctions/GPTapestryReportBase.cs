@@ -8,7 +8,7 @@ using dalraRa.Common;
 namespace dalraRa.GpFunctions
 {
     /// <summary>
-    /// Base of the segment (tapestry) profile reports: they compare a target profile with a base
+    /// Base of the segment profile reports: they compare a target profile with a base
     /// profile segment by segment. Each segment's row holds the target's and the base's share
     /// (percent), the index (target share / base share x 100) and, with volumetric profiles, the
     /// target's and the base's counts; the rows may be sorted by one of those fields.

@@ -127,34 +127,13 @@ namespace dalraRa.GpFunctions
 		}
 
 		/// <summary>
-		/// Meters in one unit; esriUnknownUnits counts as meters (map units).
-		/// </summary>
-		public static double MetersPerUnit(esriUnits units)
-		{
-			switch (units)
-			{
-				case esriUnits.esriInches: return 0.0254;
-				case esriUnits.esriPoints: return 0.0254 / 72.0;
-				case esriUnits.esriFeet: return 0.3048;
-				case esriUnits.esriYards: return 0.9144;
-				case esriUnits.esriMiles: return 1609.344;
-				case esriUnits.esriNauticalMiles: return 1852.0;
-				case esriUnits.esriMillimeters: return 0.001;
-				case esriUnits.esriCentimeters: return 0.01;
-				case esriUnits.esriDecimeters: return 0.1;
-				case esriUnits.esriKilometers: return 1000.0;
-				case esriUnits.esriDecimalDegrees: return METERS_PER_DEGREE;
-				default: return 1.0;
-			}
-		}
-
-		/// <summary>
 		/// Converts a distance in the given units to the units of the spatial reference: degrees for
 		/// a geographic coordinate system, meters otherwise.
 		/// </summary>
 		public static double ToMapUnits(double distance, esriUnits units, ISpatialReference spatialReference)
 		{
-			double meters = distance * MetersPerUnit(units);
+			// esriUnknownUnits counts as meters (map units).
+			double meters = units == esriUnits.esriUnknownUnits ? distance : new UnitConverterClass().ConvertUnits(distance, units, esriUnits.esriMeters);
 			if (spatialReference is IGeographicCoordinateSystem)
 			{
 				return meters / METERS_PER_DEGREE;

@@ -9,7 +9,7 @@ namespace dalraRa.Repository
 {
     /// <summary>
     /// The repository: a root directory (HomePath; the global property "RepositoryFolder", which the field lists read too; else
-    /// "ArcGIS\BA\Repository" in the user's documents) holding
+    /// "BA\Repository" in the user's documents) holding
     ///   Projects\&lt;project&gt;\&lt;folder&gt;\&lt;item&gt;\ ... (see BAProject, BAFolder, BAFolderItem),
     /// the business listings folders and the template folders. Everything is read from disk
     /// when asked for, so Refresh has nothing to reread. The default project always exists.
@@ -32,7 +32,7 @@ namespace dalraRa.Repository
                 string path = BARegistryUtilities.GetGlobalProperty("RepositoryFolder") as string;
                 if (string.IsNullOrEmpty(path))
                 {
-                    path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ArcGIS", "BA", "Repository");
+                    path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "BA", "Repository");
                     BARegistryUtilities.SetGlobalProperty("RepositoryFolder", path);
                 }
                 return path;

@@ -9,7 +9,7 @@ namespace dalraRa
     /// </summary>
     public static class ArcGIS
     {
-        /// <summary>Product key of the host's settings in the registry (Software\ESRI\&lt;Product&gt;).</summary>
+        /// <summary>Product key of the host's settings in the registry (a subkey of the host maker's key).</summary>
         public const string Product = "Desktop10.8";
 
         public static IApplication Application

@@ -46,7 +46,7 @@ namespace OnlineServices
         /// </summary>
         public static List<Business> Find(IEnumerable<Business> businesses, string query, bool exactMatch, bool namesOnly, string place, double[] extent)
         {
-            // "cafe in Redlands": the words that join the business to its place are no words to find.
+            // "cafe in Elmstead": the words that join the business to its place are no words to find.
             string[] words = (query ?? "").ToLowerInvariant().Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries)
                 .Where(w => w != "in" && w != "near").ToArray();
             string[] placeWords = (place ?? "").ToLowerInvariant().Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);

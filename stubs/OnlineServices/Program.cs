@@ -1,7 +1,7 @@
 // Stand-in for the extension's online server: starts the server on 127.0.0.1 (port from the first argument,
 // 8471 by default; a table of businesses as the second, businesses.csv beside the program by default) until the
 // process ends. The product finds it through global properties: BAOServerURL (http://127.0.0.1:8471),
-// GeoEnrichmentServiceUrl (http://127.0.0.1:8471/GeoEnrichment) for the online business listings, BingSearchServiceUrl
+// GeoEnrichmentServiceUrl (http://127.0.0.1:8471) for the online business listings, BingSearchServiceUrl
 // (http://127.0.0.1:8471/webservices/v1/searchservice/searchservice.svc) for the web search.
 using System;
 using System.Threading;

@@ -26,8 +26,15 @@ namespace dalraRa.Tests
     /// licence check in front of the commands stays in force, so the tests start behind it).
     /// </summary>
     [Collection("Repository")]
-    public class BDSWizardTests
+    public class BDSWizardTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
+
+        public void Dispose()
+        {
+            m_settings.Dispose();
+        }
+
         #region Helpers
 
         private static string NewFolder()

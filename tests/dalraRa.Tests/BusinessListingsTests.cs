@@ -27,8 +27,15 @@ namespace dalraRa.Tests
     /// so the tests call the component and the builder directly.
     /// </summary>
     [Collection("Repository")]
-    public class BusinessListingsTests
+    public class BusinessListingsTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
+
+        public void Dispose()
+        {
+            m_settings.Dispose();
+        }
+
         #region Helpers
 
         private static string NewFolder()
@@ -65,9 +72,9 @@ namespace dalraRa.Tests
             IFeatureClass businesses = workspace.CreateFeatureClass("businesses", (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
             object[][] rows =
             {
-                new object[] { "Blue Cafe", "Redlands", 120000.0, -117.18, 34.05 },
+                new object[] { "Blue Cafe", "Elmstead", 120000.0, -117.18, 34.05 },
                 new object[] { "Corner Bakery", "Riverside", 80000.0, -117.39, 33.95 },
-                new object[] { "Green Cafe", "Redlands", 95000.0, -117.17, 34.06 },
+                new object[] { "Green Cafe", "Elmstead", 95000.0, -117.17, 34.06 },
                 new object[] { "Hardware Depot", "Riverside", 450000.0, -117.40, 33.96 }
             };
             foreach (object[] values in rows)
@@ -516,10 +523,10 @@ namespace dalraRa.Tests
             string folder = NewFolder();
             IApplication app = NewApplication(folder);
             using (StartListingsServer(folder, 18473,
-                new object[] { "Blue Cafe", "Redlands", -117.18, 34.05 }, new object[] { "Corner Bakery", "Riverside", -117.39, 33.95 },
-                new object[] { "Green Cafe", "Redlands", -117.17, 34.06 }, new object[] { "Harbor Cafe", "Venice", -118.47, 33.99 }))
+                new object[] { "Blue Cafe", "Elmstead", -117.18, 34.05 }, new object[] { "Corner Bakery", "Riverside", -117.39, 33.95 },
+                new object[] { "Green Cafe", "Elmstead", -117.17, 34.06 }, new object[] { "Harbor Cafe", "Venice", -118.47, 33.99 }))
             {
-                BARegistryUtilities.SetGlobalProperty(dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName, "http://127.0.0.1:18473/GeoEnrichment");
+                BARegistryUtilities.SetGlobalProperty(dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName, "http://127.0.0.1:18473");
                 // The online search needs an organizational account; the sign-in answers "not
                 // signed in", so it is offered nowhere: the try begins behind that check.
                 Assert.False(SearchFactory.IsOnlineSearchAvailable);
@@ -544,8 +551,8 @@ namespace dalraRa.Tests
             string folder = NewFolder();
             IApplication app = NewApplication(folder);
             // More cafes than a page of the service holds (25), and a shop that isn't one.
-            object[][] businesses = Enumerable.Range(1, 27).Select(i => new object[] { "Cafe " + i, "Redlands", -117.18 + i * 0.001, 34.05 })
-                .Concat(new[] { new object[] { "Book Store", "Redlands", -117.17, 34.06 } }).ToArray();
+            object[][] businesses = Enumerable.Range(1, 27).Select(i => new object[] { "Cafe " + i, "Elmstead", -117.18 + i * 0.001, 34.05 })
+                .Concat(new[] { new object[] { "Book Store", "Elmstead", -117.17, 34.06 } }).ToArray();
             using (StartListingsServer(folder, 18474, businesses))
             {
                 BARegistryUtilities.SetGlobalProperty(dalraRa.BAAddBusinessListings.BingService.BingSearchService.ServiceUrlPropertyName, "http://127.0.0.1:18474" + OnlineServices.WebSearchService.PATH);

@@ -25,8 +25,15 @@ namespace dalraRa.Tests
     /// commands stays in force, so the tests start behind it).
     /// </summary>
     [Collection("Repository")]
-    public class CustomerStoreSetupTests
+    public class CustomerStoreSetupTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
+
+        public void Dispose()
+        {
+            m_settings.Dispose();
+        }
+
         #region Helpers
 
         private static string NewFolder()

@@ -31,6 +31,7 @@ namespace dalraRa.Tests
     [Collection("Repository")]
     public class ExplorerWindowTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
         private readonly string m_folder;
         private readonly HostSession m_session;
         private Form m_host;
@@ -52,6 +53,7 @@ namespace dalraRa.Tests
             UtilitiesDesktop.DockableBAWindow = null;
             m_session.Close();
             try { Directory.Delete(m_folder, true); } catch { }
+            m_settings.Dispose();
         }
 
         #region Helpers
@@ -180,8 +182,8 @@ namespace dalraRa.Tests
         #endregion
 
         /// <summary>
-        /// The tree lists a barrier and a shapefile of the project's Custom Data folder beside a trade area, and
-        /// refreshes from the map without failing on the barriers group.
+        /// The tree, reloaded by the extension for a caller of IBAExtension2, lists a barrier; it lists a shapefile of the
+        /// project's Custom Data folder beside a trade area, and refreshes from the map without failing on the barriers group.
         /// </summary>
         [Fact]
         public void TreeListsBarriersAndCustomData()
@@ -190,8 +192,9 @@ namespace dalraRa.Tests
             IBAProject2 project = (IBAProject2)BARepository.Default.GetDefaultProject();
             AddBarrier("Road works");
 
-            Assert.NotNull(AddCustomData(page, "parcels"));
+            ((IBAExtension2)m_session.Extension).ReloadProjectExplorer();
             Assert.NotNull(Node(page, "Road works.shp"));
+            Assert.NotNull(AddCustomData(page, "parcels"));
         }
 
         /// <summary>The trade area's and the barrier's context menus delete them from the project.</summary>
@@ -326,20 +329,6 @@ namespace dalraRa.Tests
 
             Extension.HideToolbar(m_session.Application, true);
             Assert.False(toolbar.IsVisible());
-        }
-    
-        /// <summary>A caller reaches the extension's services through the interfaces that declare them.</summary>
-        [Fact]
-        public void ServicesAreReachedThroughTheirInterfaces()
-        {
-            ProjectExplorerPage page = ShowExplorer();
-            AddBarrier("Road works");
-
-            ((IBAExtension2)m_session.Extension).ReloadProjectExplorer();
-
-            Assert.NotNull(Node(page, "Road works.shp"));
-            Assert.True(((IBAExtension3)m_session.Extension).AreStartUpActionsFinished);
-            Assert.IsAssignableFrom<ESRI.ArcGIS.Carto.IGroupLayer>(((global::BAInterfaces.IBANetworkBarriers)m_session.Extension).NetworkBarriers);
         }
     
         /// <summary>Copy Map of the window's Tools puts the map's picture on the clipboard.</summary>

@@ -1,5 +1,8 @@
+using System;
+using System.IO;
 using System.Linq;
 using ESRI.ArcGIS.Framework;
+using dalraRa.Common;
 using Host;
 using Xunit;
 
@@ -10,8 +13,23 @@ namespace dalraRa.Tests
     /// the extension's Startup, the new document). Startup links the document events; the new-document handler ends
     /// by marking the document clean, so a dirty document that is announced again comes back clean.
     /// </summary>
-    public class ExtensionStartupTests
+    public class ExtensionStartupTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "startup_" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>The extension opens its repository when it starts: one in a temporary folder.</summary>
+        public ExtensionStartupTests()
+        {
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(m_folder, "Repository"));
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(m_folder, true); } catch { }
+            m_settings.Dispose();
+        }
+
         [Fact]
         public void StartupLinksTheDocumentEvents()
         {

@@ -33,6 +33,7 @@ namespace dalraRa.Tests
     [Collection("Repository")]
     public class OverlayThematicContoursTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
         private readonly string m_folder;
         private readonly AppRef m_app;
         private readonly IMap m_map;
@@ -49,6 +50,7 @@ namespace dalraRa.Tests
         public void Dispose()
         {
             try { Directory.Delete(m_folder, true); } catch { }
+            m_settings.Dispose();
         }
 
         [Fact]

@@ -28,6 +28,7 @@ namespace dalraRa.Tests
     [Collection("Repository")]
     public class ProjectCatalogTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
         private readonly string m_folder;
         private readonly AppRef m_app;
         private readonly IBAProject m_project;
@@ -44,6 +45,7 @@ namespace dalraRa.Tests
         public void Dispose()
         {
             try { Directory.Delete(m_folder, true); } catch { }
+            m_settings.Dispose();
         }
 
         [Fact]

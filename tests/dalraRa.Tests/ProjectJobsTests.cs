@@ -30,6 +30,7 @@ namespace dalraRa.Tests
     [Collection("Repository")]
     public class ProjectJobsTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
         private readonly string m_folder;
         private Host.HostSession m_session;
         private readonly AppRef m_app;
@@ -49,6 +50,7 @@ namespace dalraRa.Tests
         {
             m_session.Close();
             try { Directory.Delete(m_folder, true); } catch { }
+            m_settings.Dispose();
         }
 
         [Fact]

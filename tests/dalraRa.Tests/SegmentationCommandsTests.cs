@@ -27,6 +27,7 @@ namespace dalraRa.Tests
     [Collection("Repository")]
     public class SegmentationCommandsTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
         private readonly string m_folder;
         private readonly HostSession m_session;
 
@@ -41,6 +42,7 @@ namespace dalraRa.Tests
         public void Dispose()
         {
             m_session.Close();
+            m_settings.Dispose();
         }
 
         private IBAProject Project

@@ -21,8 +21,15 @@ namespace dalraRa.Tests
     /// an existing report of the project.
     /// </summary>
     [Collection("Repository")]
-    public class SegmentationStudyTests
+    public class SegmentationStudyTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
+
+        public void Dispose()
+        {
+            m_settings.Dispose();
+        }
+
         private static string NewFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "segstudy_" + Guid.NewGuid().ToString("N"));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Microsoft.Win32;
 
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
@@ -118,6 +119,50 @@ namespace dalraRa.Tests
                 action();
             }
             return texts;
+        }
+
+        /// <summary>
+        /// The user's settings (HKEY_CURRENT_USER\Software: the global properties, the window's shortcuts) as
+        /// they were when made; Dispose puts them back. A test class that changes settings makes one with each
+        /// test and disposes of it last.
+        /// </summary>
+        public sealed class UserSettings : IDisposable
+        {
+            private readonly Dictionary<string, Dictionary<string, object>> m_saved = Read();
+
+            public void Dispose()
+            {
+                foreach (string path in Read().Keys.Where(k => !m_saved.ContainsKey(k)).OrderBy(k => k.Length))
+                    Registry.CurrentUser.DeleteSubKeyTree(path, false);
+                foreach (KeyValuePair<string, Dictionary<string, object>> saved in m_saved)
+                    using (RegistryKey key = Registry.CurrentUser.CreateSubKey(saved.Key))
+                    {
+                        foreach (string name in key.GetValueNames().Where(n => !saved.Value.ContainsKey(n)))
+                            key.DeleteValue(name);
+                        foreach (KeyValuePair<string, object> value in saved.Value)
+                            key.SetValue(value.Key, value.Value);
+                    }
+            }
+
+            /// <summary>Each key under Software (by path) with its values.</summary>
+            private static Dictionary<string, Dictionary<string, object>> Read()
+            {
+                var keys = new Dictionary<string, Dictionary<string, object>>(StringComparer.OrdinalIgnoreCase);
+                var paths = new Stack<string>(new[] { "Software" });
+                while (paths.Count > 0)
+                {
+                    string path = paths.Pop();
+                    using (RegistryKey key = Registry.CurrentUser.OpenSubKey(path))
+                    {
+                        if (key == null)
+                            continue;
+                        keys[path] = key.GetValueNames().ToDictionary(n => n, n => key.GetValue(n));
+                        foreach (string name in key.GetSubKeyNames())
+                            paths.Push(path + "\\" + name);
+                    }
+                }
+                return keys;
+            }
         }
     }
 }

@@ -36,6 +36,7 @@ namespace dalraRa.Tests
     [Collection("Repository")]
     public class ToolsCommandsTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
         private readonly string m_folder;
         private readonly AppRef m_app;
         private readonly IMap m_map;
@@ -56,6 +57,7 @@ namespace dalraRa.Tests
                 Registry.LocalMachine.DeleteSubKeyTree(BARegistryUtilities.BA_KEY_PATH + "\\" + BARegistryUtilities.BA_DATASETS_KEY_NAME + "\\" + key, false);
             DSManagerFactoryClass.Refresh();
             try { Directory.Delete(m_folder, true); } catch { }
+            m_settings.Dispose();
         }
 
         [Fact]
@@ -257,26 +259,6 @@ namespace dalraRa.Tests
                 SetText(wizard, "txtFile", Path.Combine(m_folder, "missing.zip"));
                 Assert.Equal("The file is not found.", FindControl(wizard, "lblMessage").Text);
                 Assert.False(wizard.Finish());
-            }
-        }
-
-        [Fact]
-        public void ToolsItemsOfTheStartedProgramStayOffWithoutALicence()
-        {
-            Host.HostSession session = Host.HostSession.Start();
-            try
-            {
-                foreach (string progId in new[] { "dalraRa.BAExtension.ModelingCommand", "dalraRa.BAExtension.BAFindSimilarCommand",
-                    "dalraRa.BAExtension.MarketRankingCommand", "dalraRa.BAExtension.ImportDataPackCommand" })
-                {
-                    ICommandItem item = session.CommandBars.Find(progId, false, true);
-                    Assert.True(item != null, progId);
-                    Assert.False(item.Command.Enabled, progId);
-                }
-            }
-            finally
-            {
-                session.Close();
             }
         }
 

@@ -22,6 +22,7 @@ namespace dalraRa.Tests
     /// </summary>
     public class TradeAreaGPTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
         private readonly string m_folder;
 
         public TradeAreaGPTests()
@@ -33,6 +34,7 @@ namespace dalraRa.Tests
         public void Dispose()
         {
             try { Directory.Delete(m_folder, true); } catch { }
+            m_settings.Dispose();
         }
 
         [Fact]

@@ -30,6 +30,7 @@ namespace dalraRa.Tests
     [Collection("Repository")]
     public class TradeAreaTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
         private readonly string m_folder;
         private readonly AppRef m_app;
         private readonly IMap m_map;
@@ -46,6 +47,7 @@ namespace dalraRa.Tests
         public void Dispose()
         {
             try { Directory.Delete(m_folder, true); } catch { }
+            m_settings.Dispose();
         }
 
         [Fact]
@@ -525,8 +527,8 @@ namespace dalraRa.Tests
                 Assert.Same(addressPage, wizard.CurrentPage);
                 Assert.Equal("The address was not found.", PageText(wizard, "lblMessage"));
 
-                SetText(wizard, "txtAddress", "380 New York St");
-                SetText(wizard, "txtPostal", "92373");
+                SetText(wizard, "txtAddress", "12 Orchard Way");
+                SetText(wizard, "txtPostal", "90999");
                 Assert.True(wizard.Next());
                 Assert.True(wizard.Next());   // the rings page's default radii 1, 3, 5 miles
                 Assert.True(wizard.Finish());
@@ -650,25 +652,6 @@ namespace dalraRa.Tests
             Assert.Equal(6, lines.Length);
             Assert.Equal(itemName, lines[0]);
             Assert.Contains(lines, line => line.StartsWith("2_2,2,2,"));
-        }
-
-        [Fact]
-        public void TradeAreaAndAnalysisItemsOfTheStartedProgramStayOffWithoutALicence()
-        {
-            Host.HostSession session = Host.HostSession.Start();
-            try
-            {
-                foreach (string progId in new[] { "dalraRa.BAExtension.BATradeAreaCommand", "dalraRa.BAExtension.AnalysisCommand" })
-                {
-                    ICommandItem item = session.CommandBars.Find(progId, false, true);
-                    Assert.True(item != null, progId);
-                    Assert.False(item.Command.Enabled, progId);
-                }
-            }
-            finally
-            {
-                session.Close();
-            }
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Windows.Forms;
 using ESRI.ArcGIS.esriSystem;
 using dalraRa.BAInterfaces;
@@ -7,8 +9,23 @@ using Xunit;
 
 namespace dalraRa.Tests
 {
-    public class WizardTests
+    public class WizardTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "wizard_" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>The name page looks the name up in the project: one of a repository in a temporary folder.</summary>
+        public WizardTests()
+        {
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(m_folder, "Repository"));
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(m_folder, true); } catch { }
+            m_settings.Dispose();
+        }
+
         /// <summary>A first page whose choice decides whether the name page follows.</summary>
         public class ChoicePage : BaseWizardPage
         {

@@ -16,7 +16,7 @@ namespace ESRI.ArcGIS.Editor
     {
         public string Name
         {
-            get { return "ESRI Object Editor"; }
+            get { return "Object Editor"; }
         }
 
         /// <summary>The workspace being edited, null when no edit session is open.</summary>

@@ -17,7 +17,7 @@ namespace ESRI.ArcGIS.Framework
         public AppRef()
         {
             Name = "ArcMap";
-            Caption = "Untitled - ArcMap";
+            Caption = "Untitled - Host";
             Visible = true;
             CommandBars bars = new CommandBars(this);
             CommandBars = bars;
@@ -137,7 +137,7 @@ namespace ESRI.ArcGIS.Framework
                 return;
             doc.ResetContents();
             DocumentPath = path;
-            Caption = System.IO.Path.GetFileName(path) + " - ArcMap";
+            Caption = System.IO.Path.GetFileName(path) + " - Host";
             doc.RaiseOpenDocument();
         }
 

@@ -41,20 +41,5 @@ namespace ESRI.ArcGIS.Geodatabase
                     return value;
             }
         }
-
-        /// <summary>The .NET type that holds values of a field type (for text tables and shapefiles).</summary>
-        public static Type ClrType(esriFieldType type)
-        {
-            switch (type)
-            {
-                case esriFieldType.esriFieldTypeSmallInteger: return typeof(short);
-                case esriFieldType.esriFieldTypeInteger:
-                case esriFieldType.esriFieldTypeOID: return typeof(int);
-                case esriFieldType.esriFieldTypeSingle: return typeof(float);
-                case esriFieldType.esriFieldTypeDouble: return typeof(double);
-                case esriFieldType.esriFieldTypeDate: return typeof(DateTime);
-                default: return typeof(string);
-            }
-        }
     }
 }

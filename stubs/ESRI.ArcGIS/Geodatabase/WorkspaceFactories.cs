@@ -80,16 +80,6 @@ namespace ESRI.ArcGIS.Geodatabase
             factory = new DataSourcesFile.ShapefileWorkspaceFactoryClass();
             return true;
         }
-
-        /// <summary>The factory for a path by its form: *.gdb folder, *.mdb, a folder (shapefiles), or null.</summary>
-        public static IWorkspaceFactory ForPath(string path)
-        {
-            string ext = Path.GetExtension(path ?? "").ToLowerInvariant();
-            if (ext == ".gdb") return new DataSourcesGDB.FileGDBWorkspaceFactoryClass();
-            if (ext == ".mdb" || ext == ".accdb") return new DataSourcesGDB.AccessWorkspaceFactoryClass();
-            if (Directory.Exists(path ?? "")) return new DataSourcesFile.ShapefileWorkspaceFactoryClass();
-            return null;
-        }
     }
 
     /// <summary>A workspace factory of the stand-in: opens and creates workspaces of one kind.</summary>

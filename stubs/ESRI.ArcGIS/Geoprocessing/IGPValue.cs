@@ -37,29 +37,6 @@ namespace ESRI.ArcGIS.Geoprocessing
         IGPMessage MemberOf(IGPValue value);
     }
 
-    public class GPCodedValueDomain : IGPDomain
-    {
-        private readonly System.Collections.Generic.List<string> m_codes = new System.Collections.Generic.List<string>();
-
-        public void AddStringCode(string value, string name)
-        {
-            m_codes.Add(value);
-        }
-
-        public int CodeCount
-        {
-            get { return m_codes.Count; }
-        }
-
-        public IGPMessage MemberOf(IGPValue value)
-        {
-            string text = value == null ? "" : value.GetAsText();
-            if (m_codes.Count == 0 || m_codes.Exists(c => string.Equals(c, text, StringComparison.OrdinalIgnoreCase)))
-                return null;
-            return GPValue.Error("Value is not a member of " + string.Join(" | ", m_codes.ToArray()));
-        }
-    }
-
     /// <summary>What every value has in common: its data type and an error helper.</summary>
     public abstract class GPValue : IGPValue
     {

@@ -6,7 +6,7 @@ namespace ESRI.ArcGIS.ADF.CATIDs
 {
     public static class MxDockableWindows
     {
-        private const string CategoryKey = @"Software\ESRI\Categories\MxDockableWindows";
+        private const string CategoryKey = @"Software\Host\Categories\MxDockableWindows";
 
         public static void Register(string CLSID)
         {
