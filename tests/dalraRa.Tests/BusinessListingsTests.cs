@@ -27,8 +27,15 @@ namespace dalraRa.Tests
     /// so the tests call the component and the builder directly.
     /// </summary>
     [Collection("Repository")]
-    public class BusinessListingsTests
+    public class BusinessListingsTests : IDisposable
     {
+        private readonly TestData.UserSettings m_settings = new TestData.UserSettings();
+
+        public void Dispose()
+        {
+            m_settings.Dispose();
+        }
+
         #region Helpers
 
         private static string NewFolder()
@@ -65,9 +72,9 @@ namespace dalraRa.Tests
             IFeatureClass businesses = workspace.CreateFeatureClass("businesses", (IFields)fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
             object[][] rows =
             {
-                new object[] { "Blue Cafe", "Redlands", 120000.0, -117.18, 34.05 },
+                new object[] { "Blue Cafe", "Elmstead", 120000.0, -117.18, 34.05 },
                 new object[] { "Corner Bakery", "Riverside", 80000.0, -117.39, 33.95 },
-                new object[] { "Green Cafe", "Redlands", 95000.0, -117.17, 34.06 },
+                new object[] { "Green Cafe", "Elmstead", 95000.0, -117.17, 34.06 },
                 new object[] { "Hardware Depot", "Riverside", 450000.0, -117.40, 33.96 }
             };
             foreach (object[] values in rows)
@@ -166,21 +173,6 @@ namespace dalraRa.Tests
             return oids;
         }
 
-        /// <summary>Runs the test's body, then puts back the user's global properties of these names as they were.</summary>
-        private static void KeepingGlobalProperties(string[] names, Action body)
-        {
-            object[] values = names.Select(n => BARegistryUtilities.GetValue(RegistryRoots.CurrentUser, BARegistryUtilities.GlobalPropertiesKeyPath, n)).ToArray();
-            try
-            {
-                body();
-            }
-            finally
-            {
-                for (int i = 0; i < names.Length; i++)
-                    BARegistryUtilities.SetGlobalProperty(names[i], values[i]);
-            }
-        }
-
         /// <summary>
         /// The component's create branch up to the layer page: the main page and the page that
         /// chooses the data (the business dataset page after it is WPF, which Mono can't load).
@@ -273,29 +265,26 @@ namespace dalraRa.Tests
         public void RenamedCustomListingsAreSearchedUnderTheNewName()
         {
             string folder = NewFolder();
-            KeepingGlobalProperties(new[] { "RepositoryFolder", "ABLSelectedSearch" }, () =>
-            {
-                IApplication app = NewApplication(folder);
-                CreateShops(folder);
-                BAFolder listings = BARepository.Default.ABLCustomDataFolder.CustomBusinessListings;
-                var component = new ABLCustomDataComponent();
-                IPropertySet results = new PropertySetClass();
-                component.ResultProperties = results;
-                results.SetProperty("Folder", listings);
-                results.SetProperty("MainWay", (int)ItemActions.SelectManageDatasets);
-                results.SetProperty("ManageAction", (int)DatasetActions.Rename);
-                results.SetProperty("ManageItems", new[] { "Shops" });
-                results.SetProperty("ItemName", "Waterfront shops");
-                component.Execute(results, new PropertySetClass());
+            IApplication app = NewApplication(folder);
+            CreateShops(folder);
+            BAFolder listings = BARepository.Default.ABLCustomDataFolder.CustomBusinessListings;
+            var component = new ABLCustomDataComponent();
+            IPropertySet results = new PropertySetClass();
+            component.ResultProperties = results;
+            results.SetProperty("Folder", listings);
+            results.SetProperty("MainWay", (int)ItemActions.SelectManageDatasets);
+            results.SetProperty("ManageAction", (int)DatasetActions.Rename);
+            results.SetProperty("ManageItems", new[] { "Shops" });
+            results.SetProperty("ItemName", "Waterfront shops");
+            component.Execute(results, new PropertySetClass());
 
-                // The selected search and the description follow the new name; "cafe" still finds both cafes.
-                Assert.Equal("Waterfront shops", SearchFactory.SelectedSearch.Value.CustomDataName);
-                Assert.Equal("Waterfront shops", ((BABLCustomBusinessDataItem)listings.GetItem("Waterfront shops")).Metadata.Name);
-                int found = 0;
-                using (Search search = SearchFactory.CreateSearch())
-                    CatchMessages(() => { using (SearchResult result = SearchComponent.Find(search, "cafe", new SearchOptions { Limit = 100, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry })) found = result == null ? 0 : result.RowCount; });
-                Assert.Equal(2, found);
-            });
+            // The selected search and the description follow the new name; "cafe" still finds both cafes.
+            Assert.Equal("Waterfront shops", SearchFactory.SelectedSearch.Value.CustomDataName);
+            Assert.Equal("Waterfront shops", ((BABLCustomBusinessDataItem)listings.GetItem("Waterfront shops")).Metadata.Name);
+            int found = 0;
+            using (Search search = SearchFactory.CreateSearch())
+                CatchMessages(() => { using (SearchResult result = SearchComponent.Find(search, "cafe", new SearchOptions { Limit = 100, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry })) found = result == null ? 0 : result.RowCount; });
+            Assert.Equal(2, found);
         }
 
         [Fact]
@@ -571,10 +560,10 @@ namespace dalraRa.Tests
             string folder = NewFolder();
             IApplication app = NewApplication(folder);
             using (StartListingsServer(folder, 18473,
-                new object[] { "Blue Cafe", "Redlands", -117.18, 34.05 }, new object[] { "Corner Bakery", "Riverside", -117.39, 33.95 },
-                new object[] { "Green Cafe", "Redlands", -117.17, 34.06 }, new object[] { "Harbor Cafe", "Venice", -118.47, 33.99 }))
+                new object[] { "Blue Cafe", "Elmstead", -117.18, 34.05 }, new object[] { "Corner Bakery", "Riverside", -117.39, 33.95 },
+                new object[] { "Green Cafe", "Elmstead", -117.17, 34.06 }, new object[] { "Harbor Cafe", "Venice", -118.47, 33.99 }))
             {
-                BARegistryUtilities.SetGlobalProperty(dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName, "http://127.0.0.1:18473/GeoEnrichment");
+                BARegistryUtilities.SetGlobalProperty(dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName, "http://127.0.0.1:18473");
                 // The online search needs an organizational account; the sign-in answers "not
                 // signed in", so it is offered nowhere: the try begins behind that check.
                 Assert.False(SearchFactory.IsOnlineSearchAvailable);
@@ -599,8 +588,8 @@ namespace dalraRa.Tests
             string folder = NewFolder();
             IApplication app = NewApplication(folder);
             // More cafes than a page of the service holds (25), and a shop that isn't one.
-            object[][] businesses = Enumerable.Range(1, 27).Select(i => new object[] { "Cafe " + i, "Redlands", -117.18 + i * 0.001, 34.05 })
-                .Concat(new[] { new object[] { "Book Store", "Redlands", -117.17, 34.06 } }).ToArray();
+            object[][] businesses = Enumerable.Range(1, 27).Select(i => new object[] { "Cafe " + i, "Elmstead", -117.18 + i * 0.001, 34.05 })
+                .Concat(new[] { new object[] { "Book Store", "Elmstead", -117.17, 34.06 } }).ToArray();
             using (StartListingsServer(folder, 18474, businesses))
             {
                 BARegistryUtilities.SetGlobalProperty(dalraRa.BAAddBusinessListings.BingService.BingSearchService.ServiceUrlPropertyName, "http://127.0.0.1:18474" + OnlineServices.WebSearchService.PATH);
@@ -628,48 +617,42 @@ namespace dalraRa.Tests
         public void AnOnlineSearchSavedAsSelectedDoesntRunSignedOut()
         {
             string folder = NewFolder();
-            KeepingGlobalProperties(new[] { "RepositoryFolder", "ABLSelectedSearch", dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName }, () =>
+            IApplication app = NewApplication(folder);
+            using (StartListingsServer(folder, 18475, new object[] { "Blue Cafe", "Elmstead", -117.18, 34.05 }))
             {
-                IApplication app = NewApplication(folder);
-                using (StartListingsServer(folder, 18475, new object[] { "Blue Cafe", "Redlands", -117.18, 34.05 }))
+                BARegistryUtilities.SetGlobalProperty(dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName, "http://127.0.0.1:18475/GeoEnrichment");
+                // The online search kept as the selected one, which the form doesn't offer signed out.
+                SearchFactory.SelectedSearch = new SearchProvider(SearchType.Online);
+                using (var form = new SearchQueryForm())
                 {
-                    BARegistryUtilities.SetGlobalProperty(dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName, "http://127.0.0.1:18475/GeoEnrichment");
-                    // The online search kept as the selected one, which the form doesn't offer signed out.
-                    SearchFactory.SelectedSearch = new SearchProvider(SearchType.Online);
-                    using (var form = new SearchQueryForm())
-                    {
-                        form.SearchQuery = "cafe";
-                        form.Show();
-                        List<string> messages = CatchMessages(() => ((Button)form.AcceptButton).PerformClick());
+                    form.SearchQuery = "cafe";
+                    form.Show();
+                    List<string> messages = CatchMessages(() => ((Button)form.AcceptButton).PerformClick());
 
-                        Assert.Equal(new[] { dalraRa.BAAddBusinessListings.res.localization.IDS_ONLINE_SEARCH_NEEDS_SIGN_IN }, messages);
-                    }
+                    Assert.Equal(new[] { dalraRa.BAAddBusinessListings.res.localization.IDS_ONLINE_SEARCH_NEEDS_SIGN_IN }, messages);
                 }
-            });
+            }
         }
 
         [Fact]
         public void TwoSearchesWithTheSameWordsEachMakeTheirLayer()
         {
             string folder = NewFolder();
-            KeepingGlobalProperties(new[] { "RepositoryFolder", "ABLSelectedSearch" }, () =>
+            IApplication app = NewApplication(folder);
+            CreateShops(folder);
+            string customData = Utilities.GetActiveProject(app).CustomDataFolder.Path;
+            var layers = new List<string>();
+            for (int i = 0; i < 2; i++)
             {
-                IApplication app = NewApplication(folder);
-                CreateShops(folder);
-                string customData = Utilities.GetActiveProject(app).CustomDataFolder.Path;
-                var layers = new List<string>();
-                for (int i = 0; i < 2; i++)
+                using (Search search = SearchFactory.CreateSearch())
+                using (SearchResult result = SearchComponent.Find(search, "cafe", new SearchOptions { Limit = 100, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry }))
                 {
-                    using (Search search = SearchFactory.CreateSearch())
-                    using (SearchResult result = SearchComponent.Find(search, "cafe", new SearchOptions { Limit = 100, Locations = dalraRa.GpFunctions.LocationFilter.WholeCountry }))
-                    {
-                        // The name the results form proposes: the words, free of the folder's layer files.
-                        string name = Path.GetFileName(IOUtilities.GetFreeFilenameNoExtension(customData, "cafe", new[] { ".lyr" }, " "));
-                        layers.Add(SearchComponent.AddLayer(result, name, new Set<int>(), new Set<int>()).Name);
-                    }
+                    // The name the results form proposes: the words, free of the folder's layer files.
+                    string name = Path.GetFileName(IOUtilities.GetFreeFilenameNoExtension(customData, "cafe", new[] { ".lyr" }, " "));
+                    layers.Add(SearchComponent.AddLayer(result, name, new Set<int>(), new Set<int>()).Name);
                 }
-                Assert.Equal(new[] { "cafe", "cafe 1" }, layers);
-            });
+            }
+            Assert.Equal(new[] { "cafe", "cafe 1" }, layers);
         }
 
         [Fact]
@@ -678,32 +661,29 @@ namespace dalraRa.Tests
             string folder = NewFolder();
             string urlName = dalraRa.BAAddBusinessListings.BingService.BingSearchService.ServiceUrlPropertyName;
             string onlineName = dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName;
-            KeepingGlobalProperties(new[] { urlName, onlineName, dalraRa.BAOClient.Bao.SERVER_URL_PROPERTY }, () =>
+            // No address set for the web search; the online listings' address is set by hand.
+            BARegistryUtilities.SetGlobalProperty(urlName, null);
+            BARegistryUtilities.SetGlobalProperty(onlineName, "http://127.0.0.1:18477/GeoEnrichment");
+            using (OnlineServices.OnlineServer server = Host.HostSession.StartOnlineServices(18476))
             {
-                // No address set for the web search; the online listings' address is set by hand.
-                BARegistryUtilities.SetGlobalProperty(urlName, null);
-                BARegistryUtilities.SetGlobalProperty(onlineName, "http://127.0.0.1:18477/GeoEnrichment");
-                using (OnlineServices.OnlineServer server = Host.HostSession.StartOnlineServices(18476))
-                {
-                    Assert.Equal(server.BaseUrl + OnlineServices.WebSearchService.PATH, BARegistryUtilities.GetGlobalProperty(urlName));
-                    Assert.Equal("http://127.0.0.1:18477/GeoEnrichment", BARegistryUtilities.GetGlobalProperty(onlineName));
-                    server.BusinessesFile = Path.Combine(folder, "listings.csv");
-                    File.WriteAllLines(server.BusinessesFile, new[] { "ID,NAME,CATEGORY,ADDRESS,CITY,STATE,ZIP,PHONE,LONGITUDE,LATITUDE,COUNTRY",
-                        "1,Blue Cafe,Cafe,101 Orange St,Redlands,CA,92373,555-0101,-117.18,34.05,United States", "2,Harbor Cafe,Cafe,,Venice,CA,90291,555-0102,-118.47,33.99," });
-                    // The map view, centred on the Blue Cafe, is the query's place.
-                    IEnvelope view = new EnvelopeClass();
-                    view.PutCoords(-118.6, 33.9, -115.76, 34.2);
-                    var query = new dalraRa.BAAddBusinessListings.BingService.BingSearchQuery { Query = "cafe", Boundary = view };
-                    VESearchResults found = new dalraRa.BAAddBusinessListings.BingService.BingSearchService().Search(query, null);
+                Assert.Equal(server.BaseUrl + OnlineServices.WebSearchService.PATH, BARegistryUtilities.GetGlobalProperty(urlName));
+                Assert.Equal("http://127.0.0.1:18477/GeoEnrichment", BARegistryUtilities.GetGlobalProperty(onlineName));
+                server.BusinessesFile = Path.Combine(folder, "listings.csv");
+                File.WriteAllLines(server.BusinessesFile, new[] { "ID,NAME,CATEGORY,ADDRESS,CITY,STATE,ZIP,PHONE,LONGITUDE,LATITUDE,COUNTRY",
+                    "1,Blue Cafe,Cafe,101 Orange St,Elmstead,CA,90999,555-0101,-117.18,34.05,United States", "2,Harbor Cafe,Cafe,,Venice,CA,90291,555-0102,-118.47,33.99," });
+                // The map view, centred on the Blue Cafe, is the query's place.
+                IEnvelope view = new EnvelopeClass();
+                view.PutCoords(-118.6, 33.9, -115.76, 34.2);
+                var query = new dalraRa.BAAddBusinessListings.BingService.BingSearchQuery { Query = "cafe", Boundary = view };
+                VESearchResults found = new dalraRa.BAAddBusinessListings.BingService.BingSearchService().Search(query, null);
 
-                    Assert.Equal(new[] { "Blue Cafe", "Harbor Cafe" }, new[] { found[0].Name, found[1].Name });
-                    Assert.InRange(found[0].Distance, 0, 0.01);
-                    Assert.InRange(found[1].Distance, 115, 125);
-                    Assert.Equal(new[] { "United States", "" }, new[] { found[0].Address.CountryRegion, found[1].Address.CountryRegion });
-                    Assert.Equal(new[] { "Good", "UpHierarchy" }, new[] { found[0].LocationData.MatchCodes.get_Element(0), found[1].LocationData.MatchCodes.get_Element(0) });
-                    Assert.Equal(new[] { "High", "Medium" }, new[] { found[0].LocationData.Confidence, found[1].LocationData.Confidence });
-                }
-            });
+                Assert.Equal(new[] { "Blue Cafe", "Harbor Cafe" }, new[] { found[0].Name, found[1].Name });
+                Assert.InRange(found[0].Distance, 0, 0.01);
+                Assert.InRange(found[1].Distance, 115, 125);
+                Assert.Equal(new[] { "United States", "" }, new[] { found[0].Address.CountryRegion, found[1].Address.CountryRegion });
+                Assert.Equal(new[] { "Good", "UpHierarchy" }, new[] { found[0].LocationData.MatchCodes.get_Element(0), found[1].LocationData.MatchCodes.get_Element(0) });
+                Assert.Equal(new[] { "High", "Medium" }, new[] { found[0].LocationData.Confidence, found[1].LocationData.Confidence });
+            }
         }
         #endregion
     }
