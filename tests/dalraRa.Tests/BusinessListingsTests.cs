@@ -239,29 +239,6 @@ namespace dalraRa.Tests
         }
 
         [Fact]
-        public void RenameCustomBusinessListings()
-        {
-            string folder = NewFolder();
-            IApplication app = NewApplication(folder);
-            BAFolder listings = BARepository.Default.ABLCustomDataFolder.CustomBusinessListings;
-            listings.CreateItem("Shops");
-
-            var component = new ABLCustomDataComponent();
-            // As the wizard leaves them after the manage and name pages.
-            IPropertySet results = new PropertySetClass();
-            component.ResultProperties = results;
-            results.SetProperty("Folder", listings);
-            results.SetProperty("MainWay", (int)ItemActions.SelectManageDatasets);
-            results.SetProperty("ManageAction", (int)DatasetActions.Rename);
-            results.SetProperty("ManageItems", new[] { "Shops" });
-            results.SetProperty("ItemName", "Corner Shops");
-            component.Execute(results, new PropertySetClass());
-
-            Assert.False(listings.ItemExists("Shops"));
-            Assert.True(listings.ItemExists("Corner Shops"));
-        }
-
-        [Fact]
         public void RenamedCustomListingsAreSearchedUnderTheNewName()
         {
             string folder = NewFolder();
@@ -278,6 +255,8 @@ namespace dalraRa.Tests
             results.SetProperty("ItemName", "Waterfront shops");
             component.Execute(results, new PropertySetClass());
 
+            Assert.False(listings.ItemExists("Shops"));
+            Assert.True(listings.ItemExists("Waterfront shops"));
             // The selected search and the description follow the new name; "cafe" still finds both cafes.
             Assert.Equal("Waterfront shops", SearchFactory.SelectedSearch.Value.CustomDataName);
             Assert.Equal("Waterfront shops", ((BABLCustomBusinessDataItem)listings.GetItem("Waterfront shops")).Metadata.Name);
