@@ -80,7 +80,7 @@ namespace dalraRa.TradeArea
 		/// <summary>Offered only for an owner that makes reports.</summary>
 		public override bool AllowCreatingReport
 		{
-			get { return base.AllowCreatingReport && !(Owner is BaseComponent && !((BaseComponent)Owner).MakesReports); }
+			get { return base.AllowCreatingReport && (Owner as BaseComponent)?.MakesReports != false; }
 			set { base.AllowCreatingReport = value; }
 		}
 

@@ -67,16 +67,11 @@ namespace dalraRa.Tests
             m_map.AddLayer(MakePoints("stores", new double[] { 0, 0, 10000, 0 }, new[] { "SIZE" }, new double[,] { { 1 }, { 4 } }));
 
             // The model: attraction SIZE with exponent 1, distance exponent -2, saved as "Size model".
-            var modeling = new ModelingMainComponent();
+            ModelingMainComponent modeling;
             IPropertySet wizardParams = new PropertySetClass();
-            wizardParams.SetProperty(typeof(PredictorVariablesPage).FullName + ".HMVariablesAsText", SizeModel());
             IPropertySet results = new PropertySetClass();
-            modeling.Init(m_app, wizardParams);
-            using (var wizard = new BAManagedWizardImpl(modeling, m_app, wizardParams, results))
+            using (var wizard = ModelingWizardOnNamePage(out modeling, wizardParams, results))
             {
-                Assert.True(wizard.Start());
-                Assert.True(wizard.Next(), "stores");
-                Assert.True(wizard.Next(), "variables");
                 SetText(wizard, "tbName", "Size model");
                 Assert.True(wizard.Finish(), "name");
             }
@@ -217,15 +212,9 @@ namespace dalraRa.Tests
                 Assert.Equal(new[] { "An item named \"Market Ranking\" already exists. Do you want to replace it?" }, messages);
             }
 
-            var modeling = new ModelingMainComponent();
-            IPropertySet wizardParams = new PropertySetClass();
-            wizardParams.SetProperty(typeof(PredictorVariablesPage).FullName + ".HMVariablesAsText", SizeModel());
-            modeling.Init(m_app, wizardParams);
-            using (var wizard = new BAManagedWizardImpl(modeling, m_app, wizardParams, new PropertySetClass()))
+            ModelingMainComponent modeling;
+            using (var wizard = ModelingWizardOnNamePage(out modeling, new PropertySetClass(), new PropertySetClass()))
             {
-                Assert.True(wizard.Start());
-                Assert.True(wizard.Next(), "stores");
-                Assert.True(wizard.Next(), "variables");
                 Assert.Equal("Huff Model 1", FindControl(wizard, "tbName").Text);
             }
         }
@@ -236,16 +225,11 @@ namespace dalraRa.Tests
         {
             m_map.AddLayer(MakePoints("stores", new double[] { 0, 0, 10000, 0 }, new[] { "SIZE" }, new double[,] { { 1 }, { 4 } }));
 
-            var modeling = new ModelingMainComponent();
+            ModelingMainComponent modeling;
             IPropertySet wizardParams = new PropertySetClass();
-            wizardParams.SetProperty(typeof(PredictorVariablesPage).FullName + ".HMVariablesAsText", SizeModel());
             IPropertySet results = new PropertySetClass();
-            modeling.Init(m_app, wizardParams);
-            using (var wizard = new BAManagedWizardImpl(modeling, m_app, wizardParams, results))
+            using (var wizard = ModelingWizardOnNamePage(out modeling, wizardParams, results))
             {
-                Assert.True(wizard.Start());
-                Assert.True(wizard.Next(), "stores");
-                Assert.True(wizard.Next(), "variables");
                 SetText(wizard, "tbName", "Size model");
                 ((CheckBox)FindControl(wizard, "chkDefer")).Checked = true;
                 SetText(wizard, "txtTaskName", "Model task");
@@ -366,12 +350,23 @@ namespace dalraRa.Tests
         #region Helpers
 
         /// <summary>The variables of a model: attraction SIZE with exponent 1, distance exponent -2.</summary>
-        private static string SizeModel()
+        /// <summary>
+        /// The modeling component's wizard with the model SIZE (exponent 1, distance exponent -2), past the stores and
+        /// variables pages: on its name page.
+        /// </summary>
+        private BAManagedWizardImpl ModelingWizardOnNamePage(out ModelingMainComponent modeling, IPropertySet wizardParams, IPropertySet results)
         {
             HuffModelVariables variables = new HuffModelVariables();
             variables.Distance.Exponent = -2;
             variables.Attractions.Add(new HuffModelVariables.AttractionVariable { Name = "SIZE", Exponent = 1 });
-            return variables.GetAsText();
+            wizardParams.SetProperty(typeof(PredictorVariablesPage).FullName + ".HMVariablesAsText", variables.GetAsText());
+            modeling = new ModelingMainComponent();
+            modeling.Init(m_app, wizardParams);
+            var wizard = new BAManagedWizardImpl(modeling, m_app, wizardParams, results);
+            Assert.True(wizard.Start());
+            Assert.True(wizard.Next(), "stores");
+            Assert.True(wizard.Next(), "variables");
+            return wizard;
         }
 
         private static void AddEntry(ZipArchive archive, string name, string text)
