@@ -44,12 +44,10 @@ namespace dalraRa.Reports
             }
         }
 
-        /// <summary>Opens the report with the program the system has for its kind of file.</summary>
+        /// <summary>Opens the report with the report viewer the user set, else with the program the system has for its kind of file.</summary>
         public static void OpenReportFile(string reportPath, IApplication application)
         {
-            if (!File.Exists(reportPath))
-                throw new BAUserInfoException("The report " + reportPath + " doesn't exist.");
-            Process.Start(new ProcessStartInfo(reportPath) { UseShellExecute = true });
+            dalraRa.ReportingRuntime.ReportFrameworkUtilities.ShellExecute(dalraRa.ReportingRuntime.ReportShellAction.OpenFile, reportPath);
         }
 
         /// <summary>

@@ -223,8 +223,8 @@ namespace dalraRa.Tests
             HostSession session = Start(folder);
             try
             {
-                IFeatureLayer tractsLayer = new FeatureLayerClass { FeatureClass = tracts, Name = "tracts" };
-                IFeatureLayer storesLayer = new FeatureLayerClass { FeatureClass = stores, Name = "stores" };
+                IFeatureLayer tractsLayer = new FeatureLayerClass { FeatureClass = tracts, Name = "Tracts" };
+                IFeatureLayer storesLayer = new FeatureLayerClass { FeatureClass = stores, Name = "Stores" };
                 string bdsFile = Path.Combine(folder, "tracts.bds");
 
                 // What the wizard's pages hand over for "your own data": the main layer and its ID field,

@@ -121,6 +121,48 @@ namespace dalraRa.Tests
         }
 
         /// <summary>
+        /// On a first welcome, opening a document shows the host's start dialog and opens the document chosen there;
+        /// opening that one shows the dialog once more (answered with Cancel), and then it counts as shown.
+        /// </summary>
+        [Fact]
+        public void OpeningADocumentOnAFirstWelcomeOpensTheOneChosenInTheStartDialog()
+        {
+            Directory.CreateDirectory(m_folder);
+            string opened = Path.Combine(m_folder, "Opened.mxd"), chosen = Path.Combine(m_folder, "Chosen.mxd");
+            File.WriteAllText(opened, "");
+            File.WriteAllText(chosen, "");
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(BARegistryUtilities.BA_KEY_PATH))
+                key.DeleteValue("CurrentUserFirstWelcome", false);
+            HostSession session = HostSession.Start();
+            try
+            {
+                var answered = new System.Collections.Generic.List<Form>();
+                using (Timer timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += (s, e) =>
+                    {
+                        Form start = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Text == "Start" && !answered.Contains(f));
+                        if (start == null)
+                            return;
+                        answered.Add(start);
+                        start.Controls["txtPath"].Text = answered.Count == 1 ? chosen : "";
+                        start.DialogResult = answered.Count == 1 ? DialogResult.OK : DialogResult.Cancel;
+                    };
+                    timer.Start();
+                    session.Application.OpenDocument(opened);
+                }
+
+                Assert.Equal(2, answered.Count);
+                Assert.Equal(chosen, session.Application.Templates[session.Application.Templates.Count - 1]);
+                Assert.False(((dalraRa.BAExtension.BAExtension)session.Extension).FirstShowAssistant);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        /// <summary>
         /// The main menu the host shows first: its items are made in the command bars from the names it lists (each
         /// command created and given the application), its sub-menus are bars of their own, and the commands behind the
         /// licence check are disabled.

@@ -299,11 +299,14 @@ namespace dalraRa.Tests
             results.SetProperty("ItemName", "Shoppers vs market");
             results.SetProperty("ItemComments", "");
             results.SetProperty("ReportFormats", new[] { "html" });
-            results.SetProperty("ReportCreationActions", 0);
+            results.SetProperty("ReportCreationActions", 1);
+            string opened = TestData.InstallReportViewer(m_folder);
             component.Execute(results, wizardParams);
 
-            string report = File.ReadAllText(Directory.GetFiles(Path.Combine(((IBAFolder)Project.SegmentationAnalysesFolder).Path, "Shoppers vs market"), "*.html", SearchOption.AllDirectories)[0]);
-            Assert.Contains("200", report);
+            string reportFile = Directory.GetFiles(Path.Combine(((IBAFolder)Project.SegmentationAnalysesFolder).Path, "Shoppers vs market"), "*.html", SearchOption.AllDirectories)[0];
+            Assert.Contains("200", File.ReadAllText(reportFile));
+            // The default action opened the report with the user's report viewer.
+            Assert.Contains(Path.GetFileName(reportFile), TestData.OpenedReports(opened));
 
             // The study book's chapter dialog lists it among the existing reports.
             using (SegStudyItemSelectionDialog dialog = new SegStudyItemSelectionDialog())

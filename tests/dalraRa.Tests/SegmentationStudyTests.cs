@@ -38,20 +38,6 @@ namespace dalraRa.Tests
             return folder;
         }
 
-        /// <summary>
-        /// A report viewer that "opens" files by writing their paths into opened.txt, set as the
-        /// user's report viewer: the book opens when made.
-        /// </summary>
-        private static string InstallViewer(string folder)
-        {
-            string log = Path.Combine(folder, "opened.txt");
-            string script = Path.Combine(folder, "viewer.sh");
-            File.WriteAllText(script, "#!/bin/sh\necho \"$1\" >> '" + log + "'\n");
-            System.Diagnostics.Process.Start("chmod", "+x '" + script + "'").WaitForExit();
-            BARegistryUtilities.SetGlobalProperty("ReportViewer", script);
-            return log;
-        }
-
         /// <summary>An introduction report made by the product's report function into the project's reports folder.</summary>
         private static void MakeIntroductionReport(string reportFolder, string customerAlias)
         {
@@ -77,7 +63,7 @@ namespace dalraRa.Tests
         {
             string folder = NewFolder();
             BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
-            string opened = InstallViewer(folder);
+            string opened = TestData.InstallReportViewer(folder);
             HostSession session = HostSession.Start();
             try
             {
@@ -135,9 +121,7 @@ namespace dalraRa.Tests
                 Assert.Equal("first book", saved.Comments);
                 Assert.True(saved.SubReports[0].GeneratedSuccessfully && saved.SubReports[1].GeneratedSuccessfully);
 
-                for (int i = 0; i < 50 && !File.Exists(opened); i++)
-                    System.Threading.Thread.Sleep(100);
-                Assert.Contains("SegStudy.html", File.ReadAllText(opened));
+                Assert.Contains("SegStudy.html", TestData.OpenedReports(opened));
                 Assert.NotNull(((IBAFolder)project.SegmentationStudiesFolder).GetItem("Book1", "") as BASegStudyTemplateItem);
             }
             finally
@@ -158,7 +142,7 @@ namespace dalraRa.Tests
             object repository = BARegistryUtilities.GetGlobalProperty("RepositoryFolder");
             object viewer = BARegistryUtilities.GetGlobalProperty("ReportViewer");
             BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
-            InstallViewer(folder);
+            TestData.InstallReportViewer(folder);
             HostSession session = HostSession.Start();
             try
             {

@@ -122,6 +122,28 @@ namespace dalraRa.Tests
         }
 
         /// <summary>
+        /// A report viewer that "opens" files by writing their paths into opened.txt, set as the
+        /// user's report viewer; returns that file.
+        /// </summary>
+        public static string InstallReportViewer(string folder)
+        {
+            string log = System.IO.Path.Combine(folder, "opened.txt");
+            string script = System.IO.Path.Combine(folder, "viewer.sh");
+            System.IO.File.WriteAllText(script, "#!/bin/sh\necho \"$1\" >> '" + log + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x '" + script + "'").WaitForExit();
+            BARegistryUtilities.SetGlobalProperty("ReportViewer", script);
+            return log;
+        }
+
+        /// <summary>What the report viewer was given (it runs on its own: waits up to 5 s for it).</summary>
+        public static string OpenedReports(string log)
+        {
+            for (int i = 0; i < 50 && !System.IO.File.Exists(log); i++)
+                System.Threading.Thread.Sleep(100);
+            return System.IO.File.ReadAllText(log);
+        }
+
+        /// <summary>
         /// The user's settings (HKEY_CURRENT_USER\Software: the global properties, the window's shortcuts) as
         /// they were when made; Dispose puts them back. A test class that changes settings makes one with each
         /// test and disposes of it last.

@@ -269,7 +269,7 @@ namespace ESRI.ArcGIS.Carto
         private IDataset Dataset { get { return (IDataset)m_featureClass; } }
 
         string IDataset.Name { get { return Dataset == null ? Name : Dataset.Name; } }
-        string IDataset.BrowseName { get { return Name; } set { Name = value; } }
+        string IDataset.BrowseName { get { return Dataset == null ? Name : Dataset.BrowseName; } set { Name = value; } }
         string IDataset.Category { get { return Dataset == null ? "" : Dataset.Category; } }
         esriDatasetType IDataset.Type { get { return esriDatasetType.esriDTLayer; } }
         IWorkspace IDataset.Workspace { get { return Dataset == null ? null : Dataset.Workspace; } }
