@@ -360,7 +360,7 @@ namespace dalraRa.BA9Segmentation
 
 			int index = m_currentIndex;
 
-			if(index > 0 && lbReports.Items.Count > 0)
+			if(index >= 0 && lbReports.Items.Count > 0)
 			{
 				if(lbReports.Items.Count <= index)
 				{
@@ -596,9 +596,9 @@ namespace dalraRa.BA9Segmentation
             bool bIsOK = true;
             int index = m_currentIndex;
 
-            // Validation is checked only when the current index is above 0. At 0 or -1, Next
+            // Validation is checked only when there is a current index. At -1, Next
             // depends only on the list being non-empty.
-            if (index > 0 && lbReports.Items.Count > 0)
+            if (index >= 0 && lbReports.Items.Count > 0)
             {
                 if (lbReports.Items.Count <= index)
                 {
