@@ -158,7 +158,7 @@ namespace dalraRa.BA9Segmentation
 
             // A saved group is restored first, because choosing the group refills the target
             // lists; only then can the saved core and developmental targets be selected.
-            if (sTargetGroups != "" && sTargetGroups != null)
+            if (cmbTargetGroups.Items.Count > 0 && sTargetGroups != "" && sTargetGroups != null)
             {
                 SelectComboBoxItem(cmbTargetGroups, sTargetGroups);
                 cmbTargetGroups_SelectedIndexChanged(this, new System.EventArgs());
@@ -168,9 +168,10 @@ namespace dalraRa.BA9Segmentation
                 if (sDevelopmantalTarget != "" && sDevelopmantalTarget != null)
                     SelectComboBoxItem(cmbDEVELOPMENTALTarget, sDevelopmantalTarget);
             }
-            // Runs the group handler once more, which refills the target lists with their default
-            // choices.
-            cmbTargetGroups_SelectedIndexChanged(cmbTargetGroups, new EventArgs());
+            // When no group was saved, runs the group handler, which refills the target lists with
+            // their default choices.
+            else if (cmbTargetGroups.Items.Count > 0)
+                cmbTargetGroups_SelectedIndexChanged(cmbTargetGroups, new EventArgs());
             rbUseTG_CheckedChanged(this.rbUseTG, new EventArgs());
 
 			return result;
