@@ -80,7 +80,7 @@ namespace dalraRa.BA9Segmentation
                 if (m_showAdvancedParams)
                 {
                     m_tProfile = (string)GetProperty(Strings.GP_SSCSP_TARGET_PROFILE, Strings.PP_TARGET_PROFILE);
-                    m_bProfile = (string)GetProperty(Strings.GP_SSCSP_BASE_PROFILE, Strings.PP_TARGET_PROFILE);
+                    m_bProfile = (string)GetProperty(Strings.GP_SSCSP_BASE_PROFILE, Strings.PP_BASE_PROFILE);
                     m_glLayerName = (string)GetProperty(Strings.GP_SSGEOGRAPHYLEVEL_LAYER, Strings.PP_GL_LAYER_FILE);
                 }
                 else
@@ -323,11 +323,11 @@ namespace dalraRa.BA9Segmentation
             catch
             { }
 
-            if (gL != null)
+            if (gL != null && chkSetAdvancedParameters.Checked)
             {
                 sGL = CheckGLFeatureClassUsingSegmentationBase(gL.FeatureClass, baseNameToError);
             }
-            else
+            else if (chkSetAdvancedParameters.Checked)
             {
                 sGL = RMW.GetStr("IDS_ERR_INVALID_DS", this);
             }
