@@ -366,14 +366,18 @@ namespace dalraRa.BA9Segmentation
         }
 
         /// <summary>
-        /// This only sets an error when nothing is selected. The error is not cleared here on a
-        /// later valid selection.
+        /// This sets an error when nothing is selected. The error is cleared on a later valid
+        /// selection.
         /// </summary>
         private void cmbMRIGroup_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (cmbMRIGroup.SelectedIndex == -1)
             {
                 EP.SetError(cmbMRIGroup, string.Format(RMW.GetStr("IDS_SEG_GP_MRI_GROUP", this), DatasetUtilities.ReadSegmentationUIValue("IDS_SEGMENTATION_PROVIDER_TITLE")));
+            }
+            else
+            {
+                EP.SetError(cmbMRIGroup, "");
             }
         }
 
