@@ -85,11 +85,12 @@ namespace dalraRa.BA9Segmentation
                 // rename report metadata
                 string srcReportMetadataPath = Path.Combine(outputDir, "ReportMetadata.xml");
                 string destReportMetadataPath = Path.Combine(outputDir, "metadata.xml");
-                // The copied ReportMetadata.xml replaces metadata.xml only when both exist;
-                // otherwise both stay as copied.
-                if (File.Exists(srcReportMetadataPath) && File.Exists(destReportMetadataPath))
+                // The copied ReportMetadata.xml replaces metadata.xml whenever it exists;
+                // otherwise metadata.xml stays as copied.
+                if (File.Exists(srcReportMetadataPath))
                 {
-                    File.Delete(destReportMetadataPath);
+                    if (File.Exists(destReportMetadataPath))
+                        File.Delete(destReportMetadataPath);
                     File.Copy(srcReportMetadataPath, destReportMetadataPath);
                     File.Delete(srcReportMetadataPath);
                 }
