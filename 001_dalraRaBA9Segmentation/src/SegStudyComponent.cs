@@ -155,6 +155,13 @@ namespace dalraRa.BA9Segmentation
 							// Genaerate Report
 							SSUtilitiesDesktop.GenerateSSReport(m_components, m_metadata, m_metadata.GenerateContents, newName, outFormats1);
 
+							// PDF is preferred as the file that Open and Print use. Otherwise the first
+							// requested format is used.
+							if (Array.IndexOf(outFormats1, "pdf") >= 0)
+								m_metadata.FileName = "SegStudy" + ReportingRuntime.ReportFormatDescriptions.GetFormatByName("pdf").FileExtenstion;
+							else if (outFormats1.Length > 0)
+								m_metadata.FileName = "SegStudy" + ReportingRuntime.ReportFormatDescriptions.GetFormatByName(outFormats1[0]).FileExtenstion;
+
 							if (printBook == true)
 								this.Print();
 
@@ -606,7 +613,6 @@ namespace dalraRa.BA9Segmentation
                 else
                 {
                     string reportFile = System.IO.Path.Combine(m_metadata.FolderPath, m_metadata.FileName);
-                    ReportingRuntime.ReportFrameworkUtilities.ShellExecute(ReportingRuntime.ReportShellAction.OpenFile, reportFile);
                     ReportingRuntime.ReportFrameworkUtilities.ShellExecute(ReportingRuntime.ReportShellAction.OpenFile, reportFile);
                 }
 			}
