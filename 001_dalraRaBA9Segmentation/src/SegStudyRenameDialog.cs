@@ -153,6 +153,7 @@ namespace dalraRa.BA9Segmentation
                     WizardUtilities.BAMessageBoxTitle, 16);
                 // A taken name leaves Result as Cancel and keeps the typed text in the box.
                 m_result = DialogResult.Cancel;
+                this.DialogResult = DialogResult.None;
                 return;
             }
             m_result = DialogResult.OK;
