@@ -267,8 +267,7 @@ namespace dalraRa.BA9Segmentation
 			if (lb_SelectedMRIGroups.Items.Count != 0)
 				return;
 
-			// Sized for 3 values; a predefined set with more than 3 entries would overflow this
-			// array.
+			// Sized for 3 values; a predefined set replaces it with an array sized to its entries.
 			string [] mriGroups = new string[MinProfilesNeeded];
 
 			bool bPredefinedGroupsFound = false;
@@ -282,6 +281,7 @@ namespace dalraRa.BA9Segmentation
 				if (count > 0)
 				{
 					IDSComplexProperty predefinedGroup = predefinedGroups.ComplexProperties.GetProperty(0);
+					mriGroups = new string[predefinedGroup.SimpleProperties.Count];
 					for (int j = 0; j < predefinedGroup.SimpleProperties.Count; j++)
 						mriGroups[j] = predefinedGroup.SimpleProperties.get_PropertyValue(j);
 
