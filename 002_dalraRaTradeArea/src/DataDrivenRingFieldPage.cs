@@ -467,7 +467,7 @@ namespace dalraRa.TradeArea
 		{
 			// A proportional value of zero blocks the Next button. Parse failures also land here
 			// because they set the value to 0. Negative values still pass.
-			if ( m_propValue == 0 )
+			if ( m_propValue == 0 || ( m_FL != null && fieldCombo.FieldsCount <= 0 ) )
 			{
 				Wizard.EnableNext( false );
 			}
