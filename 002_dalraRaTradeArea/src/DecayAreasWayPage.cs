@@ -230,7 +230,7 @@ namespace dalraRa.TradeArea
                     return;
                 RingsDefinition def = Utilities.DeserializeFromXml<RingsDefinition>(value);
                 // A null or empty stored value leaves the text boxes unchanged.
-                if (def.StaticRings == null || def.StaticRings.Rings == null)
+                if (def == null || def.StaticRings == null || def.StaticRings.Rings == null)
                     return;
                 // Only the first ring and the count are restored, so a stored definition
                 // round-trips only when its rings are even multiples of the first one.
