@@ -854,7 +854,8 @@ namespace dalraRa.TradeArea
                 Wizard.EnableNext(bValidRadii && groupOK && this.m_algorithms != null && this.m_algorithms.Count > 0);
             }
             // Join attributes can only be used while traversed streets is checked.
-            this.chkJoinAttribs.Enabled = chkTraversed.Checked;
+            IServiceAreaSolver selectedSolver = SelectedSolver;
+            this.chkJoinAttribs.Enabled = selectedSolver != null && selectedSolver.SupportAdditionalTraversedAttributes && chkTraversed.Enabled && chkTraversed.Checked;
             this.chkTraversed.Visible = m_showTraversedStreetsControls;
             this.chkJoinAttribs.Visible = m_showTraversedStreetsControls;
             this.groupBox1.Visible = m_showTraversedStreetsControls;
