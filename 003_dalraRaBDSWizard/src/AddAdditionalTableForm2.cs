@@ -240,9 +240,9 @@ namespace dalraRa.BDSWizard
       addLayerCombo.ExpandGroupLayers = true;
 
       pointLayerCombo.Application = app;
-      // The dataset type matches addLayerCombo. The point feature filter is what limits this list
+      // The dataset type admits all datasets. The point feature filter is what limits this list
       // to point layers.
-      pointLayerCombo.DatasetType = DatasetTypes.dtTable | DatasetTypes.dtRelQueryTable;
+      pointLayerCombo.DatasetType = DatasetTypes.dtAll;
       pointLayerCombo.Filter = dalraRa.Controls.Controls.FilterTypesDataset.ftPointFeatureDataset;
       pointLayerCombo.ExpandGroupLayers = true;
 
@@ -398,6 +398,7 @@ namespace dalraRa.BDSWizard
     private void radioButton1_CheckedChanged(object sender, EventArgs e)
     {
       UpdatePanelsEnabled();
+      UpdateEnabledStatus();
     }
 
     public bool UseSelectedFeaturesOnly
