@@ -26,11 +26,10 @@ namespace dalraRa.BDSWizard.BDSHierarchy
 		public bool CanExecute(object parameter)
 		{
 			bool result = true;
-			// Reads _params before the null test on the next line, so a null parameter set throws
-			// here.
-			result &= _params.GetFreeIndexedFieldsNames().Any();
 			// Adding needs the blocks layer, since field choices come from its table.
-			result &= (_params != null && _params.BlockPoints.BlocksLayer != null);
+			result &= (_params != null && _params.BlockPoints != null && _params.BlockPoints.BlocksLayer != null);
+			// Free names are only read once the parameters and blocks layer are known to be set.
+			result = result && _params.GetFreeIndexedFieldsNames().Any();
 			return result;
 		}
 
