@@ -54,8 +54,8 @@ namespace dalraRa.BDSWizard.BDSHierarchy
                             info.GLField = GLField;
                             FieldsInfos.Add(info);
                         }
-                        GLField = String.Empty;
-                        BaseField = String.Empty;
+                        __GLField = String.Empty;
+                        __baseField = String.Empty;
                         break;
                 }
             }
