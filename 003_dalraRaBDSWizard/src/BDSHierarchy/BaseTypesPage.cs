@@ -58,6 +58,7 @@ namespace dalraRa.BDSWizard.BDSHierarchy
 					// Run before reading base types from the loaded model so they are derived from
 					// its levels.
 					viewModelFromDisk.OnGeoLevelsChanged();
+					m_serializedModelString = "";
 				}
 			}
 			
