@@ -128,6 +128,7 @@ namespace dalraRa.BDSWizard.BDSHierarchy
                 modelFromSerialized.BDSDirectory = m_hierarchyPathFromWizardParams;
                 modelFromSerialized.SetHierarchyAsText(m_serializedModelString);
                 modelFromSerialized.CustomBDSPath = m_customBDSPathFromWizardParams;
+                m_serializedModelString = "";
             }
 
             try
@@ -181,10 +182,10 @@ namespace dalraRa.BDSWizard.BDSHierarchy
             else
                 m_textBoxBDSDir.Text = ((BA9GxObject)BARepository.Default.BDSBaseFolder.CustomBDSFolder).FullPath;
 
+            blocksLayerSource = model.SourceOfBlocksLayer;
+
             if (!string.IsNullOrEmpty(model.CustomBDSPath))
                 tbCustomBdsPath.Text = model.CustomBDSPath;
-
-            blocksLayerSource = model.SourceOfBlocksLayer;
             // The radio handler runs only when Checked actually changes. The handler then sets the
             // enabled state of the controls and loads fields for the chosen source.
             rbUseStandardLayer.Checked = blocksLayerSource == BlocksLayerSource.BLOCKS_LAYER_SOURCE_STANDARD_LAYER;
@@ -276,6 +277,11 @@ namespace dalraRa.BDSWizard.BDSHierarchy
             }
             else
             {
+                // A custom BDS that could not be opened cleared BlocksLayer; the chosen standard
+                // layer takes its place again.
+                if (model.BlocksInfo.BlocksLayer == null)
+                    model.BlocksInfo.BlocksLayer = featureLayer;
+
                 if (fieldsComboboxCtrl1.Fields != model.BlocksInfo.BlocksLayer)
                 {
                     fieldsComboboxCtrl1.Fields = (ITableFields)model.BlocksInfo.BlocksLayer;
@@ -357,7 +363,8 @@ namespace dalraRa.BDSWizard.BDSHierarchy
 
         private void tbCustomBdsPath_TextChanged(object sender, EventArgs e)
         {
-            FetchFieldsFromBDS();
+            if (blocksLayerSource == BlocksLayerSource.BLOCKS_LAYER_SOURCE_CUSTOM_BDS)
+                FetchFieldsFromBDS();
         }
 
         /// <summary>
@@ -385,10 +392,13 @@ namespace dalraRa.BDSWizard.BDSHierarchy
             }
             catch
             {
-                // If the file cannot be opened, the field list is emptied. Any BlocksLayer set
-                // earlier in the model is left as it was.
+                // If the file cannot be opened, the field list is emptied and the BlocksLayer
+                // set earlier in the model is cleared.
                 fieldsComboboxCtrl1.Fields = null;
+                model.BlocksInfo.BlocksLayer = null;
             }
+
+            UpdateErrorStatus();
         }
 
         private void rbUseStandardLayer_CheckedChanged(object sender, EventArgs e)
