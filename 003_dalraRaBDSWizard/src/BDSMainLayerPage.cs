@@ -296,12 +296,13 @@ namespace dalraRa.BDSWizard
             // Get selected indices
             ArrayList indices = new ArrayList();
 
-            for (i = 0; i < lbxAdditionalLayers.SelectedItems.Count; i++)
+            int limit = m_additionalLayers.Count;
+            for (i = lbxAdditionalLayers.SelectedItems.Count - 1; i >= 0; i--)
             {
                 int index = ((Common.ListItem)lbxAdditionalLayers.SelectedItems[i]).Value;
-                // The last item cannot move down, so it keeps its own index and stays selected
-                // where it is.
-                if (index < m_additionalLayers.Count - 1)
+                // The last item, and selected items directly above it, cannot move down, so they
+                // keep their own index and stay selected where they are.
+                if (index + 1 < limit)
                 {
                     indices.Add(index + 1);
 
@@ -316,7 +317,10 @@ namespace dalraRa.BDSWizard
                     m_addIDFieldsNames[index] = tempIDField;
                 }
                 else
+                {
                     indices.Add(index);
+                    limit = index;
+                }
             }
 
             UpdateList();
