@@ -174,7 +174,7 @@ namespace dalraRa.BDSWizard
 
 		    onNext &= CheckMapLayers(sFileName);
 
-		    if (m_cancelNext)
+		    if (m_cancelNext && OpenExistingBDSChecked)
 		        return false;
 
 		    return onNext;
@@ -206,6 +206,7 @@ namespace dalraRa.BDSWizard
 		/// </summary>
 		protected override void WriteResults(IPropertySet propertySet)
 		{
+			m_cancelNext = false;
 			propertySet.SetProperty("EditingBDSHierarchyFlag", false);
 
 			if(!this.rbtOpenExisting.Checked)
@@ -266,7 +267,7 @@ namespace dalraRa.BDSWizard
 
                 return;
 			}
-			else
+			else if (this.rbtOpenExisting.Checked)
 			{
 				propertySet.SetProperty("BDS.FileName", txtOpenFileName.Text);
 				WriteBDSToPropertySet(propertySet, m_wizardParams, txtOpenFileName.Text);
@@ -716,9 +717,9 @@ namespace dalraRa.BDSWizard
 				}
 			}
 
-			// Calculated fields end up listed twice in BDS.SelectedFields, because selectedFR
-			// already holds them and they are appended again here.
-			ArrayList fields = new ArrayList(selectedFR);
+			// selectedFR ends with the calculated fields, so only the part before them is copied
+			// and the calculated fields are appended once here.
+			ArrayList fields = new ArrayList(selectedFR.GetRange(0, selectedFR.Count - calcFieldRecords.Count));
 			fields.AddRange(calcFieldRecords);
 
             resultPropertySet.SetProperty("BDS.EditExistingBDSFlag", true);
