@@ -222,7 +222,7 @@ namespace dalraRa.BDSWizard
             // The existing names and aliases of the selected sums are collected so the new index
             // variable gets names that do not collide with them.
             int count = m_selectedSumRecords.Count;
-            int qty = count;
+            int qty = count + m_selectedFieldRecords.Sum(f => f.Sums.Count);
             string[] names = new string[qty];
             string[] aliases = new string[qty];
 
@@ -232,6 +232,15 @@ namespace dalraRa.BDSWizard
                 names[index] = item.Name;
                 aliases[index] = item.Alias;
                 index++;
+            }
+            foreach (var selFieldRec in m_selectedFieldRecords)
+            {
+                foreach (var fieldSum in selFieldRec.Sums)
+                {
+                    names[index] = fieldSum.Name;
+                    aliases[index] = fieldSum.Alias;
+                    index++;
+                }
             }
 
             // The suffix "_I" is appended to the field name and "_Index" to the alias.
@@ -437,6 +446,7 @@ namespace dalraRa.BDSWizard
                 newField.Table = m_calcFieldsTR;
                 newField.Summarized = true;
                 newField.Sums.Add(newSum);
+                newSum.Field = newField;
                 m_selectedSumRecords.Add(newSum);
 
                 m_selectedFRNamesSet.Add(newField.Name);
@@ -540,7 +550,7 @@ namespace dalraRa.BDSWizard
                     m_selectedFieldRecords.Remove(fieldRecord);
                     m_selectedFRNamesSet.Remove(fieldRecord.Name);
                     m_baHash.Remove(fieldRecord.BAHashCode());
-                    m_selectedSumRecords.Add(srRecord);
+                    m_selectedSumRecords.Remove(srRecord);
                 }
             }
             
@@ -2666,7 +2676,7 @@ namespace dalraRa.BDSWizard
 
                 // An existing grid row with this Name is refreshed in place. Otherwise a new row
                 // is added and the sum is selected.
-                DataRow row = m_sumsTable.Rows.Find(variable);
+                DataRow row = m_sumsTable.Rows.Find(sumRecord.Name);
                 if (row != null)
                 {
                     row.ItemArray = GetRowValuesArray(sumRecord);
