@@ -689,13 +689,16 @@ namespace dalraRa.BDSWizard
 							var featureService = GetFeatureService(serviceName);
 							if (featureService == null)
 							{
-								throw new ArgumentNullException();
+								message = RMW.GetStr("IDS_FAIL_INFO_MSG", typeof(BDSWizardComponent));
 							}
-							// Layer index 0 is the single layer that CreateBDSMxd puts into the
-							// map.
-							layerUrl = featureService.url + "/0";
-							var shared = new PortalSharingService(td.Path, null).SharePublishedFeatureService(featureService.id, share).Result;
-							CreateAndShareStatisticalDC(bdsFileName, gridRows, layerUrl, share);
+							else
+							{
+								// Layer index 0 is the single layer that CreateBDSMxd puts into the
+								// map.
+								layerUrl = featureService.url + "/0";
+								var shared = new PortalSharingService(td.Path, null).SharePublishedFeatureService(featureService.id, share).Result;
+								CreateAndShareStatisticalDC(bdsFileName, gridRows, layerUrl, share);
+							}
 						}
 						else
 						{
