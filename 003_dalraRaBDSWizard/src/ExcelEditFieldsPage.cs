@@ -140,6 +140,8 @@ namespace dalraRa.BDSWizard
 		{
 			// Changing type enables the matching boxes and zeroes the others;
 			// FieldParametersEdited then runs through their TextChanged events.
+			if (m_disableEvents)
+				return;
 			SetEditedFieldType(DataTypeByDataTypeName(dataTypeCombo.Text));
 		}
 		#endregion event handlers
