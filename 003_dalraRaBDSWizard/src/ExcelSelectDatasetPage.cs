@@ -38,7 +38,7 @@ namespace dalraRa.BDSWizard
 			bool loadedViaXML = false;
 			// Only preset values passed in as wizard parameters lead here; otherwise the user must
 			// browse first.
-			if (m_datasetToSelect != "" && m_excelFilePathToSelect != null) {
+			if (m_datasetToSelect != "" && !string.IsNullOrEmpty(m_excelFilePathToSelect)) {
 				// check if the excel file exists to proceed with loading the functionalities
 				FileInfo fInfo = new FileInfo(m_excelFilePathToSelect);
 				if (fInfo.Exists) {
