@@ -164,9 +164,9 @@ namespace dalraRa.BDSWizard
 
 				serializer.Serialize(memory, wrappers);
 
-				// The XML is turned into text with ASCII and read back the same way, so both
+				// The XML is turned into text with UTF-8 and read back the same way, so both
 				// directions must keep the same encoding.
-				string result = System.Text.Encoding.ASCII.GetString(memory.ToArray());
+				string result = System.Text.Encoding.UTF8.GetString(memory.ToArray());
 
 				return result;
 			}
@@ -178,7 +178,7 @@ namespace dalraRa.BDSWizard
 				if (!string.IsNullOrEmpty(str))
 				{
 					MemoryStream stream = new MemoryStream();
-					stream.Write(System.Text.Encoding.ASCII.GetBytes(str), 0, System.Text.Encoding.ASCII.GetByteCount(str));
+					stream.Write(System.Text.Encoding.UTF8.GetBytes(str), 0, System.Text.Encoding.UTF8.GetByteCount(str));
 					stream.Position = 0;
 					XmlSerializer deserializer = new XmlSerializer(typeof(List<AODatasetWrapper>));
 					// DTDs and external resolution are turned off while reading the stored XML.
@@ -216,7 +216,7 @@ namespace dalraRa.BDSWizard
 
 				serializer.Serialize(memory, wrappers);
 
-				string result = System.Text.Encoding.ASCII.GetString(memory.ToArray());
+				string result = System.Text.Encoding.UTF8.GetString(memory.ToArray());
 
 				return result;
 			}
@@ -227,7 +227,7 @@ namespace dalraRa.BDSWizard
 				if (!string.IsNullOrEmpty(str))
 				{
 					MemoryStream stream = new MemoryStream();
-					stream.Write(System.Text.Encoding.ASCII.GetBytes(str), 0, System.Text.Encoding.ASCII.GetByteCount(str));
+					stream.Write(System.Text.Encoding.UTF8.GetBytes(str), 0, System.Text.Encoding.UTF8.GetByteCount(str));
 					stream.Position = 0;
 					XmlSerializer deserializer = new XmlSerializer(typeof(List<LayerInfoWrapper>));
 					var wrappers = deserializer.Deserialize(XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as List<LayerInfoWrapper>;
@@ -263,7 +263,7 @@ namespace dalraRa.BDSWizard
 
 				serializer.Serialize(memory, wrappers);
 
-				string result = System.Text.Encoding.ASCII.GetString(memory.ToArray());
+				string result = System.Text.Encoding.UTF8.GetString(memory.ToArray());
 
 				return result;
 			}
@@ -274,7 +274,7 @@ namespace dalraRa.BDSWizard
 				if (!string.IsNullOrEmpty(str))
 				{
 					MemoryStream stream = new MemoryStream();
-					stream.Write(System.Text.Encoding.ASCII.GetBytes(str), 0, System.Text.Encoding.ASCII.GetByteCount(str));
+					stream.Write(System.Text.Encoding.UTF8.GetBytes(str), 0, System.Text.Encoding.UTF8.GetByteCount(str));
 					stream.Position = 0;
 					XmlSerializer deserializer = new XmlSerializer(typeof(List<string>));
 					var wrappers = deserializer.Deserialize(XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as List<string>;
@@ -334,14 +334,15 @@ namespace dalraRa.BDSWizard
 
 		private void MoveDownButton_Click(object sender, System.EventArgs e)
 		{
-			// Mirror of MoveUpButton_Click. The last entry stays where it is, and every other
-			// selected entry swaps with the one below it.
+			// Mirror of MoveUpButton_Click, bottom up. The last entry, and selected entries directly
+			// above it, stay where they are; every other selected entry swaps with the one below it.
 			int i = 0;
 			ArrayList newSelections = new ArrayList();
-			for (i = 0; i < lbxAdditionalLayers.SelectedItems.Count; i++)
+			int limit = m_additionalLayers.Count;
+			for (i = lbxAdditionalLayers.SelectedItems.Count - 1; i >= 0; i--)
 			{
 				int theValue = ((ListItem)lbxAdditionalLayers.SelectedItems[i]).Value;
-				if (theValue < m_additionalLayers.Count - 1)
+				if (theValue + 1 < limit)
 				{
 					newSelections.Add(theValue + 1);
 					object tmp = m_additionalLayers[theValue + 1];
@@ -355,6 +356,7 @@ namespace dalraRa.BDSWizard
 				else
 				{
 					newSelections.Add(theValue);
+					limit = theValue;
 				}
 			}
 			UpdateList();
