@@ -190,6 +190,7 @@ namespace dalraRa.BDSWizard
                         this.cmbMainLayer.UseBDSLayersOnly = false;
                     }
                     this.cmbMainLayer.SelectedName = this.m_mainLayer.Name;
+                    this.mainLayerIDFieldCombo.SelectedFieldName = this.m_mainIDFieldName;
                 }
                 else if (this.cmbMainLayer.ListCount > 0)
                 {
