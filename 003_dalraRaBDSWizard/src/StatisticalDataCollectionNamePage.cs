@@ -158,6 +158,8 @@ namespace dalraRa.BDSWizard
                 });
             }).ContinueWith(t =>
             {
+                if (t.IsFaulted)
+                    MessageBox.Show(this, t.Exception.GetBaseException().Message);
                 // Saved values are restored only after the groups are loaded, since the group
                 // ticks are matched by ID against that list.
                 _controlVM.ItemName = _statisticalDCName;
