@@ -203,9 +203,12 @@ namespace dalraRa.BDSWizard
 
         private void UpdateWeightVariables()
         {
-            // A new collection is assigned instead of editing the old one, so each rebuild starts
-            // from the fixed entries.
-            WeightVariables = new ObservableCollection<WeightVariable>();
+            // The existing collection is cleared and refilled, so each rebuild starts from the
+            // fixed entries.
+            if (WeightVariables == null)
+                WeightVariables = new ObservableCollection<WeightVariable>();
+            else
+                WeightVariables.Clear();
 
             WeightVariables.Add(new WeightVariable(Utilities.BARE_NONE_STRING_UPPERCASED, Utilities.BARE_NONE_STRING_UPPERCASED));
             WeightVariables.Add(new WeightVariable(POP_WEIGHT, POP_WEIGHT));
