@@ -354,6 +354,8 @@ namespace dalraRa.CustomerStoreSetup
         bNextEnabled = true;
       if (!this.gpAddressesCtrl1.Enabled)
         bNextEnabled = true;
+      if (this.gpAddressesCtrl1.Addresses.Items.Count == 0)
+        bNextEnabled = true;
 
       this.Wizard.EnableNext(!bNextEnabled);
     }
