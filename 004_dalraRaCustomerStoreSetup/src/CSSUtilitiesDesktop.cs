@@ -717,7 +717,7 @@ namespace dalraRa.CustomerStoreSetup
             IRow tableRow = tableCursor.NextRow();
             // feild for tmpTable, will be use for update featureclass
             Geodatabase.IFields tableFields = itable.Fields;
-            int PreFieldCount = tableFields.FieldCount;
+            int PreFieldCount = fc.Fields.FieldCount;
             int[] indexes = new int[PreFieldCount];
 
             for (fieldNum = 0; fieldNum < PreFieldCount; fieldNum++)
@@ -867,10 +867,10 @@ namespace dalraRa.CustomerStoreSetup
             int shapeFieldIndex = 0;
             int numFields = tableFields.FieldCount;
             int i;
-            // Deleting a field shifts every later field down by one, so the read index and the
-            // loop bound both subtract the number deleted so far. For example, with 5 fields and
-            // the OID at 0, the next read is index 0 again, and the loop runs 4 times.
-            for (i = 0; i < (numFields - shapeFieldIndex); i++)
+            // Deleting a field shifts every later field down by one, so the read index subtracts
+            // the number deleted so far. For example, with 5 fields and the OID at 0, the next
+            // read is index 0 again, and the loop still visits all 5 original fields.
+            for (i = 0; i < numFields; i++)
             {
                 iFieldTest = tableFields.get_Field(i - shapeFieldIndex);
                 if ((iFieldTest.Type == esriFieldType.esriFieldTypeGeometry) ||
