@@ -279,12 +279,12 @@ namespace dalraRa.CustomerStoreSetup
 			}
 
 			#region [-- check address coder functionality --]
-			// This overwrites every earlier ccoderOption.Enabled assignment, including the install
-			// check and the replace-mode settings. Any exception while reading the flag disables
+			// This can only narrow the earlier ccoderOption.Enabled assignments, so the install
+			// check and the replace-mode settings still hold. Any exception while reading the flag disables
 			// the option.
 			try
 			{
-				ccoderOption.Enabled = Utilities.IsAddressCoderOptionEnabled;
+				ccoderOption.Enabled = ccoderOption.Enabled && Utilities.IsAddressCoderOptionEnabled;
 			}
 			catch
 			{
