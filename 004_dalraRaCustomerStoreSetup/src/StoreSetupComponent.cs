@@ -244,7 +244,7 @@ namespace dalraRa.CustomerStoreSetup
 			StoreSetupSourceTypePage sourceTypePageManage = new StoreSetupSourceTypePage();
 			sourceTypePageManage.ManageBranch = true;
 			base.AddPage(sourceTypePageManage, manageTypePage, wizardName,
-				manageTypePage.PageName+".ManageAction", ItemActions.CreateNewItem);
+				manageTypePage.PageName+".ManageAction", DatasetActions.CreateNew);
 
 			// In the manage branch each source reuses the instance registered earlier in
 			// m_components when one with the same Name exists, so the page and the later Execute
@@ -294,7 +294,11 @@ namespace dalraRa.CustomerStoreSetup
 			createComponent = (BAInterfaces.IBA9Component)CSSOLAPUtilities.CreateSOLAPStoreSetupComponent();
 			if(createComponent != null)
 			{
-				m_components.Add(createComponent);
+				BAInterfaces.IBA9Component registeredSolap = GetComponentByName(((BaseComponent)createComponent).Name);
+				if(registeredSolap != null)
+					createComponent = registeredSolap;
+				else
+					m_components.Add(createComponent);
 				createComponent.Init(Application, this.m_propertySet);
 				base.AddPage(createComponent.FirstWizardPage, sourceTypePageManage,
 					createComponent.FirstWizardPage.Caption, sourceTypePageManage.PageName+".SourceType", LayerCreationBaseDataSource.eCSS_BDT_SOLAP);
