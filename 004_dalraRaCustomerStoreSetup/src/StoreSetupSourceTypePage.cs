@@ -241,8 +241,8 @@ namespace dalraRa.CustomerStoreSetup
 		{
 			bool bRes = base.OnLoad();
 
-			// This value is overwritten later in OnLoad by the update-workflow branch and the
-			// AddressCoder check, so it is not final.
+			// This value is overwritten later in OnLoad by the update-workflow branch and narrowed
+			// by the AddressCoder check, so it is not final.
 			ccoderOption.Enabled = RunACoderComponent.IsCCoderInstalled;            
             
             //The Option is visible if there is a SOLAP Client
@@ -300,7 +300,7 @@ namespace dalraRa.CustomerStoreSetup
             // If AddressCoder is not installed disable ccoderOption
             try
             {
-                ccoderOption.Enabled = Utilities.IsAddressCoderOptionEnabled;
+                ccoderOption.Enabled = ccoderOption.Enabled && Utilities.IsAddressCoderOptionEnabled;
             }
             catch
             {
