@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using System.Globalization;
 
 using BAInterfaces;
 using BACommon;
@@ -823,7 +824,20 @@ namespace dalraRa.BAAddBusinessListings
                         // notice.
                         if (DirectoryReader.IndexExists(Lucene.Net.Store.FSDirectory.Open(new DirectoryInfo(businessCategoryIndexPath2))))
                         {
-                            var typeToIDs = GetValueToOIDs<string>((ITable)businessDataInfo.FeatureClass, typeField);
+                            var typeToIDs = new Dictionary<string, List<int>>();
+                            foreach (var rawPair in GetValueToOIDs<object>((ITable)businessDataInfo.FeatureClass, typeField))
+                            {
+                                string typeKey = Convert.ToString(rawPair.Key, CultureInfo.InvariantCulture);
+                                List<int> existingIds;
+                                if (typeToIDs.TryGetValue(typeKey, out existingIds))
+                                {
+                                    existingIds.AddRange(rawPair.Value);
+                                }
+                                else
+                                {
+                                    typeToIDs.Add(typeKey, new List<int>(rawPair.Value));
+                                }
+                            }
                             var type2IDs = new ArrayOfArrays<int>();
                             var typeLabels = new List<string>();
                             var typeValues = new List<string>();
@@ -837,9 +851,8 @@ namespace dalraRa.BAAddBusinessListings
                                 string descriptionField = luceneDoc.Get("DESCRIPTION");
                                 string typeKeyField = luceneDoc.Get("DIGITAL_CODE");
                                 List<int> ids;
-                                // The lookup keys are the custom field values as strings, so a
-                                // type field whose values are not strings fails the cast in
-                                // GetValueToOIDs.
+                                // The lookup keys are the custom field values converted to
+                                // strings, so numeric type fields match by their text form.
                                 if (!typeToIDs.TryGetValue(typeKeyField, out ids))
                                 {
                                     ids = new List<int>();
