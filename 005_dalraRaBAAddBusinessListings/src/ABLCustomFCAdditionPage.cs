@@ -39,6 +39,7 @@ namespace dalraRa.BAAddBusinessListings
             this.m_tooltipOfLayerCombobox = new ToolTip();
 
             layersComboboxCtrl1.OnSelectedDatasetChanged += new LayersComboboxCtrl.SelectedDatasetChanged(layersComboboxCtrl1_OnSelectedDatasetChanged);
+            layersComboboxCtrl2.OnSelectedDatasetChanged += new LayersComboboxCtrl.SelectedDatasetChanged(layersComboboxCtrl1_OnSelectedDatasetChanged);
 
             // Hover and leave are wired on the sibling controls too, so the tooltip shows wherever
             // the pointer rests near the combobox, not only on its own surface.
@@ -135,10 +136,8 @@ namespace dalraRa.BAAddBusinessListings
         {
             if (this.Wizard != null)
             {
-                BAManagedWizardImpl impl = (BAManagedWizardImpl) this.Wizard;
-                // Next is enabled only while the first combobox has a selection (index 0 or
-                // above); -1 disables it.
-                impl.EnableNext(layersComboboxCtrl1.SelectedIndex >= 0);
+                // Next is enabled only while the combobox of the checked option has a selection.
+                UpdateEnabledStateOfNextButton();
             }
         }
 
@@ -315,6 +314,9 @@ namespace dalraRa.BAAddBusinessListings
             {
                 Hint = RMW.GetStr("IDS_CREATE_NEW_BUSINESS_DATABASE_HINT", this);
             }
+
+            if (this.Wizard != null)
+                UpdateEnabledStateOfNextButton();
         }
         #endregion
     }
