@@ -217,6 +217,12 @@ namespace dalraRa.BAAddBusinessListings
                 // changes them for later loads too.
                 _standardFieldInfos = ABLCusomFieldInfoOfClassificator;
 
+                // Selections kept in the shared objects belong to the previous dataset only.
+                bool _isSameDatasetAsPreviousRun = _featureClass.Equals(m_datasetFromPreviousRun);
+                if (!_isSameDatasetAsPreviousRun)
+                    foreach (ABLCustomFieldInfoOfClassificator _standardFieldInfo in _standardFieldInfos)
+                        _standardFieldInfo.CustomField = "";
+
                 //
                 // Prepare to filtering custom data fields in the flowLayoutPanel1
                 //
@@ -269,9 +275,8 @@ namespace dalraRa.BAAddBusinessListings
                     string _standardDataset = DBUtilities.GetDatasetFilePath(_featureClass as IDataset);
                     string _selectedFieldName = _standardFieldInfo.CustomField;
                     // On the same dataset, the previous run's choice wins over the preset. The
-                    // first pass for a new dataset stores it, so later passes in the same load
-                    // take this restore branch.
-                    if (_featureClass.Equals(m_datasetFromPreviousRun))
+                    // dataset is compared once per load, before any pass stores the new one.
+                    if (_isSameDatasetAsPreviousRun)
                     {
                         ABLCustomFieldInfoOfClassificator _customFieldInfoFromPreviousRun = ABLCustomDataComponent.GetCustomFieldInfoByStandardField(m_customFieldsOfClassificatorFromPreviousRun, _standardFieldInfo.StandardField);
                         if (_customFieldInfoFromPreviousRun != null)
@@ -594,7 +599,7 @@ namespace dalraRa.BAAddBusinessListings
                     // ID is placed only together with Name. If no Name field exists, neither of
                     // them is added.
                     if (nameFieldInfo != null)
-                        s_categories.InsertRange(0, new ABLCustomFieldInfoOfClassificator[] { nameFieldInfo, idFieldInfo });
+                        s_categories.InsertRange(0, idFieldInfo != null ? new ABLCustomFieldInfoOfClassificator[] { nameFieldInfo, idFieldInfo } : new ABLCustomFieldInfoOfClassificator[] { nameFieldInfo });
 
                     s_categories.AddRange(noneCategories);
                 }
