@@ -507,11 +507,11 @@ namespace dalraRa.BAAddBusinessListings
                     this.sorting = sorting;
                     if (sorting.Descending)
                     {
-                        allOIDs = allOIDs.OrderByDescending(oid => this.resultTable.Rows[oid][columnIndex]).ToArray();
+                        allOIDs = allOIDs.OrderByDescending(oid => Convert.IsDBNull(this.resultTable.Rows[oid][columnIndex]) ? null : this.resultTable.Rows[oid][columnIndex]).ToArray();
                     }
                     else
                     {
-                        allOIDs = allOIDs.OrderBy(oid => this.resultTable.Rows[oid][columnIndex]).ToArray();
+                        allOIDs = allOIDs.OrderBy(oid => Convert.IsDBNull(this.resultTable.Rows[oid][columnIndex]) ? null : this.resultTable.Rows[oid][columnIndex]).ToArray();
                     }
 
                     // Re-sorting must keep the same rows hidden. It computes the hidden set as all
