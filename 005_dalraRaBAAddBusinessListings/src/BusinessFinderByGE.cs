@@ -29,10 +29,9 @@ namespace dalraRa.BAAddBusinessListings
             ISpatialReference spatialReference = filter == null ? Libs.SRUtilities.CreateWGS84SR() : filter.SpatialReference;
             int outSR = spatialReference.FactoryCode;
 
-            // Values are added as they are, with no URL encoding, so a search string containing
-            // "&" or "=" would change the parameters sent.
+            // The search string is URL encoded; the other values are added as they are.
             string parameters = StrExt.join("&",
-                RESTParam("SearchString", searchString),
+                RESTParam("SearchString", System.Uri.EscapeDataString(searchString ?? string.Empty)),
                 RESTParam("MatchExactly", exactMatch),
                 RESTParam("UseSimpleSearch", companyNameOnly),
                 RESTParam("SpatialFilter", filter == null ? string.Empty : filter.RESTParamValue),
