@@ -354,7 +354,8 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
             }
             // The decoder and the one-char array are static and shared by all instances, so
             // decoding is not thread-safe.
-            int charArrPtr = CharDecoder.s_enc.GetChars(buffer, m_currentStartByte, numOfBytesWithChar, CharDecoder.s_charArrFromOneChar, 0);
+            CharDecoder.s_decoder.Reset();
+            int charArrPtr = CharDecoder.s_decoder.GetChars(buffer, m_currentStartByte, numOfBytesWithChar, CharDecoder.s_charArrFromOneChar, 0);
             if (charArrPtr == 0)
             {
                 numOfBytesWithChar++;
@@ -362,7 +363,8 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
                 {
                     return false;
                 }
-                charArrPtr = CharDecoder.s_enc.GetChars(buffer, m_currentStartByte, numOfBytesWithChar, CharDecoder.s_charArrFromOneChar, 0);
+                CharDecoder.s_decoder.Reset();
+                charArrPtr = CharDecoder.s_decoder.GetChars(buffer, m_currentStartByte, numOfBytesWithChar, CharDecoder.s_charArrFromOneChar, 0);
                 if (charArrPtr == 0)
                 {
                     numOfBytesWithChar++;
@@ -370,7 +372,8 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
                     {
                         return false;
                     }
-                    charArrPtr = CharDecoder.s_enc.GetChars(buffer, m_currentStartByte, numOfBytesWithChar, CharDecoder.s_charArrFromOneChar, 0);
+                    CharDecoder.s_decoder.Reset();
+                    charArrPtr = CharDecoder.s_decoder.GetChars(buffer, m_currentStartByte, numOfBytesWithChar, CharDecoder.s_charArrFromOneChar, 0);
                 }
             }
             if (charArrPtr == 0)
@@ -392,6 +395,7 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
 
         static UTF8Encoding s_enc = new UTF8Encoding();
         static char[] s_charArrFromOneChar = new char[1];
+        static Decoder s_decoder = s_enc.GetDecoder();
 
         #endregion Private static fields
         
