@@ -89,7 +89,9 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
 
                 while ((row = cursor.NextRow()) != null)
                 {
-                    var key = (T)row.get_Value(fieldId);
+                    var value = row.get_Value(fieldId);
+                    if (value == null || value is DBNull) continue;
+                    var key = value is T ? (T)value : (T)Convert.ChangeType(value, typeof(T));
                     List<int> list = null;
                     if (result.TryGetValue(key, out list))
                     {
