@@ -138,6 +138,10 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
             {
                 SaveToBinaryFile(pathToBinFile);
             }
+            else
+            {
+                BinaryFilePath = pathToBinFile;
+            }
 
             // This must happen only after saving, because saving reads from the array.
             DisposeArray();
@@ -216,6 +220,12 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
                 // This reads each value from the file in file mode and stores it into the array.
                 // It runs in order, so reads stay sequential and no seeks are needed.
                 oidToIndexValue[i] = oidToIndexValue[i];
+            }
+
+            if (oidToIndexValue.m_br != null)
+            {
+                oidToIndexValue.m_br.Close();
+                oidToIndexValue.m_br = null;
             }
 
             oidToIndexValue.Mode = ReadMode.UseArray;
