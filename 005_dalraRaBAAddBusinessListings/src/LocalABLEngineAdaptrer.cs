@@ -526,7 +526,7 @@ namespace dalraRa.BAAddBusinessListings
 
     /// <summary>
     /// A field description with two sources. The first constructor wraps an existing field and
-    /// copies its metadata; that path never sets IsNumeric or IsNullable, so both stay false. The
+    /// copies its metadata, including IsNumeric and IsNullable. The
     /// second constructor describes a field that is only created on demand by the Field getter.
     /// </summary>
     class FieldWrapper : IFieldWrapper
@@ -542,6 +542,8 @@ namespace dalraRa.BAAddBusinessListings
             Type = field.Type;
             Length = field.Length;
             FieldIndex = fieldIndex;
+            IsNumeric = field.Type.IsNumeric();
+            IsNullable = field.IsNullable;
         }
 
         public FieldWrapper(string name, ESRI.ArcGIS.Geodatabase.esriFieldType type, string alias, int fieldIndex, bool isNullable = false, int length = -1,
