@@ -205,8 +205,8 @@ namespace dalraRa.BAAddBusinessListings {
 
                 if (DblSortedUniqueValuesInAscendingOrder == null) {
                     // The double copy is built once on first range query and reused; a DBNull
-                    // unique value makes the conversion throw.
-                    DblSortedUniqueValuesInAscendingOrder = sortedUniqueValuesInAscendingOrder_.ConvertAll((c) => Convert.ToDouble(c));
+                    // unique value becomes negative infinity so the copy stays in ascending order.
+                    DblSortedUniqueValuesInAscendingOrder = sortedUniqueValuesInAscendingOrder_.ConvertAll((c) => Convert.IsDBNull(c) ? double.NegativeInfinity : Convert.ToDouble(c));
                 }
 
                 int minIndexInSortedUniqueValues = DblSortedUniqueValuesInAscendingOrder.findIndexInSortedArrayByBisection(min);
@@ -228,9 +228,9 @@ namespace dalraRa.BAAddBusinessListings {
                         return new int[0];
                     }
                 }
-                // When max itself is not a stored value, the found index is stepped back one so
+                // When the value at the found index exceeds max, the index is stepped back one so
                 // values above max are excluded.
-                Boolean valueMax = DblSortedUniqueValuesInAscendingOrder[maxIndexInSortedUniqueValues] == max;
+                Boolean valueMax = DblSortedUniqueValuesInAscendingOrder[maxIndexInSortedUniqueValues] <= max;
                 if (!valueMax)
                 {
                     maxIndexInSortedUniqueValues = maxIndexInSortedUniqueValues - 1;
