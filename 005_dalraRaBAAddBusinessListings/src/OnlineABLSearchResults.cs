@@ -352,6 +352,7 @@ namespace dalraRa.BAAddBusinessListings
                 }
                 var progressor = MakeProgressor(
                     String.Format(res.localization.IDS_ABL_MESSAGE_CREATING_LAYER, layerName + ".lyr"), trackCancel);
+                progressDialog = progressDialog_;
                 var stepProgressor = progressor as IStepProgressor;
                 trackCancel = progressor as ITrackCancel;
 
@@ -525,6 +526,7 @@ namespace dalraRa.BAAddBusinessListings
                 stepProgressor.MaxRange = 100;
             }
             progressDialog.ShowDialog();
+            progressDialog_ = progressDialog;
 
             return progressor;
         }
@@ -610,6 +612,7 @@ namespace dalraRa.BAAddBusinessListings
         private string dataProviderName_;
         private int addrFieldIndex_;
         private OnlineABLFields fieldsObj_;
+        private IProgressDialog2 progressDialog_;
         #endregion
     }
 }
