@@ -56,6 +56,8 @@ namespace dalraRa.BAAddBusinessListings
 
         private bool afterInitializeComponent;
 
+        private bool formHeightReduced;
+
         // Cached search parameters for creditss comsumption
         private SearchParams? searchParamsOfDisplayedResults;
 
@@ -1020,8 +1022,8 @@ namespace dalraRa.BAAddBusinessListings
 
             var screenSize = Screen.PrimaryScreen.Bounds;
 
-            // Shrinks the form height by 160 at a screen height of 600 or less, and by 80 below
-            // 800.
+            // Shrinks the form height once by 160 at a screen height of 600 or less, and by 80
+            // below 800.
             int dy = 0;
             if (screenSize.Height < 800)
             {
@@ -1031,8 +1033,11 @@ namespace dalraRa.BAAddBusinessListings
                     dy = 80;
             }
 
-            if (dy > 0)
+            if (dy > 0 && !formHeightReduced)
+            {
                 Size = new Size(Size.Width, Size.Height - dy);
+                formHeightReduced = true;
+            }
 
             SuspendLayout();
             // The results panel sits directly below the options control and takes the rest of the
