@@ -73,6 +73,8 @@ public partial class SearchTextBox : IWeakEventListener {
 
     public event EventHandler Go;
 
+    bool reloadingForSelection;
+
     /// <summary>
     /// Closes the drop-down before handling the item and marks the click handled. An exception is
     /// shown in an error dialog rather than propagated.
@@ -235,10 +237,16 @@ public partial class SearchTextBox : IWeakEventListener {
             // views, get the formatted dataset-name text. Title fills the format's first
             // placeholder.
             datasetNameLabel.Text = selectedView.Watermark == null ? string.Format(RMW.GetStr("IDS_CURRENT_ABL_DATASET", this), selectedView.Title) : string.Empty;
-        } else if (selectedSearch != null) {
-            ReloadItems();
+        } else if (selectedSearch != null && !reloadingForSelection) {
+            reloadingForSelection = true;
+            try {
+                ReloadItems();
+            } finally {
+                reloadingForSelection = false;
+            }
         } else {
-            // With no selection, the default icon is shown and Go stays disabled.
+            // With no selection, or one that has no view even after a reload, the default icon is
+            // shown and Go stays disabled.
             SetDefaultIcon();
             watermarkImage.Source = null;
             datasetNameLabel.Text = string.Empty;
