@@ -133,9 +133,10 @@ namespace dalraRa.BAExtension
             }
             else
             {
-                // In the background, OnPostToolExecute runs later from ToolExecuted, and only for
-                // jobs still pending below.
+                // In the background, OnPostToolExecute runs later from ToolExecuted, for the job
+                // registered here before messages are pumped.
                 result = m_gp.ExecuteAsync(pVal.ToolName, pVal.Parameters);
+                m_processes[result.ResultID] = pVal;
 
                 // Let UI return earlier before ToolValidation result ready
                 Application.DoEvents();
@@ -146,8 +147,8 @@ namespace dalraRa.BAExtension
                         GPFunctionUtilities.CheckMessages(result.GetResultMessages());
                 }
 
-                // Only jobs not yet finished are tracked; a job already done or failed here is
-                // never called back.
+                // Jobs not yet finished stay tracked; a job already called back has been removed
+                // by ToolExecuted.
                 if ((result.Status == esriJobStatus.esriJobWaiting) || 
                     (result.Status == esriJobStatus.esriJobSubmitted) || 
                     (result.Status == esriJobStatus.esriJobExecuting) ||
