@@ -978,6 +978,7 @@ Logger.Trace("6 - " + ((DateTime.Now.Ticks - m_ticks0)/10000).ToString(), "dalra
 				if (tempString != format1)
 				{
 					format1 = tempString;
+					format2 = null;
 					missedParameter = Type.Missing;
 					if (format1 == "<none>")
 						pFormatMenu1 = jumpToMenu;
