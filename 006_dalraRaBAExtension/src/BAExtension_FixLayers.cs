@@ -497,8 +497,7 @@ namespace dalraRa.BAExtension
             else if (layer is ICompositeLayer)
             {
                 // Territory Design group layers are skipped whole. Other composites recurse
-                // through the overload that reads the global flag itself, so the ref result is not
-                // propagated.
+                // with the same flag, and the ref result is propagated.
                 bool tdLayers = Utilities.isTerritoryDesignLayer(layer);
                 if (!tdLayers)
                 {
@@ -506,7 +505,7 @@ namespace dalraRa.BAExtension
                     for (int i = 0; i < compLayer.Count; i++)
                     {
                         ILayer pTempLayer = compLayer.get_Layer(i);
-                        UpdateDatasource(pTempLayer); // does not need to pass values back, not setting the data type
+                        UpdateDatasource(pTempLayer, useGeneralized, ref layersUpdated);
                     }
                 }
             }
