@@ -93,13 +93,12 @@ namespace dalraRa.BAExtension
 							oldExtent.SpatialReference = ((IGeoDataset)layer).SpatialReference;
 
 							ArrayList extents = new ArrayList();
-							for (int i = 0; i < activeView.ExtentStack.Count - 1; i++)
+							for (int i = 0; i < activeView.ExtentStack.Count; i++)
 								extents.Add(activeView.ExtentStack[i]);
 
 							mxDocument.FocusMap.SpatialReference = ((IGeoDataset)layer).SpatialReference;
 							mxDocument.FocusMap.DistanceUnits = oldDisplayUnits;
 
-							extents.Add(activeView.ExtentStack[activeView.ExtentStack.Count - 1]);
 							SuppressEvents(false);
 							activeView.ExtentStack.Reset();
 							for (int i = 0; i < extents.Count; i++)
