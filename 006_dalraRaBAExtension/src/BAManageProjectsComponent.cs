@@ -69,7 +69,8 @@ namespace dalraRa.BAExtension
 
                             // The map layer and project property follow the rename only when the
                             // renamed project is the current one.
-                            if (Utilities.GetProjectProperty(m_application).Equals(selectedProject))
+                            bool isCurrentProject = Utilities.GetProjectProperty(m_application).Equals(selectedProject);
+                            if (isCurrentProject)
                             {
                                 Utilities.RenameProjectGroupLayer(m_application, newName);
                                 UtilitiesDesktop.SetProjectProperty(m_application, newName);
@@ -97,7 +98,8 @@ namespace dalraRa.BAExtension
                             if (selectedProject != newName)
                             {
                                 BARepository.Default.RenameProject(selectedProject, newName);
-                                UtilitiesDesktop.SetProjectProperty(m_application, newName);
+                                if (isCurrentProject)
+                                    UtilitiesDesktop.SetProjectProperty(m_application, newName);
                             }
                         }
                         break;
