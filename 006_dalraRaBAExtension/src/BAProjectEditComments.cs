@@ -57,14 +57,14 @@ namespace dalraRa.BAExtension
         }
         /// <summary>
         /// 13 is the Enter key code. On key-up the same line-break insertion is routed through
-        /// ProcessDialogKey.
+        /// ProcessDialogKey when the box does not accept Return itself.
         /// </summary>
         protected override void WndProc(ref Message m)
         {
             if (m.Msg == 0x0101)/*WM_KEYUP*/
             {
                 int keyCode = m.WParam.ToInt32();
-                if (keyCode == 13)
+                if (keyCode == 13 && !AcceptsReturn)
                 {
                     ProcessDialogKey(Keys.Return);
                 }
