@@ -249,6 +249,7 @@ namespace dalraRa.BAExtension
 			catch (Exception ex)
 			{
 				string str = ex.Message;
+				Win32.MessageBox(this.Handle, str, WizardUtilities.BAMessageBoxTitle, Win32.MB_ICONERROR);
 				return false;
 			}
 
