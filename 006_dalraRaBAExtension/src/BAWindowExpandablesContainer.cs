@@ -56,6 +56,11 @@ namespace dalraRa.BAExtension
                 {
                     BAWindowExpandableControl bc = this.ExpandableControls[i];
 
+                    if (bc == null)
+                    {
+                        continue;
+                    }
+
                     if (!this.Controls.Contains(bc))
                     {
                         this.Controls.Add(bc);
