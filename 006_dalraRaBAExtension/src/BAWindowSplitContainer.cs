@@ -43,6 +43,8 @@ namespace dalraRa.BAExtension
 		protected override void OnCreateControl()
 		{
 			base.OnCreateControl ();
+			// The owner has set the orientation by now: the arrow starts at its expanded direction.
+			m_direction = Orientation == Orientation.Vertical ? ExpandButtonDirection.Right : ExpandButtonDirection.Down;
 		}
 		#endregion
 
@@ -78,7 +80,7 @@ namespace dalraRa.BAExtension
 
 			int y = rect.Y + rect.Height/2;
 			int x = rect.X + rect.Width/2;
-			if(Orientation == Orientation.Vertical)
+			if(Orientation == Orientation.Horizontal)
 			{
 				e.Graphics.DrawLine(Pens.White, x - rect.Width/6, y-1, x + rect.Width/6, y-1);
 				e.Graphics.DrawLine(Pens.Gray, x - rect.Width/6, y, x + rect.Width/6, y);
@@ -95,8 +97,8 @@ namespace dalraRa.BAExtension
 				e.Graphics.DrawLine(Pens.White, x-1, y - rect.Height/6, x-1, y + rect.Height/6);
 				e.Graphics.DrawLine(Pens.Gray, x, y - rect.Height/6, x, y + rect.Height/6);
 				
-				// Stacked layout puts both buttons at the bottom of the splitter, mirroring the
-				// side-by-side placement along the other axis.
+				// Side-by-side layout puts both buttons at the bottom of the splitter, mirroring the
+				// stacked placement along the other axis.
 				m_splitButtonRect = new Rectangle(rect.X + 3, rect.Y+rect.Height - c_buttonSizeY-3, c_buttonSizeX, c_buttonSizeY);
 				m_expandButtonRect = new Rectangle(rect.X + 3, rect.Y+rect.Height - c_buttonSizeY-5 - c_buttonSizeY, c_buttonSizeX, c_buttonSizeY);
 			}
@@ -229,7 +231,7 @@ namespace dalraRa.BAExtension
 						m_direction = ExpandButtonDirection.Down;
 					else
 						if (m_direction == ExpandButtonDirection.Left)
-						m_direction = ExpandButtonDirection.Right;
+						m_direction = ExpandButtonDirection.Down;
 
 					Invalidate(m_expandButtonRect);
 				}
@@ -273,7 +275,7 @@ namespace dalraRa.BAExtension
 					}
 					else
 					{
-						m_direction = ExpandButtonDirection.Right;
+						m_direction = ExpandButtonDirection.Down;
 						SplitterDistance = m_oldSplitterPosition;
 					}
 				}
@@ -306,7 +308,7 @@ namespace dalraRa.BAExtension
 				if (Orientation == Orientation.Vertical)
 				{
 					SplitterDistance = ClientRectangle.Width / 2;
-					m_direction = ExpandButtonDirection.Right;
+					m_direction = ExpandButtonDirection.Down;
 				}
 				else
 				{
