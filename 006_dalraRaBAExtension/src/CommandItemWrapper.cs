@@ -158,13 +158,17 @@ namespace dalraRa.BAExtension
                     }
 
                     // Otherwise create a new instance and get it's enabled property. 
+                    if (m_componentType == null)
+                        return false;
                     BaseComponent bac = (BaseComponent)Activator.CreateInstance(m_componentType);
                     m_prevEnableValue = bac.Enabled;
                     m_prevEnabledCheckTicks = DateTime.UtcNow.Ticks;
 
                     return m_prevEnableValue.Value;
                 }
-                // Throws if the command item was not found during construction.
+                // Reports disabled if the command item was not found during construction.
+                if (m_commandItem == null)
+                    return false;
                 return m_commandItem.Command.Enabled;
             }
         }
@@ -308,13 +312,13 @@ namespace dalraRa.BAExtension
         }
 
         /// <summary>
-        /// A null left operand always compares unequal, even to another null.
+        /// A null left operand compares equal only to another null.
         /// </summary>
         public static bool operator ==(CommandItemWrapper i1, CommandItemWrapper i2)
         {
             if ((object)i1 == null)
             {
-                return false;
+                return (object)i2 == null;
             }
             return i1.Equals(i2);
         }
