@@ -265,8 +265,10 @@ namespace dalraRa.BAExtension
 				}
 				catch(Exception ex)
 				{
-					// Archiving errors are only logged, so the dialog still closes with OK below.
+					// Archiving errors are logged and shown, and the dialog stays open.
 					Logger.Trace(ex.ToString());
+					MessageBox.Show(this, ex.Message, RMW.GetStr("IDS_BUSINESSANALYST",this));
+					return;
 				}
 				finally
 				{
@@ -348,8 +350,15 @@ namespace dalraRa.BAExtension
 			openFileDialog1.Filter = "zip files (*.zip)|*.zip|All files (*.*)|*.*";
 			openFileDialog1.FilterIndex = 1 ;
 			openFileDialog1.RestoreDirectory = true ;
-			openFileDialog1.InitialDirectory = System.IO.Path.GetDirectoryName(textBox_ZipFile.Text);
-			openFileDialog1.FileName = System.IO.Path.GetFileName(textBox_ZipFile.Text);
+			try
+			{
+				openFileDialog1.InitialDirectory = System.IO.Path.GetDirectoryName(textBox_ZipFile.Text);
+				openFileDialog1.FileName = System.IO.Path.GetFileName(textBox_ZipFile.Text);
+			}
+			catch (ArgumentException)
+			{
+				// The dialog opens with its default folder and name.
+			}
 			if (openFileDialog1.ShowDialog()==DialogResult.OK)
 			{			
 				textBox_ZipFile.Text = openFileDialog1.FileName;
@@ -415,6 +424,7 @@ namespace dalraRa.BAExtension
 			catch(Exception ex)
 			{
 				Logger.Trace(ex.ToString());	
+				throw;
 			}
 		}
 		/// <summary>
