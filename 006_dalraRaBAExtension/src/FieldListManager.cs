@@ -190,8 +190,8 @@ namespace dalraRa.BAExtension
 		}
 
 		/// <summary>
-		/// Preset lists resolve against the dataset-specific folder, which is looked up once and
-		/// cached. All other categories use the global RepositoryFolder property. If the lookup
+		/// Preset lists resolve against the dataset-specific folder, which each Update looks up
+		/// again and caches. All other categories use the global RepositoryFolder property. If the lookup
 		/// throws, the bare file name is returned, so it resolves relative to the working
 		/// directory.
 		/// </summary>
@@ -309,6 +309,8 @@ namespace dalraRa.BAExtension
 
 		private void FillFromPreset()
 		{
+			m_strPresetVariableListsFileName = null;
+			m_strPresetVariableListsFileFolder = null;
 			if (m_strPresetVariableListsFileName == null || m_strPresetVariableListsFileName == "")
 			{
 				GetPresetVariablesFileNameAndFilePath(out m_strPresetVariableListsFileName, out m_strPresetVariableListsFileFolder);
@@ -398,7 +400,7 @@ namespace dalraRa.BAExtension
 						XmlNodeList visiblityLists = classRoot.ChildNodes; //childs with tag cXMLVisiblityListTag
 						for (int i = 0; i < visiblityLists.Count; i++)
 						{
-							if (visiblityLists[i].Attributes["name"].Value == newName)
+							if (newName != oldName && visiblityLists[i].Attributes["name"].Value == newName)
 							{
 								classRoot.RemoveChild(visiblityLists[i]);
 								break;
