@@ -237,6 +237,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
       }
       finally
       {
+        m_enableRefresh = true;
         treeView1.EndUpdate();
         if(occur != null)
           occur.Dispose();
