@@ -61,7 +61,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
 
         /// <summary>
         /// Chooses how to open the item from its extension. A .shp opens from its folder as a
-        /// shapefile. A .lyr opens through its layer, which must be a feature layer. Anything else
+        /// shapefile. A .lyr opens through its layer; a non-feature layer gives null. Anything else
         /// is treated as a feature class inside the geodatabase named by its parent path. A .dbf
         /// returns null.
         /// </summary>
@@ -85,7 +85,8 @@ namespace dalraRa.BAExtension.ProjectExplorer
                 ILayerFile layerFile = new LayerFileClass();
                 layerFile.Open(itemPath);
                 IFeatureLayer fl = layerFile.Layer as IFeatureLayer;
-                itemDs = fl.FeatureClass as IGeoDataset;
+                if (fl != null)
+                    itemDs = fl.FeatureClass as IGeoDataset;
                 layerFile.Close();
             }
             else
@@ -163,11 +164,11 @@ namespace dalraRa.BAExtension.ProjectExplorer
                     string itemFile = Path.GetFileName(itemPath);
                     string srcfolder = Path.GetDirectoryName(itemPath);
                     // A .dbf with a matching .shp belongs to a shapefile, so the whole shapefile
-                    // is copied. A standalone table is copied as one file, and File.Copy throws if
-                    // that file already exists.
+                    // is copied. A standalone table is copied as one file, over the one there
+                    // that the user agreed to overwrite.
                     string[] shpFiles = Directory.GetFiles(srcfolder, itemName + ".shp");
                     if (shpFiles.Length == 0)
-                        File.Copy(itemPath, Path.Combine(dstFolderPath, itemFile));
+                        File.Copy(itemPath, Path.Combine(dstFolderPath, itemFile), true);
                     else
                         this.CopyShape(itemName, srcFolderPath, dstFolderPath, false);
                 }
@@ -185,7 +186,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
                             // other workspace type, the saved layer still points at the original
                             // data.
                             if (ds.Workspace.Type == esriWorkspaceType.esriFileSystemWorkspace)
-                                fl.FeatureClass = this.CopyShape(ds.Name, srcFolderPath, dstFolderPath, false);
+                                fl.FeatureClass = this.CopyShape(ds.Name, ds.Workspace.PathName, dstFolderPath, false);
                             else if (ds.Workspace.Type == esriWorkspaceType.esriLocalDatabaseWorkspace)
                                 fl.FeatureClass = this.CopyMoveLocalWorkspaceDatasetAndOpenDest(ds, dstFolderPath, false);
 
@@ -408,7 +409,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
             else if (File.Exists(dsPath))
             {
                 wsType = DBUtilities.WorkspaceType.PersonalGdb;
-                File.Copy(dsPath, target);
+                File.Copy(dsPath, target, true);
 
                 if (deleteSource)
                     this.DeleteDataset(dsPath, dsName, wsType);
@@ -432,7 +433,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
 
         /// <summary>
         /// Deletes one feature class. A personal geodatabase left with no datasets is deleted too.
-        /// For a file geodatabase, the folder is then removed with Directory.Delete.
+        /// A file geodatabase left with no datasets has its folder removed with Directory.Delete.
         /// </summary>
         private void DeleteDataset(string wrkPath, string itemName, DBUtilities.WorkspaceType wsType)
         {
@@ -458,10 +459,12 @@ namespace dalraRa.BAExtension.ProjectExplorer
             }
             else if (wsType == DBUtilities.WorkspaceType.FileGdb)
             {
+                bool isEmpty = wrk.get_DatasetNames(esriDatasetType.esriDTAny).Next() == null;
                 wrk = null;
                 Marshal.ReleaseComObject(fwrk);
                 fwrk = null;
-                Directory.Delete(wrkPath);
+                if (isEmpty)
+                    Directory.Delete(wrkPath, true);
             }
         }
 
