@@ -337,7 +337,8 @@ namespace dalraRa.BAExtension.ProjectExplorer
             // Space toggles the selected node as if its icon were clicked.
             if (e.KeyCode == Keys.Space)
             {
-                ChangeNodeState(this.SelectedNode);
+                if (this.SelectedNode != null)
+                    ChangeNodeState(this.SelectedNode);
             }
         }
         #endregion
@@ -740,7 +741,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
                                             // One matching esriPersonalGDBFactoryClassIDUID is
                                             // left out of the subdirectory pass at the end.
                                             if (workSpaceFactory.GetClassID().Compare(esriSdeWorkSpaceClassIDUID))
-                                                htFolderLayerNames.Add(pDataset.Workspace.PathName, "");   //since we dotn want to add everything in pgdb
+                                                htFolderLayerNames[pDataset.Workspace.PathName] = "";   //since we dotn want to add everything in pgdb
                                             else if (workSpaceFactory.GetClassID().Compare(esriPersonalGDBFactoryClassIDUID))
                                                 invisibleDirs.Add(pDataset.Workspace.PathName);
                                         }
