@@ -90,7 +90,7 @@ namespace dalraRa.BAExtension.ProjectSharing {
 
             // Any status other than waiting is treated as already finished, so the callback runs
             // now; only a waiting job is stored to be completed later by the ToolExecuted event.
-            if (result.Status != esriJobStatus.esriJobWaiting) {
+            if (result == null || result.Status != esriJobStatus.esriJobWaiting) {
                 callback(result);
             } else {
                 _callbacks[result.ResultID] = callback;
