@@ -696,6 +696,16 @@ namespace dalraRa.BAExtension {
             if (disposing && components != null) {
                 components.Dispose();
             }
+            if (disposing) {
+                if (m_timerOfTooltip != null)
+                    m_timerOfTooltip.Dispose();
+                if (m_timerOfCloseCrossTooltip != null)
+                    m_timerOfCloseCrossTooltip.Dispose();
+                if (m_tooltip != null)
+                    m_tooltip.Dispose();
+                if (m_closeCrossTooltip != null)
+                    m_closeCrossTooltip.Dispose();
+            }
             base.Dispose(disposing);
         }
 
