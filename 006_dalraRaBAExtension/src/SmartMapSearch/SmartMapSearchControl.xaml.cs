@@ -274,7 +274,8 @@ namespace dalraRa.BAExtension.SmartMapSearch
                         if (!string.IsNullOrEmpty(dsInfo.NameFieldName) && selectedFC.FindField(dsInfo.NameFieldName) >= 0)
                             thematicLayerFields.Add(dsInfo.NameFieldName);
 
-                        thematicLayerFields.AddRange(from v in Manager.SelectedFields select v.Name);
+                        if (Manager.SelectedFields != null)
+                            thematicLayerFields.AddRange(from v in Manager.SelectedFields select v.Name);
                     }
                     else
                     {
