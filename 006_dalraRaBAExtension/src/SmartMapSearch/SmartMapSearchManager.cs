@@ -144,8 +144,12 @@ namespace dalraRa.BAExtension.SmartMapSearch
                         
             foreach (var manager in SummarizationsManagers)
             {
-                // Values must be non-empty here, since Enumerable.Min and Max throw on an empty
+                // Empty or unset values are skipped, since Enumerable.Min and Max throw on an empty
                 // sequence.
+                if (manager.Values == null || !manager.Values.Any())
+                {
+                    continue;
+                }
                 double min = manager.Values.Min(item => item.Value);
                 double max = manager.Values.Max(item => item.Value);
                 manager.SetBoundaries(min, max);
@@ -284,7 +288,7 @@ namespace dalraRa.BAExtension.SmartMapSearch
                     if (bdsReader != null)
                     {
                         int idx = bdsReader.Summarizations.FindSummarization(manager.FieldName);
-                        if (idx > 0)
+                        if (idx >= 0)
                         {
                             var sum = bdsReader.Summarizations.GetSum(idx);
                             var percSummName = ((IBDSSummarizationDefaults)sum).DefaultPercentageSummName;
