@@ -299,7 +299,9 @@ namespace SmartMapSearchControl
         public void SetBoundaries(double lower, double upper)
         {
             if (lower < MinValue) lower = MinValue;
+            if (lower > MaxValue) lower = MaxValue;
             if (upper > MaxValue) upper = MaxValue;
+            if (upper < MinValue) upper = MinValue;
             if (lower < UpperValue)
             {
                 LowerValue = lower;
