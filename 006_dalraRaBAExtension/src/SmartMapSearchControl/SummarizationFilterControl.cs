@@ -19,7 +19,7 @@ namespace SmartMapSearchControl
         {
             // Events raised while the control is being loaded from the manager are ignored, so
             // they are not written back.
-            if (updating)
+            if (updating || Manager == null)
                 return;
             
             if (Manager.LowerValue != numericFilterControl.LowerValue)
@@ -40,6 +40,8 @@ namespace SmartMapSearchControl
                 // was.
                 if (__manager != value)
                 {
+                    if (__manager != null)
+                        __manager.PropertyChanged -= Manager_PropertyChanged;
                     __manager = value;
                     if (value != null)
                     {
