@@ -642,7 +642,10 @@ namespace dalraRa.BAExtension
                     string prjToRemove = it.Current.ToString();
                     string curProjectName=dalraRa.Common.Utilities.GetProjectProperty(m_application);
                     if (prjToRemove.Equals(curProjectName))
+                    {
                         Utilities.RenameProjectGroupLayer( m_application, dalraRa.Repository.BARepository.DefaultProjectName ); 
+                        UtilitiesDesktop.SetProjectProperty(m_application, dalraRa.Repository.BARepository.DefaultProjectName);
+                    }
 
                 }
                 // The row is removed locally rather than rebuilding the list from the repository,
@@ -795,6 +798,7 @@ namespace dalraRa.BAExtension
 			catch(Exception exc)
 			{
 				string message=exc.Message ; 
+				MessageBox.Show(message, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
