@@ -116,6 +116,7 @@ namespace dalraRa.TradeArea
         public override void Execute(ESRI.ArcGIS.esriSystem.IPropertySet resultProperties, ESRI.ArcGIS.esriSystem.IPropertySet wizardParams)
         {
             ESRI.ArcGIS.esriSystem.ITrackCancel trackCancel = null;
+            bool itemCreated = false;
             ESRI.ArcGIS.Framework.IMouseCursor mouseCursor = new MouseCursorClass();
             mouseCursor.SetCursor(2);
             try
@@ -155,6 +156,7 @@ namespace dalraRa.TradeArea
 
                 IBAFolder analyses = project.AnalysesFolder;
                 IBAFolderItem analysisFolder = Repository.BA9RepositoryUtilities.CreateItem(m_application, itemName, analyses);
+                itemCreated = true;
                 wizardParams.SetProperty("StoresNameField", "");
 
                 string reportFilePath = string.Empty;
@@ -407,13 +409,15 @@ namespace dalraRa.TradeArea
             }
             catch (CancelException)
             {
-                DeleteOutput(resultProperties);
+                if (itemCreated)
+                    DeleteOutput(resultProperties);
                 throw;
             }
             catch (Exception e)
             {
 
-                DeleteOutput(resultProperties);
+                if (itemCreated)
+                    DeleteOutput(resultProperties);
                 throw new BAException("Failed to execute " + Name, e);
             }
             finally
@@ -445,17 +449,15 @@ namespace dalraRa.TradeArea
             try
             {
                 IBAProject project = dalraRa.Common.Utilities.GetActiveProject(m_application);
-                bool outToAnalys = (bool)GetProperty("OutputToAnalisys", resultProperties);
-                if (outToAnalys)
                 {
-                    string aName = (string)GetProperty("OutputAnalisysName", resultProperties);
-                    IBAFolder folder = project.TradeAreasFolder;
+                    string aName = (string)GetProperty("ItemName", resultProperties);
+                    IBAFolder folder = project.AnalysesFolder;
                     MultiLayerItemUtilities.DeleteItem(aName, folder, m_application);
                 }
-                bool outToReport = (bool)GetProperty("OutputToReport", resultProperties);
+                bool outToReport = (bool)GetProperty("CreateReports", resultProperties);
                 if (outToReport)
                 {
-                    string rName = (string)GetProperty("OutputReportName", resultProperties);
+                    string rName = ((string)GetProperty("ReportName", resultProperties)).TrimEnd();
                     IBAFolder folder = (IBAFolder)project.ReportsFolder;
                     dalraRa.ReportingRuntime.ReportFrameworkUtilities.DeleteReport(rName, m_application);
                 }
