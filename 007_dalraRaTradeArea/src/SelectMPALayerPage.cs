@@ -417,7 +417,8 @@ namespace dalraRa.TradeArea
 		public bool UseSelectedMPAOnly
 		{
 			get { return _demandLayerModel.UseSelected; }
-			set { _demandLayerModel.UseSelected = value; }
+			// Restored before Init creates the layer model; OnLoad hands the value on to it.
+			set { m_useSelectedAreas = value; if (_demandLayerModel != null) _demandLayerModel.UseSelected = value; }
 		}
 
 		/// <summary>
