@@ -111,7 +111,7 @@ namespace dalraRa.TradeArea
 			this.summarizationCombo.CausesValidation = false;
 			resources.ApplyResources(this.summarizationCombo, "summarizationCombo");
 			this.summarizationCombo.Fields = null;
-			this.summarizationCombo.FieldsFilter = BAInterfaces.tvComboBoxFieldsFilters.tvcTextFieldsOnly;
+			this.summarizationCombo.FieldsFilter = BAInterfaces.tvComboBoxFieldsFilters.tvcNumericFieldsOnly;
 			this.summarizationCombo.Name = "summarizationCombo";
 			this.summarizationCombo.NoneFieldPresent = false;
 			this.summarizationCombo.SelectedFieldName = "";
