@@ -213,6 +213,35 @@ namespace dalraRa.Tests
             }
         }
 
+        /// <summary>
+        /// The customer profile chapter with its advanced settings off (no profiles, no geography
+        /// layer): the page is left with the customer layer alone.
+        /// </summary>
+        [Fact]
+        public void CustomerProfileChapterWithoutAdvancedSettingsNeedsNoGeographyLayer()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                ESRI.ArcGIS.Carto.IFeatureLayer customers = MakeLayer(folder, "customers", false, "NAME", "c1", 10, 50, "c2", 20, 50);
+                ((ESRI.ArcGIS.ArcMapUI.IMxDocument)session.Application.Document).FocusMap.AddLayer(customers);
+                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("CustomerProfileStudyItem");
+                IPropertySet results = new PropertySetClass();
+                chapter.OnCreate(session.Application, new SubReport("Profile", "CustomerProfileStudyItem", SourceTypes.Component), results, new PropertySetClass());
+
+                Assert.True(chapter.CustomizeControl.OnLoad());
+                Assert.True(chapter.CustomizeControl.OnDeactivate());
+                Assert.Same(customers, results.GetProperty("SSCustLayer"));
+                Assert.Null(results.GetProperty("SSGeographyLevelLayer"));
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         /// <summary>A segmentation profile item of the project: its weight (e.g. count) per segment.</summary>
         private static void MakeProfile(IBAProject project, string name, params object[] segmentsAndWeights)
         {
