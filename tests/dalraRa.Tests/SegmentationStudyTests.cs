@@ -242,6 +242,31 @@ namespace dalraRa.Tests
             }
         }
 
+        /// <summary>
+        /// The core and developmental segments chapter loads in a project that has no target groups
+        /// yet: the group list stays empty and the thresholds are offered.
+        /// </summary>
+        [Fact]
+        public void CoreAndDevelopmentalSegmentsChapterLoadsWithoutTargetGroups()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                ISegStudyItem chapter = new SegStudyComponentsFactory().CreateComponent("CoreDevSegmentsStudyItem");
+                chapter.OnCreate(session.Application, new SubReport("CoreDev", "CoreDevSegmentsStudyItem", SourceTypes.Component), new PropertySetClass(), new PropertySetClass());
+
+                Assert.True(chapter.CustomizeControl.OnLoad());
+                Assert.Empty(((System.Windows.Forms.ComboBox)chapter.CustomizeControl.Controls.Find("cmbTargetGroups", true)[0]).Items);
+                Assert.Equal("4", chapter.CustomizeControl.Controls.Find("tbPenetrationThreshold", true)[0].Text);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         /// <summary>A segmentation profile item of the project: its weight (e.g. count) per segment.</summary>
         private static void MakeProfile(IBAProject project, string name, params object[] segmentsAndWeights)
         {
