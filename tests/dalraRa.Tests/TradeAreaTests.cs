@@ -456,6 +456,24 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void DataDrivenRingsWaitForAStoreLayerWithANumericField()
+        {
+            AddLayer(MakePoints("stores", new double[] { 0, 0, 50000, 0 }));
+
+            var component = new DataDrivenRingsComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            component.Init(m_app, wizardParams);
+            using (var wizard = new BAManagedWizardImpl(component, m_app, wizardParams, new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());   // stores
+                // The stores have no numeric field to size the rings by: Next waits.
+                Assert.Equal(0, ((dalraRa.Controls.GPControls.TVCombobox)FindControl(wizard, "fieldCombo")).FieldsCount);
+                Assert.False(wizard.CanGoNext);
+            }
+        }
+
+        [Fact]
         public void EqualCompetitionGivesEachPlaceToTheNearestStore()
         {
             AddLayer(MakePoints("stores", new double[] { 0, 0, 4000, 0, 0, 4000 }));
