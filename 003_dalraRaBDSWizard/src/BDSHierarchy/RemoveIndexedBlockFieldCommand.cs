@@ -21,7 +21,7 @@ namespace dalraRa.BDSWizard.BDSHierarchy
 
 		public bool CanExecute(object parameter)
 		{
-			return (_params != null && _params.BlockPoints.BlocksLayer != null && _params.SelectedBlockField != null);
+			return (_params != null && _params.BlockPoints != null && _params.BlockPoints.BlocksLayer != null && _params.SelectedBlockField != null);
 		}
 
 		public event EventHandler CanExecuteChanged;
