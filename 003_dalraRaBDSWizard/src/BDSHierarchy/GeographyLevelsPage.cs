@@ -74,6 +74,7 @@ namespace dalraRa.BDSWizard.BDSHierarchy
 					HierarchyInfoViewModel viewModelFromDisk = new HierarchyInfoViewModel();
 					viewModelFromDisk.BDSDirectory = this.m_hierarchyPathFromWizardParams;
 					viewModelFromDisk.SetHierarchyAsText(m_serializedModelString);
+					m_serializedModelString = "";
 					// Levels from the saved text replace the current ones, but only those that
 					// apply to the shared model are kept.
 					resultModel.GeographyLevelInfos.Clear();
