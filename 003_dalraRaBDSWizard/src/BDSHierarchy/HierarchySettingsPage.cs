@@ -58,6 +58,7 @@ namespace dalraRa.BDSWizard.BDSHierarchy
 				loadedModel.BDSDirectory = m_hierarchyPathFromWizardParams;
 				loadedModel.SetHierarchyAsText(m_serializedModelString);
 				loadedModel.OnGeoLevelsChanged();
+				m_serializedModelString = "";
 			}
 
 			if (loadedModel != null)
