@@ -50,6 +50,7 @@ namespace dalraRa.BDSWizard.BDSHierarchy
                 modelSave.BDSDirectory = m_hierarchyPathFromWizardParams; ;
                 modelSave.SetHierarchyAsText(m_serializedModelString);
                 modelSave.OnGeoLevelsChanged();
+                m_serializedModelString = "";
             }
             if (modelSave != null)
             {   // Set the param from the Wizard:
