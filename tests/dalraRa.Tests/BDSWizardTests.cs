@@ -415,5 +415,23 @@ namespace dalraRa.Tests
                 session.Close();
             }
         }
+
+        [Fact]
+        public void AddExcelTableOpensWhenTheSavedSheetHasNoWorkbook()
+        {
+            string folder = NewFolder();
+            HostSession session = Start(folder);
+            try
+            {
+                // The saved settings name the sheet but no workbook: the first page opens and waits for one.
+                BAManagedWizardImpl wizard = OpenExcelWizard(session, new AddExcelTableComponent(), "", new PropertySetClass());
+                Assert.IsType<ExcelSelectDatasetPage>(wizard.CurrentPage);
+                Assert.False(wizard.Next(), "Next without a workbook");
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
     }
 }
