@@ -433,5 +433,49 @@ namespace dalraRa.Tests
                 session.Close();
             }
         }
+
+        [Fact]
+        public void MovingAdditionalTablesDownShiftsTheSelectedBlockWithItsIdFields()
+        {
+            string folder = NewFolder();
+            HostSession session = Start(folder);
+            try
+            {
+                // The additional tables of an opened analysis layer, each with its ID field.
+                ArrayList tables = new ArrayList();
+                ArrayList idFields = new ArrayList();
+                foreach (string name in new[] { "north", "south", "east", "west" })
+                {
+                    tables.Add(new FeatureLayerClass { FeatureClass = NewShapefile(folder, name, esriGeometryType.esriGeometryPoint, "ID", esriFieldType.esriFieldTypeInteger), Name = name });
+                    idFields.Add(name.ToUpperInvariant() + "_ID");
+                }
+                IPropertySet results = new PropertySetClass();
+                results.SetProperty("BDS.EditExistingBDSFlag", true);
+                results.SetProperty("BDS.Additional", tables);
+                results.SetProperty("BDS.AdditionalIDFieldNames", idFields);
+                SelectAdditionalLayersPage page = new SelectAdditionalLayersPage();
+                page.Init(session.Application, new PropertySetClass(), results);
+                page.OnLoad();
+                ListBox list = Find<ListBox>(page, "lbxAdditionalLayers");
+                Button down = Find<Button>(page, "MoveDownButton");
+                System.Reflection.MethodInfo click = typeof(Button).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
+                // The two middle tables move down one place together.
+                list.SetSelected(1, true);
+                list.SetSelected(2, true);
+                click.Invoke(down, new object[] { EventArgs.Empty });
+                Assert.Equal(new[] { "north", "west", "south", "east" }, tables.Cast<ILayer>().Select(l => l.Name).ToArray());
+                Assert.Equal(new[] { "NORTH_ID", "WEST_ID", "SOUTH_ID", "EAST_ID" }, idFields.Cast<string>().ToArray());
+
+                // Now the last two and still selected, they stay where they are.
+                click.Invoke(down, new object[] { EventArgs.Empty });
+                Assert.Equal(new[] { "north", "west", "south", "east" }, tables.Cast<ILayer>().Select(l => l.Name).ToArray());
+                Assert.Equal(new[] { "NORTH_ID", "WEST_ID", "SOUTH_ID", "EAST_ID" }, idFields.Cast<string>().ToArray());
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
     }
 }
