@@ -477,5 +477,52 @@ namespace dalraRa.Tests
                 session.Close();
             }
         }
+
+        [Fact]
+        public void OpeningAnAnalysisLayerListsItsCalculatedFieldsOnce()
+        {
+            string folder = NewFolder();
+            IFeatureClass tracts = NewShapefile(folder, "tracts", esriGeometryType.esriGeometryPolygon,
+                "TRACT_ID", esriFieldType.esriFieldTypeString, "POP", esriFieldType.esriFieldTypeInteger);
+            AddFeature(tracts, Square(0, 0, 10), "TRACT_ID", "A", "POP", 1200);
+            HostSession session = Start(folder);
+            try
+            {
+                // An analysis layer made from own data, with a calculated variable besides the table's.
+                IFeatureLayer tractsLayer = new FeatureLayerClass { FeatureClass = tracts, Name = "Tracts" };
+                string bdsFile = Path.Combine(folder, "tracts.bds");
+                TableRecord calculated = new TableRecord { Name = BDSWizardComponent.CALCULATED_FIELDS_TABLE_NAME, DisplayName = "Calculated Fields" };
+                FieldRecord density = new FieldRecord { Name = "DENSITY", Alias = "Density", Table = calculated, Category = "Calculated Fields", Script = "returnValue(!POP! / 100)", UsedFields = "POP" };
+                IPropertySet results = new PropertySetClass();
+                results.SetProperty("BDS.FileName", bdsFile);
+                results.SetProperty("BDS.MainLayer", tractsLayer);
+                results.SetProperty("BDS.MainLayerIDField", "TRACT_ID");
+                results.SetProperty("BDS.Additional", new ArrayList());
+                results.SetProperty("BDS.AdditionalIDFieldNames", new ArrayList());
+                results.SetProperty("BDS.ResultFields", new ArrayList { Variable(new TableRecord((IDataset)tractsLayer), "POP", "Population"), density });
+                results.SetProperty("BDS.CreateINdex", "False");
+                BDSWizardComponent component = new BDSWizardComponent();
+                InitWithoutPages(component, session.Application);
+                CloseMessages(() => component.Execute(results, new PropertySetClass()));
+
+                // The first page opens it for editing.
+                BDSMainPage page = new BDSMainPage();
+                IPropertySet opened = new PropertySetClass();
+                page.Init(session.Application, new PropertySetClass(), opened);
+                page.Wizard = new BAManagedWizardImpl(component, session.Application, new PropertySetClass(), opened);
+                page.OnLoad();
+                Find<RadioButton>(page, "rbtOpenExisting").Checked = true;
+                Find<TextBox>(page, "txtOpenFileName").Text = bdsFile;
+                CloseMessages(() => typeof(BDSMainPage).GetMethod("WriteResults", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(IPropertySet) }, null)
+                    .Invoke(page, new object[] { opened }));
+
+                ArrayList selected = (ArrayList)opened.GetProperty("BDS.SelectedFields");
+                Assert.Equal(new[] { "DENSITY", "POP" }, selected.Cast<FieldRecord>().Select(f => f.Name).OrderBy(n => n).ToArray());
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
     }
 }
