@@ -562,6 +562,36 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void OnlineResultsFilteredByASalesRangeKeepTheBusinessesAtItsTop()
+        {
+            // The online results as the engine makes them of a response (the server stand-in
+            // answers text fields only): four businesses with their sales.
+            var fields = new List<IFieldWrapper>
+            {
+                new FieldWrapper("OBJECTID", esriFieldType.esriFieldTypeOID, "OBJECTID", 0),
+                new FieldWrapper("CONAME", esriFieldType.esriFieldTypeString, "CONAME", 1, false, 40),
+                new FieldWrapper("SALES", esriFieldType.esriFieldTypeDouble, "SALES", 2),
+                new FieldWrapper(OnlineABLSearchResults.ShapeField, esriFieldType.esriFieldTypeGeometry, "Shape", 3)
+            };
+            var values = new Dictionary<string, object[]>
+            {
+                { "OBJECTID", new object[] { 1, 2, 3, 4 } },
+                { "CONAME", new object[] { "Blue Cafe", "Corner Bakery", "Green Cafe", "Hardware Depot" } },
+                { "SALES", new object[] { 120000.0, 80000.0, 95000.0, 450000.0 } },
+                { OnlineABLSearchResults.ShapeField, new object[] { new KeyValuePair<double, double>(-117.18, 34.05), new KeyValuePair<double, double>(-117.39, 33.95),
+                    new KeyValuePair<double, double>(-117.17, 34.06), new KeyValuePair<double, double>(-117.40, 33.96) } }
+            };
+            var results = new OnlineABLSearchResults(values, fields, null);
+
+            // The user keeps the sales from 90,000 up to a million: all but the bakery.
+            var ranges = new ABLSetOfFiltersAdapter();
+            ranges.Add(new ABLNumericRangeFilterAdapter(2, 90000, 1000000, -1));
+            IBaseABLSearchResults kept = results.ApplyFilters(new ABLSetOfFiltersAdapter(), ranges);
+
+            Assert.Equal(3, kept.Count);
+        }
+
+        [Fact]
         public void WebSearchPagesThroughTheServersListingsAndMakesALayerOfTheRowsKept()
         {
             string folder = NewFolder();
