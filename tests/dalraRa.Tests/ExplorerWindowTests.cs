@@ -298,6 +298,35 @@ namespace dalraRa.Tests
             Assert.Equal("Lakeside 2025", Utilities.GetActiveProject(m_session.Application).ProjectName);
         }
     
+        /// <summary>Manage Projects renames a project that isn't the current one, and the current project stays current.</summary>
+        [Fact]
+        public void RenamingAnotherProjectKeepsTheCurrentOne()
+        {
+            BARepository.Default.CreateProject("Lakeside");
+            BARepository.Default.CreateProject("Harbour");
+            UtilitiesDesktop.SetProjectProperty(m_session.Application, "Lakeside");
+            BAManageProjectsComponent component = new BAManageProjectsComponent();
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            component.Init(m_session.Application, wizardParams);
+            using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, m_session.Application, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                ListBox projects = (ListBox)FindControl(wizard, "m_prjNames");
+                projects.ClearSelected();
+                projects.SelectedItem = "Harbour";
+                ((RadioButton)FindControl(wizard, "m_rbRename")).Checked = true;
+                Assert.True(wizard.Next());
+                SetText(wizard, "nameTextBox", "Harbour 2026");
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            Assert.True(BARepository.Default.ProjectExists("Harbour 2026"));
+            Assert.False(BARepository.Default.ProjectExists("Harbour"));
+            Assert.Equal("Lakeside", Utilities.GetActiveProject(m_session.Application).ProjectName);
+        }
+    
         /// <summary>A custom field list is written to the repository's folder, before any project is made, and read back from it.</summary>
         [Fact]
         public void FieldListIsWrittenAndReadBack()
