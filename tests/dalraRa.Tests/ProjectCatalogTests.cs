@@ -121,6 +121,23 @@ namespace dalraRa.Tests
             Assert.Equal("1 mile", File.ReadAllText(Path.Combine(item, "rings.txt")));
         }
 
+        /// <summary>An export whose zip can't be written (its folder isn't there) says so and keeps the dialog open.</summary>
+        [Fact]
+        public void ExportThatCantWriteTheZipSaysSoAndKeepsTheDialogOpen()
+        {
+            m_project.TradeAreasFolder.CreateItem("Rings 1 mile", "");
+            string zip = Path.Combine(m_folder, "missing", "backup.zip");
+
+            using (var export = new ExportBackupPropertiesForm { Project = m_project })
+            {
+                export.Controls.Find("textBox_ZipFile", true)[0].Text = zip;
+                List<string> messages = Answer(DialogResult.OK, () => Click(export.Controls.Find("okButton", true)[0]));
+                Assert.Single(messages);
+                Assert.NotEqual(DialogResult.OK, export.DialogResult);
+            }
+            Assert.False(File.Exists(zip));
+        }
+
         [Fact]
         public async System.Threading.Tasks.Task SharingAnswersThatTheAccountIsNotSignedIn()
         {
