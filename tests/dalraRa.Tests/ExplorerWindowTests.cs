@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using ESRI.ArcGIS.DataSourcesFile;
+using ESRI.ArcGIS.DataSourcesGDB;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.Geodatabase;
@@ -195,6 +196,34 @@ namespace dalraRa.Tests
             ((IBAExtension2)m_session.Extension).ReloadProjectExplorer();
             Assert.NotNull(Node(page, "Road works.shp"));
             Assert.NotNull(AddCustomData(page, "parcels"));
+        }
+
+        /// <summary>
+        /// Two layer files of the Custom Data folder whose data lie in one personal geodatabase are both listed, and so
+        /// are the groups after Custom Data.
+        /// </summary>
+        [Fact]
+        public void TreeListsLayerFilesOfOnePersonalGeodatabase()
+        {
+            ProjectExplorerPage page = ShowExplorer();
+            IBAProject project = BARepository.Default.GetDefaultProject();
+            AccessWorkspaceFactoryClass factory = new AccessWorkspaceFactoryClass();
+            factory.Create(project.CustomDataFolder.Path, "stores", null, 0);
+            IFeatureWorkspace stores = (IFeatureWorkspace)factory.OpenFromFile(Path.Combine(project.CustomDataFolder.Path, "stores.mdb"), 0);
+            foreach (string name in new[] { "North", "South" })
+            {
+                ESRI.ArcGIS.Carto.ILayerFile layerFile = new ESRI.ArcGIS.Carto.LayerFileClass();
+                layerFile.New(Path.Combine(project.CustomDataFolder.Path, name + ".lyr"));
+                IFeatureClass featureClass = stores.CreateFeatureClass(name, ShapefileFields(esriGeometryType.esriGeometryPoint, "STORE_ID"), null, null, esriFeatureType.esriFTSimple, "Shape", "");
+                layerFile.ReplaceContents(new ESRI.ArcGIS.Carto.FeatureLayerClass { FeatureClass = featureClass, Name = name + " stores" });
+                layerFile.Save();
+            }
+            AddBarrier("Road works");
+            page.ReloadTree();
+
+            Assert.NotNull(Node(page, "North stores"));
+            Assert.NotNull(Node(page, "South stores"));
+            Assert.NotNull(Node(page, "Road works.shp"));
         }
 
         /// <summary>The trade area's and the barrier's context menus delete them from the project.</summary>
