@@ -244,6 +244,25 @@ namespace dalraRa.Tests
             Assert.Null(Node(page, "Rings"));
             Assert.Null(Node(page, "Road works.shp"));
         }
+
+        /// <summary>The Custom Data item menu deletes a feature class of a file geodatabase; the geodatabase's other one stays.</summary>
+        [Fact]
+        public void CustomDataMenuDeletesAFeatureClassOfAFileGeodatabase()
+        {
+            ProjectExplorerPage page = ShowExplorer();
+            IBAProject project = BARepository.Default.GetDefaultProject();
+            FileGDBWorkspaceFactoryClass factory = new FileGDBWorkspaceFactoryClass();
+            factory.Create(project.CustomDataFolder.Path, "sites", null, 0);
+            IFeatureWorkspace sites = (IFeatureWorkspace)factory.OpenFromFile(Path.Combine(project.CustomDataFolder.Path, "sites.gdb"), 0);
+            foreach (string name in new[] { "parcels", "roads" })
+                sites.CreateFeatureClass(name, ShapefileFields(esriGeometryType.esriGeometryPolygon, "PARCEL"), null, null, esriFeatureType.esriFTSimple, "Shape", "");
+            page.ReloadTree();
+
+            RunFromMenu(page, Node(page, "sites.gdb/parcels"), c => c.Caption == RMW.GetStr("IDS_CUSTOM_DATA_ITEM_CONTEXT_MENU_DELETE", typeof(BAWindow)));
+
+            Assert.Null(Node(page, "sites.gdb/parcels"));
+            Assert.NotNull(Node(page, "sites.gdb/roads"));
+        }
     
         /// <summary>The button labelled Apply puts the checked items on the map; the one labelled Clear sets the checks back to what the map shows.</summary>
         [Fact]
