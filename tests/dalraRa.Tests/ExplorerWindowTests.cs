@@ -105,13 +105,19 @@ namespace dalraRa.Tests
         /// </summary>
         private static void RunFromMenu(ProjectExplorerPage page, TreeNode node, Func<ICommand, bool> item)
         {
+            Answer(DialogResult.Yes, MenuCommand(page, node, item).OnClick);
+        }
+
+        /// <summary>Right-clicks the node and gives the command of an item of the menu that opens.</summary>
+        private static ICommand MenuCommand(ProjectExplorerPage page, TreeNode node, Func<ICommand, bool> item)
+        {
             TriStateTreeView tree = Tree(page);
             typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree,
                 new object[] { new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + node.Bounds.Height / 2, 0) });
             ContextMenuStrip menu = (ContextMenuStrip)typeof(BAWindow).Assembly.GetType("dalraRa.BAExtension.ProjectExplorer.ContextMenus").GetField("contextMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             ICommand command = menu.Items.OfType<ToolStripMenuItem>().Select(i => (ICommand)i.Tag).Single(item);
             menu.Close();
-            Answer(DialogResult.Yes, command.OnClick);
+            return command;
         }
 
         /// <summary>Runs the action; each dialog it opens is handed, once, to the handler (run from the dialog's loop).</summary>
@@ -262,6 +268,39 @@ namespace dalraRa.Tests
 
             Assert.Null(Node(page, "sites.gdb/parcels"));
             Assert.NotNull(Node(page, "sites.gdb/roads"));
+        }
+
+        /// <summary>
+        /// The Custom Data item menu copies a layer file to another project with its shapefile, which lies outside the
+        /// project; the copied layer file points at the copied shapefile.
+        /// </summary>
+        [Fact]
+        public void CustomDataMenuCopiesALayerFileWithItsShapefile()
+        {
+            ProjectExplorerPage page = ShowExplorer();
+            IBAProject project = BARepository.Default.GetDefaultProject();
+            IBAProject downtown = BARepository.Default.CreateProject("Downtown");
+            string data = Path.Combine(m_folder, "data");
+            Directory.CreateDirectory(data);
+            IFeatureWorkspace workspace = (IFeatureWorkspace)new ShapefileWorkspaceFactoryClass().OpenFromFile(data, 0);
+            ESRI.ArcGIS.Carto.ILayerFile layerFile = new ESRI.ArcGIS.Carto.LayerFileClass();
+            layerFile.New(Path.Combine(project.CustomDataFolder.Path, "parcels.lyr"));
+            IFeatureClass parcels = workspace.CreateFeatureClass("parcels", ShapefileFields(esriGeometryType.esriGeometryPolygon, "PARCEL"), null, null, esriFeatureType.esriFTSimple, "Shape", "");
+            layerFile.ReplaceContents(new ESRI.ArcGIS.Carto.FeatureLayerClass { FeatureClass = parcels, Name = "Parcels" });
+            layerFile.Save();
+            page.ReloadTree();
+
+            ICommand copy = MenuCommand(page, Node(page, "Parcels"), c => c.Caption == RMW.GetStr("IDS_CUSTOM_DATA_ITEM_CONTEXT_MENU_COPY", typeof(BAWindow)));
+            RunDialogs(copy.OnClick, form =>
+            {
+                form.Controls.OfType<ListBox>().Single().SelectedItem = "Downtown";
+                form.AcceptButton.PerformClick();
+            });
+
+            Assert.True(File.Exists(Path.Combine(downtown.CustomDataFolder.Path, "parcels.shp")));
+            layerFile.Open(Path.Combine(downtown.CustomDataFolder.Path, "parcels.lyr"));
+            IDataset copied = (IDataset)((ESRI.ArcGIS.Carto.IFeatureLayer)layerFile.Layer).FeatureClass;
+            Assert.Equal(Path.GetFullPath(downtown.CustomDataFolder.Path), Path.GetFullPath(copied.Workspace.PathName));
         }
     
         /// <summary>The button labelled Apply puts the checked items on the map; the one labelled Clear sets the checks back to what the map shows.</summary>
