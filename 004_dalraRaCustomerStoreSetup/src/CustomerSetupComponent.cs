@@ -264,7 +264,12 @@ namespace dalraRa.CustomerStoreSetup
             component = (IBA9Component)CSSOLAPUtilities.CreateSOLAPCustomerSetupComponent();
             if (component != null)
             {
-                m_components.Add(component);
+                string solapName = ((BaseComponent)component).Name;
+                IBA9Component registeredSolap = m_components.Find(c => ((BaseComponent)c).Name == solapName);
+                if (registeredSolap != null)
+                    component = registeredSolap;
+                else
+                    m_components.Add(component);
                 component.Init(Application, m_propertySet);
                 AddPage(component.FirstWizardPage, sourceTypePageMana, component.FirstWizardPage.Caption, sourceTypePageMana.PageName
                                 + ".SourceType", LayerCreationBaseDataSource.SOLAP);
