@@ -407,6 +407,65 @@ namespace dalraRa.Tests
             Assert.Equal(45.0, ((IPoint)features[1].Shape).Y, 6);
         }
 
+        /// <summary>
+        /// Managing a store layer, the action that builds it again leads to the source type page,
+        /// and a store layer is built from the point layer chosen there (under a new name: a layer
+        /// source keeps the old item).
+        /// </summary>
+        [Fact]
+        public void StoreLayerIsBuiltAgainThroughManage()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            string shops = WriteShopsShapefile(folder);
+            StoreSetupComponent component = new StoreSetupComponent();
+            component.Init(app, new PropertySetClass());
+            IPropertySet wizardParams = new PropertySetClass();
+            IPropertySet results = new PropertySetClass();
+            using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                Next<StoreSetupSourceTypePage>(wizard).SourceType = (int)LayerCreationBaseDataSource.Layer;
+                Next<DatasetLocationTypePage>(wizard);
+                ((OpenDatasetCtrl)Next<DatasetFilePage>(wizard).Controls.Find("openDatasetCtrl", true)[0]).OpenPath(shops);
+                StoreSetupLayerFieldsPage fieldsPage = Next<StoreSetupLayerFieldsPage>(wizard);
+                fieldsPage.NameField = "SHOP";
+                fieldsPage.CreateNewIDField = true;
+                fieldsPage.NewIDField = "STORE_ID";
+                TypeName(Next<StoreLayerNamePage>(wizard), "Shops");
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            component = new StoreSetupComponent();
+            component.Init(app, new PropertySetClass());
+            wizardParams = new PropertySetClass();
+            results = new PropertySetClass();
+            using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, app, wizardParams, results))
+            {
+                Assert.True(wizard.Start());
+                ((RadioButton)((Control)wizard.CurrentPage).Controls.Find("optManage", true)[0]).Checked = true;
+                StoreSetupManagePage managePage = Next<StoreSetupManagePage>(wizard);
+                ((ListBox)managePage.Controls.Find("lbItems", true)[0]).SelectedItem = "Shops";
+                ListBox actions = (ListBox)managePage.Controls.Find("lbActions", true)[0];
+                actions.SelectedItem = actions.Items.Cast<ManageActionClass>().Single(a => a.Action == DatasetActions.CreateNew);
+                Next<StoreSetupSourceTypePage>(wizard).SourceType = (int)LayerCreationBaseDataSource.Layer;
+                Next<DatasetLocationTypePage>(wizard);
+                ((OpenDatasetCtrl)Next<DatasetFilePage>(wizard).Controls.Find("openDatasetCtrl", true)[0]).OpenPath(shops);
+                StoreSetupLayerFieldsPage fieldsPage = Next<StoreSetupLayerFieldsPage>(wizard);
+                fieldsPage.NameField = "SHOP";
+                fieldsPage.CreateNewIDField = true;
+                fieldsPage.NewIDField = "STORE_ID";
+                TypeName(Next<StoreLayerNamePage>(wizard), "Shops again");
+                Assert.True(wizard.Finish());
+            }
+            component.Execute(results, wizardParams);
+
+            List<IFeature> features = Features(ItemFeatureClass(app, Utilities.GetActiveProject(app).StoresFolder, "Shops again"));
+            Assert.Equal(new[] { 10, 20 }, features.Select(f => Convert.ToInt32(Value(f, "SHOP_ID"))).ToArray());
+            Assert.Equal(new[] { 1, 2 }, features.Select(f => Convert.ToInt32(Value(f, "STORE_ID"))).ToArray());
+        }
+
         /// <summary>An empty customer layer gets exactly the fields added on the fields page and no features.</summary>
         [Fact]
         public void EmptyCustomerLayerWithChosenFields()
