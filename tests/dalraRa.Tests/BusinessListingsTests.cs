@@ -345,6 +345,29 @@ namespace dalraRa.Tests
             }
         }
 
+        [Fact]
+        public void PickingTheLayerOfNewCustomListingsLetsTheWizardGoOn()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            IFeatureLayer layer = new FeatureLayerClass { Name = "Businesses" };
+            layer.FeatureClass = WriteBusinesses(folder);
+            ((IMxDocument)app.Document).FocusMap.AddLayer((ILayer)layer);
+            var component = new CustomDataChoicePages();
+            component.Init(app, new PropertySetClass());
+            using (var wizard = new BAManagedWizardImpl(component, app, new PropertySetClass(), new PropertySetClass()))
+            {
+                Assert.True(wizard.Start());
+                Assert.True(wizard.Next());
+                var page = (ABLCustomFCAdditionPage)wizard.CurrentPage;
+                var layers = (dalraRa.Controls.Controls.LayersComboboxCtrl)page.Controls.Find("layersComboboxCtrl2", true)[0];
+                Assert.False(wizard.CanFinish);
+                // The pick alone, while the page is shown, lets the user go on.
+                layers.SelectedName = "Businesses";
+                Assert.True(wizard.CanFinish);
+            }
+        }
+
         #endregion
 
         #region Job 21: business index builder
