@@ -615,6 +615,27 @@ namespace dalraRa.Tests
         }
 
         [Fact]
+        public void OnlineSearchForANameWithAnAmpersandFindsThatName()
+        {
+            string folder = NewFolder();
+            IApplication app = NewApplication(folder);
+            using (StartListingsServer(folder, 18493,
+                new object[] { "Bed & Bath", "Elmstead", -117.18, 34.05 }, new object[] { "Bed Shop", "Elmstead", -117.17, 34.06 }))
+            {
+                BARegistryUtilities.SetGlobalProperty(dalraRa.Common.GEClient.ArcGISOnline.GEDomainPropertyName, "http://127.0.0.1:18493");
+                SearchFactory.SelectedSearch = new SearchProvider(SearchType.Online);
+
+                using (Search search = new BASearch(SearchFactory.SelectedSearch.Value, null))
+                using (SearchResult result = SearchComponent.Find(search, "Bed & Bath", SearchOptions.Default))
+                {
+                    Assert.Equal(1, result.RowCount);
+                    IFeatureLayer layer = SearchComponent.AddLayer(result, "Bed and bath", new Set<int>(), new Set<int>());
+                    Assert.Equal(new[] { "Bed & Bath" }, Values(layer.FeatureClass, "CONAME"));
+                }
+            }
+        }
+
+        [Fact]
         public void WebSearchPagesThroughTheServersListingsAndMakesALayerOfTheRowsKept()
         {
             string folder = NewFolder();
