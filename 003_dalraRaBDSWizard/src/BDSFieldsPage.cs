@@ -767,9 +767,7 @@ namespace dalraRa.BDSWizard
         {
             int index = bdsSums.FindSummarization(fr.Name);
 
-            // Only indices above zero are treated as found, so a summarization at index zero never
-            // contributes used fields.
-            if (index > 0)
+            if (index >= 0)
             {
                 BDSLib.IBDSSummarization2 sum2 = bdsSums.GetSum(index) as BDSLib.IBDSSummarization2;
                 string usedFields = sum2.UsedFields;
@@ -1034,7 +1032,7 @@ namespace dalraRa.BDSWizard
                 {
                     int index = bdsSums.FindSummarization(fr.Name);
 
-                    if (index > 0)
+                    if (index >= 0)
                     {
                         BDSLib.IBDSSummarization2 sum2 = bdsSums.GetSum(index) as BDSLib.IBDSSummarization2;
                         if ((sum2.UsedFields != null) && (sum2.UsedFields != ""))
