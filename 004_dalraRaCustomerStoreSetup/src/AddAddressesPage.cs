@@ -342,22 +342,22 @@ namespace dalraRa.CustomerStoreSetup
     }
 
     /// <summary>
-    /// Despite its name, bNextEnabled is true when something blocks Next; any one failed check
+    /// bNextDisabled is true when something blocks Next; any one failed check
     /// disables it.
     /// </summary>
     private void UpdateControls()
     {
-      bool bNextEnabled = false;
+      bool bNextDisabled = false;
       if (!this.pictureSymbolParamsCtrl1.ParamsAreOK)
-        bNextEnabled = true;
+        bNextDisabled = true;
       if (this.m_locator == null)
-        bNextEnabled = true;
+        bNextDisabled = true;
       if (!this.gpAddressesCtrl1.Enabled)
-        bNextEnabled = true;
+        bNextDisabled = true;
       if (this.gpAddressesCtrl1.Addresses.Items.Count == 0)
-        bNextEnabled = true;
+        bNextDisabled = true;
 
-      this.Wizard.EnableNext(!bNextEnabled);
+      this.Wizard.EnableNext(!bNextDisabled);
     }
   }
 }
