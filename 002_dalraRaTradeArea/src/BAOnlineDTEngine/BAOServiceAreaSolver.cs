@@ -170,11 +170,11 @@ namespace dalraRa.TradeArea.BAOnlineDTEngine
             {
                 var feature1 = x as jsonFeature<jsonPolygonGeometry>;
                 var feature2 = y as jsonFeature<jsonPolygonGeometry>;
-                int computation1 = (int)feature1.attributes["STOREID"];
-                int computation2 = (int)feature2.attributes["STOREID"];
+                int storeID1 = (int)feature1.attributes["STOREID"];
+                int storeID2 = (int)feature2.attributes["STOREID"];
 
-                if (computation1 > computation2) { return 1; }
-                else if (computation1 < computation2) { return -1; }
+                if (storeID1 > storeID2) { return 1; }
+                else if (storeID1 < storeID2) { return -1; }
 
                 // Same STOREID
                 int ring1 = (int)feature1.attributes["RING"];
