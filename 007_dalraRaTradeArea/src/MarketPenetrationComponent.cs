@@ -50,8 +50,8 @@ namespace dalraRa.TradeArea
         [ComVisible(false)]
         public static void RegisterFunction(Type t)
         {
-            string book = @"CLSID\{" + t.GUID.ToString() + @"}\Implemented Categories";
-            Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(book, true);
+            string keyName = @"CLSID\{" + t.GUID.ToString() + @"}\Implemented Categories";
+            Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(keyName, true);
             if (k != null)
             {
                 k.CreateSubKey("{4A1293D5-E7F3-4ac9-B342-412F8668C63F}");
@@ -62,8 +62,8 @@ namespace dalraRa.TradeArea
         [ComVisible(false)]
         public static void UnregisterFunction(Type t)
         {
-            string book = @"CLSID\{" + t.GUID.ToString() + @"}\Implemented Categories";
-            Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(book, true);
+            string keyName = @"CLSID\{" + t.GUID.ToString() + @"}\Implemented Categories";
+            Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(keyName, true);
             if (k != null)
             {
                 k.DeleteSubKey("{4A1293D5-E7F3-4ac9-B342-412F8668C63F}");
