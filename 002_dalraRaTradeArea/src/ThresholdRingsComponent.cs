@@ -291,8 +291,8 @@ namespace dalraRa.TradeArea
 				
 				// The output feature class is placed at the path of the trade area item created
 				// above, so the result lands inside that project item.
-				string croppedConnectionString = ((IBAMultiLayerItem) item).MainLayerPath;
-				string fcPath = DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(croppedConnectionString);
+				string layerPath = ((IBAMultiLayerItem) item).MainLayerPath;
+				string fcPath = DBUtilitiesDesktop.GetMainFeatureClassPathByLayerPath(layerPath);
 				p.SetDEFeatureClassValue( "OutputFeatureClass", fcPath);
 
 				// Validation runs before the choice between deferring and running now, so invalid
