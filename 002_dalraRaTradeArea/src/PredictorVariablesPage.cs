@@ -121,8 +121,8 @@ namespace dalraRa.TradeArea
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PredictorVariablesPage));
-            dalraRa.Common.HuffModelVariables resources1 = new dalraRa.Common.HuffModelVariables();
-            dalraRa.Common.HuffModelVariables.DistanceVariable resources2 = new dalraRa.Common.HuffModelVariables.DistanceVariable();
+            dalraRa.Common.HuffModelVariables huffModelVariables1 = new dalraRa.Common.HuffModelVariables();
+            dalraRa.Common.HuffModelVariables.DistanceVariable distanceVariable1 = new dalraRa.Common.HuffModelVariables.DistanceVariable();
             this.label1 = new System.Windows.Forms.Label();
             this.gphmParametersSelectorCtrl1 = new dalraRa.Modeling.GPHMParametersSelectorCtrl();
             this.gpPredictorVariables1 = new dalraRa.TradeArea.GPPredictorVariablesWOPotenSiteColumn();
@@ -148,12 +148,12 @@ namespace dalraRa.TradeArea
             resources.ApplyResources(this.gpPredictorVariables1, "gpPredictorVariables1");
             this.gpPredictorVariables1.BackColor = System.Drawing.Color.Transparent;
             this.gpPredictorVariables1.CompetitiveStoreLayer = null;
-            resources2.Exponent = -1.5;
-            resources2.Name = "Distance";
-            resources1.Distance = resources2;
-            resources1.RMSError = -1D;
-            resources1.RMSErrorLinear = -1D;
-            this.gpPredictorVariables1.HMVariables = resources1;
+            distanceVariable1.Exponent = -1.5;
+            distanceVariable1.Name = "Distance";
+            huffModelVariables1.Distance = distanceVariable1;
+            huffModelVariables1.RMSError = -1D;
+            huffModelVariables1.RMSErrorLinear = -1D;
+            this.gpPredictorVariables1.HMVariables = huffModelVariables1;
             this.gpPredictorVariables1.Name = "gpPredictorVariables1";
             // 
             // label2
