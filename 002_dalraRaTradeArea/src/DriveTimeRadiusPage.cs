@@ -928,9 +928,9 @@ namespace dalraRa.TradeArea
                 storesFL = (IFeatureLayer) GetResultProperty("StoresLayer");
                 if (storesFL != null)
                 {
-                    string storesCount = (string)GetResultProperty("StoresWay");
+                    string storesWay = (string)GetResultProperty("StoresWay");
                     // Any other StoresWay, such as a single site, counts as one store.
-                    switch (storesCount)
+                    switch (storesWay)
                     {
                         case "Selected_Sites":
                             storesFeaturesCount = ((IFeatureSelection) storesFL).SelectionSet.Count;
