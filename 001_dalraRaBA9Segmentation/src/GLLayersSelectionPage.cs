@@ -204,7 +204,7 @@ namespace dalraRa.BA9Segmentation
                 IFeatureLayer featL = ds as IFeatureLayer;
                 if (featL != null)
 				{
-					string strErr = (string)this.OnCheckGLFeatureClass(featL.FeatureClass);
+					string strErr = this.OnCheckGLFeatureClass(featL.FeatureClass);
 					// A null or empty message from the check handlers means the layer is
 					// acceptable.
 					if ((strErr == null) || (strErr.Length == 0))

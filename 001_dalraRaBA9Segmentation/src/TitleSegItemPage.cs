@@ -48,13 +48,13 @@ namespace dalraRa.BA9Segmentation
 		public System.String CompName
 		{
 			get { return txtName.Text; }
-			set { txtName.Text = (String)value; }
+			set { txtName.Text = value; }
 		}
 		[WizardParamProperty]
 		public System.String Title
 		{
 			get { return txtTitle.Text; }
-			set { txtTitle.Text = (String)value; }
+			set { txtTitle.Text = value; }
 		}
 
 		private void txtName_TextChanged(object sender, EventArgs e)

@@ -293,7 +293,7 @@ namespace dalraRa.TradeArea
                 btAdvanced.Text = RMW.GetStr( "IDS_DATA_DRIV_ADV_OPEN", this );
 			// Center of the exponent slider; integer division of Maximum 20 gives 10. It must be
 			// set before the slider value is derived from the exponent below.
-			m_center = (int)(trbExpVal.Maximum / 2);
+			m_center = trbExpVal.Maximum / 2;
 			cbCustExp.Checked = m_expChecked;
 			// With the custom exponent off, the stored exponent is forced to 1 so the disabled
 			// slider shows the neutral value. ExpValue also returns 1 whenever the checkbox is

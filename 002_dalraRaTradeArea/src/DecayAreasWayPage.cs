@@ -179,7 +179,7 @@ namespace dalraRa.TradeArea
             }
             set
             {
-                comboBox1.SelectedValue = (int)value;
+                comboBox1.SelectedValue = value;
             }
         }
 
