@@ -43,9 +43,9 @@ namespace dalraRa.BA9Segmentation
             // ReportCreationActions is a bit mask. Bit 1 opens, bit 2 prints and bit 4 exports, so
             // a value of 5 exports and then opens, and 0 does nothing.
             int actions = Convert.ToInt32(resultProperties.GetProperty("ReportCreationActions"));
-            bool export = (actions & 4) > 0;
-            bool print = (actions & 2) > 0;
-            bool open = (actions & 1) > 0;
+            bool export = (actions & (int)Globals.ReportCreationActionFlags.rcaExportReport) > 0;
+            bool print = (actions & (int)Globals.ReportCreationActionFlags.rcaPrintReport) > 0;
+            bool open = (actions & (int)Globals.ReportCreationActionFlags.rcaViewReport) > 0;
             string reportPath = Path.Combine(segMeta.ReportMetadata.FolderPath, segMeta.ReportMetadata.Report.FileName);
             try
             {

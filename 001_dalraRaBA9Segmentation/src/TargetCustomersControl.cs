@@ -209,8 +209,7 @@ namespace dalraRa.BA9Segmentation
 		private void SetAddDeleteEnabledState()
 		{
 			int count = lb_SelectedMRIGroups.Items.Count;
-			// 4 here is MaxProfilesNeeded.
-			m_btnAdd.Enabled = count < 4;
+			m_btnAdd.Enabled = count < MaxProfilesNeeded;
 			m_btnDelete.Enabled =  count > 0;
 		}
 
