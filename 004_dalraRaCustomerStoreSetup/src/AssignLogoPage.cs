@@ -70,14 +70,14 @@ namespace dalraRa.CustomerStoreSetup
 
 
     /// <summary>
-    /// bNextEnabled is true when the symbol settings are not OK, which disables Next.
+    /// bNextDisabled is true when the symbol settings are not OK, which disables Next.
     /// </summary>
     private void UpdateControls()
     {
-      bool bNextEnabled = false;
+      bool bNextDisabled = false;
       if (!this.pictureSymbolParamsCtrl1.ParamsAreOK)
-        bNextEnabled = true;
-      this.Wizard.EnableNext(!bNextEnabled);
+        bNextDisabled = true;
+      this.Wizard.EnableNext(!bNextDisabled);
     }
 
     private void pictureSymbolParamsCtrl1_StateChanged(object sender, EventArgs e)

@@ -42,11 +42,11 @@ namespace dalraRa.CustomerStoreSetup
     /// </summary>
     private void UpdateControls()
     {
-      bool bNextEnabled = false;
+      bool bNextDisabled = false;
       if (!pictureSymbolParamsCtrl1.ParamsAreOK)
-        bNextEnabled = true;
+        bNextDisabled = true;
 
-      this.Wizard.EnableNext(!bNextEnabled);
+      this.Wizard.EnableNext(!bNextDisabled);
     }
 
     private System.ComponentModel.Container components = null;
