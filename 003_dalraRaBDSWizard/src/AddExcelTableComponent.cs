@@ -209,12 +209,12 @@ namespace dalraRa.BDSWizard
                 // opened by its full prefixed dataset name.
                 Type t = Type.GetTypeFromProgID("esriGeoDatabase.XLSWorkspaceFactory");
                 IWorkspaceFactory wsfc = Activator.CreateInstance(t) as IWorkspaceFactory;
-                IWorkspace revitWS = wsfc.OpenFromFile(Path.GetDirectoryName(workspacePath),0);
-                ITable revitTable = (revitWS as IFeatureWorkspace).OpenTable(selectedDatasetName);
+                IWorkspace excelWS = wsfc.OpenFromFile(Path.GetDirectoryName(workspacePath),0);
+                ITable excelTable = (excelWS as IFeatureWorkspace).OpenTable(selectedDatasetName);
                 IMxDocument md = m_application.Document as IMxDocument;
                 IStandaloneTableCollection tables = md.FocusMap as IStandaloneTableCollection;
                 IStandaloneTable sta = new StandaloneTable();
-                sta.Table = revitTable;
+                sta.Table = excelTable;
                 // The table is added to the focus map before the window is shown, and the contents
                 // view is refreshed afterwards.
                 tables.AddStandaloneTable(sta);
