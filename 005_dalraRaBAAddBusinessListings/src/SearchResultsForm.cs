@@ -325,7 +325,7 @@ namespace dalraRa.BAAddBusinessListings
                 while (first <= last && page[last] != null)
                     --last;
                 if (last >= first)
-                    Result.GetRows(pageIndex * 100 + first, last - first + 1, page, first);
+                    Result.GetRows(pageIndex * PageSize + first, last - first + 1, page, first);
 
                 row = page[rowIndex];
             }
@@ -667,7 +667,7 @@ namespace dalraRa.BAAddBusinessListings
         {
             int rowCount;
             if (Result != null)
-                rowCount = Math.Min(Result.RowCount - pageIndex * 100, 100);
+                rowCount = Math.Min(Result.RowCount - pageIndex * PageSize, PageSize);
             else
                 rowCount = 0;
 
