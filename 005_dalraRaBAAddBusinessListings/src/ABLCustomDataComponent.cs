@@ -803,7 +803,7 @@ namespace dalraRa.BAAddBusinessListings
                 Path.Combine(businessDataInfo.LuceneIndexPath, businessDataInfo.NameField),
                 useStandard,
                 stemmerLanguage,
-                businessDataInfo.NameField, 0, "IndexPart_{0}", 100);
+                businessDataInfo.NameField, 0, "IndexPart_{0}", LuceneIndexBuilder.DefaultRAMBufferSizeMB);
 
             const string partFileNameTemplate = "IndexPart_{0}";
 
@@ -869,7 +869,7 @@ namespace dalraRa.BAAddBusinessListings
                                 useStandard,
                                 stemmerLanguage,
                                 typeField, 0,
-                                partFileNameTemplate, 100);
+                                partFileNameTemplate, LuceneIndexBuilder.DefaultRAMBufferSizeMB);
 
                             string categoriesFolderPath = Path.Combine(businessCategoryIndexPath2, "Categories");
                             if (Directory.Exists(categoriesFolderPath))

@@ -818,7 +818,7 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
                             fieldInfo.FieldName,
                             2500000,
                             "IndexPart_{0}",
-                            100);
+                            LuceneIndexBuilder.DefaultRAMBufferSizeMB);
                     }
                 }
             }
