@@ -87,7 +87,7 @@ namespace dalraRa.BDSWizard
                     }
                     if ( createNew )
                     {
-                        root = doc.DocumentElement as XmlElement;
+                        root = doc.DocumentElement;
                         if ( root == null )
                         {
                             createNew = false;

@@ -2732,7 +2732,7 @@ namespace dalraRa.BDSWizard
 			}
 			set 
 			{
-                var sWantedResults = (string)value;
+                var sWantedResults = value;
                 if (!string.IsNullOrEmpty(sWantedResults))
                 {
                     var serializer = new XmlSerializer(new List<FieldRecord>().GetType());

@@ -327,7 +327,7 @@ namespace dalraRa.BDSWizard
 					var el = record.Sums.GetEnumerator();
 					while (el.MoveNext())
 					{
-						var gridRow = el.Current as SumRecord;
+						var gridRow = el.Current;
 						if (!string.IsNullOrEmpty(gridRow.AlternativeDescription))
 						{
 							// Same rule as for fields: a repeated summarization name with an

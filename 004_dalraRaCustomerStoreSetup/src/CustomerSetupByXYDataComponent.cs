@@ -158,7 +158,7 @@ namespace dalraRa.CustomerStoreSetup
             base.Init(Application, propertySet);
 
             string strCaption = RMW.GetStr("IDS_WIZARD_CAPTION_CUSTOMERSETUP", this);
-            DatasetLocationTypePage locationPage = new DatasetLocationTypePage() as DatasetLocationTypePage;
+            DatasetLocationTypePage locationPage = new DatasetLocationTypePage();
             IBA9WizardPage page0 = AddPage(locationPage, null, strCaption);
             locationPage.DataName = RMW.Customer;
             locationPage.SetupType = SetupTypes.SingleItem;

@@ -162,7 +162,7 @@ namespace dalraRa.CustomerStoreSetup
 
             // Main wizard page
             string strCaption = RMW.GetStr("IDS_CUSTWIZARD_NAME", this);
-            CustomerSetupMainPage mainPage = new CustomerSetupMainPage() as CustomerSetupMainPage;
+            CustomerSetupMainPage mainPage = new CustomerSetupMainPage();
             IBA9WizardPage page0 = AddPage(mainPage, null, strCaption);
 
             // Create Way
@@ -229,7 +229,7 @@ namespace dalraRa.CustomerStoreSetup
             AddPage(manageActionsPage, page0, strCaption, mainPage.PageName + ".Way", ItemActions.Manage);
             // rename
             BAInterfaces.IBA9WizardPage namePage = new CustomerLayerNamePage() { ManageBranch = true };
-            AddPage(namePage as IBA9WizardPage, manageActionsPage, strCaption, manageActionsPage.PageName + ".ManageAction", DatasetActions.Rename);
+            AddPage(namePage, manageActionsPage, strCaption, manageActionsPage.PageName + ".ManageAction", DatasetActions.Rename);
             // new dataset
             CustomerSetupSourceTypePage sourceTypePageMana = new CustomerSetupSourceTypePage();
             sourceTypePageMana.ManageBranch = true;

@@ -1412,7 +1412,7 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
 
                 // The offset is taken before any field of this record is written, so it points to
                 // the first field of the record. The reader steps through the fields in TOC order.
-                UInt32 curOffset = (uint) (currentOffsetInBinaryStreamForNonIndexedFields + valueOfShiftInBufferForNonIndexedFieldSubportion);
+                UInt32 curOffset = currentOffsetInBinaryStreamForNonIndexedFields + valueOfShiftInBufferForNonIndexedFieldSubportion;
                 arrOffsets[indexOfSortingOrder * 4 + 0] = (byte)curOffset;
                 arrOffsets[indexOfSortingOrder * 4 + 1] = (byte)(curOffset >> 8);
                 arrOffsets[indexOfSortingOrder * 4 + 2] = (byte)(curOffset >> 16);
@@ -1488,7 +1488,7 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
 
                     bwForNonIndexedFields.Write(bufferOfNonIndexedValues, 0, numberOfBytesBeingWrittenInBinaryStreamForNonIndexedFields);
 
-                    currentOffsetInBinaryStreamForNonIndexedFields += (uint)valueOfShiftInBufferForNonIndexedFieldSubportion;
+                    currentOffsetInBinaryStreamForNonIndexedFields += valueOfShiftInBufferForNonIndexedFieldSubportion;
 
                     // created a new subportion
                     bufferOfNonIndexedValues = null;
