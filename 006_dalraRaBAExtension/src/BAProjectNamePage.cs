@@ -129,10 +129,10 @@ namespace dalraRa.BAExtension
 			}
 			for (int i = 1; i < 10000; i++)
 			{
-				name = Path.Combine(folderPath, nameBase + " " + ((int) i).ToString());
+				name = Path.Combine(folderPath, nameBase + " " + i.ToString());
 				if (!Directory.Exists(name))
 				{
-					return nameBase + " " + ((int) i).ToString();
+					return nameBase + " " + i.ToString();
 				}
 			}
 			return nameBase;

@@ -36,7 +36,7 @@ namespace dalraRa.BAExtension
 			// entry never stops the command from loading.
 			try
 			{
-				m_helpContextID = (int)int.Parse(RMW.GetStr("IDS_THEMATIC_MAPPING_HELP_CONTEXT_ID", typeof(ThematicMappingCommand)));;
+				m_helpContextID = int.Parse(RMW.GetStr("IDS_THEMATIC_MAPPING_HELP_CONTEXT_ID", typeof(ThematicMappingCommand)));;
 			}
 			catch 
 			{

@@ -38,7 +38,7 @@ namespace dalraRa.BAExtension
 			// construction.
 			try
 			{
-				m_helpContextID = (int)int.Parse(RMW.GetStr("IDS_CREATECONTOURS_HELP_CONTEXT_ID", typeof(ToolsCreateContoursCommand)));;
+				m_helpContextID = int.Parse(RMW.GetStr("IDS_CREATECONTOURS_HELP_CONTEXT_ID", typeof(ToolsCreateContoursCommand)));;
 			}
 			catch 
 			{

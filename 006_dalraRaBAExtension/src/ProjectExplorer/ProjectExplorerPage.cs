@@ -622,7 +622,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
         return dalraRa.Common.MetadataValues.LayerTypes.TradeArea;
       if(-1 != path.ToLower().IndexOf(treeView1.Project.TerritoriesFolder.Path.ToLower()))
         return dalraRa.Common.MetadataValues.LayerTypes.Territories;      
-      if (-1 != path.ToLower().IndexOf((treeView1.Project as IBAProject2).BarriersFolder.BarriersWorkspace.PathName.ToLower()))
+      if (-1 != path.ToLower().IndexOf(treeView1.Project.BarriersFolder.BarriersWorkspace.PathName.ToLower()))
         return dalraRa.Common.MetadataValues.LayerTypes.NetworkBarriers;
       return dalraRa.Common.MetadataValues.LayerTypes.Undefined;
     }
@@ -1508,7 +1508,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
                 if (layerType == dalraRa.Common.MetadataValues.LayerTypes.CustomData || layerType == dalraRa.Common.MetadataValues.LayerTypes.NetworkBarriers)
                 {
                   string targetFolder = layerType == dalraRa.Common.MetadataValues.LayerTypes.CustomData ? treeView1.Project.CustomDataFolder.Path
-                    : (treeView1.Project as BAInterfaces.IBAProject2).BarriersFolder.BarriersWorkspace.PathName;
+                    : treeView1.Project.BarriersFolder.BarriersWorkspace.PathName;
 
                   if (sr.ToLower().IndexOf(targetFolder.ToLower()) != -1)
                   {
@@ -2045,7 +2045,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
             //due to its iteratively destroying all connections into shp while iterating through
             //to solve - store all cl layers. Iterate all. delete all second (ICompositeLayer)c.l.f.l. where their count property is zero
             ICompositeLayer cl = layer as ICompositeLayer;
-            if(cl.Count > 0 && ((layer as ILayer).Name != barriersFullLayer))
+            if(cl.Count > 0 && (layer.Name != barriersFullLayer))
               deletedLayers.Add(cl);
           }
 
@@ -2253,8 +2253,8 @@ namespace dalraRa.BAExtension.ProjectExplorer
 
         if (m_items.ContainsKey(lpath))
         {
-          PETreeItem item = (PETreeItem)m_items[lpath];
-          node = (TreeNode)item.nodeTree;
+          PETreeItem item = m_items[lpath];
+          node = item.nodeTree;
           return true;
         }
 
@@ -2267,8 +2267,8 @@ namespace dalraRa.BAExtension.ProjectExplorer
         tablePath = tablePath.ToLower();
         if (m_items.ContainsKey(tablePath))
         {
-          PETreeItem item = (PETreeItem)m_items[tablePath];
-          node = (TreeNode)item.nodeTree;
+          PETreeItem item = m_items[tablePath];
+          node = item.nodeTree;
           return true;
         }
 

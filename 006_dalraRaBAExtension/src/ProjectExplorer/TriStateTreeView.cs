@@ -677,7 +677,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
                         // BAFolder items carry their IGxObject as Tag. The .lyr items below carry
                         // the file path string. Shapefile, .mdb, .dbf and .gdb items carry no Tag,
                         // so GetCheckedTagData never returns those.
-                        node.Tag = gxObject as IGxObject;
+                        node.Tag = gxObject;
                     }
                     //Set the image: if it is greyed out then it would be with an offset of 2 else the default image.
                     groupNode.Nodes.Add(node);
@@ -1143,7 +1143,7 @@ namespace dalraRa.BAExtension.ProjectExplorer
                 // present check state.
                 TreeNode node = new TreeNode(gxObject.Name, categoryNodes[0].ImageIndex, categoryNodes[0].ImageIndex);
                 node.Name = gxObject.Name;
-                node.Tag = gxObject as IGxObject;
+                node.Tag = gxObject;
                 categoryNodes[0].Nodes.Add(node);
 
                 return node;

@@ -112,7 +112,7 @@ namespace dalraRa.BAExtension.SmartMapSearch
             {
                 var isBDSLayer = Utilities.IsLayerBDS(SelectedLayer);
                 var featureLayer = SelectedLayer as IFeatureLayer;
-                var featureClass =  ((IFeatureLayer)featureLayer).FeatureClass;    
+                var featureClass =  featureLayer.FeatureClass;    
                 if (featureClass != null)
                 {
                     IBDSReader reader = ReadBDSLayer(featureClass);
