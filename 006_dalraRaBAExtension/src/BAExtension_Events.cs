@@ -698,7 +698,7 @@ namespace dalraRa.BAExtension
 			{
 				string message = RMW.GetStr("IDS_BROKENLINKSWARNING", this);
 				message = message.Replace("%nl%", "\n");
-				Win32.MessageBox(new IntPtr(m_App.hWnd), message, RMW.GetStr("IDS_BUSINESSANALYST", this), 48);
+				Win32.MessageBox(new IntPtr(m_App.hWnd), message, RMW.GetStr("IDS_BUSINESSANALYST", this), Win32.MB_ICONWARNING);
 			}
 		}
 

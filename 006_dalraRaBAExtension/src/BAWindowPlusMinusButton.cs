@@ -43,8 +43,8 @@ namespace dalraRa.BAExtension
             this.m_bitmaps[0] = new Bitmap(this.GetType().Assembly.GetManifestResourceStream("dalraRa.BAExtension.res.expandButton_minus.bmp"));
             this.m_bitmaps[1] = new Bitmap(this.GetType().Assembly.GetManifestResourceStream("dalraRa.BAExtension.res.expandButton_plus.bmp"));
 
-            this.Height = 16;
-            this.Width = 16;
+            this.Height = c_buttonSizeY;
+            this.Width = c_buttonSizeX;
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -305,7 +305,7 @@ namespace dalraRa.BAExtension
 				try
 				{
 					Utilities.ShowMessage(new IntPtr(Win32.GetTopmostWindow(m_application.hWnd)),
-						RMW.GetStr("IDS_YOU_CAN_SWITCH_THIS", this), 64);
+						RMW.GetStr("IDS_YOU_CAN_SWITCH_THIS", this), Win32.MB_ICONINFORMATION);
 
 					BAInterfaces.IBA9Properties properties = Utilities.GetBAExtension((AppRef)m_application) as BAInterfaces.IBA9Properties;
 					BAInterfaces.IBA9PropertySet propertySet = properties.GlobalProperties;
