@@ -498,8 +498,7 @@ namespace dalraRa.BAExtension
 		{
 			get
 			{
-				IDataQuery dataQuery = DatasetUtilities.GetBADataQuery();
-				return dataQuery;
+				return DatasetUtilities.GetBADataQuery();
 			}
 		}
 

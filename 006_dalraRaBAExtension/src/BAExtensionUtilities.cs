@@ -35,8 +35,7 @@ namespace dalraRa.BAExtension
             try
             {
                 BAInterfaces.IBA9PropertySet propertySet = BAPropertiesUtilities.GetBAGlobalProperties();
-                bool boolVal = bool.Parse((string)propertySet.GetProperty("UpdateSpatialReference"));
-                return boolVal;
+                return bool.Parse((string)propertySet.GetProperty("UpdateSpatialReference"));
             }
             catch
             {
@@ -89,8 +88,7 @@ namespace dalraRa.BAExtension
             try
             {
                 BAInterfaces.IBA9PropertySet propertySet = BAPropertiesUtilities.GetBAGlobalProperties();
-                bool boolVal = bool.Parse((string)propertySet.GetProperty("ApplyBASRToOpenedDoc"));
-                return boolVal;
+                return bool.Parse((string)propertySet.GetProperty("ApplyBASRToOpenedDoc"));
             }
             catch
             {

@@ -179,8 +179,7 @@ namespace dalraRa.BAExtension
         /// </summary>
         private static bool IsUIDValue(BAID id)
         {
-            bool match = Regex.Match(id.ID, @"\{(\w|\d){8}-").Success;
-            return match;
+            return Regex.Match(id.ID, @"\{(\w|\d){8}-").Success;
         }
         
         private void InitCommand(BAID id, string category)

@@ -356,8 +356,7 @@ namespace dalraRa.BAExtension.SmartMapSearch
                 IBDSReaderProvider bdsReaderProvider = new BDSReaderProvider();
                 // The BDS name is the workspace path combined with the dataset name.
                 string bdsName = System.IO.Path.Combine(((IDataset)bdsFC).Workspace.PathName, ((IDataset)bdsFC).Name);
-                IBDSReader bdsReader = bdsReaderProvider.GetBDSReader(bdsName);
-                return bdsReader;
+                return bdsReaderProvider.GetBDSReader(bdsName);
             }
             return null;
         }
