@@ -91,14 +91,14 @@ namespace dalraRa.Reports
                 if ((actions & (int)Globals.ReportCreationActionFlags.rcaPrintReport) != 0)
                     ReportUtilities.PrintReport(report.ReportPath, "", 1, true);
                 if ((actions & (int)Globals.ReportCreationActionFlags.rcaViewReport) != 0)
-                    ReportUtilities.OpenReportFile(report.ReportPath, m_application as IApplication);
+                    ReportUtilities.OpenReportFile(report.ReportPath, m_application);
             }
         }
 
         /// <summary>The polygon feature layer selected in the table of contents, or null.</summary>
         private IFeatureLayer SelectedTradeAreaLayer()
         {
-            IApplication application = m_application as IApplication;
+            IApplication application = m_application;
             IMxDocument document = application != null ? application.Document as IMxDocument : null;
             IFeatureLayer layer = document != null ? document.SelectedLayer as IFeatureLayer : null;
             if (layer == null || layer.FeatureClass == null || layer.FeatureClass.ShapeType != esriGeometryType.esriGeometryPolygon)

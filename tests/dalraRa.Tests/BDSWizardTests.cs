@@ -259,8 +259,8 @@ namespace dalraRa.Tests
                 // The layer's description lists both variables...
                 BDSLib.IBDSReader bds = new BDSLib.BDSReaderProvider().GetBDSReader(bdsFile);
                 Assert.NotNull(bds);
-                Assert.True(((BDSLib.IBDSSummarizations)bds.Summarizations).FindSummarization("POP") >= 0);
-                Assert.True(((BDSLib.IBDSSummarizations)bds.Summarizations).FindSummarization("SALES") >= 0);
+                Assert.True(bds.Summarizations.FindSummarization("POP") >= 0);
+                Assert.True(bds.Summarizations.FindSummarization("SALES") >= 0);
 
                 // ...and the store sales were summed by tract into the additional table it reads.
                 ITable summarized = bds.AdditionalTables.GetTable(0).DataSourceInfo.OpenAsTable(folder);

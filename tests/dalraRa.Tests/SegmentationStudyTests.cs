@@ -107,7 +107,7 @@ namespace dalraRa.Tests
                 // What BAManagedWizardImpl.Run does once the wizard finished.
                 component.Execute(results, wizardParams);
 
-                string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
+                string book = Path.Combine(project.SegmentationStudiesFolder.Path, "Book1");
                 Assert.True(File.Exists(Path.Combine(book, "Intro", "Report.html")));
                 string bookText = File.ReadAllText(Path.Combine(book, "SegStudy.html"));
                 Assert.Contains("Who our customers are", bookText);
@@ -122,7 +122,7 @@ namespace dalraRa.Tests
                 Assert.True(saved.SubReports[0].GeneratedSuccessfully && saved.SubReports[1].GeneratedSuccessfully);
 
                 Assert.Contains("SegStudy.html", TestData.OpenedReports(opened));
-                Assert.NotNull(((IBAFolder)project.SegmentationStudiesFolder).GetItem("Book1", "") as BASegStudyTemplateItem);
+                Assert.NotNull(project.SegmentationStudiesFolder.GetItem("Book1", "") as BASegStudyTemplateItem);
             }
             finally
             {
@@ -165,7 +165,7 @@ namespace dalraRa.Tests
                 }
                 component.Execute(results, wizardParams);
 
-                string book = Path.Combine(((IBAFolder)Utilities.GetActiveProject().SegmentationStudiesFolder).Path, "Book1");
+                string book = Path.Combine(Utilities.GetActiveProject().SegmentationStudiesFolder.Path, "Book1");
                 string bookText = File.ReadAllText(Path.Combine(book, "SegStudy.html"));
                 Assert.Contains("Know our shoppers", bookText);
                 Assert.True(SegStudyMetadata.Deserialize(book).SubReports.All(c => c.GeneratedSuccessfully));
@@ -291,7 +291,7 @@ namespace dalraRa.Tests
             chapter.OnCreate(session.Application, metadata, results, new PropertySetClass());
             for (int i = 0; i < settings.Length; i += 2)
                 results.SetProperty((string)settings[i], settings[i + 1]);
-            string book = Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1");
+            string book = Path.Combine(project.SegmentationStudiesFolder.Path, "Book1");
             Assert.Null(SSUtilitiesDesktop.ExecuteComponent(metadata, results, (IBA9Component)chapter, book));
             Assert.True(metadata.GeneratedSuccessfully);
             return File.ReadAllText(Path.Combine(book, name, "Report.html"));
@@ -668,7 +668,7 @@ namespace dalraRa.Tests
             try
             {
                 IBAProject project = Utilities.GetActiveProject();
-                Directory.CreateDirectory(Path.Combine(((IBAFolder)project.SegmentationStudiesFolder).Path, "Book1"));
+                Directory.CreateDirectory(Path.Combine(project.SegmentationStudiesFolder.Path, "Book1"));
 
                 StudyNameComponent component = new StudyNameComponent();
                 component.Init(session.Application, new PropertySetClass());

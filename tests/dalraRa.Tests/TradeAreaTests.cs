@@ -679,7 +679,7 @@ namespace dalraRa.Tests
             AddLayer(MakePoints("stores", new double[] { 0, 0 }, "MARKET", new double[] { 100 }));
             IFeatureLayer customers = MakePoints("customers", new double[] { 500, 0, 0, 500, -500, 0, 1500, 0 });
             AddLayer(customers);
-            foreach (IFeatureLayer layer in new[] { (IFeatureLayer)customers, FindLayer("stores") })
+            foreach (IFeatureLayer layer in new[] { customers, FindLayer("stores") })
             {
                 IFieldEdit sid = new FieldClass();
                 sid.Name_2 = "SID";

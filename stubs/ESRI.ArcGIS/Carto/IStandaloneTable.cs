@@ -76,7 +76,7 @@ namespace ESRI.ArcGIS.Carto
 
         #region ITable (of the table, through the definition query)
 
-        private ITable TableOf { get { return (ITable)m_table; } }
+        private ITable TableOf { get { return m_table; } }
 
         IFields IClass.Fields { get { return TableOf.Fields; } }
         bool IClass.HasOID { get { return TableOf.HasOID; } }
