@@ -29,8 +29,7 @@ namespace ESRI.ArcGIS.Geodatabase
                 case esriFieldType.esriFieldTypeGUID:
                 case esriFieldType.esriFieldTypeGlobalID:
                 case esriFieldType.esriFieldTypeXML:
-                    string s = value is IFormattable ? ((IFormattable)value).ToString(null, ci) : value.ToString();
-                    return s;
+                    return value is IFormattable ? ((IFormattable)value).ToString(null, ci) : value.ToString();
                 case esriFieldType.esriFieldTypeDate:
                     return System.Convert.ToDateTime(value, ci);
                 case esriFieldType.esriFieldTypeGeometry:
