@@ -206,7 +206,7 @@ namespace dalraRa.GpFunctions
 		public static ISpatialReference CreateGeographicSpatialReference()
 		{
 			ISpatialReferenceFactory factory = new SpatialReferenceEnvironmentClass();
-			return factory.CreateGeographicCoordinateSystem(4326); // WGS 1984
+			return factory.CreateGeographicCoordinateSystem(SRUtilities.WGS84);
 		}
 	}
 }
