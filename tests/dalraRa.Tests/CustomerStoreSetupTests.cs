@@ -125,6 +125,23 @@ namespace dalraRa.Tests
             return Path.Combine(folder, "stores.dbf");
         }
 
+        /// <summary>
+        /// Goes from the store wizard's source type page to Finish: a store layer of the shops
+        /// point layer (the shapefile's path typed on the file page), named on the name page.
+        /// </summary>
+        private static void StoreLayerOfShops(BAManagedWizardImpl wizard, string shops, string layerName)
+        {
+            Next<StoreSetupSourceTypePage>(wizard).SourceType = (int)LayerCreationBaseDataSource.Layer;
+            Next<DatasetLocationTypePage>(wizard);
+            ((OpenDatasetCtrl)Next<DatasetFilePage>(wizard).Controls.Find("openDatasetCtrl", true)[0]).OpenPath(shops);
+            StoreSetupLayerFieldsPage fieldsPage = Next<StoreSetupLayerFieldsPage>(wizard);
+            fieldsPage.NameField = "SHOP";
+            fieldsPage.CreateNewIDField = true;
+            fieldsPage.NewIDField = "STORE_ID";
+            TypeName(Next<StoreLayerNamePage>(wizard), layerName);
+            Assert.True(wizard.Finish());
+        }
+
         /// <summary>shops.shp: two shop points with a name and an ID.</summary>
         private static string WriteShopsShapefile(string folder)
         {
@@ -388,16 +405,7 @@ namespace dalraRa.Tests
             using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, app, wizardParams, results))
             {
                 Assert.True(wizard.Start());
-                Next<StoreSetupSourceTypePage>(wizard).SourceType = (int)LayerCreationBaseDataSource.Layer;
-                Next<DatasetLocationTypePage>(wizard);
-                // The shapefile's path typed on the file page.
-                ((OpenDatasetCtrl)Next<DatasetFilePage>(wizard).Controls.Find("openDatasetCtrl", true)[0]).OpenPath(WriteShopsShapefile(folder));
-                StoreSetupLayerFieldsPage fieldsPage = Next<StoreSetupLayerFieldsPage>(wizard);
-                fieldsPage.NameField = "SHOP";
-                fieldsPage.CreateNewIDField = true;
-                fieldsPage.NewIDField = "STORE_ID";
-                TypeName(Next<StoreLayerNamePage>(wizard), "Shops");
-                Assert.True(wizard.Finish());
+                StoreLayerOfShops(wizard, WriteShopsShapefile(folder), "Shops");
             }
             component.Execute(results, wizardParams);
 
@@ -425,15 +433,7 @@ namespace dalraRa.Tests
             using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, app, wizardParams, results))
             {
                 Assert.True(wizard.Start());
-                Next<StoreSetupSourceTypePage>(wizard).SourceType = (int)LayerCreationBaseDataSource.Layer;
-                Next<DatasetLocationTypePage>(wizard);
-                ((OpenDatasetCtrl)Next<DatasetFilePage>(wizard).Controls.Find("openDatasetCtrl", true)[0]).OpenPath(shops);
-                StoreSetupLayerFieldsPage fieldsPage = Next<StoreSetupLayerFieldsPage>(wizard);
-                fieldsPage.NameField = "SHOP";
-                fieldsPage.CreateNewIDField = true;
-                fieldsPage.NewIDField = "STORE_ID";
-                TypeName(Next<StoreLayerNamePage>(wizard), "Shops");
-                Assert.True(wizard.Finish());
+                StoreLayerOfShops(wizard, shops, "Shops");
             }
             component.Execute(results, wizardParams);
 
@@ -449,15 +449,7 @@ namespace dalraRa.Tests
                 ((ListBox)managePage.Controls.Find("lbItems", true)[0]).SelectedItem = "Shops";
                 ListBox actions = (ListBox)managePage.Controls.Find("lbActions", true)[0];
                 actions.SelectedItem = actions.Items.Cast<ManageActionClass>().Single(a => a.Action == DatasetActions.CreateNew);
-                Next<StoreSetupSourceTypePage>(wizard).SourceType = (int)LayerCreationBaseDataSource.Layer;
-                Next<DatasetLocationTypePage>(wizard);
-                ((OpenDatasetCtrl)Next<DatasetFilePage>(wizard).Controls.Find("openDatasetCtrl", true)[0]).OpenPath(shops);
-                StoreSetupLayerFieldsPage fieldsPage = Next<StoreSetupLayerFieldsPage>(wizard);
-                fieldsPage.NameField = "SHOP";
-                fieldsPage.CreateNewIDField = true;
-                fieldsPage.NewIDField = "STORE_ID";
-                TypeName(Next<StoreLayerNamePage>(wizard), "Shops again");
-                Assert.True(wizard.Finish());
+                StoreLayerOfShops(wizard, shops, "Shops again");
             }
             component.Execute(results, wizardParams);
 
