@@ -191,13 +191,19 @@ namespace dalraRa.BA9Segmentation
 
             IFeatureLayer featL = cbCustomers.SelectedDataset as IFeatureLayer;
             if (featL != null)
-                OnCheckCustsFeatureClass(featL.FeatureClass);
+                EP.SetError(cbCustomers, OnCheckCustsFeatureClass(featL.FeatureClass));
             else
-                RMW.GetStr("IDS_ERR_INVALID_DS", this);
+                EP.SetError(cbCustomers, RMW.GetStr("IDS_ERR_INVALID_DS", this));
 
-            // This calls the overridable UpdateEnable, which in the base class enables Next based
-            // only on the geography combo.
+            // Next needs the geography layer and a customer layer that passed the check.
             UpdateEnable();
+        }
+
+        protected override void UpdateEnable()
+        {
+            base.UpdateEnable();
+            if (!string.IsNullOrEmpty(EP.GetError(cbCustomers)))
+                Wizard.EnableNext(false);
         }
 
         protected override void cbGL_OnSelectedDatasetChanged(object sender, System.EventArgs e)

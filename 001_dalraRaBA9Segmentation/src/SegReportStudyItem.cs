@@ -106,13 +106,11 @@ namespace dalraRa.BA9Segmentation
                         table.FileName = name;
                     }
                 }
-                // Any failure in the copy or metadata rewrite is swallowed, so the caller never
-                // sees an error.
                 repMetadata.Serialize(outputDir);
             }
-            catch
+            catch (System.Exception ex)
             {
-                // ignore failure
+                throw new BAException(RMW.GetStr("IDS_ERR_CANT_COPY_EXIST_REP", this), ex);
             }
         }
     }

@@ -92,9 +92,9 @@ namespace dalraRa.BA9Segmentation
 			}
 
 			int nIndex = 0;
+			this.treeCats.Nodes.Add(RMW.GetStr("IDS_REPORTS", this));
 			if(this.m_reportsFolder != null || this.m_segAnalysesFolder != null)
 			{
-				this.treeCats.Nodes.Add(RMW.GetStr("IDS_REPORTS", this));
 				this.treeCats.Nodes[0].Nodes.Add(RMW.GetStr("IDS_EXIST_REPORTS", this));
 				// Reports and segmentation analyses share one list, so both appear under the same
 				// child node.

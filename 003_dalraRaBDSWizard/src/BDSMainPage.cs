@@ -535,14 +535,15 @@ namespace dalraRa.BDSWizard
             BDSLib.IBDSTable bdsTable;
 		    string datasets = "";
             
-            // A definition that fails to load is dropped silently; the previous values of
-            // m_cancelNext and the BDS properties stay as they were.
+            // A definition that fails to load is reported, and the BDS properties stay as they
+            // were.
             try
             {
                 BDSReader.Load(file);
             }
             catch 
             {
+                Utilities.ShowMessage(this.Handle, RMW.GetStr("IDS_ERR_CANT_OPEN", this) + " '" + file + "'", (int)MessageBoxButtons.OK | (int)MessageBoxIcon.Exclamation);
                 return;
             }
 

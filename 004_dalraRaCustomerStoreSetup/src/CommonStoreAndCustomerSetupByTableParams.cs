@@ -36,35 +36,38 @@ namespace dalraRa.CustomerStoreSetup
             if (locatorName == "World" || CSSUtilitiesDesktop.IsOnlineLocator(InLocator.Locator))
             {
                 // The first known locator URL containing "<name>/GeocodeServer" is used; if none
-                // matches, locatorURL is null and the Split below throws.
+                // matches, the locator path stays as it is.
                 string locatorURL = AGOUtilities.GetLocatorURLs().Where(x => x.Contains(locatorName + "/GeocodeServer")).FirstOrDefault();
-                // Both slash kinds are split on, so a URL ending
-                // ".../Locators/World/GeocodeServer" gives tokens whose last two are "World" and
-                // "GeocodeServer".
-                string[] tokens = locatorURL.Split(new char[] { '/', '\\' });
-                // The second-to-last token is the service name itself, for example "World".
-                string onlyLoc = tokens[tokens.Length - 2];
-                // The last two tokens are dropped, so the URL becomes the server root, for example
-                // ".../Locators", which is what the connection needs.
-                locatorURL = String.Join("/", tokens, 0, tokens.Length - 2);
+                if (locatorURL != null)
+                {
+                    // Both slash kinds are split on, so a URL ending
+                    // ".../Locators/World/GeocodeServer" gives tokens whose last two are "World" and
+                    // "GeocodeServer".
+                    string[] tokens = locatorURL.Split(new char[] { '/', '\\' });
+                    // The second-to-last token is the service name itself, for example "World".
+                    string onlyLoc = tokens[tokens.Length - 2];
+                    // The last two tokens are dropped, so the URL becomes the server root, for example
+                    // ".../Locators", which is what the connection needs.
+                    locatorURL = String.Join("/", tokens, 0, tokens.Length - 2);
 
-                IPropertySet propSet = new PropertySetClass();
-                propSet.SetProperty("URL", locatorURL);
-                IAGSServerConnectionName2 agsName = new AGSServerConnectionNameClass();
-                agsName.ConnectionProperties = propSet;
-                // The connection file goes to the temporary folder under a fixed name, so each
-                // online locator setup overwrites the previous file.
-                string folder = Utilities.GetTemporaryFolder();
-                string connectionPath = Path.Combine(folder, "locator_connection.ags");
-                // Create GxAGSConnection
-                IGxAGSConnection agsCon = new GxAGSConnectionClass();
-                agsCon.AGSServerConnectionName = agsName as IAGSServerConnectionName;
-                // Connect runs before SaveToFile so the file holds a working connection.
-                agsCon.Connect();
-                agsCon.SaveToFile(connectionPath);
-                // The locator path becomes "<connection file>\\<service>.GeocodeServer", so later
-                // readers of InLocator.Path resolve the service through the saved connection.
-                InLocator.Path = connectionPath + @"\\" + onlyLoc + ".GeocodeServer";
+                    IPropertySet propSet = new PropertySetClass();
+                    propSet.SetProperty("URL", locatorURL);
+                    IAGSServerConnectionName2 agsName = new AGSServerConnectionNameClass();
+                    agsName.ConnectionProperties = propSet;
+                    // The connection file goes to the temporary folder under a fixed name, so each
+                    // online locator setup overwrites the previous file.
+                    string folder = Utilities.GetTemporaryFolder();
+                    string connectionPath = Path.Combine(folder, "locator_connection.ags");
+                    // Create GxAGSConnection
+                    IGxAGSConnection agsCon = new GxAGSConnectionClass();
+                    agsCon.AGSServerConnectionName = agsName as IAGSServerConnectionName;
+                    // Connect runs before SaveToFile so the file holds a working connection.
+                    agsCon.Connect();
+                    agsCon.SaveToFile(connectionPath);
+                    // The locator path becomes "<connection file>\\<service>.GeocodeServer", so later
+                    // readers of InLocator.Path resolve the service through the saved connection.
+                    InLocator.Path = connectionPath + @"\\" + onlyLoc + ".GeocodeServer";
+                }
             }
             // Address fields are built after the locator is settled, because they are read from
             // InLocator.Locator.

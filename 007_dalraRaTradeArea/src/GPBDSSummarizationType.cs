@@ -11,8 +11,8 @@ using BAInterfaces;
 namespace dalraRa.TradeArea
 {
 	/// <summary>
-	/// Geoprocessing data type named "BDSSummarization"; apart from its name and display name it
-	/// forwards to the stock string type, so values behave as plain strings.
+	/// Geoprocessing data type named "BDSSummarization"; apart from its name, display name and
+	/// control it forwards to the stock string type, so values behave as plain strings.
 	/// </summary>
 	[Guid("7CBBE2FD-701B-42a2-9173-303C78D6A133"),
 	ClassInterface(ClassInterfaceType.None)]
@@ -88,14 +88,15 @@ namespace dalraRa.TradeArea
         }
 
         /// <summary>
-        /// The result object is never returned; the control class reported is the string type's.
+        /// The control class that edits the value: the summarization control.
         /// </summary>
         public UID ControlCLSID
         {
             get
             {
                 UID result = new UIDClass();
-                return m_stringType.ControlCLSID;
+                result.Value = typeof(GPBDSSummarizationCtrl).GUID.ToString("B");
+                return result;
             }
         }
     }

@@ -478,9 +478,8 @@ namespace dalraRa.TradeArea
 					cmbAreaDescriptionField.SelectedFieldName = item.DefaultNameField.Name;
 
 					cmbStoreIDField.Variables = vars;
-					// The cast holds only for local layers. The Enabled line above allows for
-					// online items, so this cast would fail for one of those.
-					IFeatureLayer fl = ((LayerItemLocal)item).Layer;
+					// Only a local layer has a feature layer whose metadata names the store ID field.
+					IFeatureLayer fl = item is LayerItemLocal ? ((LayerItemLocal)item).Layer : null;
 					if (fl != null)
 					{
 						MetadataValues TAVals = new MetadataValues(fl.FeatureClass);

@@ -518,6 +518,14 @@ namespace dalraRa.Tests
 
                 ArrayList selected = (ArrayList)opened.GetProperty("BDS.SelectedFields");
                 Assert.Equal(new[] { "DENSITY", "POP" }, selected.Cast<FieldRecord>().Select(f => f.Name).OrderBy(n => n).ToArray());
+
+                // A definition that can't be read is named in a message.
+                string broken = Path.Combine(folder, "broken.bds");
+                File.WriteAllText(broken, "<BDS");
+                Find<TextBox>(page, "txtOpenFileName").Text = broken;
+                List<string> messages = CloseMessages(() => typeof(BDSMainPage).GetMethod("WriteResults", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(IPropertySet) }, null)
+                    .Invoke(page, new object[] { new PropertySetClass() }));
+                Assert.Contains(messages, m => m.Contains(broken));
             }
             finally
             {

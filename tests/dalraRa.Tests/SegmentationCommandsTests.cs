@@ -317,6 +317,38 @@ namespace dalraRa.Tests
                 Assert.Contains(existing.Cast<SegStudyItemSelectionDialog.StudyItemWraper>(),
                     w => w.Name == "Shoppers vs market" && w.SourceType == SourceTypes.SegmentationAnalysis);
             }
+
+            // As a chapter the book copies it in; a chapter of an analysis that is gone fails.
+            string book = Path.Combine(((IBAFolder)Project.SegmentationStudiesFolder).Path, "Book1");
+            foreach (string name in new[] { "Shoppers vs market", "Gone" })
+            {
+                SubReport chapter = new SubReport(name, name, SourceTypes.SEGFile) { Project = Project.ProjectName };
+                SegReportStudyItem item = new SegReportStudyItem();
+                item.OnCreate(m_session.Application, chapter, new PropertySetClass(), new PropertySetClass());
+                Exception error = SSUtilitiesDesktop.ExecuteComponent(chapter, new PropertySetClass(), (IBA9Component)item, book);
+                Assert.Equal(name != "Gone", error == null);
+                Assert.Equal(name != "Gone", chapter.GeneratedSuccessfully);
+            }
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(book, "Shoppers vs market"), "*.html", SearchOption.AllDirectories));
+        }
+
+        /// <summary>
+        /// Without a project to read, the book's chapter dialog says so for the reports and the
+        /// analyses, and still offers the reports that can be made.
+        /// </summary>
+        [Fact]
+        public void ChapterDialogWithoutAProjectStillOffersTheReportsToMake()
+        {
+            string blocked = Path.Combine(m_folder, "blocked");
+            File.WriteAllText(blocked, "");
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(blocked, "Repository"));
+            using (SegStudyItemSelectionDialog dialog = new SegStudyItemSelectionDialog())
+            {
+                List<string> messages = CatchMessages(() => typeof(SegStudyItemSelectionDialog).GetMethod("OnLoad", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { EventArgs.Empty }));
+                Assert.Equal(2, messages.Count);
+                TreeView tree = (TreeView)typeof(SegStudyItemSelectionDialog).GetField("treeCats", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                Assert.NotEmpty((ArrayList)tree.Nodes[0].Nodes[0].Tag);
+            }
         }
     }
 }

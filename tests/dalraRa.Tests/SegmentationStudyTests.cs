@@ -638,6 +638,55 @@ namespace dalraRa.Tests
             }
         }
 
+        /// <summary>A wizard holding only the gap analysis's layers page, with the customer layer check that the analysis gives it.</summary>
+        public class GapAnalysisLayersComponent : BaseComponent
+        {
+            public override int Init(object Application, IPropertySet propertySet)
+            {
+                base.Init(Application, propertySet);
+                CustAndGLlayersSelectionPage page = (CustAndGLlayersSelectionPage)AddPage(new CustAndGLlayersSelectionPage(), null, "Test");
+                page.CheckCustsFeatureClass += GPMarketAnalysisReportBase.CheckCustsLayerAndGetErrMessage;
+                return 0;
+            }
+        }
+
+        /// <summary>The gap analysis's layers page says why and holds the wizard while its customer layer is none.</summary>
+        [Fact]
+        public void GapAnalysisLayersPageHoldsTheWizardWithoutACustomerLayer()
+        {
+            string folder = NewFolder();
+            BARegistryUtilities.SetGlobalProperty("RepositoryFolder", Path.Combine(folder, "Repository"));
+            HostSession session = HostSession.Start();
+            try
+            {
+                ESRI.ArcGIS.Carto.IMap map = ((ESRI.ArcGIS.ArcMapUI.IMxDocument)session.Application.Document).FocusMap;
+                map.AddLayer(MakeLayer(folder, "customers", false, "NAME", "c1", 10, 50));
+                map.AddLayer(MakeLayer(folder, "units", true, "ID", "A", 500.0, "01"));
+                GapAnalysisLayersComponent component = new GapAnalysisLayersComponent();
+                component.Init(session.Application, new PropertySetClass());
+                using (BAManagedWizardImpl wizard = new BAManagedWizardImpl(component, session.Application, new PropertySetClass(), new PropertySetClass()))
+                {
+                    Assert.True(wizard.Start());
+                    System.Windows.Forms.Control page = (System.Windows.Forms.Control)wizard.CurrentPage;
+                    System.Windows.Forms.ErrorProvider ep = (System.Windows.Forms.ErrorProvider)typeof(CustAndGLlayersSelectionPage)
+                        .GetField("EP", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page);
+                    dalraRa.Controls.Controls.LayersComboboxCtrl customers = (dalraRa.Controls.Controls.LayersComboboxCtrl)page.Controls.Find("cbCustomers", true)[0];
+                    ((dalraRa.Controls.Controls.LayersComboboxCtrl)page.Controls.Find("cbGL", true)[0]).SelectedName = "units";
+                    customers.SelectedIndex = 0;
+                    Assert.Equal("The dataset is not valid.", ep.GetError(customers));
+                    Assert.False(wizard.CanFinish);
+
+                    customers.SelectedName = "customers";
+                    Assert.Equal("", ep.GetError(customers));
+                    Assert.True(wizard.CanFinish);
+                }
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
         /// <summary>A wizard holding only the study book name page (as in the manage branch).</summary>
         public class StudyNameComponent : BaseComponent
         {

@@ -1208,14 +1208,16 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
 
 
                 // Strings and range titles have variable length and get a one-byte length prefix,
-                // which limits a value to 255 bytes. Fixed-size numeric values are written bare,
-                // and a reader knows their size from the variant type in the TOC.
+                // which limits a value to 255 bytes, so a longer one is cut there. Fixed-size
+                // numeric values are written bare, and a reader knows their size from the variant
+                // type in the TOC.
                 if ((fieldInfo.VariantTypeOfValue == 8) || fieldInfo.IsClassifiedByRanges)
                 {
                     //
                     // Write length marker that the values have variable length.
                     // The non-index fields with PackedValues values have also such length marker
                     //
+                    numberOfBytesForValue = Math.Min(numberOfBytesForValue, 255);
                     bufferOfIndexToValuePortion[valueOfShiftInBufferForIndexToValueSubportion++] = (byte)numberOfBytesForValue;
                 }
 
@@ -1465,6 +1467,8 @@ namespace dalraRa.BAAddBusinessListings.BusinessIndexBuilder
                             throw new Exception("Incorrect number of bytes in value (must be 16): " + numberOfBytesForCurrentNonIndexedFieldValue);
                         }
 
+                        // The length byte holds at most 255, so a longer string is cut there.
+                        numberOfBytesForCurrentNonIndexedFieldValue = Math.Min(numberOfBytesForCurrentNonIndexedFieldValue, 255);
                         bufferOfNonIndexedValues[valueOfShiftInBufferForNonIndexedFieldSubportion++] =
                             (byte)numberOfBytesForCurrentNonIndexedFieldValue;
                     }
