@@ -513,8 +513,8 @@ namespace dalraRa.Tests
                 page.OnLoad();
                 Find<RadioButton>(page, "rbtOpenExisting").Checked = true;
                 Find<TextBox>(page, "txtOpenFileName").Text = bdsFile;
-                CloseMessages(() => typeof(BDSMainPage).GetMethod("WriteResults", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(IPropertySet) }, null)
-                    .Invoke(page, new object[] { opened }));
+                System.Reflection.MethodInfo writeResults = typeof(BDSMainPage).GetMethod("WriteResults", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(IPropertySet) }, null);
+                CloseMessages(() => writeResults.Invoke(page, new object[] { opened }));
 
                 ArrayList selected = (ArrayList)opened.GetProperty("BDS.SelectedFields");
                 Assert.Equal(new[] { "DENSITY", "POP" }, selected.Cast<FieldRecord>().Select(f => f.Name).OrderBy(n => n).ToArray());
@@ -523,8 +523,7 @@ namespace dalraRa.Tests
                 string broken = Path.Combine(folder, "broken.bds");
                 File.WriteAllText(broken, "<BDS");
                 Find<TextBox>(page, "txtOpenFileName").Text = broken;
-                List<string> messages = CloseMessages(() => typeof(BDSMainPage).GetMethod("WriteResults", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(IPropertySet) }, null)
-                    .Invoke(page, new object[] { new PropertySetClass() }));
+                List<string> messages = CloseMessages(() => writeResults.Invoke(page, new object[] { new PropertySetClass() }));
                 Assert.Contains(messages, m => m.Contains(broken));
             }
             finally
